@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Dalvovio.Ftue.Actions.SoCAccessors
+{
+	[HutongGames.PlayMaker.ActionCategory("Dalvovio SoC Accessors")]
+	[HutongGames.PlayMaker.Tooltip("Gets the basic attack button inside the battle hud")]
+	public class GetBasicAttackButton : FtueObjAccessor
+	{
+		protected override GameObject FindGameObject ()
+		{
+			Battle_Control_Dlg_UGUI battleHud = (Battle_Control_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
+			if(battleHud == null)
+			{
+				return null;
+			}
+			
+			return battleHud.GetBasicAttackBtn();
+		}
+	}
+}

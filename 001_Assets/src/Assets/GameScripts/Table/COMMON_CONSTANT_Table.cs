@@ -1,0 +1,373 @@
+using UnityEngine;
+using TsLibs;
+using GAME;
+
+public class COMMON_CONSTANT_Manager : NrTableBase
+{
+	NkValueParse<eCOMMON_CONSTANT>  m_kConstantCode;
+	double [] m_CommonConstant = new double[(int)eCOMMON_CONSTANT.MAX];
+
+	COMMON_CONSTANT_Manager( string strFilePath ) : base( strFilePath )
+	{
+        m_kConstantCode = new NkValueParse<eCOMMON_CONSTANT>();
+		SetConstantCode();
+	}
+	
+
+	
+	static COMMON_CONSTANT_Manager   Instance = null;
+	public static COMMON_CONSTANT_Manager    GetInstance( )
+	{
+		if ( null == Instance ) 
+		{
+			Instance = new COMMON_CONSTANT_Manager( CDefinePath.COMMON_CONSTANT_URL );
+		}
+		
+		return Instance;
+	}
+	
+	public void		SetConstantCode()
+	{
+		m_kConstantCode.InsertCodeValue(	"MAX_SOLDIER_LEVEL",	eCOMMON_CONSTANT.MAX_SOLDIER_LEVEL	);
+        m_kConstantCode.InsertCodeValue("MAX_SOLDIER_RANK", eCOMMON_CONSTANT.MAX_SOLDIER_RANK);
+		m_kConstantCode.InsertCodeValue("SOLCOMPOSE", eCOMMON_CONSTANT.SOLCOMPOSE);
+
+		m_kConstantCode.InsertCodeValue("BASE_ACTIVITY", eCOMMON_CONSTANT.BASE_ACTIVITY);
+		m_kConstantCode.InsertCodeValue("LEVEL_ACTIVITY", eCOMMON_CONSTANT.LEVEL_ACTIVITY);
+		m_kConstantCode.InsertCodeValue("USE_BATTLE_ACTIVITY", eCOMMON_CONSTANT.USE_BATTLE_ACTIVITY);
+		m_kConstantCode.InsertCodeValue("USE_MILITARY_ACTIVITY", eCOMMON_CONSTANT.USE_MILITARY_ACTIVITY);
+		m_kConstantCode.InsertCodeValue("UPDATE_ACTIVITY_MINUTE", eCOMMON_CONSTANT.UPDATE_ACTIVITY_MINUTE);
+
+
+		m_kConstantCode.InsertCodeValue("CASH_ITEMUNIQUE", eCOMMON_CONSTANT.CASH_ITEMUNIQUE);
+		m_kConstantCode.InsertCodeValue("CASHCOUNT_FORONE", eCOMMON_CONSTANT.CASHCOUNT_FORONE);
+		m_kConstantCode.InsertCodeValue("CASHCOUNT_FORTEN", eCOMMON_CONSTANT.CASHCOUNT_FORTEN);
+		m_kConstantCode.InsertCodeValue("SOLCOUNT_FORTEN", eCOMMON_CONSTANT.SOLCOUNT_FORTEN);
+
+
+
+		m_kConstantCode.InsertCodeValue("HEARTPOINT_MAX", eCOMMON_CONSTANT.HEARTPOINT_MAX);
+		m_kConstantCode.InsertCodeValue("HEARTPOINT_UPDATETIME", eCOMMON_CONSTANT.HEARTPOINT_UPDATETIME);
+		m_kConstantCode.InsertCodeValue("ONEDAY_DELFRIENDCOUNT", eCOMMON_CONSTANT.ONEDAY_DELFRIENDCOUNT);
+
+
+
+
+		m_kConstantCode.InsertCodeValue("SOL_INJURYRATE", eCOMMON_CONSTANT.SOL_INJURYRATE);
+		m_kConstantCode.InsertCodeValue("SOL_INJURYBASETIME", eCOMMON_CONSTANT.SOL_INJURYBASETIME);
+		m_kConstantCode.InsertCodeValue("SOL_INJURYLEVELTIME", eCOMMON_CONSTANT.SOL_INJURYLEVELTIME);
+		m_kConstantCode.InsertCodeValue("SOL_INJURYGOLD", eCOMMON_CONSTANT.SOL_INJURYGOLD);
+		m_kConstantCode.InsertCodeValue("SOL_INJURYLEVEL", eCOMMON_CONSTANT.SOL_INJURYLEVEL);
+
+
+		m_kConstantCode.InsertCodeValue("SOLTRADE1", eCOMMON_CONSTANT.SOLTRADE1);
+		m_kConstantCode.InsertCodeValue("SOLTRADE2", eCOMMON_CONSTANT.SOLTRADE2);
+
+
+
+		m_kConstantCode.InsertCodeValue("SELLPLUNDER", eCOMMON_CONSTANT.SELLPLUNDER);
+		m_kConstantCode.InsertCodeValue("OURPLUNDER", eCOMMON_CONSTANT.OURPLUNDER);
+		m_kConstantCode.InsertCodeValue("PROTECTTIME", eCOMMON_CONSTANT.PROTECTTIME);
+		m_kConstantCode.InsertCodeValue("PLUNDERGOLD", eCOMMON_CONSTANT.PLUNDERGOLD);
+		m_kConstantCode.InsertCodeValue("PLUNDERGOLD2", eCOMMON_CONSTANT.PLUNDERGOLD2);
+		m_kConstantCode.InsertCodeValue("MATCHGOLD", eCOMMON_CONSTANT.MATCHGOLD);
+		m_kConstantCode.InsertCodeValue("SUPPORTPLUNDER", eCOMMON_CONSTANT.SUPPORTPLUNDER);
+		m_kConstantCode.InsertCodeValue("SUPPORTTIME", eCOMMON_CONSTANT.SUPPORTTIME);
+        m_kConstantCode.InsertCodeValue("PLUNDERDELAYTIME", eCOMMON_CONSTANT.PLUNDERDELAYTIME);
+		
+		//지원파견 비용
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_MONEY1", eCOMMON_CONSTANT.WILL_CHARGE_MONEY1);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_MONEY2", eCOMMON_CONSTANT.WILL_CHARGE_MONEY2);
+		
+		
+		m_kConstantCode.InsertCodeValue("START_ACTIVITY", eCOMMON_CONSTANT.START_ACTIVITY);
+
+		m_kConstantCode.InsertCodeValue("PLUNDER_AGREE_ITEM_UNIQUE",		eCOMMON_CONSTANT.PLUNDER_AGREE_ITEM_UNIQUE		);
+		m_kConstantCode.InsertCodeValue("PLUNDER_AGREE_ITEM_NUM",		eCOMMON_CONSTANT.PLUNDER_AGREE_ITEM_NUM		);
+		m_kConstantCode.InsertCodeValue("PLUNDER_AGREE_GOLD",		eCOMMON_CONSTANT.PLUNDER_AGREE_GOLD		);
+
+		m_kConstantCode.InsertCodeValue("AUTO_BATTLE_LV",		eCOMMON_CONSTANT.AUTO_BATTLE_LV		);
+
+		m_kConstantCode.InsertCodeValue("KEEP_SKILL_LV_RATE",		eCOMMON_CONSTANT.KEEP_SKILL_LV_RATE		);
+
+		m_kConstantCode.InsertCodeValue("BABELTOWER_LV",		eCOMMON_CONSTANT.BABELTOWER_LV		);
+		m_kConstantCode.InsertCodeValue("BABEL_EXP",		eCOMMON_CONSTANT.BABEL_EXP		);
+		m_kConstantCode.InsertCodeValue("BABEL_EXPLIMIT",		eCOMMON_CONSTANT.BABEL_EXPLIMIT		);
+		m_kConstantCode.InsertCodeValue("EVOLUTION_EXP_RATE",		eCOMMON_CONSTANT.EVOLUTION_EXP_RATE		);
+
+		m_kConstantCode.InsertCodeValue("EXPLORATION_LV",		eCOMMON_CONSTANT.EXPLORATION_LV		);
+		m_kConstantCode.InsertCodeValue("EXPLORATION_EXP",		eCOMMON_CONSTANT.EXPLORATION_EXP		);
+
+
+		m_kConstantCode.InsertCodeValue("RECOMMEND_MAX",		eCOMMON_CONSTANT.RECOMMEND_MAX		 );
+		m_kConstantCode.InsertCodeValue("RECOMMEND_MAX_ACCEPT",		eCOMMON_CONSTANT.RECOMMEND_MAX_ACCEPT		);
+
+		m_kConstantCode.InsertCodeValue("ITEMREDUCE_MAX",		eCOMMON_CONSTANT.ITEMREDUCE_MAX		);
+
+		m_kConstantCode.InsertCodeValue("EXP_BOOSTER1",		eCOMMON_CONSTANT.EXP_BOOSTER1		);
+
+		m_kConstantCode.InsertCodeValue("SOL_TRADE_GRADE",		eCOMMON_CONSTANT.SOL_TRADE_GRADE		);
+				
+		m_kConstantCode.InsertCodeValue("PLUNDER_SHIELD_TIME",		eCOMMON_CONSTANT.PLUNDER_SHIELD_TIME		);
+		
+		//NPC지원 관련
+		m_kConstantCode.InsertCodeValue("NPCHELP_LEVEL_MAX",		eCOMMON_CONSTANT.NPCHELP_LEVEL_MAX		);
+		m_kConstantCode.InsertCodeValue("NPCHELP_LEVEL_MIN",		eCOMMON_CONSTANT.NPCHELP_LEVEL_MIN		);
+		m_kConstantCode.InsertCodeValue("NPCHELP_NUM",		eCOMMON_CONSTANT.NPCHELP_NUM		);
+		m_kConstantCode.InsertCodeValue("JOIN_COUNT",		eCOMMON_CONSTANT.JOIN_COUNT		);
+
+
+		
+		m_kConstantCode.InsertCodeValue("SEASON_EVOLUTION_EXP_PENALTY",		eCOMMON_CONSTANT.SEASON_EVOLUTION_EXP_PENALTY		);
+
+		
+		m_kConstantCode.InsertCodeValue("RECOMMEND_LV",		eCOMMON_CONSTANT.RECOMMEND_LV		);
+		m_kConstantCode.InsertCodeValue("RECOMMEND_LV_ACCEPT",		eCOMMON_CONSTANT.RECOMMEND_LV_ACCEPT		);
+
+		m_kConstantCode.InsertCodeValue("ITEM_TRADE_LIMIT",		eCOMMON_CONSTANT.ITEM_TRADE_LIMIT		);
+		
+		
+//////////////////////////////// 전술 지원 추가
+		m_kConstantCode.InsertCodeValue("SUPPORT_MAX",		eCOMMON_CONSTANT.SUPPORT_MAX		);
+
+
+
+		m_kConstantCode.InsertCodeValue("PAWN_CYCLE_PRICING_TABLE_ID",		eCOMMON_CONSTANT.PAWN_CYCLE_PRICING_TABLE_ID		);
+
+		m_kConstantCode.InsertCodeValue("FRIENDHELP_LIMIT",		eCOMMON_CONSTANT.FRIENDHELP_LIMIT		);
+		//비용(AP)
+		m_kConstantCode.InsertCodeValue("REPLAY_PLUNDER_AP",		eCOMMON_CONSTANT.REPLAY_PLUNDER_AP		);
+
+
+		m_kConstantCode.InsertCodeValue("FRIEND_SUPPORT_ITEM",		eCOMMON_CONSTANT.FRIEND_SUPPORT_ITEM		);
+		m_kConstantCode.InsertCodeValue("FRIEND_SUPPORT_NUM",		eCOMMON_CONSTANT.FRIEND_SUPPORT_NUM		);
+
+
+		
+		m_kConstantCode.InsertCodeValue("BATTLE_REPEAT",		eCOMMON_CONSTANT.BATTLE_REPEAT		);
+		m_kConstantCode.InsertCodeValue("BATTLE_REPEAT_LIMIT",		eCOMMON_CONSTANT.BATTLE_REPEAT_LIMIT		);
+
+		
+		m_kConstantCode.InsertCodeValue("TRADECOUNT",		eCOMMON_CONSTANT.TRADECOUNT		);
+
+
+
+		// 의지 회복을 위한 상수들
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT1",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT1		);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT2",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT2		);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT3",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT3		);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT4",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT4		);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT5",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT5		);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT6",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT6		);
+		
+		
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_RANKLIMIT",		eCOMMON_CONSTANT.INFIBATTLE_RANKLIMIT		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_DAILYLIMIT",		eCOMMON_CONSTANT.INFIBATTLE_DAILYLIMIT		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_DELAYTIME",		eCOMMON_CONSTANT.INFIBATTLE_DELAYTIME		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_WIN_SHIELD",		eCOMMON_CONSTANT.INFIBATTLE_WIN_SHIELD		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_LOSE_SHIELD",		eCOMMON_CONSTANT.INFIBATTLE_LOSE_SHIELD		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_MATCH_TIMER",		eCOMMON_CONSTANT.INFIBATTLE_MATCH_TIMER		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_FREE_CARDS",		eCOMMON_CONSTANT.INFIBATTLE_FREE_CARDS		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_CARD_COST_HC",		eCOMMON_CONSTANT.INFIBATTLE_CARD_COST_HC		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_REVEAL_ALL_HC",		eCOMMON_CONSTANT.INFIBATTLE_REVEAL_ALL_HC		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_NEW_TARGET_SC",		eCOMMON_CONSTANT.INFIBATTLE_NEW_TARGET_SC		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_RETALIATION_HRS",		eCOMMON_CONSTANT.INFIBATTLE_RETALIATION_HRS		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_UNLOCK_LEVEL_MATCHMAKING",		eCOMMON_CONSTANT.INFIBATTLE_UNLOCK_LEVEL_MATCHMAKING		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_UNLOCK_LEVEL_RAID",		eCOMMON_CONSTANT.INFIBATTLE_UNLOCK_LEVEL_RAID		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_ELO_KFACTOR",		eCOMMON_CONSTANT.INFIBATTLE_ELO_KFACTOR		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_ELO_EXPONENT",		eCOMMON_CONSTANT.INFIBATTLE_ELO_EXPONENT		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_ELO_DIVIDER",		eCOMMON_CONSTANT.INFIBATTLE_ELO_DIVIDER		);
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_ELO_MINIMUM",		eCOMMON_CONSTANT.INFIBATTLE_ELO_MINIMUM		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_REFRESH_PERIOD_HOURS",		eCOMMON_CONSTANT.MATCHMAKING_REFRESH_PERIOD_HOURS		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_PRICING_TABLE_ID",		eCOMMON_CONSTANT.MATCHMAKING_PRICING_TABLE_ID		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_LEVEL_DIFF_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_LEVEL_DIFF_PERCENT		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_EASY_PERCENT_SLOT_1",		eCOMMON_CONSTANT.MATCHMAKING_EASY_PERCENT_SLOT_1		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_MEDIUM_PERCENT_SLOT_1",		eCOMMON_CONSTANT.MATCHMAKING_MEDIUM_PERCENT_SLOT_1		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_HARD_PERCENT_SLOT_1",		eCOMMON_CONSTANT.MATCHMAKING_HARD_PERCENT_SLOT_1		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_EASY_PERCENT_SLOT_2",		eCOMMON_CONSTANT.MATCHMAKING_EASY_PERCENT_SLOT_2		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_MEDIUM_PERCENT_SLOT_2",		eCOMMON_CONSTANT.MATCHMAKING_MEDIUM_PERCENT_SLOT_2		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_HARD_PERCENT_SLOT_2",		eCOMMON_CONSTANT.MATCHMAKING_HARD_PERCENT_SLOT_2		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_EASY_PERCENT_SLOT_3",		eCOMMON_CONSTANT.MATCHMAKING_EASY_PERCENT_SLOT_3		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_MEDIUM_PERCENT_SLOT_3",		eCOMMON_CONSTANT.MATCHMAKING_MEDIUM_PERCENT_SLOT_3		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_HARD_PERCENT_SLOT_3",		eCOMMON_CONSTANT.MATCHMAKING_HARD_PERCENT_SLOT_3		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_ELO_LOW_EASY_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_ELO_LOW_EASY_PERCENT		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_ELO_HIGH_EASY_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_ELO_HIGH_EASY_PERCENT		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_ELO_LOW_MEDIUM_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_ELO_LOW_MEDIUM_PERCENT		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_ELO_HIGH_MEDIUM_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_ELO_HIGH_MEDIUM_PERCENT		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_ELO_LOW_HARD_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_ELO_LOW_HARD_PERCENT		);
+		m_kConstantCode.InsertCodeValue("MATCHMAKING_ELO_HIGH_HARD_PERCENT",		eCOMMON_CONSTANT.MATCHMAKING_ELO_HIGH_HARD_PERCENT		);
+		m_kConstantCode.InsertCodeValue("TERRITORY_PROMOTION_BONUS_PERCENT",		eCOMMON_CONSTANT.TERRITORY_PROMOTION_BONUS_PERCENT		);
+		m_kConstantCode.InsertCodeValue("UNLOCK_LEVEL_CLANS",		eCOMMON_CONSTANT.UNLOCK_LEVEL_CLANS		);
+		m_kConstantCode.InsertCodeValue("UNLOCK_LEVEL_QUESTS",		eCOMMON_CONSTANT.UNLOCK_LEVEL_QUESTS		);
+		m_kConstantCode.InsertCodeValue("UNLOCK_LEVEL_SHOW_ENEMY_BASES",		eCOMMON_CONSTANT.UNLOCK_LEVEL_SHOW_ENEMY_BASES		);
+		m_kConstantCode.InsertCodeValue("UNLOCK_LEVEL_PVP_DISTRICTS",		eCOMMON_CONSTANT.UNLOCK_LEVEL_PVP_DISTRICTS		);
+		m_kConstantCode.InsertCodeValue("UNLOCK_LEVEL_FULL_DISTRICTS",		eCOMMON_CONSTANT.UNLOCK_LEVEL_FULL_DISTRICTS		);
+		m_kConstantCode.InsertCodeValue("MOVE_BASE_COST_HC",		eCOMMON_CONSTANT.MOVE_BASE_COST_HC		);
+		m_kConstantCode.InsertCodeValue("MOVE_TERRITORY_COST_HC",		eCOMMON_CONSTANT.MOVE_TERRITORY_COST_HC		);
+		m_kConstantCode.InsertCodeValue("SUPPLY_EXCHANGE_TAX",		eCOMMON_CONSTANT.SUPPLY_EXCHANGE_TAX		);
+		m_kConstantCode.InsertCodeValue("SUPPLY_EXCHANGE_RANGE",		eCOMMON_CONSTANT.SUPPLY_EXCHANGE_RANGE		);
+		m_kConstantCode.InsertCodeValue("SUPPLY_EXCHANGE_COST_PER_RANGE",		eCOMMON_CONSTANT.SUPPLY_EXCHANGE_COST_PER_RANGE		);
+		m_kConstantCode.InsertCodeValue("PROTECT_TIME_BUY1",		eCOMMON_CONSTANT.PROTECT_TIME_BUY1		);
+		m_kConstantCode.InsertCodeValue("PROTECT_TIME_BUY2",		eCOMMON_CONSTANT.PROTECT_TIME_BUY2		);
+		m_kConstantCode.InsertCodeValue("PROTECT_TIME_PRICE1",		eCOMMON_CONSTANT.PROTECT_TIME_PRICE1		);
+		m_kConstantCode.InsertCodeValue("PROTECT_TIME_PRICE2",		eCOMMON_CONSTANT.PROTECT_TIME_PRICE2		);
+
+		m_kConstantCode.InsertCodeValue("INFIBATTLE_LEVEL",		eCOMMON_CONSTANT.INFIBATTLE_LEVEL		);
+
+		// Point Exchange Limit
+		m_kConstantCode.InsertCodeValue("POINT_EXCHANGE_LIMIT",		eCOMMON_CONSTANT.POINT_EXCHANGE_LIMIT		);
+		m_kConstantCode.InsertCodeValue("GET_ITEMPOINT_VALUE",		eCOMMON_CONSTANT.GET_ITEMPOINT_VALUE		);
+
+		// Winning Streak
+		m_kConstantCode.InsertCodeValue("WINNING_STREAK1",		eCOMMON_CONSTANT.WINNING_STREAK1		);
+		m_kConstantCode.InsertCodeValue("WINNING_STREAK2",		eCOMMON_CONSTANT.WINNING_STREAK2		);
+		m_kConstantCode.InsertCodeValue("WILL_CHARGE_LIMIT_COUNT",		eCOMMON_CONSTANT.WILL_CHARGE_LIMIT_COUNT		);
+		// 사냥감
+		m_kConstantCode.InsertCodeValue("BOUNTY_REQUIRE",		eCOMMON_CONSTANT.BOUNTY_REQUIRE		);
+		m_kConstantCode.InsertCodeValue("BOUNTY_REQUIRE_RANK",		eCOMMON_CONSTANT.BOUNTY_REQUIRE_RANK		);
+		// Chat Limit
+		m_kConstantCode.InsertCodeValue("CHATLIMIT_WARNNING",		eCOMMON_CONSTANT.CHATLIMIT_WARNNING		);
+		m_kConstantCode.InsertCodeValue("CHATLIMIT_REACH",		eCOMMON_CONSTANT.CHATLIMIT_REACH		);
+		m_kConstantCode.InsertCodeValue("CHATLIMIT_LEVEL",		eCOMMON_CONSTANT.CHATLIMIT_LEVEL		);
+		m_kConstantCode.InsertCodeValue("CHATLIMIT_NUM",		eCOMMON_CONSTANT.CHATLIMIT_NUM		);
+		m_kConstantCode.InsertCodeValue("CHATLIMIT_TIME",		eCOMMON_CONSTANT.CHATLIMIT_TIME		);
+
+		m_kConstantCode.InsertCodeValue("BOUNTY_INVITE_LEVEL",		eCOMMON_CONSTANT.BOUNTY_INVITE_LEVEL		);
+
+        //제자 모드 보상
+        m_kConstantCode.InsertCodeValue("SPAR_MOD_RANK_1", eCOMMON_CONSTANT.SPAR_MOD_RANK_1);
+        m_kConstantCode.InsertCodeValue("SPAR_MOD_RANK_2", eCOMMON_CONSTANT.SPAR_MOD_RANK_2);
+        m_kConstantCode.InsertCodeValue("SPAR_MOD_RANK_3", eCOMMON_CONSTANT.SPAR_MOD_RANK_3);
+        m_kConstantCode.InsertCodeValue("SPAR_MOD_RANK_4", eCOMMON_CONSTANT.SPAR_MOD_RANK_4);
+        m_kConstantCode.InsertCodeValue("SPAR_MOD_RANK_5", eCOMMON_CONSTANT.SPAR_MOD_RANK_5);
+
+        m_kConstantCode.InsertCodeValue("BONUS_SAME_SURVIVOR", eCOMMON_CONSTANT.BONUS_SAME_SURVIVOR);
+        m_kConstantCode.InsertCodeValue("BONUS_SAME_CLASS", eCOMMON_CONSTANT.BONUS_SAME_CLASS);
+        m_kConstantCode.InsertCodeValue("BONUS_SAME_GANG", eCOMMON_CONSTANT.BONUS_SAME_GANG);
+
+        m_kConstantCode.InsertCodeValue("PVE_GOLD_COST", eCOMMON_CONSTANT.PVE_GOLD_COST);
+        m_kConstantCode.InsertCodeValue("PVP_GOLD_COST", eCOMMON_CONSTANT.PVP_GOLD_COST);
+
+        m_kConstantCode.InsertCodeValue("FORGE_EXP_TO_SC", eCOMMON_CONSTANT.FORGE_EXP_TO_SC);
+        m_kConstantCode.InsertCodeValue("FORGE_EXP_TO_RES", eCOMMON_CONSTANT.FORGE_EXP_TO_RES);
+        m_kConstantCode.InsertCodeValue("FORGE_EXP_TO_RES_DM", eCOMMON_CONSTANT.FORGE_EXP_TO_RES_DM);
+        m_kConstantCode.InsertCodeValue("FORGE_SAME_WEP_BONUS", eCOMMON_CONSTANT.FORGE_SAME_WEP_BONUS);
+        m_kConstantCode.InsertCodeValue("FORGE_SAME_TYPE_BONUS", eCOMMON_CONSTANT.FORGE_SAME_TYPE_BONUS);
+        m_kConstantCode.InsertCodeValue("FORGE_SAME_PWR_BONUS", eCOMMON_CONSTANT.FORGE_SAME_PWR_BONUS);
+
+        m_kConstantCode.InsertCodeValue("FORGE_SUCC_GOOD_CHANCE", eCOMMON_CONSTANT.FORGE_SUCC_GOOD_CHANCE);
+        m_kConstantCode.InsertCodeValue("FORGE_SUCC_GOOD_EXP", eCOMMON_CONSTANT.FORGE_SUCC_GOOD_EXP);
+        m_kConstantCode.InsertCodeValue("FORGE_SUCC_GREAT_CHANCE", eCOMMON_CONSTANT.FORGE_SUCC_GREAT_CHANCE);
+        m_kConstantCode.InsertCodeValue("FORGE_SUCC_GREAT_EXP", eCOMMON_CONSTANT.FORGE_SUCC_GREAT_EXP);
+        m_kConstantCode.InsertCodeValue("FORGE_SUCC_AMAZING_CHANCE", eCOMMON_CONSTANT.FORGE_SUCC_AMAZING_CHANCE);
+        m_kConstantCode.InsertCodeValue("FORGE_SUCC_AMAZING_EXP", eCOMMON_CONSTANT.FORGE_SUCC_AMAZING_EXP);
+
+        m_kConstantCode.InsertCodeValue("REWARD_FLIP_HC_COST_PVE", eCOMMON_CONSTANT.REWARD_FLIP_HC_COST_PVE);
+
+        m_kConstantCode.InsertCodeValue("FILL_LEVEL_01", eCOMMON_CONSTANT.FILL_LEVEL_01);
+        m_kConstantCode.InsertCodeValue("FILL_LEVEL_02", eCOMMON_CONSTANT.FILL_LEVEL_02);
+        m_kConstantCode.InsertCodeValue("FILL_LEVEL_03", eCOMMON_CONSTANT.FILL_LEVEL_03);
+
+        m_kConstantCode.InsertCodeValue("BOOST_RESOURCE_PERCENT", eCOMMON_CONSTANT.BOOST_RESOURCE_PERCENT);
+
+        m_kConstantCode.InsertCodeValue("SURVIVOR_RANK_1_MAX_LEVEL", eCOMMON_CONSTANT.SURVIVOR_RANK_1_MAX_LEVEL);
+        m_kConstantCode.InsertCodeValue("SURVIVOR_RANK_2_MAX_LEVEL", eCOMMON_CONSTANT.SURVIVOR_RANK_2_MAX_LEVEL);
+        m_kConstantCode.InsertCodeValue("SURVIVOR_RANK_3_MAX_LEVEL", eCOMMON_CONSTANT.SURVIVOR_RANK_3_MAX_LEVEL);
+        m_kConstantCode.InsertCodeValue("SURVIVOR_RANK_4_MAX_LEVEL", eCOMMON_CONSTANT.SURVIVOR_RANK_4_MAX_LEVEL);
+        m_kConstantCode.InsertCodeValue("SURVIVOR_RANK_5_MAX_LEVEL", eCOMMON_CONSTANT.SURVIVOR_RANK_5_MAX_LEVEL);
+
+        m_kConstantCode.InsertCodeValue("COST_PVE_ENERGY", eCOMMON_CONSTANT.COST_PVE_ENERGY);
+        m_kConstantCode.InsertCodeValue("COST_PVP_ENERGY", eCOMMON_CONSTANT.COST_PVP_ENERGY);
+        m_kConstantCode.InsertCodeValue("COST_DEPOT_ENERGY", eCOMMON_CONSTANT.COST_DEPOT_ENERGY);
+        m_kConstantCode.InsertCodeValue("RECHARGE_PVE_MINUTES", eCOMMON_CONSTANT.RECHARGE_PVE_MINUTES);
+        m_kConstantCode.InsertCodeValue("RECHARGE_PVP_MINUTES", eCOMMON_CONSTANT.RECHARGE_PVP_MINUTES);
+
+        m_kConstantCode.InsertCodeValue("BRANCH_SWITCH_INC", eCOMMON_CONSTANT.BRANCH_SWITCH_INC);
+
+
+        m_kConstantCode.InsertCodeValue("FIGHTER_CLASS_RES_MAIN", eCOMMON_CONSTANT.FIGHTER_CLASS_RES_MAIN);
+        m_kConstantCode.InsertCodeValue("FIGHTER_CLASS_RES_1", eCOMMON_CONSTANT.FIGHTER_CLASS_RES_1);
+        m_kConstantCode.InsertCodeValue("FIGHTER_CLASS_RES_2", eCOMMON_CONSTANT.FIGHTER_CLASS_RES_2);
+        m_kConstantCode.InsertCodeValue("FIGHTER_CLASS_RES_3", eCOMMON_CONSTANT.FIGHTER_CLASS_RES_3);
+        m_kConstantCode.InsertCodeValue("FIGHTER_CLASS_RES_ELDER", eCOMMON_CONSTANT.FIGHTER_CLASS_RES_ELDER);
+
+        m_kConstantCode.InsertCodeValue("TANK_CLASS_RES_MAIN", eCOMMON_CONSTANT.TANK_CLASS_RES_MAIN);
+        m_kConstantCode.InsertCodeValue("TANK_CLASS_RES_1", eCOMMON_CONSTANT.TANK_CLASS_RES_1);
+        m_kConstantCode.InsertCodeValue("TANK_CLASS_RES_2", eCOMMON_CONSTANT.TANK_CLASS_RES_2);
+        m_kConstantCode.InsertCodeValue("TANK_CLASS_RES_3", eCOMMON_CONSTANT.TANK_CLASS_RES_3);
+        m_kConstantCode.InsertCodeValue("TANK_CLASS_RES_ELDER", eCOMMON_CONSTANT.TANK_CLASS_RES_ELDER);
+
+        m_kConstantCode.InsertCodeValue("SUPPORT_CLASS_RES_MAIN", eCOMMON_CONSTANT.SUPPORT_CLASS_RES_MAIN);
+        m_kConstantCode.InsertCodeValue("SUPPORT_CLASS_RES_1", eCOMMON_CONSTANT.SUPPORT_CLASS_RES_1);
+        m_kConstantCode.InsertCodeValue("SUPPORT_CLASS_RES_2", eCOMMON_CONSTANT.SUPPORT_CLASS_RES_2);
+        m_kConstantCode.InsertCodeValue("SUPPORT_CLASS_RES_3", eCOMMON_CONSTANT.SUPPORT_CLASS_RES_3);
+        m_kConstantCode.InsertCodeValue("SUPPORT_CLASS_RES_ELDER", eCOMMON_CONSTANT.SUPPORT_CLASS_RES_ELDER);
+
+        m_kConstantCode.InsertCodeValue("SPECIALIST_CLASS_RES_MAIN", eCOMMON_CONSTANT.SPECIALIST_CLASS_RES_MAIN);
+        m_kConstantCode.InsertCodeValue("SPECIALIST_CLASS_RES_1", eCOMMON_CONSTANT.SPECIALIST_CLASS_RES_1);
+        m_kConstantCode.InsertCodeValue("SPECIALIST_CLASS_RES_2", eCOMMON_CONSTANT.SPECIALIST_CLASS_RES_2);
+        m_kConstantCode.InsertCodeValue("SPECIALIST_CLASS_RES_3", eCOMMON_CONSTANT.SPECIALIST_CLASS_RES_3);
+        m_kConstantCode.InsertCodeValue("SPECIALIST_CLASS_RES_ELDER", eCOMMON_CONSTANT.SPECIALIST_CLASS_RES_ELDER);
+
+        m_kConstantCode.InsertCodeValue("HELICOPTER_LOOT_TABLE", eCOMMON_CONSTANT.HELICOPTER_LOOT_TABLE);
+        m_kConstantCode.InsertCodeValue("AUTOMOBILE_LOOT_TABLE", eCOMMON_CONSTANT.AUTOMOBILE_LOOT_TABLE);
+        m_kConstantCode.InsertCodeValue("TRUCK_LOOT_TABLE", eCOMMON_CONSTANT.TRUCK_LOOT_TABLE);
+        m_kConstantCode.InsertCodeValue("MOTORCYCLE_LOOT_TABLE", eCOMMON_CONSTANT.MOTORCYCLE_LOOT_TABLE);
+        m_kConstantCode.InsertCodeValue("DRONE_LOOT_TABLE", eCOMMON_CONSTANT.DRONE_LOOT_TABLE);
+        m_kConstantCode.InsertCodeValue("PREDATOR_DRONE_LOOT_TABLE", eCOMMON_CONSTANT.PREDATOR_DRONE_LOOT_TABLE);
+
+        m_kConstantCode.InsertCodeValue("REVIVE_COMPOUND_ITEMUNIQUE", eCOMMON_CONSTANT.REVIVE_COMPOUND_ITEMUNIQUE);
+
+        m_kConstantCode.InsertCodeValue("SHARD_DONATION_TIME", eCOMMON_CONSTANT.SHARD_DONATION_TIME);
+        m_kConstantCode.InsertCodeValue("SHARD_DONATION_LIMIT", eCOMMON_CONSTANT.SHARD_DONATION_LIMIT);
+
+        m_kConstantCode.InsertCodeValue("RAID_ATTACK_WIN_COOLDOWN", eCOMMON_CONSTANT.RAID_ATTACK_WIN_COOLDOWN);
+        m_kConstantCode.InsertCodeValue("RAID_ATTACK_LOSE_COOLDOWN", eCOMMON_CONSTANT.RAID_ATTACK_LOSE_COOLDOWN);
+
+        m_kConstantCode.InsertCodeValue("DEPOT_ATTACK_OCCUPIED_LOSE_COOLDOWN", eCOMMON_CONSTANT.DEPOT_ATTACK_OCCUPIED_LOSE_COOLDOWN);
+        m_kConstantCode.InsertCodeValue("DEPOT_ATTACK_UNOCCUPIED_LOSE_COOLDOWN", eCOMMON_CONSTANT.DEPOT_ATTACK_UNOCCUPIED_LOSE_COOLDOWN);
+	}
+	
+	public eCOMMON_CONSTANT GetConstantCode( string strConstantConde )
+	{
+		return m_kConstantCode.GetValue( strConstantConde );
+	}
+	
+	public void		SetData( eCOMMON_CONSTANT eConst, double value )
+	{
+		if( (int)eConst < 0 || (int)eConst >= (int)eCOMMON_CONSTANT.MAX )
+			return ;
+		
+		m_CommonConstant[ (int)eConst ] = value;
+	}
+	
+	// 서버로 넘어가는 코드로 테이블을 찾는다.
+	public int GetValue( eCOMMON_CONSTANT Const )
+	{
+		if( (int)Const < 0 || (int)Const >= (int)eCOMMON_CONSTANT.MAX )
+			return (int)0;
+		return (int)m_CommonConstant[ (int)Const ];
+	}
+
+	// GetValue의 double형 버전임.. 그렇다.. 음... 다른 방법이 없는 걸 어떻게 하겠는가..
+	public double GetDoubleValue( eCOMMON_CONSTANT Const )
+	{
+		if( (int)Const < 0 || (int)Const >= (int)eCOMMON_CONSTANT.MAX )
+			return 0;
+		return (double)m_CommonConstant[ (int)Const ];
+	}
+	
+	public override bool ParseDataFromNDT( TsDataReader dr )
+	{
+        //클래스를 넣어준다.
+        foreach (TsDataReader.Row item in dr)
+        {
+            COMMON_CONSTANT kData = new COMMON_CONSTANT();
+            kData.SetData(item);
+            //code를 넣어준다.
+            kData.m_eConstant = GetConstantCode(kData.strConstant);
+            SetData(kData.m_eConstant, kData.m_nConstant);
+        }
+		return true;
+	}
+}

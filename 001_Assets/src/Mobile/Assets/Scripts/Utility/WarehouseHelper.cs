@@ -1,0 +1,38 @@
+using UnityEngine;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using GAME;
+
+public class WarehouseHelper
+{
+    // 창고에서 수확 대기시간이 지났는지 체크한다
+    public static bool CanCollectAfterCooldown()
+    {
+        long curTIme  = PublicMethod.GetCurTime(); // UTC
+        NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+        long lastCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
+        return (curTIme >= lastCollectTime);
+    }
+
+    // 창고에서 수확 가능한 시간까지 X시간 Y분 남았는지 구한다
+    public static string GetTimeUntilNextCollectString()
+    {
+        long currTime  = PublicMethod.GetCurTime(); // UTC
+        NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+        long lastCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
+        long remainTime          = System.Math.Max(0, lastCollectTime - currTime);
+        return TextHelper.MinutesToTimeLeft((int)remainTime);
+    }
+
+    // 창고에서 수확 가능한 물자 종류의 합이 몇개인지 구한다
+    public static long CalculateTotalResourcesToCollect()
+    {
+        NrMyCharInfo charInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+        long totalResources =  charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_52);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_53);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_54);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_55);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_56);
+        return totalResources;
+    }
+}

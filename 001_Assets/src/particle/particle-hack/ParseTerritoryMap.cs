@@ -1,0 +1,4 @@
+using UnityEngine;
+using ICSharpCode.SharpZipLib.Zip;
+
+public class ParseTerritoryMap : MonoBehaviour { }

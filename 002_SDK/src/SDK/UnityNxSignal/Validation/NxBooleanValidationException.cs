@@ -1,0 +1,10 @@
+namespace Cyletix.UnityNxSignal
+{
+	internal class NxBooleanValidationException : NxParamRestrictionExeption {
+		public override string ToString ()
+		{
+			return "Invalid Boolean value in event: " + event_type + " attribute: " + column_name + " value: " + value;
+		}
+		
+	}
+}

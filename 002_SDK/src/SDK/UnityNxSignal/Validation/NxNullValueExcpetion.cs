@@ -1,0 +1,10 @@
+namespace Cyletix.UnityNxSignal
+{
+	internal class NxNullValueExcpetion : NxParamRestrictionExeption {
+		public override string ToString ()
+		{
+			return "Null value for attribute: " + column_name + " in event: " + event_type;
+		}
+		
+	}
+}

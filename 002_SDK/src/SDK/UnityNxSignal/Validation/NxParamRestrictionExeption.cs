@@ -1,0 +1,8 @@
+namespace Cyletix.UnityNxSignal
+{
+	internal class NxParamRestrictionExeption : NxValidationException {
+		public string column_name;
+		public object value;
+		
+	}
+}

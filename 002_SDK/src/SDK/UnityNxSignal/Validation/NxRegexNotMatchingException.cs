@@ -1,0 +1,12 @@
+namespace Cyletix.UnityNxSignal
+{
+	internal class NxRegexNotMatchingException : NxParamRestrictionExeption {
+		public string regex;
+		
+		public override string ToString ()
+		{
+			return "Regex not matching in event: " + event_type + " attribute: " + column_name + " value: " + value + " regex: " + regex;
+		}
+		
+	}
+}
