@@ -489,7 +489,7 @@ namespace PROTOCOL
 
 			}
 
-			s_nameSetEvent(kPacket.nResult);
+			s_nameSetEvent.Invoke(kPacket.nResult);
 		}
 
         public static void WS_CONNECT_GAMESERVER_ACK(NkDeserializePacket kDeserializePacket)

@@ -292,7 +292,7 @@ public class TerritoryMap {
     public bool IsValid() { return m_valid; }
 
 	public string DownloadUrl(long mapId) {
-		string url = "https://territory-maps.example/" + mapId.ToString("x") + ".map9";
+		string url = TerritoryMapSettings.MapBase + mapId.ToString("x") + ".map9";
 		return url;
 	}
 

@@ -228,7 +228,7 @@ namespace PROTOCOL
 		public static void GS_QUESTSYS_TRANSITION_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_QUESTSYS_TRANSITION_ACK packet = kDeserializePacket.GetPacket<GS_QUESTSYS_TRANSITION_ACK>();
-			NrTSingleton<QuestSystem.QuestSystemManager>.Instance.TransitionQuest(packet.i64QuestID, packet.i64PersonID, packet.bStateChanged, packet.i64CurrentStateID, (int)packet.i16Location, packet.i32StateChangeTime);
+			NrTSingleton<QuestSystem.QuestSystemManager>.Instance.TransitionQuest(packet.i64QuestID, packet.i64PersonID, packet.bStateChanged, packet.i64CurrentStateID, packet.i16Location, packet.i32StateChangeTime);
 		}
 
 		public static void GS_QUESTSYS_BATTLE_INFO_ACK(NkDeserializePacket kDeserializePacket)
@@ -249,13 +249,13 @@ namespace PROTOCOL
 		public static void GS_QUESTSYS_CLAIM_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_QUESTSYS_CLAIM_ACK packet = kDeserializePacket.GetPacket<GS_QUESTSYS_CLAIM_ACK>();
-			NrTSingleton<QuestSystem.QuestSystemManager>.Instance.ClaimQuest(packet.i64QuestID, packet.i64PersonID, packet.i64CurrentStateID, (int)packet.i16Location, packet.i32StateChangeTime);
+			NrTSingleton<QuestSystem.QuestSystemManager>.Instance.ClaimQuest(packet.i64QuestID, packet.i64PersonID, packet.i64CurrentStateID, packet.i16Location, packet.i32StateChangeTime);
 		}
 
 		public static void GS_QUESTSYS_CLAIMED_BY_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_QUESTSYS_CLAIMED_BY_NFY packet = kDeserializePacket.GetPacket<GS_QUESTSYS_CLAIMED_BY_NFY>();
-			NrTSingleton<QuestSystem.QuestSystemManager>.Instance.QuestTaken(packet.i64QuestID, packet.i64PersonID, packet.i64CurrentStateID, (int)packet.i16Location, packet.i32StateChangeTime);
+			NrTSingleton<QuestSystem.QuestSystemManager>.Instance.QuestTaken(packet.i64QuestID, packet.i64PersonID, packet.i64CurrentStateID, packet.i16Location, packet.i32StateChangeTime);
 		}
 
 		public static void GS_PLAYER_PATCH_GET_ACK(NkDeserializePacket kDeserializePacket)

@@ -301,7 +301,7 @@ public class TileCatalog : MonoBehaviour
         };
 
 		CreateBuilding[] templateCreateBuilding = new CreateBuilding[15];
-        GameObject[] templateGameObject = new GameObject[(int)TerritoryBuildingObject.Building.MAX_BUILDING];
+        GameObject[] templateGameObject = new GameObject[(int)TerritoryBuildingObject.Building.NUM_TYPES];
 		foreach ( TerritoryBuildingObject.Building type in buildingsType )
 		{
             GameObject template = allTemplatesBuilding[templateStartIndex[(int)type]];
@@ -418,7 +418,7 @@ public class TileCatalog : MonoBehaviour
 		while( !createBuildingMasterJob.m_waitHandle.WaitOne(100) )
         { }
 
-		createBuildingMasterJob.GetResults( ref templateGameObject );
+		createBuildingMasterJob.GetResults( ref allTemplatesBuilding );
 		endTime = Time.realtimeSinceStartup;
 		Debug.Log("   Create Buildings: " + (endTime - startTime) + " seconds\n");
 
@@ -511,7 +511,7 @@ public class TileCatalog : MonoBehaviour
 		endTime = Time.realtimeSinceStartup;
 		Debug.Log("   Calculate Lighting: " + (endTime - startTime) + " seconds\n");		
 
-		map.SetMeshList( templateGameObject );
+		map.SetMeshList( allTemplatesBuilding );
 		map.SetEmitters( baseEmitBuildings );
 
 		GameObject MainCamera = GameObject.Find("Main Camera");

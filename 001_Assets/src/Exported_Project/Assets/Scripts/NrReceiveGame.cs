@@ -502,7 +502,6 @@ namespace PROTOCOL
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.UpdatePlayerLevelAndXP(packet.i32PlayerLevel, packet.i64PlyerXP);
 		}
 
-		public static UnityEvent s_playerLevelUp;
 		
 		public static void GS_PLAYER_LEVEL_UP_NFY(NkDeserializePacket kDeserializePacket)
 		{

@@ -107,6 +107,7 @@ namespace Cyletix.UnityNxSignal
         {
             NxAnalyticsConfigFileWebCallTask configFileCall = new NxAnalyticsConfigFileWebCallTask(null, conf.getAnalyticsConfig());
             configFileCall.OnSuccessWithConfig += OnNewConfigFound;
+            configFileCall.OnFail += data => NxLogger.Instance.LogWarning("Failed to get config file");
             _WebThread.QueueTask(configFileCall);
         }
 
@@ -215,6 +216,7 @@ namespace Cyletix.UnityNxSignal
                 NxAnalyticsSignatureWebCallTask webCallSignaturTask = new NxAnalyticsSignatureWebCallTask(requestMessage, conf.getAnalyticsConfig());
                 webCallSignaturTask.OnSuccessWithSignature += OnSignatureSuccess;
                 webCallSignaturTask.OnFailWithResponse += OnSignatureFail;
+                webCallSignaturTask.OnFail += data => OnSignatureFail(data, null);
                 _WebThread.QueueTask(webCallSignaturTask);
             }
             else
@@ -625,6 +627,7 @@ namespace Cyletix.UnityNxSignal
         {
             _queue = new NxAnalyticsConcurrentQueue<INxAnalyticsTask>();
             _thread = new System.Threading.Thread(Execute);
+            _thread.IsBackground = true;
             _thread.Start();
         }
 

@@ -4,12 +4,12 @@ public class TruckReward : MovingReward
 {
     public TruckReward() : base() 
 	{ 
-        m_AttachPointType = AttachPointType.Truck;
+        ajp = AttachPointType.Truck;
     }
 
     public override AttachPointType GetAttachPointType() 
 	{ 
-		return m_AttachPointType; 
+		return ajp; 
 	}
 
 	public override int GetLootTableID() 

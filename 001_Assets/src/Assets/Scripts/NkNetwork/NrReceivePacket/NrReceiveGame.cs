@@ -522,7 +522,7 @@ namespace PROTOCOL
 			}
 
 
-			s_mailboxMineAckEvent(infos);
+			s_mailboxMineAckEvent.Invoke(infos);
 		}
 
 		public static void GS_MAILBOX_MAILINFO_ACK( NkDeserializePacket kDeserializePacket )

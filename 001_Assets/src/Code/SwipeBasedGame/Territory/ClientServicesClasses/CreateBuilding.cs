@@ -68,4 +68,13 @@ public class CreateBuilding : GeoHelper {
 	public virtual void Init()
 	{					
 	}
+
+	// footprint box around the building position (map units); a map record without a height gets one from the seed
+	protected void GetMinMax(out Vector3 min, out Vector3 max)
+	{
+		if (m_building.m_dim.y <= 1.0f)
+			m_building.m_dim.y = Mathf.Max(m_building.m_dim.x, m_building.m_dim.z) * (0.5f + m_random.value());
+		min = new Vector3(-m_building.m_dim.x * 0.5f, 0.0f, -m_building.m_dim.z * 0.5f);
+		max = new Vector3(m_building.m_dim.x * 0.5f, m_building.m_dim.y, m_building.m_dim.z * 0.5f);
+	}
 }

@@ -580,7 +580,7 @@ namespace PROTOCOL
                 warehouseDlg_UGUI.RefreshSupplyReport();
             }
 
-            s_warehouseSupplyReportAckEvent(arrSupplyReportResourceInfo);
+            s_warehouseSupplyReportAckEvent.Invoke(arrSupplyReportResourceInfo);
         }
     }
 }

@@ -145,6 +145,10 @@ namespace QuestSystem
 				questLingerLifetime.InnerText = questDef.m_lingerLifetime.ToString();
 				Quest.AppendChild(questLingerLifetime);
 
+				XmlElement questEnergyCost = doc.CreateElement("EnergyCost");
+				questEnergyCost.InnerText = questDef.m_energyCost.ToString();
+				Quest.AppendChild(questEnergyCost);
+
 				foreach(string cls in questDef.m_classificationsList)
 				{
 					XmlElement questClient = doc.CreateElement("Classification");
@@ -325,7 +329,7 @@ namespace QuestSystem
 					XmlAttribute assetIdAtt2 = doc.CreateAttribute("assetId");
 					assetIdAtt2.Value = button.m_assetId.ToString();
 					Button.Attributes.Append(assetIdAtt2);
-					XmlAttribute goodAtt = doc.CreateAttribute("goodsId");
+					XmlAttribute goodAtt = doc.CreateAttribute("requiresGoodsId");
 					goodAtt.Value =  button.m_goodsId.ToString();
 					Button.Attributes.Append(goodAtt);
 					Dialog.AppendChild(Button);

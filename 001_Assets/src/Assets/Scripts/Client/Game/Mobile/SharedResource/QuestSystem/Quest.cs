@@ -15,6 +15,7 @@ namespace QuestSystem
   public class Quest
   {
 	const long CONST_QUEST_LINGER_STATE_ID = -46;
+	public const long INVALID_STATE = CONST_QUEST_LINGER_STATE_ID;
 	const long RPS_CHALLENGE_STATE_ID = -49;
 	const int ENERGY_GOODS_ID = 1337973;
 	const int SPOIL_ITEM_LOOT_ID = 3691215;
@@ -794,7 +795,7 @@ namespace QuestSystem
 		EnableExit(false);
 	  }
 	  
-	  if(stateDef.m_animationEvent != PlayingEventType.None)
+	  if(stateDef.m_animationEvent != TransitionEventType.None)
 	  {
 	    //HOLD STATE UPDATE TO PLAY ANIM
 	    m_allQuestAnimPanels[this] = m_UIPanel;

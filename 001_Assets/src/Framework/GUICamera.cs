@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/////////////////////////////////////////////////////////////////////////// class : GUICamera
+public static class GUICamera
+{
+    // screen point -> GUI point (origin at the screen centre, y down)
+    public static Vector3 ScreenToGUIPoint(Vector2 screenPos)
+    {
+        return new Vector3(screenPos.x - Screen.width * 0.5f, Screen.height * 0.5f - screenPos.y, 0.0f);
+    }
+}
+
+/////////////////////////////////////////////////////////////////////////// class : UIPanelManager
+public static class UIPanelManager
+{
+    public const float EFFECT_UI_DEPTH = -10.0f;
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using GameMessage;
+
+/////////////////////////////////////////////////////////////////////////// class : GameMain
+// The start of the program: creates the managers, registers the messages and opens the login form.
+public class GameMain : MonoBehaviour
+{
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+
+        MsgHandler.Register("CreateForm_UGUI", new System.Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+        MsgHandler.Register("IsNPCTalkState", new System.Func<bool>(IsNPCTalkState));
+        GameMessage.Private.FacadeHandler.Register();
+
+        gameObject.AddComponent<NmMainFrameWork>();
+        NrTSingleton<FormsManager_UGUI>.Instance.Initialize();
+    }
+
+    void Start()
+    {
+        NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MOBILE_LOGIN_DLG);
+    }
+
+    void Update()
+    {
+        NrTSingleton<FormsManager_UGUI>.Instance.Update();
+    }
+
+    void LateUpdate()
+    {
+        NrTSingleton<FormsManager_UGUI>.Instance.LateUpdate();
+    }
+
+    static bool IsNPCTalkState()
+    {
+        return false;
+    }
+}

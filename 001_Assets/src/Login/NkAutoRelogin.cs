@@ -1,0 +1,87 @@
+using UnityEngine;
+using PROTOCOL;
+using GameMessage.Private;
+
+/////////////////////////////////////////////////////////////////////////// class : NkAutoRelogin
+// Keeps the session: once logged in, a lost login connection is connected again and the account logs in again
+// (the world server knows the person, so the game session is opened again too).
+public class NkAutoRelogin
+{
+    bool m_bActive = false;
+    bool m_bReconnecting = false;
+    bool m_bWaitingEncryptKey = false;
+
+    private NkAutoRelogin()
+    {
+    }
+
+    public void SetActivity(bool bActive)
+    {
+        m_bActive = bActive;
+        if (bActive && m_bReconnecting)
+        {
+            OnReloginSuccessed();
+        }
+    }
+
+    public bool IsWaitingEncryptKey()
+    {
+        return m_bWaitingEncryptKey;
+    }
+
+    public void Update()
+    {
+        if (m_bActive && !m_bReconnecting && !BaseNet_Login.GetInstance().IsConnected())
+        {
+            TsLog.LogWarning("NkAutoRelogin: connection lost");
+            AttemptReconnect();
+        }
+    }
+
+    public void AttemptReconnect()
+    {
+        m_bActive = false;
+        m_bReconnecting = true;
+        NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.RECONNECTING_DLG);
+
+        if (BaseNet_Login.GetInstance().ConnectServer())
+        {
+            m_bWaitingEncryptKey = true;
+        }
+        else
+        {
+            m_bReconnecting = false;
+            NmMainFrameWork.m_instance.ShowDisconnectedDialogue(false, false, false, string.Empty);
+        }
+    }
+
+    public void OnReceivedEncryptKey()
+    {
+        m_bWaitingEncryptKey = false;
+        if (!BaseNet_Game.GetInstance().ConnectServer())
+        {
+            OnReloginFailed();
+            return;
+        }
+
+        NrMainSystem kMainSystem = NrTSingleton<NrMainSystem>.Instance;
+        ushort wPort = 0;
+        ushort.TryParse(kMainSystem.m_strWorldServerPort, out wPort);
+        FacadeHandler.RequestWorldLogin(kMainSystem.m_strWorldServerIP, wPort);
+    }
+
+    public void OnReloginSuccessed()
+    {
+        m_bReconnecting = false;
+        m_bActive = true;
+        NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.RECONNECTING_DLG);
+        SendPacket.GetInstance().FlushQueue();
+    }
+
+    public void OnReloginFailed()
+    {
+        m_bReconnecting = false;
+        m_bWaitingEncryptKey = false;
+        NmMainFrameWork.m_instance.ShowDisconnectedDialogue(false, false, false, string.Empty);
+    }
+}

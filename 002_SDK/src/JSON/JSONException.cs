@@ -1,0 +1,11 @@
+using System;
+
+namespace Cyletix.JSON
+{
+	public class JSONException : Exception
+	{
+		public JSONException(string message) : base(message)
+		{
+		}
+	}
+}

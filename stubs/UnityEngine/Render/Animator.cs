@@ -1,0 +1,231 @@
+// Stand-in for the Unity engine (UnityEngine.Animator and its controller types): parameters and the current state are kept; clips have no frames, so a state is at its end as soon as it is entered.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public struct AnimatorStateInfo
+    {
+        internal int m_fullPathHash;
+        internal int m_shortNameHash;
+        internal float m_normalizedTime;
+
+        public int shortNameHash { get { return m_shortNameHash; } }
+        public float normalizedTime { get { return m_normalizedTime; } }
+
+        public bool IsName(string name)
+        {
+            int hash = Animator.StringToHash(name);
+            return hash == m_fullPathHash || hash == m_shortNameHash;
+        }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        internal readonly List<AnimationClip> m_clips = new List<AnimationClip>();
+
+        public virtual AnimationClip[] animationClips
+        {
+            get { return m_clips.ToArray(); }
+        }
+    }
+
+    // Clips are looked up by the name of the controller's original clip; one we lack is a blank placeholder of that name.
+    public class AnimatorOverrideController : RuntimeAnimatorController
+    {
+        private readonly Dictionary<string, AnimationClip> m_overrides = new Dictionary<string, AnimationClip>();
+
+        public AnimationClip this[string name]
+        {
+            get
+            {
+                AnimationClip clip;
+                if (m_overrides.TryGetValue(name, out clip)) return clip;
+                clip = OriginalClip(name);
+                if (clip == null)
+                {
+                    clip = new AnimationClip();
+                    clip.name = name;
+                    m_clips.Add(clip);
+                }
+                return clip;
+            }
+            set
+            {
+                if (OriginalClip(name) == null)
+                {
+                    AnimationClip original = new AnimationClip();
+                    original.name = name;
+                    m_clips.Add(original);
+                }
+                m_overrides[name] = value;
+            }
+        }
+
+        public override AnimationClip[] animationClips
+        {
+            get
+            {
+                List<AnimationClip> clips = new List<AnimationClip>();
+                foreach (AnimationClip clip in m_clips)
+                {
+                    AnimationClip over;
+                    clips.Add(m_overrides.TryGetValue(clip.name, out over) && over != null ? over : clip);
+                }
+                return clips.ToArray();
+            }
+        }
+
+        private AnimationClip OriginalClip(string name)
+        {
+            foreach (AnimationClip clip in m_clips)
+            {
+                if (clip.name == name) return clip;
+            }
+            return null;
+        }
+    }
+
+    public class AnimationClip : Object
+    {
+        private AnimationEvent[] m_events = new AnimationEvent[0];
+
+        // Clips are blank placeholders: no frames, no length.
+        public float length { get { return 0f; } }
+        public bool legacy { get; set; }
+
+        public AnimationEvent[] events
+        {
+            get { return (AnimationEvent[])m_events.Clone(); }
+            set { m_events = value != null ? (AnimationEvent[])value.Clone() : new AnimationEvent[0]; }
+        }
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName = "";
+        public float time;
+        public Object objectReferenceParameter;
+    }
+
+    public class Animator : Behaviour
+    {
+        private class LayerState
+        {
+            public int m_shortNameHash;
+            public int m_fullPathHash;
+        }
+
+        private readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
+        private readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
+        private readonly HashSet<int> m_triggers = new HashSet<int>();
+        private readonly Dictionary<int, LayerState> m_layers = new Dictionary<int, LayerState>();
+        private readonly HashSet<int> m_playedStates = new HashSet<int>();
+
+        public float speed = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController;
+
+        public float humanScale { get { return 1f; } }
+
+        // Unity hashes names with CRC-32.
+        public static int StringToHash(string name)
+        {
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte b in Encoding.UTF8.GetBytes(name ?? ""))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++)
+                {
+                    crc = (crc & 1u) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+                }
+            }
+            return (int)~crc;
+        }
+
+        public void SetInteger(string name, int value) { m_ints[StringToHash(name)] = value; }
+        public void SetInteger(int id, int value) { m_ints[id] = value; }
+        public int GetInteger(int id) { int v; return m_ints.TryGetValue(id, out v) ? v : 0; }
+
+        public void SetBool(string name, bool value) { m_bools[StringToHash(name)] = value; }
+        public void SetBool(int id, bool value) { m_bools[id] = value; }
+        public bool GetBool(int id) { bool v; return m_bools.TryGetValue(id, out v) && v; }
+
+        public void SetTrigger(string name) { m_triggers.Add(StringToHash(name)); }
+        public void SetTrigger(int id) { m_triggers.Add(id); }
+        public void ResetTrigger(string name) { m_triggers.Remove(StringToHash(name)); }
+        public void ResetTrigger(int id) { m_triggers.Remove(id); }
+
+        public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
+        public void Play(int stateNameHash) { Play(stateNameHash, -1, float.NegativeInfinity); }
+
+        // A name may carry its layer ("Base.Execute"); the short name is its last part.
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            string shortName = stateName.Substring(stateName.LastIndexOf('.') + 1);
+            string fullPath = shortName.Length == stateName.Length ? "Base Layer." + stateName : stateName;
+            Enter(layer, StringToHash(shortName), StringToHash(fullPath));
+        }
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            Enter(layer, stateNameHash, stateNameHash);
+        }
+
+        public void StopPlayback()
+        {
+        }
+
+        // The controller's states are not known; the states played on this animator are.
+        public bool HasState(int layerIndex, int stateID)
+        {
+            return m_playedStates.Contains(stateID);
+        }
+
+        public bool IsInTransition(int layerIndex)
+        {
+            return false;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            LayerState state = Layer(layerIndex);
+            AnimatorStateInfo info = new AnimatorStateInfo();
+            info.m_shortNameHash = state.m_shortNameHash;
+            info.m_fullPathHash = state.m_fullPathHash;
+            info.m_normalizedTime = 1f;
+            return info;
+        }
+
+        public int GetLayerIndex(string layerName)
+        {
+            return layerName == "Base Layer" ? 0 : -1;
+        }
+
+        // Layers are not blended here.
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+        }
+
+        private void Enter(int layer, int shortNameHash, int fullPathHash)
+        {
+            LayerState state = Layer(layer < 0 ? 0 : layer);
+            state.m_shortNameHash = shortNameHash;
+            state.m_fullPathHash = fullPathHash;
+            m_playedStates.Add(shortNameHash);
+            m_playedStates.Add(fullPathHash);
+        }
+
+        private LayerState Layer(int layer)
+        {
+            LayerState state;
+            if (!m_layers.TryGetValue(layer, out state))
+            {
+                state = new LayerState();
+                m_layers[layer] = state;
+            }
+            return state;
+        }
+    }
+}

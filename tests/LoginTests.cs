@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GameMessage;
+using Player;
+using PROTOCOL;
+using ServerStandIn;
+using Teldetec.Framework.Stage;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    // The login from the program's start: the player console builds the start scene and adds GameMain, the UUID is
+    // typed and Login clicked; the server stand-in serves maintenance.txt / version.txt and answers from tests/Login/replies.txt.
+    [Collection("Engine")]
+    public class LoginTests : IDisposable
+    {
+        const string POPUPS_MISSING = "MessageBoxNetworkDlg_UGUI is not built yet (needs Analytics, StateTracker, FtueSystem.Manager, SpriteSheetCommon, DalvovioButton)";
+
+        readonly string m_httpFolder = Path.Combine(Path.GetTempPath(), "h9-login-" + Guid.NewGuid().ToString("N"));
+        GameServerStandIn m_server;
+        PlayerConsole m_console;
+
+        public void Dispose()
+        {
+            NrTSingleton<NkAutoRelogin>.Instance.SetActivity(false);
+            BaseNet_Login.GetInstance().Quit();
+            BaseNet_Game.GetInstance().Quit();
+            if (m_server != null)
+            {
+                m_server.Stop();
+            }
+            Directory.Delete(m_httpFolder, true);
+        }
+
+        // the server stand-in with these login files ("version.txt" pointing at its login port unless bVersion is false),
+        // and the program started up to the login form
+        void Start(string maintenance, bool bVersion)
+        {
+            Directory.CreateDirectory(m_httpFolder);
+            if (maintenance != null)
+            {
+                File.WriteAllText(Path.Combine(m_httpFolder, "maintenance.txt"), maintenance);
+            }
+            string replies = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Login", "replies.txt"));
+            m_server = new GameServerStandIn(replies, m_httpFolder, TextWriter.Null);
+            m_server.Start(0, 0, 0);
+            if (bVersion)
+            {
+                File.WriteAllText(Path.Combine(m_httpFolder, "version.txt"), "{\"1.0.0\": {\"ip\": \"127.0.0.1\", \"port\": " + m_server.LoginPort + "}}");
+            }
+            NetSettings.Parse(new string[] { "login_host=127.0.0.1", "http_port=" + m_server.HttpPort, "game_port=" + m_server.GamePort });
+            BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+
+            NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+            PlayerLoop.Reset();
+            StageSystem.SetStage(Scene.Type.LOGIN);
+            PlayerConsole.BuildStartScene();
+            Assert.Equal("started GameMain", PlayerConsole.AddBootstrap());
+            m_console = new PlayerConsole(2, false);
+            m_console.RunFrames(2);
+        }
+
+        void Login(string uuid)
+        {
+            InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
+            string formPath = PathOf(field.transform.parent);
+            if (uuid.Length > 0)
+            {
+                Assert.StartsWith("typed", m_console.Execute("type " + formPath + "/inputFieldUUID " + uuid));
+            }
+            Assert.StartsWith("clicked", m_console.Execute("click " + formPath + "/buttonLogin"));
+        }
+
+        static string PathOf(Transform t)
+        {
+            string path = t.name;
+            for (t = t.parent; t != null; t = t.parent)
+            {
+                path = t.name + "/" + path;
+            }
+            return path;
+        }
+
+        // runs frames (in real time: the files and packets come from other threads) until done
+        void RunUntil(Func<bool> done)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 5000, "timed out; screen:\n" + PlayerConsole.Show());
+                m_console.RunFrames(1);
+                System.Threading.Thread.Sleep(5);
+            }
+        }
+
+        T Request<T>(string name)
+        {
+            return (T)m_server.GetRequests().Last(r => r.Name == name).Packet;
+        }
+
+        bool HasRequest(string name)
+        {
+            return m_server.GetRequests().Any(r => r.Name == name);
+        }
+
+        [Fact(Skip = POPUPS_MISSING)]
+        public void MaintenanceText_ShowsTheMaintenancePopup()
+        {
+            Start("Back at 10:00 UTC", true);
+            Login("player-1");
+            RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG));
+            Assert.Contains("\"Back at 10:00 UTC\"", PlayerConsole.Show());
+            Assert.False(BaseNet_Login.GetInstance().IsConnected());
+        }
+
+        [Fact(Skip = POPUPS_MISSING)]
+        public void VersionMissing_ShowsTheDisconnectedPopup()
+        {
+            Start(null, false);
+            Login("player-1");
+            RunUntil(() => PlayerConsole.Show().Contains("[Code: "));
+            Assert.False(BaseNet_Login.GetInstance().IsConnected());
+        }
+
+        [Fact]
+        public void EmptyUUID_DoesNotConnect()
+        {
+            Start(null, true);
+            Login("");
+            m_console.RunFrames(30);
+            Assert.False(BaseNet_Login.GetInstance().IsConnected());
+            Assert.Empty(m_server.GetRequests());
+            Assert.Contains("\"Connecting...\"", PlayerConsole.Show());
+        }
+
+        // the login server is the one of version.txt; the messages of the handlers send the login requests in turn
+        [Fact]
+        public void UUID_ConnectsTheServerOfVersionTxt_AndTheLoginMessagesReachTheServer()
+        {
+            Start(string.Empty, true);
+            Login("player-1");
+            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
+
+            MsgHandler.Handle("Req_CLIENT_VERIFY_REQ");
+            Assert.True(MsgHandler.Handle("RequestWorldLogin", "127.0.0.1", (ushort)4001));
+            RunUntil(() => HasRequest("WS_USER_LOGIN_REQ"));
+            Assert.Equal(10000, Request<WS_CLIENT_VERIFY_REQ>("WS_CLIENT_VERIFY_REQ").nVersion);
+            Assert.Equal("player-1", TKString.NEWString(Request<WS_USER_LOGIN_REQ>("WS_USER_LOGIN_REQ").szUUID));
+
+            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID = 7;
+            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_siAuthSessionKey = 99;
+            MsgHandler.Handle("Req_CONNECT_GAMESERVER_REQ", 1001L);
+            MsgHandler.Handle("Rcv_WS_CONNECT_GAMESERVER_ACK");
+            RunUntil(() => HasRequest("GS_AUTH_SESSION_REQ"));
+            Assert.Equal(1001L, Request<WS_CONNECT_GAMESERVER_REQ>("WS_CONNECT_GAMESERVER_REQ").PersonID);
+            GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
+            Assert.Equal(new long[] { 7, 99, 1001 }, new long[] { auth.UID, auth.SessionKey, auth.PersonID });
+            Assert.Equal(100, auth.nMode);
+        }
+
+        // GS_AUTH_SESSION_ACK's message: the initializing page shows until the character is in, then the Main HUD opens
+        [Fact]
+        public void PrepareGame_ShowsTheInitializingPage_UntilTheCharacterIsIn()
+        {
+            Start(string.Empty, true);
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = false;
+
+            MsgHandler.Handle("Rcv_GoToPrepareGameStage");
+            m_console.RunFrames(3);
+            Assert.Equal(Scene.Type.PREPARE_GAME, Scene.CurScene);
+            Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.DLG_INITIALIZING_PAGE));
+            Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MOBILE_LOGIN_DLG));
+            Assert.Contains("\"Loading Character\"", PlayerConsole.Show());
+
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = true;
+            m_console.RunFrames(3);
+            Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.DLG_INITIALIZING_PAGE));
+            Assert.Equal(Scene.Type.TERRITORY, Scene.CurScene);
+        }
+
+        // a lost login connection: it is made again, the account logs in again, the game packets kept while it was
+        // away are sent
+        [Fact]
+        public void LostConnection_ReloginConnectsAgain_AndSendsTheKeptGamePackets()
+        {
+            Start(string.Empty, true);
+            Login("player-1");
+            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
+            NrTSingleton<NkAutoRelogin>.Instance.SetActivity(true);
+
+            BaseNet_Login.GetInstance().Quit();
+            int cached = SendPacket.GetInstance().GetNumCachedMessages();
+            SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_LOAD_COMPLETED_REQ, new PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ());
+            Assert.Equal(cached + 1, SendPacket.GetInstance().GetNumCachedMessages());
+            m_console.RunFrames(3);
+            Assert.True(BaseNet_Login.GetInstance().IsConnected());
+            if (NrTSingleton<NkAutoRelogin>.Instance.IsWaitingEncryptKey())
+            {
+                // WS_ENCRYPTKEY_NFY's handler, while NrReceiveGame is not in the build
+                NrTSingleton<NkAutoRelogin>.Instance.OnReceivedEncryptKey();
+            }
+            RunUntil(() => HasRequest("WS_USER_LOGIN_REQ"));
+
+            // WS_USER_LOGIN_ACK's handler
+            NrTSingleton<NkAutoRelogin>.Instance.SetActivity(true);
+            RunUntil(() => HasRequest("GS_LOAD_COMPLETED_REQ"));
+            Assert.Equal(0, SendPacket.GetInstance().GetNumCachedMessages());
+        }
+
+        // a channel move: the game session is opened again in the move mode
+        [Fact]
+        public void ChannelMove_OpensTheGameSessionAgain()
+        {
+            Start(string.Empty, true);
+            NrTSingleton<CMovingServer>.Instance.SetMovingChannelInfo(7, 1001);
+
+            MsgHandler.Handle("Rcv_ServerMoveResetStage");
+            RunUntil(() => HasRequest("GS_AUTH_SESSION_REQ"));
+            GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
+            Assert.Equal(new long[] { 7, 1001, 300 }, new long[] { auth.UID, auth.PersonID, auth.nMode });
+            Assert.Equal(Scene.Type.WORLD_SELECT, Scene.CurScene);
+        }
+    }
+}
