@@ -108,14 +108,22 @@ namespace Tests
             return m_server.GetRequests().Any(r => r.Name == name);
         }
 
+        // and Retry, once the maintenance is over, logs in
         [Fact(Skip = POPUPS_MISSING)]
-        public void MaintenanceText_ShowsTheMaintenancePopup()
+        public void MaintenanceText_ShowsTheMaintenancePopup_AndRetryLogsIn()
         {
             Start("Back at 10:00 UTC", true);
+            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID = 0;
             Login("player-1");
             RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG));
             Assert.Contains("\"Back at 10:00 UTC\"", PlayerConsole.Show());
             Assert.False(BaseNet_Login.GetInstance().IsConnected());
+
+            File.Delete(Path.Combine(m_httpFolder, "maintenance.txt"));
+            Form_UGUI popup = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG);
+            Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(popup.Panel.transform) + "/Background/btn_retry"));
+            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
+            Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG));
         }
 
         [Fact(Skip = POPUPS_MISSING)]
@@ -163,7 +171,8 @@ namespace Tests
             Assert.Equal(100, auth.nMode);
         }
 
-        // GS_AUTH_SESSION_ACK's message: the initializing page shows until the character is in, then the Main HUD opens
+        // GS_AUTH_SESSION_ACK's message: the initializing page shows until the character is in (GS_LOAD_CHAR_NFY),
+        // then the Main HUD opens and the game goes to the territory
         [Fact]
         public void PrepareGame_ShowsTheInitializingPage_UntilTheCharacterIsIn()
         {
@@ -173,14 +182,46 @@ namespace Tests
             MsgHandler.Handle("Rcv_GoToPrepareGameStage");
             m_console.RunFrames(3);
             Assert.Equal(Scene.Type.PREPARE_GAME, Scene.CurScene);
-            Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.DLG_INITIALIZING_PAGE));
             Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MOBILE_LOGIN_DLG));
-            Assert.Contains("\"Loading Character\"", PlayerConsole.Show());
+            string screen = PlayerConsole.Show();
+            Assert.Contains("\"Loading Character\"", screen);
+            Assert.Contains("initializing_txt \"100%\"", screen);
+            Assert.Contains("loading_txt \"0%\"", screen);
 
             NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = true;
             m_console.RunFrames(3);
             Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.DLG_INITIALIZING_PAGE));
             Assert.Equal(Scene.Type.TERRITORY, Scene.CurScene);
+
+            // from the game (a relogin) the loading page shows instead, with a tip
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = false;
+            MsgHandler.Handle("Rcv_GoToPrepareGameStage");
+            m_console.RunFrames(3);
+            Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.DLG_LOADINGPAGE));
+            string[] tips = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "Text", "LOADING_TIPS.txt"));
+            Assert.Contains("MISC\t" + GameObject.Find("hint_txt").GetComponent<Text>().text, tips);
+        }
+
+        // the downloadable content: the files the server has are stored, a missing one is reported, the part done
+        // goes up to 1 and the done callback comes last
+        [Fact]
+        public void DLCDownload_StoresTheFiles_ReportsAMissingOne_AndCountsUpToDone()
+        {
+            Start(string.Empty, true);
+            string name = "characters/" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(Path.Combine(m_httpFolder, "dlc", "characters"));
+            File.WriteAllText(Path.Combine(m_httpFolder, "dlc", name + ".assetbundle"), "bundle");
+            List<float> progress = new List<float>();
+            List<string> blocked = new List<string>();
+            bool done = false;
+
+            Dalvovio.ExternalStorageMap.DownloadFilesAndTriggerCallback(new List<string> { name + ".assetbundle", name + ".missing" },
+                () => done = true, progress.Add, blocked.Add);
+            RunUntil(() => done);
+
+            Assert.True(Dalvovio.ExternalStorageMap.FileIsDownloaded(name + ".assetbundle"));
+            Assert.Equal(new string[] { name + ".missing" }, blocked.ToArray());
+            Assert.Equal(new float[] { 0.5f, 1f }, progress.ToArray());
         }
 
         // a lost login connection: it is made again, the account logs in again, the game packets kept while it was
@@ -191,6 +232,8 @@ namespace Tests
             Start(string.Empty, true);
             Login("player-1");
             RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
+            // WS_USER_LOGIN_ACK's handler
+            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID = 7;
             NrTSingleton<NkAutoRelogin>.Instance.SetActivity(true);
 
             BaseNet_Login.GetInstance().Quit();
@@ -212,18 +255,50 @@ namespace Tests
             Assert.Equal(0, SendPacket.GetInstance().GetNumCachedMessages());
         }
 
-        // a channel move: the game session is opened again in the move mode
+        // ReLogin (a failed world move, a new patch level): both connections close, the login form comes back with
+        // the UUID and logs in again
         [Fact]
-        public void ChannelMove_OpensTheGameSessionAgain()
+        public void ReLogin_GoesBackToTheLoginForm_AndLogsInAgain()
+        {
+            Start(string.Empty, true);
+            Login("player-1");
+            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
+            Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+            Scene.ChangeSceneType(Scene.Type.TERRITORY);
+
+            NrTSingleton<NrMainSystem>.Instance.ReLogin(true);
+            Assert.False(BaseNet_Game.GetInstance().IsConnected());
+            Assert.Equal(Scene.Type.LOGIN, Scene.CurScene);
+            MobileLoginDlg_UGUI loginDlg = (MobileLoginDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MOBILE_LOGIN_DLG);
+            Assert.Equal("player-1", loginDlg.GetUUID());
+            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
+        }
+
+        // a channel move opens the game session again in the move mode; a world move first connects the new world
+        // server and opens the session with the key of the move
+        [Fact]
+        public void ServerMove_OpensTheGameSessionAgain()
         {
             Start(string.Empty, true);
             NrTSingleton<CMovingServer>.Instance.SetMovingChannelInfo(7, 1001);
-
             MsgHandler.Handle("Rcv_ServerMoveResetStage");
             RunUntil(() => HasRequest("GS_AUTH_SESSION_REQ"));
             GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
             Assert.Equal(new long[] { 7, 1001, 300 }, new long[] { auth.UID, auth.PersonID, auth.nMode });
             Assert.Equal(Scene.Type.WORLD_SELECT, Scene.CurScene);
+
+            NetSettings.Parse(new string[] { "login_port=" + m_server.LoginPort });
+            NrTSingleton<CMovingServer>.Instance.SetMovingWorldInfo(7, 5555, "127.0.0.1", 1002, 1);
+            MsgHandler.Handle("Rcv_ServerMoveResetStage");
+            Assert.True(BaseNet_Login.GetInstance().IsConnected());
+            m_console.RunFrames(3);
+            if (NrTSingleton<CMovingServer>.Instance.IsMovingWorld())
+            {
+                // WS_ENCRYPTKEY_NFY's handler, while NrReceiveGame is not in the build
+                NrTSingleton<CMovingServer>.Instance.OnReceivedEncryptKey();
+            }
+            RunUntil(() => Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").PersonID == 1002);
+            Assert.Equal(5555, Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").SessionKey);
         }
     }
 }

@@ -189,6 +189,13 @@ namespace Tests
 			Assert.Equal(string.Empty, texts.GetTextFromNotify("999999"));
 			Assert.Equal(string.Empty, texts.GetTextFromInterface(null));
 			Assert.Equal("<color=#FFD700>", NrTSingleton<CTextParser>.Instance.GetTextColor("1401"));
+
+			Assert.Equal("12,345", TextHelper.Display(12345));
+			Assert.Equal("1.2M", TextHelper.Display(1234567));
+			Assert.Equal("12th", TextHelper.ToOrdinal(12));
+			Assert.Equal("22nd", TextHelper.ToOrdinal(22));
+			Assert.Equal("1h 02m", TextHelper.SecondsToTimeLeft(3725, false));
+			Assert.Equal("Brutal", TextHelper.GetTextFromRPS(eCharRPSType.BRUTAL));
 		}
 	}
 }

@@ -12,7 +12,7 @@ using Xunit;
 namespace Tests
 {
 	// The protocol through the real classes: SendPacket / BaseNet_Game / NetReceiver against the in-process server stand-in.
-	[Collection("Network")]
+	[Collection("Engine")]
 	public class ProtocolTests : IDisposable
 	{
 		private const string REPLIES =

@@ -53,7 +53,7 @@ namespace Player
 			canvasObj.AddComponent<GraphicRaycaster>();
 		}
 
-		// Adds the game's own start component, found by name in the client assembly; null (and a message) if absent.
+		// Adds the game's own start component, found by name in the client assembly; returns what it did.
 		public static string AddBootstrap()
 		{
 			Type type = null;

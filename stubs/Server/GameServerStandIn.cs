@@ -161,12 +161,13 @@ namespace ServerStandIn
 
 		private void Serve(TcpClient client)
 		{
-			NetworkStream stream = client.GetStream();
-			Log("client connected on port " + ((IPEndPoint)client.Client.LocalEndPoint).Port);
-			SendReplies(stream, ReplyBook.CONNECT, null);
 			byte[] head = new byte[PacketHeader.SIZE];
 			try
 			{
+				// a client closed by Stop before this thread starts is already disposed: the catch below ends it
+				NetworkStream stream = client.GetStream();
+				Log("client connected on port " + ((IPEndPoint)client.Client.LocalEndPoint).Port);
+				SendReplies(stream, ReplyBook.CONNECT, null);
 				while (m_bRunning && ReadFully(stream, head, head.Length))
 				{
 					PacketHeader header = PacketHeader.Read(head, 0);

@@ -9,6 +9,7 @@ public static class FormFactory
     {
         { G_ID_UGUI.ABUNDANT_RESOURCES_TOOLTIP_DLG, "AbundantResourcesTooltipDlg_UGUI" },
         { G_ID_UGUI.ACHIEVEMENT_DLG, "AchievementsDlg_UGUI" },
+        { G_ID_UGUI.ACHIEVEMENT_NOTIFICATION_DLG, "AchievementNotificationPopUpDlg_UGUI" },
         { G_ID_UGUI.BARONNODE_BATTLEFIELD_ATTACK_DLG, "BaronNode_Battlefield_AttackDlg_UGUI" },
         { G_ID_UGUI.BARONNODE_BATTLEFIELD_DLG, "BaronNode_BattlefieldDlg_UGUI" },
         { G_ID_UGUI.BARONNODE_BATTLEFIELD_FULL_STATS_DLG, "BaronNode_Battlefield_FullStatsDlg_UGUI" },
@@ -55,6 +56,7 @@ public static class FormFactory
         { G_ID_UGUI.CLAN_MEMBER_OPTIONS_DLG, "ClanMemberOptions_UGUI" },
         { G_ID_UGUI.CLAN_REQUESTS_DLG, "ClanRequestsDlg_UGUI" },
         { G_ID_UGUI.CLICK_BLOCKER_DLG, "ClickBlockerDlg_UGUI" },
+        { G_ID_UGUI.COMMAND_BOX_DLG, "CommandBoxDlg_UGUI" },
         { G_ID_UGUI.CONTRACT_MISSION_REWARD_DLG, "ContractMissionRewardDlg_UGUI" },
         { G_ID_UGUI.CURRENCY_ADDED_DLG, "CurrencyAddedDlg_UGUI" },
         { G_ID_UGUI.DAILY_LOGIN_REWARD_DLG, "Daily_Login_Reward_Dlg_UGUI" },
@@ -104,6 +106,7 @@ public static class FormFactory
         { G_ID_UGUI.PATCH_DLG, "PatchesDlg_UGUI" },
         { G_ID_UGUI.PATCH_EQUIP_DLG, "PatchEquipDlg_UGUI" },
         { G_ID_UGUI.PATCH_SWAP_DLG, "PatchSwapDlg_UGUI" },
+        { G_ID_UGUI.PLAYER_LEVELUP_DLG, "PlayerLevelUpDlg_UGUI" },
         { G_ID_UGUI.PLAYER_VAULT_DLG, "PlayerVaultDlg_UGUI" },
         { G_ID_UGUI.PLAYER_VAULT_UPGRADE_DLG, "PlayerVaultUpgradeDlg_UGUI" },
         { G_ID_UGUI.PLAYER_WALLET_DLG, "PlayerWalletDlg_UGUI" },

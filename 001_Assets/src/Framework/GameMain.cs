@@ -11,8 +11,10 @@ public class GameMain : MonoBehaviour
 
         MsgHandler.Register("CreateForm_UGUI", new System.Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
         MsgHandler.Register("IsNPCTalkState", new System.Func<bool>(IsNPCTalkState));
+        MsgHandler.Register("PortraitFileName", new System.Func<int, int, string>(UIImageBundleManager.PortraitFileName));
         GameMessage.Private.FacadeHandler.Register();
 
+        NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
         gameObject.AddComponent<NmMainFrameWork>();
         NrTSingleton<FormsManager_UGUI>.Instance.Initialize();
     }

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 /////////////////////////////////////////////////////////////////////////// class : TsLog
+// The game's log; a message with arguments is a format string.
 public static class TsLog
 {
     static bool s_log = true;
@@ -22,12 +23,22 @@ public static class TsLog
         }
     }
 
+    public static void Log(string format, params object[] args)
+    {
+        Log((object)Format(format, args));
+    }
+
     public static void LogWarning(object message)
     {
         if (s_warning)
         {
             Debug.LogWarning(message);
         }
+    }
+
+    public static void LogWarning(string format, params object[] args)
+    {
+        LogWarning((object)Format(format, args));
     }
 
     public static void LogError(object message)
@@ -38,11 +49,21 @@ public static class TsLog
         }
     }
 
+    public static void LogError(string format, params object[] args)
+    {
+        LogError((object)Format(format, args));
+    }
+
     public static void LogOnlyEditor(object message)
     {
         if (TsPlatform.IsEditor)
         {
             Log(message);
         }
+    }
+
+    static string Format(string format, object[] args)
+    {
+        return args.Length == 0 ? format : string.Format(format, args);
     }
 }

@@ -3,6 +3,14 @@ using UnityEngine;
 /////////////////////////////////////////////////////////////////////////// class : TsPlatform
 public static class TsPlatform
 {
+    static TsPlatformOperator s_operator = new TsPlatformOperator();
+
+    // the services of the device's platform
+    public static TsPlatformOperator Operator
+    {
+        get { return s_operator; }
+    }
+
     public static bool IsEditor
     {
         get { return Application.isEditor; }
@@ -31,5 +39,18 @@ public static class TsPlatform
     public static void FileLog(string str)
     {
         TsLog.Log(str);
+    }
+}
+
+/////////////////////////////////////////////////////////////////////////// class : TsPlatformOperator
+public class TsPlatformOperator
+{
+    // asked once a login went through; the device's push service answers with the token later
+    public bool m_bPushTokenRequested = false;
+
+    public void RegisterPushToken()
+    {
+        m_bPushTokenRequested = true;
+        TsLog.Log("RegisterPushToken");
     }
 }

@@ -14,8 +14,6 @@ namespace GameMessage.Private
         // GS_AUTH_SESSION_REQ.nMode of a first entry (200: back with a known person, 300: after a world move)
         public const int AUTH_MODE_ENTER = 100;
 
-        public const string PREFS_AUTHKEY = "MOBILEAUTHKEY";
-
         static long s_i64ConnectPersonID = 0;
 
         public static void Register()
@@ -70,7 +68,7 @@ namespace GameMessage.Private
 
             WS_USER_LOGIN_REQ kPacket = new WS_USER_LOGIN_REQ();
             TKString.StringChar(NrTSingleton<NrMainSystem>.Instance.m_strUUID, ref kPacket.szUUID);
-            TKString.StringChar(PlayerPrefs.GetString(PREFS_AUTHKEY, string.Empty), ref kPacket.szAuthKey);
+            TKString.StringChar(PlayerPrefs.GetString(NrPrefsKey.PLAYER_PREFS_MOBILEAUTHKEY, string.Empty), ref kPacket.szAuthKey);
             SendPacket.GetInstance().SendObject(eWORLD_PACKET_ID.WS_USER_LOGIN_REQ, kPacket);
             return true;
         }

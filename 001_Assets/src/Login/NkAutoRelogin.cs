@@ -40,6 +40,18 @@ public class NkAutoRelogin
 
     public void AttemptReconnect()
     {
+        if (0 == NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID)
+        {
+            // not logged in yet: the login form tries again
+            MobileLoginDlg_UGUI loginDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MOBILE_LOGIN_DLG) as MobileLoginDlg_UGUI;
+            if (null != loginDlg)
+            {
+                loginDlg.Show();
+                loginDlg.Login();
+            }
+            return;
+        }
+
         m_bActive = false;
         m_bReconnecting = true;
         NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.RECONNECTING_DLG);

@@ -20,6 +20,13 @@ public class NmMainFrameWork : MonoBehaviour
     // Time.time when the application last got the focus back
     public static float hasFocusTime = -100f;
 
+    // cheats: the frame rate once a second, the files of the downloadable content as they come
+    public static bool showFPS = false;
+    public static bool m_showFilesBeingDownloaded = false;
+
+    float m_fFPSTime = 0f;
+    int m_nFPSFrames = 0;
+
     // less than 1 GB for the game
     public static bool LowMemoryDevice = false;
 
@@ -63,6 +70,17 @@ public class NmMainFrameWork : MonoBehaviour
                 m_pending.RemoveAt(i);
                 i--;
                 callback();
+            }
+        }
+
+        if (showFPS)
+        {
+            m_nFPSFrames++;
+            if (Time.realtimeSinceStartup - m_fFPSTime >= 1f)
+            {
+                TsLog.Log("FPS: " + (m_nFPSFrames / (Time.realtimeSinceStartup - m_fFPSTime)).ToString("0.0"));
+                m_fFPSTime = Time.realtimeSinceStartup;
+                m_nFPSFrames = 0;
             }
         }
 

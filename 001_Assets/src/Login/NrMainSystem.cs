@@ -6,8 +6,6 @@ using Teldetec.Framework.Stage;
 // The account of the running session: the servers, the UUID it logged in with, and going back to the login.
 public class NrMainSystem
 {
-    public const string PREFS_LATEST_PERSONID = "LATEST_PERSONID";
-
     public string m_strWorldServerIP = string.Empty;
     public string m_strWorldServerPort = string.Empty;
 
@@ -24,13 +22,8 @@ public class NrMainSystem
 
     public void SetLatestPersonID(string strPersonID)
     {
-        PlayerPrefs.SetString(PREFS_LATEST_PERSONID, strPersonID);
+        PlayerPrefs.SetString(NrPrefsKey.LATEST_PERSONID, strPersonID);
         PlayerPrefs.Save();
-    }
-
-    public string GetLatestPersonID()
-    {
-        return PlayerPrefs.GetString(PREFS_LATEST_PERSONID, string.Empty);
     }
 
     // Closes both connections and goes back to the login form; bAuto logs in again with the same UUID.

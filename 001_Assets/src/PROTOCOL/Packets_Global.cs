@@ -349,11 +349,22 @@ public class GS_BATTLE_CHANGE_SOLDIER_NFY
 [Serializable]
 public class GS_BATTLE_CHAR_POS_NFY
 {
+	public short i16BUID;
+	public sbyte i8Ally;
+	public byte i8GridPos;
+	public int i32SoldierIndex;
+	public long i64SolID;
+	public int i32CharKind;
+	public short i16Level;
+	public int i32HP;
+	public int i32MaxHP;
+	public int i32WaveIndex;
 }
 
 [Serializable]
 public class GS_BATTLE_CLOSE_NFY
 {
+	public sbyte i8WinAlly;
 }
 
 [Serializable]
@@ -516,27 +527,41 @@ public class GS_BF_MOVE_POS_LIST_NFY
 [Serializable]
 public class GS_BF_ORDER_ACK
 {
+	public int i32Result;
+	public short i16FromBUID;
+	public short i16TargetBUID;
+	public int i32SkillUnique;
+	public int i32ParamFlag;
+	public byte i8IsCrit;
+	public int i32Damage;
+	public int i32TargetHP;
 }
 
 [Serializable]
 public class GS_BF_TURNINFO_NFY
 {
 	public int m_nTurnActivePowerNum;
+	public sbyte i8TurnAlly;
+	public int i32TurnCount;
 }
 
 [Serializable]
 public class GS_BF_TURNREADY_NFY
 {
+	public sbyte i8TurnAlly;
 }
 
 [Serializable]
 public class GS_BF_TURN_ACTIVE_POWER
 {
+	public short i16BUID;
+	public int i32ActivePower;
 }
 
 [Serializable]
 public class GS_BF_TURN_STATE_NFY
 {
+	public byte i8TurnState;
 }
 
 [Serializable]
@@ -950,7 +975,7 @@ public class GS_GUIDE_INVITE_FRIEND_NFY
 [Serializable]
 public class GS_INFIBATTLE_ACCOLADES_GET_ACK
 {
-	public byte[] i8NumTimesEarned = new byte[6];
+	public byte[] i8NumTimesEarned = new byte[14];
 }
 
 [Serializable]
@@ -1536,6 +1561,13 @@ public class GS_NEWGUILD_DETAILINFO_REQ
 public class GS_NEWGUILD_EMBLEM_GET_ACK
 {
 	public long i64GuildID;
+	public byte ui8FrameID;
+	public byte ui8FrameColorID;
+	public byte ui8BackgroundID;
+	public byte ui8BackgroundPrimaryColorID;
+	public byte ui8BackgroundSecondaryColorID;
+	public byte ui8DecalID;
+	public byte ui8DecalColorID;
 }
 
 [Serializable]
@@ -2354,6 +2386,24 @@ public class ITEMMALLBUYCOUNT_INFO
 [Serializable]
 public class ITEMMALL_DATA
 {
+	public int i32Idx;
+	public int i32Group;
+	public int i32MoneyType;
+	public int i32Price;
+	public int i32PriceTableID;
+	public int i32LootTableUnique;
+	public int i32ItemAmount;
+	public int i32PurchaseLimit;
+	public int i32EventParameter;
+	public int i32GetMoney;
+	public sbyte i8IsActive;
+	public sbyte i8IsFeatured;
+	public char[] szTextKey = new char[0];
+	public char[] szTextName = new char[0];
+	public char[] szDescKey = new char[0];
+	public char[] szImg = new char[0];
+	public char[] szRecommendImg = new char[0];
+	public char[] szStoreItem = new char[0];
 }
 
 [Serializable]
@@ -2455,6 +2505,10 @@ public class MOTD_DATA
 [Serializable]
 public class NEWGUILDMEMBER_APPLICANT_INFO
 {
+	public long i64PersonID;
+	public char[] strCharName = new char[0];
+	public short i16Level;
+	public char[] strTerritoryName = new char[0];
 }
 
 [Serializable]
@@ -2482,6 +2536,12 @@ public class NEWGUILD_INFO
 	public byte ui8DecalID;
 	public byte ui8FrameColorID;
 	public byte ui8FrameID;
+	public byte ui8BackgroundID;
+	public char[] strGuildMessage = new char[0];
+	public char[] strMasterName = new char[0];
+	public long i64CreateDate;
+	public long i64CreateMoney;
+	public short i16CreateLevel;
 }
 
 [Serializable]
@@ -2506,6 +2566,7 @@ public class NEWGUILD_MY_BOSS_ROOMINFO
 [Serializable]
 public class PLAYER_PATCH_INFO
 {
+	public int i32PatchID;
 	public long i64Timestamp;
 }
 
@@ -2732,4 +2793,37 @@ public class WS_USER_LOGIN_OUT_NFY
 public class WS_USER_RELOGIN_ACK
 {
 	public int Result;
+}
+
+[Serializable]
+public class GS_BF_ORDER_REQ
+{
+	public byte i8Order;
+	public short i16FromBUID;
+	public short i16TargetBUID;
+	public int i32SkillUnique;
+	public int i32CompoundItemUnique;
+	public int i32CompoundEquipSlot;
+}
+
+[Serializable]
+public class GS_BATTLE_AUTO_REQ
+{
+	public byte i8Auto;
+}
+
+[Serializable]
+public class GS_BATTLE_CLOSE_REQ
+{
+}
+
+[Serializable]
+public class GS_BF_HOPE_TO_ENDTURN_REQ
+{
+}
+
+[Serializable]
+public class GS_BATTLE_SPEEDUP_NFY
+{
+	public byte i8SpeedUp;
 }

@@ -156,5 +156,12 @@ namespace PROTOCOL
 		public long i64PersonID;
 		public long i64TerritoryID;
 		public char[] strTerritoryName = new char[0];
+		public char[] strCharName = new char[0];
+		public byte ui8Rank;
+		public short i16Level;
+		public int i32ELO;
+		public int i32GangPower;
+		public int i32Contribute;
+		public byte bConnected;
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TsLibs;
 
 // One battle skill (ability) of the battle skill table.
@@ -12,16 +13,93 @@ public class ABILITY_INFO : NrTableData
 
 	public int m_nSkillUnique;
 	public eSKILLTYPE m_nSkillType;
+	public string m_strNameKey = string.Empty;
+	public string m_strDescKey = string.Empty;
+	public string m_strIcon = string.Empty;
+	public string m_strTypeKey = string.Empty;
+	public int m_nAPCost;
+	public int m_nCooldown;
+	public int m_nGridType;
+	public List<ABILITY_STAT> m_vStats = new List<ABILITY_STAT>();
 
 	public override void SetData(TsDataReader.Row row)
 	{
 		m_nSkillUnique = row.getInt("SKILL_UNIQUE");
 		m_nSkillType = NrTableUtil.ParseEnum<eSKILLTYPE>(row.getString("SKILL_TYPE"));
+		m_strNameKey = row.getString("NAME_KEY");
+		m_strDescKey = row.getString("DESC_KEY");
+		m_strIcon = row.getString("ICON");
+		m_strTypeKey = row.getString("TYPE_KEY");
+		m_nAPCost = row.getInt("AP_COST");
+		m_nCooldown = row.getInt("COOLDOWN");
+		m_nGridType = row.getInt("GRID_TYPE");
+		// STATS: "<detail code>:<value>" entries separated by '|'
+		m_vStats.Clear();
+		foreach (string entry in row.getString("STATS").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
+		{
+			string[] parts = entry.Split(':');
+			ABILITY_STAT stat = new ABILITY_STAT();
+			stat.m_nParam = (int)NrTableUtil.ParseEnum<GAME.eBATTLESKILL_DETAIL_CODE>(parts[0]);
+			stat.m_nValue = parts.Length > 1 ? int.Parse(parts[1]) : 0;
+			m_vStats.Add(stat);
+		}
+	}
+
+	// the attack grid (GAME.E_ATTACK_GRID_TYPE) of the skill
+	public int GetGridType()
+	{
+		return m_nGridType;
+	}
+
+	// the skill's main effect, null for a skill without effects
+	public ABILITY_STAT GetMasterParam()
+	{
+		return m_vStats.Count > 0 ? m_vStats[0] : null;
 	}
 
 	public override string GetKey()
 	{
 		return m_nSkillUnique.ToString();
+	}
+}
+
+// One effect of a battle skill: the detail code (GAME.eBATTLESKILL_DETAIL_CODE) and its amount (negative = a debuff).
+public class ABILITY_STAT
+{
+	public int m_nParam;
+	public int m_nValue;
+
+	public bool IsPositiveParam()
+	{
+		return m_nValue >= 0;
+	}
+}
+
+// How an effect of a skill is shown (icon and texts), one row per detail code.
+public class ABILITY_NOTIF : NrTableData
+{
+	public GAME.eBATTLESKILL_DETAIL_CODE m_eDetailCode;
+	public string m_szIcon = string.Empty;
+	public string m_szTextHeader = string.Empty;
+	public string m_szTextKey = string.Empty;
+	public string m_szTextDescription = string.Empty;
+	public string m_szMenuTextKey = string.Empty;
+	public string m_szMenuTextDescription = string.Empty;
+
+	public override void SetData(TsDataReader.Row row)
+	{
+		m_eDetailCode = NrTableUtil.ParseEnum<GAME.eBATTLESKILL_DETAIL_CODE>(row.getString("DETAIL_CODE"));
+		m_szIcon = row.getString("ICON");
+		m_szTextHeader = row.getString("TEXT_HEADER");
+		m_szTextKey = row.getString("TEXT_KEY");
+		m_szTextDescription = row.getString("TEXT_DESC");
+		m_szMenuTextKey = row.getString("MENU_TEXT_KEY");
+		m_szMenuTextDescription = row.getString("MENU_TEXT_DESC");
+	}
+
+	public override string GetKey()
+	{
+		return ((int)m_eDetailCode).ToString();
 	}
 }
 
@@ -36,5 +114,37 @@ public class BattleSkill_Manager
 	public ABILITY_INFO GetAbilityInfo(int skillUnique)
 	{
 		return NrTSingleton<NrBaseTableManager>.Instance.GetData<ABILITY_INFO>(skillUnique.ToString());
+	}
+
+	public string GetBattleSkillName(int skillUnique)
+	{
+		ABILITY_INFO info = GetAbilityInfo(skillUnique);
+		return info == null ? string.Empty : NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_strNameKey);
+	}
+
+	// the description (the level and display arguments do not change the text)
+	public string GetBattleSkillDESC(int skillUnique, int skillLevel, int displayType)
+	{
+		ABILITY_INFO info = GetAbilityInfo(skillUnique);
+		return info == null ? string.Empty : NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_strDescKey);
+	}
+
+	// "active", "passive", ... as the skill screens label it
+	public string GetBattleSkillType(int skillUnique)
+	{
+		ABILITY_INFO info = GetAbilityInfo(skillUnique);
+		return info == null ? string.Empty : NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_strTypeKey);
+	}
+
+	// null for an effect that has no display row
+	public ABILITY_NOTIF GetAbilityNotif(GAME.eBATTLESKILL_DETAIL_CODE detailCode)
+	{
+		return NrTSingleton<NrBaseTableManager>.Instance.GetData<ABILITY_NOTIF>(((int)detailCode).ToString());
+	}
+
+	public string GetBattleSkillTexture(int skillUnique)
+	{
+		ABILITY_INFO info = GetAbilityInfo(skillUnique);
+		return info == null ? string.Empty : info.m_strIcon;
 	}
 }

@@ -38,4 +38,6 @@ public static class CDefinePath
 	public const string FUS_REQUIREMENTS_URL = "TableData/FUS_REQUIREMENTS";
 	public const string ENTITY_INFO_URL = "TableData/ENTITY_INFO";
 	public const string BATTLESKILL_INFO_URL = "TableData/BATTLESKILL_INFO";
+	public const string ABILITY_NOTIF_URL = "TableData/ABILITY_NOTIF";
+	public const string CAMERA_INFO_URL = "TableData/CAMERA_INFO";
 }

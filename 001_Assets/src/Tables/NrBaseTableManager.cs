@@ -50,6 +50,8 @@ public class NrBaseTableManager
 			new NrTableHelper<FUS_REQUIREMENTSINFO>(CDefinePath.FUS_REQUIREMENTS_URL),
 			new NrTableHelper<ENTITY_INFO>(CDefinePath.ENTITY_INFO_URL),
 			new NrTableHelper<ABILITY_INFO>(CDefinePath.BATTLESKILL_INFO_URL),
+			new NrTableHelper<ABILITY_NOTIF>(CDefinePath.ABILITY_NOTIF_URL),
+			new NrTableHelper<CAMERA_INFO>(CDefinePath.CAMERA_INFO_URL),
 		};
 
 		bool bResult = true;

@@ -94,9 +94,4 @@ public class InfluenceSelect
 	{
 		Select(null != m_selected ? m_selected : GetHomeBase());
 	}
-
-	public List<TerritoryBuildingObject> GetInfluenced()
-	{
-		return m_influenced;
-	}
 }

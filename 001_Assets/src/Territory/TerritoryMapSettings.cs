@@ -36,9 +36,5 @@ public static class TerritoryMapSettings
 			}
 			return s_mapBase;
 		}
-		set
-		{
-			s_mapBase = value;
-		}
 	}
 }

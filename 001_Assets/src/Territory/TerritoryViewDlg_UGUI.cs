@@ -1,16 +1,22 @@
 using System.Collections.Generic;
 using GAME;
+using PROTOCOL.GAME;
 using UnityEngine;
 using UnityEngine.Events;
 
 // The territory map hub (TERRITORY_VIEW_DLG): loads the district map into the territory scene, keeps the players'
 // bases and the resource nodes of the district by map position index, and drives the camera pans.
-public class TerritoryViewDlg_UGUI : Form_UGUI
+public partial class TerritoryViewDlg_UGUI : Form_UGUI
 {
 	public const string PANEL_PATH = "Mobile/DLG_UGUI/Territory/TerritoryViewDlg";
+	public const string BASE_TAG_PATH = "Mobile/DLG_UGUI/Territory/BaseTag";
+	public const string PVE_TAG_PATH = "Mobile/DLG_UGUI/Territory/PVETag";
 
 	// PerspTouchCamera lands a pan at m_pan_point / 100 + PAN_ORIGIN / 100 (scene units): pan points are map cm less PAN_ORIGIN
 	public const float PAN_ORIGIN = 8192.0f;
+
+	// GS_WORLDMAP_TERRITORY_MOVE_ACK.result: E_RESULT_FAILED_MAX_CHAR_IN_TERRITORY
+	private const int MOVE_RESULT_DISTRICT_FULL = -5;
 
 	public static bool sm_bWantsToShowCurrentCampaignChapterDialog = false;
 	public static int sm_highestUnlockedChapterBeforeBattle = 0;
@@ -33,6 +39,7 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 
 	public InfluenceSelect m_influenceSelect;
 
+	private GameObject m_pveTag;
 	private Dictionary<TerritoryBuildingObject, GameObject> m_tags = new Dictionary<TerritoryBuildingObject, GameObject>();
 	private TileCatalog m_tileCatalog;
 	private PerspTouchCamera m_touchCamera;
@@ -41,6 +48,7 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 	private bool m_wasPanning = false;
 
 	private Dictionary<int, WORLDMAP_TERRITORY_PLAYER_INFO> m_players = new Dictionary<int, WORLDMAP_TERRITORY_PLAYER_INFO>();
+	private GS_WORLDMAP_TERRITORY_INFO_ACK m_territoryInfo;
 	private Dictionary<int, WORLDMAP_TERRITORY_RESOURCE_INFO> m_resources = new Dictionary<int, WORLDMAP_TERRITORY_RESOURCE_INFO>();
 
 	public bool IsLoadingDone
@@ -48,12 +56,17 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 		get { return m_loadingDone; }
 	}
 
+	// the campaign (PVE) tag over the campaign building: its button opens the campaign
+	public GameObject PVETagGo
+	{
+		get { return m_pveTag; }
+	}
+
 	public override void InitializeComponent()
 	{
 		InstantiatePanel(PANEL_PATH, FormLayer_UGUI.BACKGROUND);
 		m_influenceSelect = new InfluenceSelect(this);
-		NrMyCharInfo myChar = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		LoadMap(null != myChar ? myChar.m_nTerritoryID : 0);
+		LoadMap(StageHelper.CommonTasks.TakeTerritoryToView());
 	}
 
 	public override void Update()
@@ -86,12 +99,35 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 		}
 		m_tileCatalog.TerritoryGUI = this;
 		m_tileCatalog.Init(territoryID, OnMapLoaded);
+		SendTerritoryInfoRequest(territoryID);
 	}
+
+	// asks the server for the district's players and resource nodes (TerritoryViewDlg_UGUI_Requests.cs)
+	partial void SendTerritoryInfoRequest(long territoryID);
 
 	private void OnMapLoaded(TerritoryMap map)
 	{
 		m_loadingDone = true;
+		Debug.Log("Territory " + m_territoryID + ": " + map.GetWidth() + "x" + map.GetDepth() + " tiles, " + map.GetBuildings().Count + " buildings, "
+			+ map.GetRoadVerts().Count + " road points");
+		map.CommitLights();
+		GameObject buildings = GameObject.Find("buildings");
+		if (null != buildings)
+		{
+			foreach (CreateBuilding building in buildings.GetComponentsInChildren<CreateBuilding>())
+			{
+				Mesh mesh = building.GetComponent<MeshFilter>().mesh;
+				Debug.Log("  " + building.name + " (" + building.GetType().Name + "): " + mesh.vertices.Length + " verts, "
+					+ mesh.triangles.Length / 3 + " tris, bounds " + mesh.bounds);
+			}
+		}
 		m_influenceSelect.Reselect();
+		if (null == m_pveTag && null != GetCampaignBuilding(1))
+		{
+			m_pveTag = Object.Instantiate(Resources.Load(PVE_TAG_PATH)) as GameObject;
+			m_pveTag.transform.SetParent(Panel.transform, false);
+			m_pveTag.transform.Find("campaign").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnClickCampaign);
+		}
 		if (m_playerBaseCampIndex >= 0)
 		{
 			PanToPlayer(m_playerBaseCampIndex, true, 0.0f, 0.0f);
@@ -112,11 +148,6 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 	{
 		TerritoryMap map = GetMap();
 		return null != map && map.IsValid();
-	}
-
-	public PerspTouchCamera GetTouchCamera()
-	{
-		return m_touchCamera;
 	}
 
 	// ---- buildings by position index ----
@@ -252,6 +283,11 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 
 	// ---- camera feedback (PerspTouchCamera) ----
 
+	private void OnClickCampaign()
+	{
+		NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CAMPAIGN_DLG);
+	}
+
 	// keeps the name tags over their buildings
 	public void CameraUpdate(Vector3 cameraPos, float xRatio, float yRatio, bool dragging)
 	{
@@ -259,6 +295,11 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 		if (null == camera)
 		{
 			return;
+		}
+		TerritoryBuildingObject campaign = GetCampaignBuilding(1);
+		if (null != m_pveTag && null != campaign)
+		{
+			m_pveTag.transform.position = camera.WorldToScreenPoint(campaign.m_pos * 0.01f);
 		}
 		foreach (KeyValuePair<TerritoryBuildingObject, GameObject> tag in m_tags)
 		{
@@ -268,7 +309,11 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 				tag.Value.transform.position = camera.WorldToScreenPoint(top);
 			}
 		}
+		PlaceQuestNodes(camera);
 	}
+
+	// the quest nodes (TerritoryViewDlg_UGUI_Quests.cs)
+	partial void PlaceQuestNodes(Camera camera);
 
 	// tilts the name tags with the camera's pitch while zooming
 	public void UpdateTags(float rotation, float twistDone)
@@ -280,5 +325,250 @@ public class TerritoryViewDlg_UGUI : Form_UGUI
 				tag.transform.localRotation = Quaternion.Euler(rotation - 90.0f, 0.0f, 0.0f);
 			}
 		}
+	}
+
+	// ---- the district's players and resource nodes (GS_WORLDMAP_TERRITORY_* handlers) ----
+	public GS_WORLDMAP_TERRITORY_INFO_ACK GetTerritoryInfo()
+	{
+		return m_territoryInfo;
+	}
+
+	public void OnTerritoryInfo(GS_WORLDMAP_TERRITORY_INFO_ACK ack, List<WORLDMAP_TERRITORY_PLAYER_INFO> players, List<WORLDMAP_TERRITORY_RESOURCE_INFO> resources)
+	{
+		m_territoryInfo = ack;
+		foreach (GameObject tag in m_tags.Values)
+		{
+			Object.Destroy(tag);
+		}
+		m_tags.Clear();
+		m_players.Clear();
+		m_resources.Clear();
+		m_resourcePositionIndex.Clear();
+		m_resourcePositionType.Clear();
+		m_enemyBaseCampIndices.Clear();
+		m_playerBaseCampIndex = -1;
+	}
+
+	// the district's players and nodes are all in: colour the bases and show the home base's sphere of influence
+	public void InfoReceived()
+	{
+		foreach (KeyValuePair<int, WORLDMAP_TERRITORY_PLAYER_INFO> player in m_players)
+		{
+			TerritoryBuildingObject building = GetBaseBuilding(player.Key);
+			if (null != building && null != building.m_UnityObject)
+			{
+				building.SetColor(player.Key == m_playerBaseCampIndex ? InfluenceSelect.MyBaseYellow : InfluenceSelect.EnemyBaseRed);
+			}
+		}
+		m_influenceSelect.Reselect();
+	}
+
+	public void InstantiateResourceNode(WORLDMAP_TERRITORY_RESOURCE_INFO info)
+	{
+		m_resources[info.nPositionIndex] = info;
+		int index = m_resourcePositionIndex.IndexOf(info.nPositionIndex);
+		if (index < 0)
+		{
+			m_resourcePositionIndex.Add(info.nPositionIndex);
+			m_resourcePositionType.Add(info.nResourceType);
+		}
+		else
+		{
+			m_resourcePositionType[index] = info.nResourceType;
+		}
+	}
+
+	public void AddResourceNode(WORLDMAP_TERRITORY_RESOURCE_INFO info, long territoryID)
+	{
+		if (territoryID == m_territoryID)
+		{
+			InstantiateResourceNode(info);
+		}
+	}
+
+	public void UpdateResourceNode(WORLDMAP_TERRITORY_RESOURCE_INFO info, long territoryID)
+	{
+		if (territoryID == m_territoryID)
+		{
+			InstantiateResourceNode(info);
+		}
+	}
+
+	public void DeleteResourceNode(int positionIndex, long territoryID)
+	{
+		if (territoryID != m_territoryID)
+		{
+			return;
+		}
+		m_resources.Remove(positionIndex);
+		int index = m_resourcePositionIndex.IndexOf(positionIndex);
+		if (index >= 0)
+		{
+			m_resourcePositionIndex.RemoveAt(index);
+			m_resourcePositionType.RemoveAt(index);
+		}
+	}
+
+	public WORLDMAP_TERRITORY_RESOURCE_INFO GetResourceNodeInfo(int positionIndex)
+	{
+		return GetResourceInfoByPositionIndex(positionIndex);
+	}
+
+	// a node held by the player or by members of the player's clan
+	public bool IsResourceNodeOwnedByAlly(WORLDMAP_TERRITORY_RESOURCE_INFO info)
+	{
+		if (null == info)
+		{
+			return false;
+		}
+		long me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
+		NewGuildManager guild = NrTSingleton<NewGuildManager>.Instance;
+		foreach (long personId in new long[] { info.lPerson1ID, info.lPerson2ID, info.lPerson3ID })
+		{
+			if (0 != personId && (personId == me || (0 != guild.GetGuildID() && guild.GetGuildMemberIndex(personId) >= 0)))
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public WORLDMAP_TERRITORY_RESOURCE_INFO[] GetTerritoryResourceInfoArray()
+	{
+		return new List<WORLDMAP_TERRITORY_RESOURCE_INFO>(m_resources.Values).ToArray();
+	}
+
+	// a player's base: the home base is the one of the player's own person id
+	public void InstantiateBaseCamp(WORLDMAP_TERRITORY_PLAYER_INFO info)
+	{
+		m_players[info.nPosIndex] = info;
+		if (info.nPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
+		{
+			m_playerBaseCampIndex = info.nPosIndex;
+			m_enemyBaseCampIndices.Remove(info.nPosIndex);
+		}
+		else if (!m_enemyBaseCampIndices.Contains(info.nPosIndex))
+		{
+			m_enemyBaseCampIndices.Add(info.nPosIndex);
+		}
+		UpdatePlayerTag(info.nPosIndex);
+	}
+
+	public void RemovePlayerFromMap(long personId)
+	{
+		int baseIndex = GetBaseIndexFromPersonId(personId);
+		if (baseIndex < 0)
+		{
+			return;
+		}
+		m_players.Remove(baseIndex);
+		m_enemyBaseCampIndices.Remove(baseIndex);
+		if (baseIndex == m_playerBaseCampIndex)
+		{
+			m_playerBaseCampIndex = -1;
+		}
+		TerritoryBuildingObject building = GetBaseBuilding(baseIndex);
+		GameObject tag;
+		if (null != building && m_tags.TryGetValue(building, out tag))
+		{
+			Object.Destroy(tag);
+			m_tags.Remove(building);
+		}
+		if (null != building && null != building.m_UnityObject)
+		{
+			building.ResetColor();
+		}
+	}
+
+	// a player moved into the district (with the record) or out of it (a known base)
+	public void UpdateMoveBase(GS_WORLDMAP_TERRITORY_MOVE_BASE_NFY nfy, WORLDMAP_TERRITORY_PLAYER_INFO newPlayerInfo)
+	{
+		if (null != newPlayerInfo)
+		{
+			InstantiateBaseCamp(newPlayerInfo);
+			InfoReceived();
+		}
+		else
+		{
+			RemovePlayerFromMap(nfy.i64PersonID);
+		}
+	}
+
+	// a move to another district (GS_WORLDMAP_TERRITORY_MOVE_ACK): the map of the new district is entered, unless it was full
+	public void On_GS_WORLDMAP_TERRITORY_MOVE_ACK(GS_WORLDMAP_TERRITORY_MOVE_ACK ack)
+	{
+		if (ack.result != MOVE_RESULT_DISTRICT_FULL && ack.nNewTerritoryID != m_territoryID)
+		{
+			StageHelper.CommonTasks.GoToTerritoryView(ack.nNewTerritoryID, true);
+		}
+	}
+
+	public void UpdatePlayerBuildingName()
+	{
+		UpdatePlayerTag(m_playerBaseCampIndex);
+	}
+
+	// the positions (into the buildings of the type) inside the home base's sphere of influence
+	public List<int> GetBuildingsInInfluence(TerritoryBuildingObject.Building type)
+	{
+		List<int> result = new List<int>();
+		TerritoryMap map = GetMap();
+		if (null == map || !map.IsValid())
+		{
+			return result;
+		}
+		List<TerritoryBuildingObject> buildings = map.GetBuildingsByType(type);
+		for (int i = 0; i < buildings.Count; i++)
+		{
+			if (m_influenceSelect.IsInfluenced(buildings[i]))
+			{
+				result.Add(i);
+			}
+		}
+		return result;
+	}
+
+	public bool CheckIfResourceBuildingIsInfluenced(WORLDMAP_TERRITORY_RESOURCE_INFO info)
+	{
+		return null != info && m_influenceSelect.IsInfluenced(GetBuilding(TerritoryBuildingObject.Building.RESOURCE, info.nPositionIndex));
+	}
+
+	public bool CheckIfBaseBuildingIsInfluenced(long personId)
+	{
+		return m_influenceSelect.IsInfluenced(GetBaseBuilding(GetBaseIndexFromPersonId(personId)));
+	}
+
+	public bool CheckIfCampaignBuildingIsInfluenced(int chapter)
+	{
+		return m_influenceSelect.IsInfluenced(GetCampaignBuilding(chapter));
+	}
+
+	public GameObject GetBaseBuildingUI(int baseIndex)
+	{
+		TerritoryBuildingObject building = GetBaseBuilding(baseIndex);
+		GameObject tag;
+		return (null != building && m_tags.TryGetValue(building, out tag)) ? tag : null;
+	}
+
+	// the name tag over a player's base
+	private void UpdatePlayerTag(int baseIndex)
+	{
+		WORLDMAP_TERRITORY_PLAYER_INFO info = GetPlayerInfoByPositionIndex(baseIndex);
+		TerritoryBuildingObject building = GetBaseBuilding(baseIndex);
+		if (null == info || null == building || null == Panel)
+		{
+			return;
+		}
+		GameObject tag;
+		if (!m_tags.TryGetValue(building, out tag) || null == tag)
+		{
+			tag = Object.Instantiate(Resources.Load(BASE_TAG_PATH)) as GameObject;
+			tag.transform.SetParent(Panel.transform, false);
+			m_tags[building] = tag;
+		}
+		string name = (baseIndex == m_playerBaseCampIndex) ? NrTSingleton<NkCharManager>.Instance.GetCharName() : TKString.NEWString(info.szName);
+		tag.name = "tag_" + baseIndex;
+		tag.transform.Find("name_txt").GetComponent<UnityEngine.UI.Text>().text = name;
+		tag.transform.Find("level_txt").GetComponent<UnityEngine.UI.Text>().text = info.nLevel.ToString();
 	}
 }

@@ -12,6 +12,18 @@ public static class BillingManager
 
     /// The store in use; None here, so no purchase is consumed or paid.
     public static eBillingManager_Type eBillingType = eBillingManager_Type.None;
+
+    /// Receipt the store gives for the next purchase; null (the default) means unpaid. Only a test sets it.
+    public static string s_nextReceipt;
+
+    /// Buys a store product: the store's receipt, or null when it was not paid.
+    public static string Purchase(string productId)
+    {
+        string receipt = s_nextReceipt;
+        s_nextReceipt = null;
+        Debug.Log("[Billing] purchase " + productId + (receipt == null ? ": not paid" : ": paid"));
+        return receipt;
+    }
 }
 
 public class BillingManager_Google : MonoBehaviour

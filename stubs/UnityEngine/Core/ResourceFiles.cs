@@ -33,6 +33,7 @@
 //       Panel/BtnOk/Label:Text.text = OK
 //       MyDlg_Controls.m_btnOk = Panel/BtnOk:Button
 //       MyDlg_Controls.m_labels = Panel/BtnOk/Label, Panel/BtnOk/Label
+//   A member of a [Serializable] class in a field of the component: <Component>.<field>.<member> = <value>
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -223,6 +224,14 @@ namespace UnityEngine
 			{
 				throw new FormatException("expected <Component>.<member> in '" + target + "'");
 			}
+			// "<Component>.<field>.<member>": a member of a [Serializable] class held in a field of the component
+			int first = target.IndexOf('.');
+			Type firstType = first < dot ? Search(target.Substring(0, first)) : null;
+			if (firstType != null && typeof(Component).IsAssignableFrom(firstType))
+			{
+				ApplyNestedValue(root, Resolve(root, path, false), firstType, target.Substring(first + 1).Split('.'), value);
+				return;
+			}
 			GameObject go = Resolve(root, path, false);
 			Type ct = ComponentType(target.Substring(0, dot));
 			Component comp = go.GetComponent(ct);
@@ -252,6 +261,35 @@ namespace UnityEngine
 				}
 			}
 			throw new FormatException("no member '" + member + "' in " + ct.Name);
+		}
+
+		static void ApplyNestedValue(GameObject root, GameObject go, Type componentType, string[] members, string value)
+		{
+			object holder = go.GetComponent(componentType);
+			if (holder == null)
+			{
+				throw new FormatException("no " + componentType.Name + " on '" + go.name + "'");
+			}
+			for (int i = 0; i < members.Length; i++)
+			{
+				FieldInfo f = holder.GetType().GetField(members[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (f == null || !Cloner.IsSerialized(f))
+				{
+					throw new FormatException("no serialized field '" + members[i] + "' in " + holder.GetType().Name);
+				}
+				if (i == members.Length - 1)
+				{
+					f.SetValue(holder, Convert(root, value, f.FieldType));
+					return;
+				}
+				object inner = f.GetValue(holder);
+				if (inner == null)
+				{
+					inner = Activator.CreateInstance(f.FieldType);
+					f.SetValue(holder, inner);
+				}
+				holder = inner;
+			}
 		}
 
 		static object Convert(GameObject root, string value, Type type)

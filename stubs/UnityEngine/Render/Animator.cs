@@ -177,9 +177,19 @@ namespace UnityEngine
         {
         }
 
-        // The controller's states are not known; the states played on this animator are.
+        // The controller's states, as a view names them (the controller asset is not shipped).
+        public string[] m_stateNames = new string[0];
+
+        // A state of the controller (by the view's names), or one played on this animator.
         public bool HasState(int layerIndex, int stateID)
         {
+            foreach (string name in m_stateNames)
+            {
+                if (StringToHash(name) == stateID)
+                {
+                    return true;
+                }
+            }
             return m_playedStates.Contains(stateID);
         }
 

@@ -24,6 +24,9 @@ namespace UnityEngine.UI
 		SubmitEvent m_OnEndEdit = new SubmitEvent();
 		OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
+		// the Text that shows what is typed
+		public Text textComponent;
+
 		public InputType inputType { get; set; }
 		public TouchScreenKeyboardType keyboardType { get; set; }
 
@@ -38,6 +41,10 @@ namespace UnityEngine.UI
 					return;
 				}
 				m_Text = newText;
+				if (textComponent != null)
+				{
+					textComponent.text = m_Text;
+				}
 				m_OnValueChanged.Invoke(m_Text);
 			}
 		}

@@ -20,9 +20,6 @@ namespace Dalvovio.Ftue.Actions
         [HutongGames.PlayMaker.Tooltip("Object to anchor to.")]
         public FsmGameObject anchorTo;
 
-        [HutongGames.PlayMaker.Tooltip("Offset from the anchor, in world units.")]
-        public Vector3 offset;
-
         private GameObject movedObject;
         private Vector3 oldPosition;
 
@@ -31,7 +28,6 @@ namespace Dalvovio.Ftue.Actions
             base.Reset();
             externalGameObject = null;
             anchorTo = null;
-            offset = Vector3.zero;
         }
 
         public override void OnEnter()
@@ -48,7 +44,7 @@ namespace Dalvovio.Ftue.Actions
             {
                 movedObject = go;
                 oldPosition = go.transform.position;
-                go.transform.position = target.transform.position + offset;
+                go.transform.position = target.transform.position;
             }
 
             if (null != Fsm)

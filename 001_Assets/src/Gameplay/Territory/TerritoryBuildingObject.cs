@@ -59,7 +59,7 @@ public class TerritoryBuildingObject
 	}
 	public Vector3 CalcLightPos()
 	{
-		if(null != m_UnityObject && m_startVertex >= 0 && m_endVertex > 0)
+		if(null != m_UnityObject && m_startVertex != 0xFFFF && m_endVertex > 0)
 		{
 			Vector3 min_corner = new Vector3();
 			Vector3 max_corner = new Vector3();
@@ -74,7 +74,7 @@ public class TerritoryBuildingObject
 	{
 		float max_range = m_light_range*100.0f;
 		float max_dist_delta = max_range*max_range;
-		if(!m_emitter && null != m_UnityObject && m_startVertex >= 0 && m_endVertex > 0)
+		if(!m_emitter && null != m_UnityObject && m_startVertex != 0xFFFF && m_endVertex > 0)
 		{
 				m_UnityObject.m_color = m_color;
 				m_UnityObject.ClearLighting(m_startVertex, m_endVertex);
@@ -139,7 +139,7 @@ public class TerritoryBuildingObject
 	}
 	public void ApplyCachedEmitters()
 	{
-		if(!m_emitter && null != m_UnityObject && m_startVertex >= 0 && m_endVertex > 0)
+		if(!m_emitter && null != m_UnityObject && m_startVertex != 0xFFFF && m_endVertex > 0)
 		{
 			m_UnityObject.m_color = m_color;
 			m_UnityObject.ClearLighting(m_startVertex, m_endVertex);
@@ -151,7 +151,7 @@ public class TerritoryBuildingObject
 	}
 	public void BrightenVerts(float factor)
 	{
-		if(!m_emitter && null != m_UnityObject && m_startVertex >= 0 && m_endVertex > 0)
+		if(!m_emitter && null != m_UnityObject && m_startVertex != 0xFFFF && m_endVertex > 0)
 		{
 				m_UnityObject.BrightenVerts(m_startVertex, m_endVertex, factor);
 		}

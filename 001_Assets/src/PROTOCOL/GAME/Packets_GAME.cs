@@ -906,6 +906,18 @@ namespace PROTOCOL.GAME
 	}
 
 	[Serializable]
+	public class GS_LEADERBOARD_REWARD_INFO_REQ
+	{
+		public long i64LootTableUnique;
+	}
+
+	[Serializable]
+	public class GS_NEWGUILD_INFO_REQ
+	{
+		public short i16LoadInfoType;
+	}
+
+	[Serializable]
 	public class GS_LEADERBOARD_REWARD_INFO_ACK
 	{
 		public int i32NumItems;

@@ -24,7 +24,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 	private NkSoldierInfo				m_selectedSurvivorInfo;
 	private bool						m_bShowHideWallet;
 	private bool						m_bIgnoreMainHud;
-	private GAME.eSQUAD_TYPE			m_selectedSquadType = GAME.eSQUAD_TYPE.MAX_COUNT;
+	private GAME.eSQUAD_TYPE			m_selectedSquadType = GAME.eSQUAD_TYPE.END;
 	private Color m_unfilledStarColor = GAME.CommonDefine.GUI_COLOR_RANK_STAR_GRAY;
 
 	public override void InitializeComponent()
@@ -112,14 +112,14 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 		m_controls.m_tglCampaignSquad.isOn = true;
 		int ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.CAMPAIGN);
 		m_controls.m_txtCampaignOVR.text = ovr.ToString();
-		ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+		ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_ATTACK);
 		m_controls.m_txtAttackOVR.text = ovr.ToString();
 		ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_DEFENSE);
 		m_controls.m_txtDefenseOVR.text = ovr.ToString();
 		GAME.eCharRPSType campaignRPS = m_squadManager.CalcSquadRPS(GAME.eSQUAD_TYPE.CAMPAIGN);
 		m_controls.m_txtCampaignRPS.text = TextHelper.GetTextFromRPS(campaignRPS);
 		m_controls.m_imgCampaignRPS.sprite = SpriteSheetCommon.GetRPSSprite(campaignRPS);
-		GAME.eCharRPSType attackRPS = m_squadManager.CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+		GAME.eCharRPSType attackRPS = m_squadManager.CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_ATTACK);
 		m_controls.m_txtAttackRPS.text = TextHelper.GetTextFromRPS(attackRPS);
 		m_controls.m_imgAttackRPS.sprite = SpriteSheetCommon.GetRPSSprite(attackRPS);
 		GAME.eCharRPSType defenseRPS = m_squadManager.CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_DEFENSE);
@@ -202,19 +202,19 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 
 	void OnClickMirror()
 	{
-		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACKER)
+		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 		{
-			m_squadManager.CopyRaidSquad(GAME.eSQUAD_TYPE.RAID_DEFENSE, GAME.eSQUAD_TYPE.RAID_ATTACKER);
+			m_squadManager.CopyRaidSquad(GAME.eSQUAD_TYPE.RAID_DEFENSE, GAME.eSQUAD_TYPE.RAID_ATTACK);
 		} else if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
-			m_squadManager.CopyRaidSquad(GAME.eSQUAD_TYPE.RAID_ATTACKER, GAME.eSQUAD_TYPE.RAID_DEFENSE);
+			m_squadManager.CopyRaidSquad(GAME.eSQUAD_TYPE.RAID_ATTACK, GAME.eSQUAD_TYPE.RAID_DEFENSE);
 		}
 		GenerateGrid();
 	}
 
 	void OnClickMirrorDisabled()
 	{
-		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACKER)
+		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage( NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify( "5660" ) );
         }
@@ -253,7 +253,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 	}
 	public void OnToggleRaidAttackSquad(bool isOn)
 	{
-		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACKER) { return; }
+		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK) { return; }
 		if (isOn)
 		{
 			GAME.eSQUAD_TYPE prevSquadType = m_selectedSquadType;
@@ -272,7 +272,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 				m_controls.m_btnMirrorDisabled.gameObject.SetActive(true);
 			}
 			
-			m_selectedSquadType = GAME.eSQUAD_TYPE.RAID_ATTACKER;
+			m_selectedSquadType = GAME.eSQUAD_TYPE.RAID_ATTACK;
 			m_squadManager.SetSelectedSquadType(m_selectedSquadType);
 			m_controls.m_lblSquadName.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32923");
 			m_controls.m_btnMirror.transform.FindChild("btn_txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32933");
@@ -293,7 +293,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 			DeselectSurvivor();
 			m_selectedSurvivorWave = 0;
 
-			int raidAttackerSolCount = GetSolCountBySquadType(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+			int raidAttackerSolCount = GetSolCountBySquadType(GAME.eSQUAD_TYPE.RAID_ATTACK);
 			if (raidAttackerSolCount > 0)
 			{
 				m_controls.m_btnMirror.gameObject.SetActive(true);
@@ -424,13 +424,13 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 		m_controls.m_tglCampaignSquad.transform.FindChild("total").GetComponent<Text>().text = "/" + maxSolCount.ToString();
 
 		// Raid Attacker
-		fighterCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACKER, "CLS_GZ_FIGHTER");
-		tankCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACKER, "CLS_GZ_TANK");
-		supportCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACKER, "CLS_GZ_SUPPORT");
-		specialistCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACKER, "CLS_GZ_SPECIALIST");
+		fighterCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACK, "CLS_GZ_FIGHTER");
+		tankCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACK, "CLS_GZ_TANK");
+		supportCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACK, "CLS_GZ_SUPPORT");
+		specialistCount = GetSolCountByClassCode(GAME.eSQUAD_TYPE.RAID_ATTACK, "CLS_GZ_SPECIALIST");
 		totalCount = fighterCount + tankCount + supportCount + specialistCount;
 
-		maxSolCount = GetMaxSolCount(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+		maxSolCount = GetMaxSolCount(GAME.eSQUAD_TYPE.RAID_ATTACK);
 
 		m_controls.m_tglRaidAttackSquad.transform.FindChild("Classes/fighter/txt").GetComponent<Text>().text = fighterCount.ToString();
 		m_controls.m_tglRaidAttackSquad.transform.FindChild("Classes/tank/txt").GetComponent<Text>().text = tankCount.ToString();
@@ -463,7 +463,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 	{
 		int ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.CAMPAIGN);
 		m_controls.m_txtCampaignOVR.text = ovr.ToString();
-		ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+		ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_ATTACK);
 		m_controls.m_txtAttackOVR.text = ovr.ToString();
 		ovr = m_squadManager.CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_DEFENSE);
 		m_controls.m_txtDefenseOVR.text = ovr.ToString();
@@ -475,7 +475,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 		m_controls.m_txtCampaignRPS.text = TextHelper.GetTextFromRPS(campaignRPS);
 		m_controls.m_imgCampaignRPS.sprite = SpriteSheetCommon.GetRPSSprite(campaignRPS);
 
-		GAME.eCharRPSType attackRPS = m_squadManager.CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+		GAME.eCharRPSType attackRPS = m_squadManager.CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_ATTACK);
 		m_controls.m_txtAttackRPS.text = TextHelper.GetTextFromRPS(attackRPS);
 		m_controls.m_imgAttackRPS.sprite = SpriteSheetCommon.GetRPSSprite(attackRPS);
 
@@ -661,7 +661,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 		m_nStatHpPrev = 0;
 
 		Dictionary<int, NkSoldierInfo> campaignMap = m_squadManager.GetSquadMap(GAME.eSQUAD_TYPE.CAMPAIGN);
-		Dictionary<int, NkSoldierInfo> raidAttackerMap = m_squadManager.GetSquadMap(GAME.eSQUAD_TYPE.RAID_ATTACKER);
+		Dictionary<int, NkSoldierInfo> raidAttackerMap = m_squadManager.GetSquadMap(GAME.eSQUAD_TYPE.RAID_ATTACK);
 		Dictionary<int, NkSoldierInfo> raidDefenseMap = m_squadManager.GetSquadMap(GAME.eSQUAD_TYPE.RAID_DEFENSE);
 
 		CharacterSelectorDlg_UGUI selectDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm( G_ID_UGUI.CHARACTER_SELECTOR_DLG ) as CharacterSelectorDlg_UGUI;
@@ -673,7 +673,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 				selectDlg.SetSquadTypeString(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32922"));
 				selectDlg.SetSquadMaps(campaignMap, campaignMap, raidAttackerMap, raidDefenseMap);
 				break;
-			case GAME.eSQUAD_TYPE.RAID_ATTACKER:
+			case GAME.eSQUAD_TYPE.RAID_ATTACK:
 				selectDlg.SetSquadTypeString(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32923"));
 				selectDlg.SetSquadMaps(raidAttackerMap, campaignMap, raidAttackerMap, raidDefenseMap);
 				break;

@@ -10,7 +10,7 @@ public class CampaignMainDlg_UGUI : Form_UGUI
     public override void InitializeComponent() 
 	{
 		InstantiatePanel("Mobile/GUI/Main/Campaign", FormLayer_UGUI.MAIN);
-		ShowSceneType = FormsManager.FORM_TYPE_MAIN;
+		ShowSceneType = UnityForms.FormsManager.FORM_TYPE_MAIN;
 	}
 
     public override void SetComponent()

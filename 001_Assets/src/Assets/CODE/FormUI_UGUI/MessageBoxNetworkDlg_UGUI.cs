@@ -36,7 +36,7 @@ public class MessageBoxNetworkDlg_UGUI : Form_UGUI
         //prefab load
         InstantiatePanel("Mobile/GUI/Popup_Error", FormLayer_UGUI.SYSTEMMESSAGE);
         m_controls = Panel.GetComponent<MessageBox_NetworkDlg_Controls>();
-        ShowSceneType = FormsManager.FORM_TYPE_MAIN;
+        ShowSceneType = UnityForms.FormsManager.FORM_TYPE_MAIN;
 
         //login fail reset
         NrTSingleton<FtueSystem.Manager>.Instance.Reset();

@@ -11,7 +11,7 @@ public class ReconnectingDlg_UGUI : Form_UGUI
     {
         //prefab load
         InstantiatePanel("Mobile/GUI/Connecting", FormLayer_UGUI.MAIN);
-        ShowSceneType = FormsManager.FORM_TYPE_MAIN;
+        ShowSceneType = UnityForms.FormsManager.FORM_TYPE_MAIN;
     }
 
     public override void SetComponent()

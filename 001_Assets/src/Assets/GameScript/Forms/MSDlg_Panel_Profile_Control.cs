@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+using PROTOCOL;
 
 public class MSDlg_Panel_Profile_Control : MSDlg_Panel_Base_Control
 {

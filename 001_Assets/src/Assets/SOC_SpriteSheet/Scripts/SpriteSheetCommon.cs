@@ -136,6 +136,12 @@ public class SpriteSheetCommon
 		return NrTSingleton<SpriteSheetManager>.Instance.GetSprite(iconName, SpriteSheetManager.SourceFile.SoC_Campaign_Atlas_2048);
 	}
 
+	// the mission art: MISSION_ART_POSITION is its index in the campaign atlas
+	public static Sprite GetMissionSprite(int artPosition)
+	{
+		return NrTSingleton<SpriteSheetManager>.Instance.GetSprite(artPosition, SpriteSheetManager.SourceFile.SoC_Campaign_Atlas_2048);
+	}
+
 	public static Sprite GetResourceSpriteBigByItemUnique(int itemUnique)
 	{
 		switch (itemUnique)

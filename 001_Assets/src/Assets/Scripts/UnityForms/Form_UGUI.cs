@@ -186,6 +186,21 @@ public abstract class Form_UGUI
 
 
 
+	public static T Instantiate<T>(T original) where T : Object
+	{
+		return Object.Instantiate(original);
+	}
+
+	public static void Destroy(Object obj)
+	{
+		Object.Destroy(obj);
+	}
+
+	public static void DestroyObject(Object obj)
+	{
+		Object.Destroy(obj);
+	}
+
 	public void InstantiatePanel(string resourcePath, FormLayer_UGUI layer = FormLayer_UGUI.MAIN)
 	{
 		// instantiate the panel from the resources folder

@@ -435,7 +435,7 @@ public class MSDlg_Panel_Enhance_Control : MSDlg_Panel_Base_Control
 			int i32HaveResourceCount = NkUserInventory.GetInstance().GetItemCnt(price.i32ItemUnique);
 
 			// Enhancement
-			NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_SOLDIER_ENHANCEMENT, i32HaveResourceCount, price.i32Cost, price.i32ItemUnique, "soldier_" + m_nkSolInfo.GetCharKind().ToString());
+			NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_SOLDIER_ENHANCEMENT, i32HaveResourceCount, price.i32Cost, price.i32ItemUnique, "soldier_" + m_nkSolInfo.GetCharKind().ToString(), false, false, false);
 		}
 		
 		GS_SOLDIER_ENHANCE_REQ enhanceInfo = new GS_SOLDIER_ENHANCE_REQ();

@@ -13,7 +13,7 @@ public class ObjectRotationDlg_Input : InputCommandLayer
 	public ObjectRotationDlg_Input(ObjectRotationDlg_Interface objectRotationDlg)
 	{
 		m_dragStart = Vector3.zero;
-		m_objectRotationDlg = objectRotationDlg;
+		m_objectRotationDlg = new TsWeakReference<ObjectRotationDlg_Interface>(objectRotationDlg);
 	}
 
 	//-------------------------------------------------------------------------

@@ -398,6 +398,23 @@ public partial class SquadManager
 		}
 	}
 
+	private bool FindEntryBySolID(long solID, ref KeyValuePair<int, NkSoldierInfo> entry)
+	{
+		Dictionary<int, NkSoldierInfo> dictionary = GetSquadMap(m_selectedSquadType);
+		if (dictionary != null)
+		{
+			foreach (KeyValuePair<int, NkSoldierInfo> current in dictionary)
+			{
+				if (current.Value != null && current.Value.GetSolID() == solID)
+				{
+					entry = current;
+					return true;
+				}
+			}
+		}
+		return false;
+	}
+
 	private void RemoveAllSurvivors()
 	{
 		Dictionary<int, NkSoldierInfo> dictionary = null;
@@ -1472,7 +1489,7 @@ public partial class SquadManager
 						for (int i = 0; i < memberCount; i++)
 						{
 							NewGuildMember memberInfoFromIndex = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
-							GAME.USER_NEWGUILDHELPSOL_INFO donatedSurvivor = memberInfoFromIndex.GetDonatedSurvivor();
+							PROTOCOL.GAME.USER_NEWGUILDHELPSOL_INFO donatedSurvivor = memberInfoFromIndex.GetDonatedSurvivor();
 							bool flag10 = donatedSurvivor != null;
 							if (flag10)
 							{

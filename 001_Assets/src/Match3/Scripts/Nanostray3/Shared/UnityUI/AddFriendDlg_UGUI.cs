@@ -132,7 +132,7 @@ public class AddFriendDlg_UGUI : Form_UGUI
 		if (dlg != null)
 		{
 			Hide();
-			dlg.SetData(SearchForFriend, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19962"), UnityForms.G_ID_UGUI.FRIEND_ADD_DLG);
+			dlg.SetData(SearchForFriend, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19962"), G_ID_UGUI.FRIEND_ADD_DLG);
 		}
 	}
 

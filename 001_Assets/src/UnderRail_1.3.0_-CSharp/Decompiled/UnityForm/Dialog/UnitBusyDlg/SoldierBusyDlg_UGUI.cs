@@ -18,7 +18,7 @@ public class SoldierBusyDlg_UGUI : Form_UGUI
 
 	public override void InitializeComponent()
 	{
-		InstantiatePanel("Mobile/GUI/Survivors/Soldier_Busy_Popup", UnityForms.FormLayer_UGUI.MAIN);
+		InstantiatePanel("Mobile/GUI/Survivors/Soldier_Busy_Popup", FormLayer_UGUI.MAIN);
 		this.ShowSceneType = UnityForms.FormsManager.FORM_TYPE_MAIN;
 		m_controls = this.Panel.GetComponent<SoldierBusyDlg_Controls>();
 	}
@@ -41,14 +41,14 @@ public class SoldierBusyDlg_UGUI : Form_UGUI
 		SquadManager squadManager = new SquadManager();
 		squadManager.SetCheckValidDefenseSquad(false);
 		squadManager.Init();
-		squadManager.SetSelectedSquadType(GAME.eSQUAD_TYPE.BASE_CAMPAIGN);
+		squadManager.SetSelectedSquadType(GAME.eSQUAD_TYPE.CAMPAIGN);
 		squadManager.RemoveSurvivorBySolID(solID);
-		squadManager.SetSelectedSquadType(GAME.eSQUAD_TYPE.RAID); ;
+		squadManager.SetSelectedSquadType(GAME.eSQUAD_TYPE.RAID_ATTACK); ;
 		squadManager.RemoveSurvivorBySolID(solID);
-		squadManager.SetSelectedSquadType(GAME.eSQUAD_TYPE.RAID_DEFEND); ;
+		squadManager.SetSelectedSquadType(GAME.eSQUAD_TYPE.RAID_DEFENSE); ;
 		squadManager.RemoveSurvivorBySolID(solID);
 
-		if (squadManager.IsSquadEmpty(GAME.eSQUAD_TYPE.RAID_DEFEND ))
+		if (squadManager.IsSquadEmpty(GAME.eSQUAD_TYPE.RAID_DEFENSE ))
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5750"), SYSTEM_MESSAGE_TYPE.IMPORTANT_MSG);
 			return false;

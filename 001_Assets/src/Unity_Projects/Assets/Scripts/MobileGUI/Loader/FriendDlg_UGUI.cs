@@ -211,6 +211,7 @@ public class FriendDlg_UGUI : Form_UGUI
 
 	public void RefreshItems()
 	{
+		SetData();
 		bool onlineOnly = m_togOnline.isOn;
 
 		// 친구 리스트 갱신을 위해 기존에 Instantiate했던 템플릿 다 삭제	해준다
@@ -367,6 +368,7 @@ public class FriendDlg_UGUI : Form_UGUI
 
 	void SetData()
 	{
+		m_friendList.Clear();
 		var values = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.GetFriendInfoValues();
 		foreach (GAME.USER_FRIEND_INFO pair in values)
 		{

@@ -455,7 +455,7 @@ public class Analytics : NrTSingleton<Analytics>
 				},
 				{
 					"virtual_currency_amount",
-					0
+					0L
 				},
 				{
 					"virtual_currency_balance",

@@ -286,6 +286,7 @@ public class MailMessageDlg_UGUI : Form_UGUI
       case GAME.eMAIL_TYPE.NORMALLETTER:
         m_controls.m_txtMsgType.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("202018");
         m_controls.m_btnAccept.gameObject.SetActive(true);
+        m_controls.m_btnReply.gameObject.SetActive(true);
         m_controls.m_btnDelete.gameObject.SetActive(true);
         m_controls.m_goAdmin.SetActive(false);
         m_controls.m_goFriend.SetActive(false);
@@ -359,7 +360,7 @@ public class MailMessageDlg_UGUI : Form_UGUI
 
       if (parent != null)
       {
-        parent.MarkRead(m_messageIdx);
+        parent.MarkRead(m_mailIDArray[0]);
       }
     }
 

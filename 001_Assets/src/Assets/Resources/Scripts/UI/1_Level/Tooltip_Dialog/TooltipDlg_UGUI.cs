@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using UnityForms;
 
 public class TooltipDlg_UGUI : Form_UGUI
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using UnityForms;
 using GAME;
 
 public class TooltipRPSDlg_Controls : MonoBehaviour

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using UnityForms;
 using System.Collections.Generic;
 
 public class TooltipSquadDlg_Controls : MonoBehaviour

@@ -1,7 +1,7 @@
 namespace Dalvovio.Ftue.Actions
 {
     using UnityEngine;
-    using Battle;
+    using static Battle;
 
     [HutongGames.PlayMaker.ActionCategory("Dalvovio Functions")]
     [HutongGames.PlayMaker.Tooltip("Pauses or resumes the battle actions")]

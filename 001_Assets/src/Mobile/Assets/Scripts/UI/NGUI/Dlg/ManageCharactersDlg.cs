@@ -1833,7 +1833,7 @@ public class ManageCharactersDlg_UGUI : Form_UGUI
 		Shop_LowCurrency_UGUI dlgMiniShop = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm (G_ID_UGUI.SHOP_LOWCURRENCY_DLG ) as Shop_LowCurrency_UGUI;
 
 		dlgMiniShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_HC,
-            70000, NkUserInventory.GetInstance().Get_First_ItemCnt(70000));
+            70000, NkUserInventory.GetInstance().Get_First_ItemCnt(70000), 0);
 	}
 
 	private void OnClickSoftCurrency()
@@ -1841,7 +1841,7 @@ public class ManageCharactersDlg_UGUI : Form_UGUI
 		Shop_LowCurrency_UGUI dlgMiniShop = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm (G_ID_UGUI.SHOP_LOWCURRENCY_DLG ) as Shop_LowCurrency_UGUI;
 
 		dlgMiniShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC,
-            78007, NkUserInventory.GetInstance().Get_First_ItemCnt(78007));
+            78007, NkUserInventory.GetInstance().Get_First_ItemCnt(78007), 0);
 	}
 
 	public void ProcessScavengeCityAck(GS_SCAVENGE_CITY_GET_ACK ack, List<SCAVENGE_MISSION_INFO> infoList, List<LOOT_TABLE_INFO> lootTableInfoList, List<List<LOOT_REWARD_INFO>> potentialSpoils)

@@ -66,7 +66,7 @@ public class ClanEmblemDlg_UGUI : Form_UGUI
 	public override void InitializeComponent()
 	{
 		InstantiatePanel("Mobile/DLG_UGUI/Clans/Clan Emblem Editor", FormLayer_UGUI.MAIN);
-		ShowSceneType = FormsManager.FORM_TYPE_POPUP;
+		ShowSceneType = UnityForms.FormsManager.FORM_TYPE_POPUP;
 	}
 
 	public override void SetComponent()

@@ -1,0 +1,56 @@
+// Battle enums the client code names (several spellings of one side share a value).
+public enum eBATTLE_ALLY : sbyte
+{
+	eBATTLE_ALLY_0 = 0,
+	eBATTLE_ALLY_1 = 1,
+	ALLY = 0,
+	ME = 0,
+	ALLIES = 0,
+	TEAM_ALLY_1 = 0,
+	BATTLE_ALLY_ENEMY = 1,
+	ENEMIES = 1,
+	TEAM_ALLY_2 = 1,
+}
+
+public enum eBATTLE_ROOMTYPE
+{
+	eBATTLE_ROOMTYPE_PVE = 0,
+	eBATTLE_ROOMTYPE_PVP = 1,
+	eBATTLE_ROOMTYPE_PVP_FRIEND = 2,
+	eBATTLE_ROOMTYPE_BABEL_TOWER = 3,
+	eBATTLE_ROOMTYPE_BABEL_RANKING = 4,
+}
+
+public enum eBATTLE_ROOM_STATE
+{
+	Schedule_None = 0,
+	Schedule_Turn = 1,
+	Schedule_End = 2,
+}
+
+public enum eBATTLE_ORDER
+{
+	eORDER_NONE = 0,
+	eORDER_ATTACK = 1,
+	eORDER_GEAR = 2,
+	eORDER_RETREAT = 3,
+	eORDER_SHIFT = 4,
+}
+
+public enum eBATTLE_TURN_STATE
+{
+	eTURN_STATE_WAIT = 0,
+	eTURN_STATE_ACT = 1,
+}
+
+public enum eEndTurnReason
+{
+	eEndTurnReason_PLAYER = 0,
+	eEndTurnReason_NO_MORE_ACTIONS = 1,
+}
+
+public enum CameraShakeType
+{
+	RegularDamage = 0,
+	CriticalDamage = 1,
+}

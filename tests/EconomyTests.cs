@@ -1,0 +1,509 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GAME;
+using GameMessage;
+using Player;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using PROTOCOL.GAME.ID;
+using ServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	// The economy: shop catalogue and purchases (ItemMallItemManager against the server stand-in, store billing unpaid),
+	// black market pools, achievements, the currency-added popup and the HUD dashboard.
+	[Collection("Engine")]
+	public partial class EconomyTests : IDisposable
+	{
+		GameServerStandIn m_server;
+
+		public EconomyTests()
+		{
+			string views = Path.Combine(AppContext.BaseDirectory, "Views");
+			if (!ResourceFiles.Folders.Contains(views))
+			{
+				ResourceFiles.Folders.Add(views);
+			}
+			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+			PlayerLoop.Reset();
+			PlayerConsole.BuildStartScene();
+			PlayerLoop.AddFrameHook(NrTSingleton<FormsManager_UGUI>.Instance.Update);
+			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			MsgHandler.Register("PortraitFileName", new Func<int, int, string>(UIImageBundleManager.PortraitFileName));
+			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
+			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
+			NkUserInventory.GetInstance().Clear();
+			LogIn();
+		}
+
+		// the player's character, as GS_LOAD_CHAR_NFY and the character packets set it at login
+		static void LogIn()
+		{
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			PROTOCOL.GAME.GS_LOAD_CHAR_NFY load = new PROTOCOL.GAME.GS_LOAD_CHAR_NFY();
+			load.PersonID = 77;
+			chars.SetMyChar(load);
+			NEW_MAKECHAR_INFO make = new NEW_MAKECHAR_INFO();
+			make.PersonID = 77;
+			make.CharUnique = 5;
+			make.szCharName = "Rex".ToCharArray();
+			chars.SetChar(make, false, false);
+		}
+
+		public void Dispose()
+		{
+			BillingManager.s_nextReceipt = null;
+			BaseNet_Game.GetInstance().Quit();
+			if (m_server != null)
+			{
+				m_server.Stop();
+			}
+			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+			PlayerLoop.Reset();
+		}
+
+		void ConnectServer()
+		{
+			m_server = new GameServerStandIn("", null, TextWriter.Null);
+			m_server.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+		}
+
+		List<ReceivedRequest> WaitForRequests(string name, int count)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (m_server.GetRequests().Count(r => r.Name == name) < count)
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out waiting for " + name);
+				System.Threading.Thread.Sleep(5);
+			}
+			return m_server.GetRequests().Where(r => r.Name == name).ToList();
+		}
+
+		static void Give(int itemUnique, int count)
+		{
+			ITEM item = new ITEM();
+			item.m_nItemUnique = itemUnique;
+			item.m_nItemNum = count;
+			item.m_nPosType = 1;
+			item.m_nItemPos = itemUnique % 100;
+			NkUserInventory.GetInstance().SetInfo(item, -1);
+		}
+
+		static List<string> SystemMessages()
+		{
+			GameObject hud = GameObject.Find("SystemMessage");
+			return hud == null ? new List<string>() : hud.GetComponentsInChildren<Text>().Select(t => t.text).ToList();
+		}
+
+		// what GS_ITEMMALL_INFO_ACK and GS_ITEMMALL_AMOUNT_ACK hand the manager, for one item giving `amount` of each of `gives`
+		static ITEM_MALL_ITEM AddMallItem(int idx, int group, eITEMMALL_MONEY_TYPE money, int price, int lootTable, string storeItem, int amount, params int[] gives)
+		{
+			ItemMallItemManager mall = NrTSingleton<ItemMallItemManager>.Instance;
+			ITEMMALL_DATA data = new ITEMMALL_DATA();
+			data.i32Idx = idx;
+			data.i32Group = group;
+			data.i32MoneyType = (int)money;
+			data.i32Price = price;
+			data.i32LootTableUnique = lootTable;
+			data.i32ItemAmount = amount;
+			data.i8IsActive = 1;
+			TKString.StringChar(storeItem, ref data.szStoreItem);
+			mall.AddItemMallData(data);
+			mall.m_ItemMallAmounts[lootTable] = new List<LOOT_TABLE_AMOUNT_INFO>();
+			foreach (int unique in gives)
+			{
+				LOOT_TABLE_AMOUNT_INFO info = new LOOT_TABLE_AMOUNT_INFO();
+				info.i64ItemId = unique;
+				info.i32Amount = amount;
+				info.i8ItemType = (sbyte)eLOOT_TABLE_ITEM_TYPE.ITEM;
+				mall.m_ItemMallAmounts[lootTable].Add(info);
+			}
+			return mall.GetItem(idx);
+		}
+
+		static ItemMallItemManager FillCatalogue()
+		{
+			ItemMallItemManager mall = NrTSingleton<ItemMallItemManager>.Instance;
+			mall.ClearItemMallData();
+			mall.ClearItemMallBuyCount();
+			AddMallItem(1, 9, eITEMMALL_MONEY_TYPE.IAP, 499, 9001, "hc_500", 500, 70000).m_strTextKey = "20101";
+			AddMallItem(2, 9, eITEMMALL_MONEY_TYPE.IAP, 1999, 9002, "hc_2500", 2500, 70000);
+			AddMallItem(3, 9, eITEMMALL_MONEY_TYPE.HEARTS, 50, 9003, "", 1000, 78007).m_strTextKey = "20102";
+			AddMallItem(4, 6, eITEMMALL_MONEY_TYPE.GOLD, 300, 9004, "", 2, 16204, 16205);
+			return mall;
+		}
+
+		[Fact]
+		public void ShopCatalogue_FromTheItemMallPackets_FillsTheTabs_TheMiniShopOffers_AndCountsPurchases()
+		{
+			ItemMallItemManager mall = FillCatalogue();
+			mall.AddItemMallBuyCountInfo(3, 1);
+			mall.GetItem(3).m_nPurchaseLimit = 2;
+			mall.GetItem(3).m_nPriceTableID = 1;
+
+			Assert.Equal(new[] { 1, 2, 3 }, mall.GetGroup(9).Select(i => i.m_Idx));
+			Assert.Equal(4, mall.GetGroup(6).Single().m_Idx);
+			Assert.True(mall.IsBundleItem(mall.GetItem(4)));
+			Assert.False(mall.IsBundleItem(mall.GetItem(1)));
+			// the HC mini shop for a shortfall of 800: the smallest pack covering it first
+			Assert.Equal(new long[] { 9002, 0, 0, 0 }, mall.GetMinAmountItems(70000, 800, 2));
+			Assert.Equal(new long[] { 9001, 9002, 0, 0 }, mall.GetMinAmountItems(70000, 100, 2));
+			// the second purchase costs the pricing table's second price; the limit of 2 ends it
+			Assert.Equal(20, mall.GetPrice(mall.GetItem(3)));
+			Assert.True(mall.IsBuyCountLimit(mall.GetItem(3)));
+			mall.AddItemMallBuyCountInfo(3, 2);
+			Assert.False(mall.IsBuyCountLimit(mall.GetItem(3)));
+		}
+
+		// the confirm dialog's purchase: the client check, GS_ITEMMALL_CHECK_CAN_TRADE_REQ, and on its ACK TradeItem
+		[Fact]
+		public void InGameCurrencyPurchase_NeedsTheCurrency_ThenThePreCheckAndTheTradeReachTheServer()
+		{
+			ConnectServer();
+			ItemMallItemManager mall = FillCatalogue();
+			ITEM_MALL_ITEM item = mall.GetItem(3);
+			Give(70000, 40);
+
+			Assert.False(mall.CanBuyItemByHeartsOrGold_Notify(item));
+			Assert.Contains("You do not have enough currency.", SystemMessages());
+
+			Give(70000, 60);
+			Assert.True(mall.CanBuyItemByHeartsOrGold_Notify(item));
+			mall.SetTradeItem(item, ItemMallItemManager.eItemMall_SellType.ITEMMALL);
+			GS_ITEMMALL_CHECK_CAN_TRADE_REQ check = new GS_ITEMMALL_CHECK_CAN_TRADE_REQ();
+			check.MallIndex = item.m_Idx;
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_ITEMMALL_CHECK_CAN_TRADE_REQ, check);
+			Assert.Equal(3, ((GS_ITEMMALL_CHECK_CAN_TRADE_REQ)WaitForRequests("GS_ITEMMALL_CHECK_CAN_TRADE_REQ", 1)[0].Packet).MallIndex);
+
+			mall.TradeItem();
+			Assert.Equal(3, ((GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet).MallIndex);
+			// a second ACK has no pending item: nothing more is bought
+			mall.TradeItem();
+			System.Threading.Thread.Sleep(50);
+			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
+		}
+
+		[Fact]
+		public void RealMoneyPurchase_WithTheStoreUnpaid_IsNotGranted_AndAPaidOneSendsTheReceipt()
+		{
+			ConnectServer();
+			ItemMallItemManager mall = FillCatalogue();
+			ITEM_MALL_ITEM item = mall.GetItem(1);
+			Assert.True(mall.CanBuyItemByHeartsOrGold_Notify(item));
+
+			mall.SetTradeItem(item, ItemMallItemManager.eItemMall_SellType.ITEMMALL);
+			mall.TradeItem();
+			System.Threading.Thread.Sleep(50);
+			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
+			Assert.Equal(0, NkUserInventory.GetInstance().GetItemCnt(70000));
+			Assert.False(NrTSingleton<NrMainSystem>.Instance.m_bIsBilling);
+			Assert.Contains("The purchase could not be completed.", SystemMessages());
+
+			BillingManager.s_nextReceipt = "receipt-42";
+			mall.SetTradeItem(item, ItemMallItemManager.eItemMall_SellType.ITEMMALL);
+			mall.TradeItem();
+			GS_ITEMMALL_TRADE_REQ trade = (GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet;
+			Assert.Equal(1, trade.MallIndex);
+			Assert.Equal("receipt-42", TKString.NEWString(trade.strReceipt));
+			Assert.Equal("hc_500", PlayerPrefs.GetString(NrPrefsKey.SHOP_PRODUCT_ID));
+		}
+
+		// the HUD asks for the value packs and the missing contents; the shop asks for the next pawn cycle once it ran out
+		[Fact]
+		public void CatalogueRequests_ValuePacks_MissingContents_AndTheNextPawnCycle_ReachTheServer()
+		{
+			ConnectServer();
+			ItemMallItemManager mall = FillCatalogue();
+			mall.m_ItemMallAmounts.Remove(9004);
+			mall.Send_GS_ITEMMALL_INFO_REQ(eITEMMALL_TYPE.eITEMMALL_TYPE_VALUE_PACK);
+			mall.UpdateItemQuantities();
+			Assert.Equal(1, ((GS_ITEMMALL_INFO_REQ)WaitForRequests("GS_ITEMMALL_INFO_REQ", 1)[0].Packet).i8ItemMallType);
+			Assert.Equal(9004, ((GS_ITEMMALL_AMOUNT_REQ)WaitForRequests("GS_ITEMMALL_AMOUNT_REQ", 1)[0].Packet).i64LootTableUnique);
+
+			// GS_ITEMMALL_PAWN_RESET_ACK set the cycle's end an hour ahead: nothing to ask yet
+			mall.m_pawnTimer = PublicMethod.GetCurTime() + 3600;
+			mall.UpdatePawnTimer();
+			mall.m_pawnTimer = PublicMethod.GetCurTime() - 1;
+			mall.UpdatePawnTimer();
+			WaitForRequests("GS_ITEMMALL_PAWN_RESET_REQ", 1);
+			System.Threading.Thread.Sleep(50);
+			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_PAWN_RESET_REQ");
+			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_AMOUNT_REQ");
+		}
+
+		[Fact]
+		public void BlackMarketPools_FromGachaInfo_ByCrateType_AndTheReadyEvent()
+		{
+			BlackMarketManager market = NrTSingleton<BlackMarketManager>.Instance;
+			int ready = 0;
+			UnityEngine.Events.UnityAction onReady = () => ready++;
+			market.onBlackMarketReady.AddListener(onReady);
+
+			// GS_GACHA_INFO_ACK: one pool per crate type, in order
+			market.Reset();
+			Assert.False(market.IsReady());
+			for (int i = 0; i < 5; i++)
+			{
+				GACHA_POOL_INFO info = new GACHA_POOL_INFO();
+				info.i32Price = 100 * (i + 1);
+				info.i32CurrencyItemUnique = i == 0 ? 78007 : 70000;
+				market.AddPoolInfo(info);
+				GACHA_POOL_EXTENDED_DATA data = new GACHA_POOL_EXTENDED_DATA();
+				data.i32PoolID = 10 + i;
+				TKString.StringChar(i == 1 ? "panel_contraband" : "", ref data.szPanelImageBundle);
+				market.AddPoolExtendedData(data);
+			}
+			market.RefreshPanelImages();
+			market.SetReady();
+			market.onBlackMarketReady.RemoveListener(onReady);
+
+			Assert.True(market.IsReady());
+			Assert.Equal(1, ready);
+			Assert.Equal(78007, market.GetGachaPoolInfo(eGACHA_TYPE.eGACHA_TYPE_COMMON_GOODS).i32CurrencyItemUnique);
+			Assert.Equal(300, market.GetGachaPoolInfo(eGACHA_TYPE.eGACHA_TYPE_SPECIFIC_SET).i32Price);
+			Assert.Equal(14, market.GetGachaPoolExtendedData(eGACHA_TYPE.eGACHA_TYPE_SPOILS_OF_WAR).i32PoolID);
+			Assert.Null(market.GetGachaPoolInfo(eGACHA_TYPE.eGACHA_TYPE_NONE));
+			Assert.NotNull(market.GetGachaPoolTexture(eGACHA_TYPE.eGACHA_TYPE_CONTRABAND));
+			Assert.Null(market.GetGachaPoolTexture(eGACHA_TYPE.eGACHA_TYPE_VIP));
+		}
+
+		static ACHIEVEMENT_STATUS Status(long id, bool completed, bool collected)
+		{
+			ACHIEVEMENT_STATUS status = new ACHIEVEMENT_STATUS();
+			status.i64AchievementID = id;
+			status.ui8IsCompleted = (byte)(completed ? 1 : 0);
+			status.ui8IsCollected = (byte)(collected ? 1 : 0);
+			return status;
+		}
+
+		[Fact]
+		public void Achievements_FromTheHistory_ClaimReachesTheServer_AndTheAckCollectsIt()
+		{
+			ConnectServer();
+			AchievementManager achievements = NrTSingleton<AchievementManager>.Instance;
+			// GS_ACHIEVEMENT_HISTORY_GET_ACK, then GS_DAILY_ACHIEVEMENTS_ACK
+			achievements.ClearCompletedList();
+			achievements.AddCompletedAchievement(Status(100, true, true));
+			achievements.AddCompletedAchievement(Status(101, true, false));
+			achievements.SetDailyAchievementInfo(new List<long> { 101 }, 1000, 2000);
+			Assert.Equal(101, achievements.GetClaimableAchievementId());
+			Assert.True(achievements.IsDailyAchievement(101));
+			// the achievement table: the daily one, and the campaign one that follows achievement 100
+			Assert.Equal((sbyte)eAchievementType.GAT_DAILY, achievements.GetAchievementByID(101).i8AchievementType);
+			Assert.Equal(100, achievements.GetAchievementByID(102).i64PrevAchievementId);
+
+			achievements.CollectAchievement(100);
+			achievements.CollectAchievement(101);
+			List<ReceivedRequest> claims = WaitForRequests("GS_ACHIEVEMENT_CLAIM_REWARD_REQ", 1);
+			System.Threading.Thread.Sleep(50);
+			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ACHIEVEMENT_CLAIM_REWARD_REQ");
+			Assert.Equal(101, ((GS_ACHIEVEMENT_CLAIM_REWARD_REQ)claims[0].Packet).i64AchievementID);
+
+			// GS_ACHIEVEMENT_CLAIM_REWARD_ACK
+			achievements.AchievementCollected(101);
+			Assert.False(achievements.IsClaimableAchievement(101));
+			Assert.Equal(-1, achievements.GetClaimableAchievementId());
+
+			// the HUD's achievements button asks for the history, which opens the list when it arrives
+			achievements.RequestHistoryUpdate();
+			Assert.Equal(0, ((GS_ACHIEVEMENT_HISTORY_GET_REQ)WaitForRequests("GS_ACHIEVEMENT_HISTORY_GET_REQ", 1)[0].Packet).InitReq);
+		}
+
+		[Fact]
+		public void CurrencyAdded_OpensThePopup_WithTheAddedCurrenciesOnly()
+		{
+			CurrencyAddedDlgManager added = NrTSingleton<CurrencyAddedDlgManager>.Instance;
+			added.CurrencyAdded(78007, 100, 250, CurrencyAddedDlgManager.CurrencyAddType.STANDARD);
+			added.CurrencyAdded(40001, 5, 9, CurrencyAddedDlgManager.CurrencyAddType.STANDARD);
+			added.CurrencyAdded(12345, 5, 9, CurrencyAddedDlgManager.CurrencyAddType.STANDARD);
+			added.OpenGUI();
+			PlayerLoop.RunFrame();
+
+			Form_UGUI form = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CURRENCY_ADDED_DLG);
+			Assert.Equal("SYSTEMMESSAGE", form.Panel.transform.parent.name);
+			string screen = PlayerConsole.Show();
+			Assert.Contains("\"You received\"", screen);
+			Assert.Equal("100", form.Panel.transform.Find("sc/amount_txt").GetComponent<Text>().text);
+			Assert.Equal("5", form.Panel.transform.Find("ammo/amount_txt").GetComponent<Text>().text);
+			Assert.False(form.Panel.transform.Find("hc").gameObject.activeSelf);
+			Assert.False(form.Panel.transform.Find("pve").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void Dashboard_WarehouseClaims_ShowsWhenEnoughWaits_ItemsSortedByPriority_AndTheBadgeFollows()
+		{
+			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			for (int i = 52; i <= 56; i++)
+			{
+				me.SetCharSubData(i, 10);
+			}
+			GameObject dashboard = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Economy/Dashboard"));
+			PlayerLoop.RunFrame();
+
+			GameObject claims = dashboard.transform.Find("claims").gameObject;
+			GameObject dot = dashboard.transform.Find("badge/dot").gameObject;
+			Assert.False(claims.activeSelf);
+			Assert.False(dot.activeSelf);
+			Assert.False(dashboard.transform.Find("template").gameObject.activeSelf);
+			Assert.False(dashboard.transform.Find("node").gameObject.activeSelf);
+
+			// 100 supplies wait in the warehouse
+			me.SetCharSubData(56, 60);
+			NrTSingleton<DashboardSystem>.Instance.UpdateManagers();
+			Assert.True(claims.activeSelf);
+			Assert.True(dot.activeSelf);
+			Assert.True(NrTSingleton<DashboardSystem>.Instance.IsItemEnabled(typeof(DashItemWarehouseClaims)));
+			Assert.Equal(new[] { "node", "claims", "template" }, dashboard.GetComponent<DashboardManager>().Items.Select(i => i.name));
+
+			// collected: the cooldown runs until later
+			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, PublicMethod.GetCurTime() + 3600);
+			NrTSingleton<DashboardSystem>.Instance.UpdateManagers();
+			Assert.False(claims.activeSelf);
+			Assert.False(dot.activeSelf);
+		}
+
+		static string PathOf(Transform t)
+		{
+			string path = t.name;
+			for (t = t.parent; t != null; t = t.parent)
+			{
+				path = t.name + "/" + path;
+			}
+			return path;
+		}
+
+		// the shop's item tap (Shop_Main_Dlg_UGUI.OnClickItemPurchase) opens the confirmation with the item
+		static Shop_Confirm_Purchase_UGUI OpenConfirm(ITEM_MALL_ITEM item)
+		{
+			Shop_Confirm_Purchase_UGUI dlg = (Shop_Confirm_Purchase_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG);
+			dlg.SetItem(item, null, false, eShopPurchaseSource.eShopPurchaseSource_SHOP);
+			PlayerLoop.RunFrame();
+			return dlg;
+		}
+
+		[Fact]
+		public void ConfirmPurchase_ShowsTheItem_AndBuyRequiresTheCurrency_ThenThePreCheckAndTradeReachTheServer()
+		{
+			ConnectServer();
+			ItemMallItemManager mall = FillCatalogue();
+			PlayerConsole console = new PlayerConsole(1, false);
+			Give(70000, 40);
+
+			Shop_Confirm_Purchase_UGUI dlg = OpenConfirm(mall.GetItem(3));
+			Transform panel = dlg.Panel.transform;
+			Assert.Equal("Vault of Gold", panel.Find("content/name_txt").GetComponent<Text>().text);
+			Assert.Equal("50", panel.Find("buttons/btn_hc/btn_txt").GetComponent<Text>().text);
+			Assert.False(panel.Find("buttons/btn_sc").gameObject.activeSelf);
+			Assert.False(panel.Find("buttons/btn_cash").gameObject.activeSelf);
+			Assert.Contains("\"1,000 Supply Cash\"", PlayerConsole.Show());
+
+			// 40 of 50: the check says so, nothing is asked of the server
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/buttons/btn_hc"));
+			Assert.Contains("You do not have enough currency.", SystemMessages());
+			Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG));
+
+			Give(70000, 60);
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/buttons/btn_hc"));
+			Assert.Equal(3, ((GS_ITEMMALL_CHECK_CAN_TRADE_REQ)WaitForRequests("GS_ITEMMALL_CHECK_CAN_TRADE_REQ", 1)[0].Packet).MallIndex);
+			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG));
+			PurchaseRequest request = NrTSingleton<StateTracker>.Instance.PopPurchaseRequest();
+			Assert.Equal(70000, request.m_currencyItemUnique);
+			Assert.Equal(50, request.m_currencyRequiredForPurchase);
+
+			// GS_ITEMMALL_CHECK_CAN_TRADE_ACK with result 0
+			mall.TradeItem();
+			Assert.Equal(3, ((GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet).MallIndex);
+		}
+
+		[Fact]
+		public void ConfirmPurchase_OfARealMoneyItem_ShowsTheStorePrice_AndTheUnpaidStoreGrantsNothing()
+		{
+			ConnectServer();
+			ItemMallItemManager mall = FillCatalogue();
+			PlayerConsole console = new PlayerConsole(1, false);
+
+			Shop_Confirm_Purchase_UGUI dlg = OpenConfirm(mall.GetItem(1));
+			Transform panel = dlg.Panel.transform;
+			Assert.True(panel.Find("buttons/btn_cash").gameObject.activeSelf);
+			Assert.Contains("4.99", panel.Find("buttons/btn_cash/btn_txt").GetComponent<Text>().text);
+
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/buttons/btn_cash"));
+			WaitForRequests("GS_ITEMMALL_CHECK_CAN_TRADE_REQ", 1);
+			Assert.True(NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo().m_usesCash);
+			mall.TradeItem();
+			System.Threading.Thread.Sleep(50);
+			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
+			Assert.Contains("The purchase could not be completed.", SystemMessages());
+			Assert.Equal(0, NkUserInventory.GetInstance().GetItemCnt(70000));
+		}
+
+		// GS_ITEMMALL_TRADE_ACK of the starter pack (mall 5001) opens its screen, which takes the first gold change of
+		// GS_ITEM_SET_ACK; a later change shows the "+N received" pop-up
+		[Fact]
+		public void StarterPack_TakesTheFirstGoldChange_ThenPlusNReceivedShowsTheNextOne()
+		{
+			PlayerConsole console = new PlayerConsole(1, false);
+			Give(70000, 600);
+			Shop_Purchase_Starter_UGUI starter = (Shop_Purchase_Starter_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_PURCHASE_STARTER_DLG);
+			Assert.True(starter.SetHCAmount(500));
+			Assert.Equal("+500", starter.Panel.transform.Find("gold/txt_rsrc").GetComponent<Text>().text);
+			Assert.False(starter.SetHCAmount(100));
+
+			ITEM changed = new ITEM();
+			changed.m_nItemUnique = 70000;
+			changed.m_nItemNum = 700;
+			changed.m_nPosType = 1;
+			changed.m_nItemPos = 0;
+			Shop_Purchase_UGUI received = (Shop_Purchase_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadGroupForm(G_ID_UGUI.SHOP_PURCHASE_DLG);
+			received.SetItem(changed);
+			PlayerLoop.RunFrame();
+			Assert.Contains("\"+100\"", PlayerConsole.Show());
+			Assert.Contains("\"Thank you for your purchase!\"", PlayerConsole.Show());
+
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(received.Panel.transform) + "/Close"));
+			Assert.DoesNotContain("\"+100\"", PlayerConsole.Show());
+		}
+
+		// BlackMarketDlg's "drops" button opens the list; GS_GACHA_POSSIBLE_DROPS_ACK fills it
+		[Fact]
+		public void BlackMarketDrops_ShowOneCardPerSoldier_AndTheDroppedKindsOfItem()
+		{
+			BlackMarketDropsDlg_UGUI drops = (BlackMarketDropsDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BLACK_MARKET_DROPS_DLG);
+			drops.Init();
+			foreach (int unique in new[] { 78007, 40001, 78007 })
+			{
+				GACHA_REWARD_ITEM item = new GACHA_REWARD_ITEM();
+				item.i32ItemUnique = unique;
+				drops.AddItemDrop(item);
+			}
+			GACHA_REWARD_SOLDIER shards = new GACHA_REWARD_SOLDIER();
+			shards.i32CharKind = 101;
+			shards.i32NumShards = 5;
+			GACHA_REWARD_SOLDIER full = new GACHA_REWARD_SOLDIER();
+			full.i32CharKind = 101;
+			full.i8IsFullSoldier = 1;
+			drops.AddSoldierDrop(shards);
+			drops.AddSoldierDrop(full);
+			drops.Refresh();
+			PlayerLoop.RunFrame();
+
+			Transform panel = drops.Panel.transform;
+			Assert.Equal(2, panel.Find("characters").childCount);
+			Transform card = panel.Find("characters").GetChild(1);
+			Assert.Equal("Max", card.Find("character_txt").GetComponent<Text>().text);
+			Assert.True(panel.Find("drops/sc").gameObject.activeSelf);
+			Assert.True(panel.Find("drops/ammo").gameObject.activeSelf);
+			Assert.False(panel.Find("drops/hc").gameObject.activeSelf);
+		}
+	}
+}

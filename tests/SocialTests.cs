@@ -1,0 +1,442 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GAME;
+using GameMessage;
+using Player;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using PROTOCOL.GAME.ID;
+using PROTOCOL.GAME.SYS;
+using ServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	// The social screens through their real forms: each is opened the way the game opens it (FormsManager_UGUI.LoadForm,
+	// as the Main HUD buttons do), clicked and typed into through the player console, and its requests reach the
+	// in-process server stand-in decoded; the server's answers are fed to the form methods the packet handlers call.
+	[Collection("Engine")]
+	public class SocialTests : IDisposable
+	{
+		const string REPLIES =
+			"on GS_MULTIPLE_CHAR_SEARCH_REQ\n" +
+			"GS_MULTIPLE_CHAR_SEARCH_ACK i32TotalCharNum=2\n" +
+			"+ CHAR_SEARCH_INFO i64CharPersonID=7 i32CharLevel=12 szCharName=Zed\n" +
+			"+ CHAR_SEARCH_INFO i64CharPersonID=8 i32CharLevel=30 szCharName=Alina szGuildName=Wolves ui8GuildRank=5 ui8GuildDecalColorID=3\n";
+
+		readonly GameServerStandIn m_server;
+		readonly PlayerConsole m_console;
+		readonly List<object> m_received = new List<object>();
+
+		static FormsManager_UGUI Forms
+		{
+			get { return NrTSingleton<FormsManager_UGUI>.Instance; }
+		}
+
+		static NkFriendInfo Friends
+		{
+			get { return NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo; }
+		}
+
+		public SocialTests()
+		{
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			PlayerConsole.BuildStartScene();
+			PlayerLoop.AddFrameHook(Forms.Update);
+			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
+			m_console = new PlayerConsole(1, false);
+
+			m_server = new GameServerStandIn(REPLIES, null, TextWriter.Null);
+			m_server.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+			NetReceiver.SetReceiveFunction(Receive);
+		}
+
+		public void Dispose()
+		{
+			foreach (long id in Friends.GetFriendInfoValues().Select(f => (long)f.nPersonID).ToList())
+			{
+				Friends.DelFriend(id);
+			}
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			NetReceiver.SetReceiveFunction(null);
+			BaseNet_Game.GetInstance().Quit();
+			m_server.Stop();
+		}
+
+		// what the server sends, read as the packet handlers read it
+		int Receive(byte[] buffer, int index, PacketHeader header)
+		{
+			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
+			if (header.type == (int)eGAME_PACKET_ID.GS_MULTIPLE_CHAR_SEARCH_ACK)
+			{
+				GS_MULTIPLE_CHAR_SEARCH_ACK ack = reader.GetPacket<GS_MULTIPLE_CHAR_SEARCH_ACK>();
+				m_received.Add(ack);
+				for (int i = 0; i < ack.i32TotalCharNum; i++)
+				{
+					m_received.Add(reader.GetPacket<CHAR_SEARCH_INFO>());
+				}
+			}
+			return reader.TotalReadByte;
+		}
+
+		T Request<T>() where T : class
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (true)
+			{
+				T packet = m_server.GetRequests().Select(r => r.Packet as T).LastOrDefault(p => p != null);
+				if (packet != null)
+				{
+					return packet;
+				}
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no " + typeof(T).Name + " reached the server");
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		void WaitForReplies(int count)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (m_received.Count < count)
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no reply from the server");
+				NetReceiver.Update();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		string Click(Form_UGUI form, string path)
+		{
+			string result = m_console.Execute("click " + PathOf(form.Panel.transform) + "/" + path);
+			Assert.StartsWith("clicked", result);
+			return result;
+		}
+
+		void Type(Form_UGUI form, string path, string text)
+		{
+			Assert.StartsWith("typed", m_console.Execute("type " + PathOf(form.Panel.transform) + "/" + path + " " + text));
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		static string TextAt(Form_UGUI form, string path)
+		{
+			return form.Panel.transform.Find(path).GetComponent<Text>().text;
+		}
+
+		static USER_FRIEND_INFO Friend(int personID, string name, short level, bool online)
+		{
+			USER_FRIEND_INFO info = new USER_FRIEND_INFO();
+			info.nPersonID = personID;
+			info.szName = name.ToCharArray();
+			info.i16Level = level;
+			info.i8UserPlayState = (sbyte)(online ? 1 : 0);
+			return info;
+		}
+
+		static List<string> RowTexts(Form_UGUI form, string listPath, string textName)
+		{
+			return form.Panel.transform.Find(listPath).GetComponentsInChildren<Text>()
+				.Where(t => t.name == textName).Select(t => t.text).ToList();
+		}
+
+		[Fact]
+		public void MessageBoxes_AnswerThroughTheirCallbacks()
+		{
+			List<object> answers = new List<object>();
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_DLG);
+			Assert.False(box.Panel.activeSelf);
+			box.SetMsg(o => answers.Add("yes " + o), "y", o => answers.Add("no " + o), "n", "QUIT", "Leave the game?", eMsgType.MB_OK_CANCEL);
+			Assert.Equal("Leave the game?", TextAt(box, "popup/txt_body"));
+			Assert.Equal("CANCEL", TextAt(box, "popup/btn_cancel/btn_txt"));
+			Click(box, "popup/btn_cancel");
+			Assert.Equal(new object[] { "no n" }, answers);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG));
+
+			box = (MsgBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_DLG);
+			box.SetMsg(o => answers.Add("ok"), null, "NOTE", "Saved.", eMsgType.MB_OK);
+			Assert.False(box.Panel.transform.Find("popup/btn_cancel").gameObject.activeSelf);
+			Click(box, "popup/btn_ok");
+			Assert.Equal("ok", answers.Last());
+
+			MsgBox_MailConfirmationDlg_UGUI confirm = (MsgBox_MailConfirmationDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_MAIL_CONFIRMATION);
+			confirm.SetMsg(o => answers.Add("delete " + o), 42L, null, null, "Are you sure you want to delete this message?");
+			Click(confirm, "Delete Message/ConfirmButton");
+			Assert.Equal("delete 42", answers.Last());
+
+			GenericConfirmDlg_UGUI yesNo = (GenericConfirmDlg_UGUI)Forms.LoadForm(G_ID_UGUI.GENERIC_CONFIRM_DLG);
+			yesNo.SetOnConfirm(() => answers.Add("move"));
+			Click(yesNo, "popup/BTN Cancel");
+			Assert.Equal("delete 42", answers.Last());
+			yesNo = (GenericConfirmDlg_UGUI)Forms.LoadForm(G_ID_UGUI.GENERIC_CONFIRM_DLG);
+			yesNo.SetOnConfirm(() => answers.Add("move"));
+			Click(yesNo, "popup/BTN Confirm");
+			Assert.Equal("move", answers.Last());
+		}
+
+		[Fact]
+		public void MessageBox_WithAnAutoCloseTime_AnswersNoWhenTheTimeComes()
+		{
+			List<object> answers = new List<object>();
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_DLG);
+			box.SetMsg(o => answers.Add("yes"), null, o => answers.Add("no"), null, "RECONNECT", "Try again?", eMsgType.MB_OK_CANCEL);
+			box.AutoCloseTime = Time.time + 1f;
+
+			PlayerLoop.RunFrame(0.5f);
+			Assert.Empty(answers);
+			PlayerLoop.RunFrame(0.6f);
+			Assert.Equal(new object[] { "no" }, answers);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG));
+		}
+
+		[Fact]
+		public void ComposeReply_AfterTheConfirmBox_SendsTheLetterToTheServer()
+		{
+			// MailMessageDlg_UGUI.Reply opens the compose screen this way
+			MailSendDlg_UGUI send = (MailSendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
+			send.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.REPLY);
+			send.SetRecipient("Bob");
+			Assert.Equal("NEW MESSAGE", TextAt(send, "popup/txt_title"));
+			Type(send, "popup/message", "See you at the depot");
+
+			Click(send, "popup/btn_send");
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_DLG);
+			Assert.Equal("Send this message?", TextAt(box, "popup/txt_body"));
+			Click(box, "popup/btn_ok");
+
+			GS_MAILBOX_SEND_REQ req = Request<GS_MAILBOX_SEND_REQ>();
+			Assert.Equal("bob", TKString.NEWString(req.szRecvCharName));
+			Assert.Equal("See you at the depot", TKString.NEWString(req.szComment));
+			Assert.Equal((int)EmMAIL_RECV_TYPE.EMMAIL_REV_SINGLE, req.nRecvType);
+			Assert.Equal(-1, req.sPosItem);
+			m_console.RunFrames(3);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG));
+		}
+
+		[Fact]
+		public void RecipientList_ListsFriends_AndATapOpensAComposeScreenForThem()
+		{
+			RecipientListDlg_UGUI empty = (RecipientListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RECIPIENT_LIST_DLG);
+			Assert.True(empty.Panel.transform.Find("popup/no_recipient").gameObject.activeSelf);
+			Assert.False(empty.Panel.transform.Find("popup/ScrollView").gameObject.activeSelf);
+			Click(empty, "popup/btn_close");
+			m_console.RunFrames(3);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.RECIPIENT_LIST_DLG));
+
+			Friends.AddFriend(Friend(5, "Mara", 14, true));
+			RecipientListDlg_UGUI list = (RecipientListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RECIPIENT_LIST_DLG);
+			Assert.False(list.Panel.transform.Find("popup/no_recipient").gameObject.activeSelf);
+			Assert.Equal(new[] { "Mara" }, RowTexts(list, "popup/ScrollView/Control Panel", "player_txt"));
+			Assert.Equal(new[] { "14" }, RowTexts(list, "popup/ScrollView/Control Panel", "lvl"));
+
+			Click(list, "popup/ScrollView/Control Panel/friend_widget(Clone)");
+			MailSendDlg_UGUI send = (MailSendDlg_UGUI)Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG);
+			Assert.Equal("Mara", TextAt(send, "popup/recipient/txt_player_name"));
+			Assert.Equal("Could you help me out?", TextAt(send, "popup/message/txt_message"));
+		}
+
+		[Fact]
+		public void FriendsList_SortsFiltersOnlineAndFollowsLoginUpdates()
+		{
+			Friends.AddFriend(Friend(5, "Mara", 14, true));
+			Friends.AddFriend(Friend(6, "Dax", 31, false));
+			FriendDlg_UGUI dlg = (FriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_DLG);
+			const string LIST = "popup/friend_list/ScrollView/Content Panel";
+
+			Assert.Equal(new[] { "Dax", "Mara" }, RowTexts(dlg, LIST, "txt_player_name"));
+			Assert.Equal("2", TextAt(dlg, "popup/txt_friends"));
+			Assert.Equal(new[] { "NO CLAN", "NO CLAN" }, RowTexts(dlg, LIST, "txt_clan_name"));
+			Click(dlg, "popup/btn_sort");
+			Click(dlg, "popup/btn_sort");
+			Assert.Equal("Player Level", TextAt(dlg, "popup/btn_sort/label_sort"));
+			Assert.Equal(new[] { "Dax", "Mara" }, RowTexts(dlg, LIST, "txt_player_name"));
+			Click(dlg, "popup/btn_sort");
+			Assert.Equal("Name", TextAt(dlg, "popup/btn_sort/label_sort"));
+
+			Click(dlg, "popup/online_only/CheckBox");
+			Assert.Equal(new[] { "Mara" }, RowTexts(dlg, LIST, "txt_player_name"));
+			Assert.True(dlg.Panel.transform.Find(LIST).GetComponentsInChildren<Transform>().Any(t => t.name == "icon_online"));
+			Assert.False(dlg.Panel.transform.Find("popup/label_noFriends").gameObject.activeSelf);
+
+			// GS_FRIEND_LOGOUT_NFY / GS_FRIEND_LOGIN_NFY: the friend's state changes and the list is refreshed
+			Friends.UpdateFriend(Friend(5, "Mara", 14, false));
+			dlg.RefreshItems();
+			m_console.RunFrames(1);
+			Assert.Empty(RowTexts(dlg, LIST, "txt_player_name"));
+			Assert.Equal("None of your friends is online.", TextAt(dlg, "popup/label_noFriends"));
+			Friends.UpdateFriend(Friend(6, "Dax", 31, true));
+			dlg.RefreshItems();
+			m_console.RunFrames(1);
+			Assert.Equal(new[] { "Dax" }, RowTexts(dlg, LIST, "txt_player_name"));
+		}
+
+		[Fact]
+		public void FriendsList_WithNoFriends_SaysSo()
+		{
+			FriendDlg_UGUI dlg = (FriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_DLG);
+
+			Assert.True(dlg.Panel.transform.Find("popup/label_noFriends").gameObject.activeSelf);
+			Assert.Equal("You have no friends yet.", TextAt(dlg, "popup/label_noFriends"));
+			Assert.Equal("0", TextAt(dlg, "popup/txt_friends"));
+		}
+
+		[Fact]
+		public void AddFriend_SearchesByName_AndListsThePlayersFoundWhoAreNotFriends()
+		{
+			Friends.AddFriend(Friend(7, "Zed", 12, true));
+			FriendDlg_UGUI friends = (FriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_DLG);
+			Click(friends, "popup/btn_add");
+			AddFriendDlg_UGUI add = (AddFriendDlg_UGUI)Forms.GetForm(G_ID_UGUI.FRIEND_ADD_DLG);
+			Click(add, "popup/btn_search");
+			Assert.False(add.Panel.activeSelf);
+
+			GenericSearchDlg_UGUI search = (GenericSearchDlg_UGUI)Forms.GetForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
+			Assert.Equal("FIND A FRIEND", TextAt(search, "popup/txt_title"));
+			Type(search, "popup/input", "al");
+			Assert.False(search.Panel.transform.Find("popup/btn_confirm").gameObject.activeSelf);
+			Type(search, "popup/input", "ALina");
+			Click(search, "popup/btn_confirm");
+
+			Assert.Equal("alina", TKString.NEWString(Request<GS_MULTIPLE_CHAR_SEARCH_REQ>().szCharName));
+			WaitForReplies(3);
+			GS_MULTIPLE_CHAR_SEARCH_ACK ack = (GS_MULTIPLE_CHAR_SEARCH_ACK)m_received[0];
+			CHAR_SEARCH_INFO[] found = m_received.Skip(1).Cast<CHAR_SEARCH_INFO>().ToArray();
+			add.SetCharacterList(ack.i32TotalCharNum, ref found);
+
+			GenericPlayerListDlg_UGUI list = (GenericPlayerListDlg_UGUI)Forms.GetForm(G_ID_UGUI.GENERIC_PLAYER_LIST_DLG);
+			Assert.True(list.Panel.activeSelf);
+			Assert.Equal("PLAYERS FOUND", TextAt(list, "popup/txt_header"));
+			const string LIST = "popup/ScrollView/Content Panel";
+			Assert.Equal(new[] { "Alina" }, RowTexts(list, LIST, "txt_player_name"));
+			Assert.Equal(new[] { "Wolves" }, RowTexts(list, LIST, "txt_clan_name"));
+			Assert.Equal(new[] { "LEADER" }, RowTexts(list, LIST, "txt_clan_title"));
+			Assert.Equal(new[] { "30" }, RowTexts(list, LIST, "txt_lvl"));
+			Assert.Null(Forms.GetForm(G_ID_UGUI.GENERIC_SEARCH_DLG));
+		}
+
+		[Fact]
+		public void AddFriend_SearchWithoutResults_ShowsTheErrorInTheSearchBox()
+		{
+			AddFriendDlg_UGUI add = (AddFriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_ADD_DLG);
+			add.OnAddFriendSearch();
+			CHAR_SEARCH_INFO[] none = new CHAR_SEARCH_INFO[0];
+			add.SetCharacterList(0, ref none);
+
+			GenericSearchDlg_UGUI search = (GenericSearchDlg_UGUI)Forms.GetForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
+			Assert.True(search.Panel.transform.Find("popup/txt_error").gameObject.activeSelf);
+			Assert.Equal("No player has that name.", TextAt(search, "popup/txt_error"));
+			Assert.Null(Forms.GetForm(G_ID_UGUI.GENERIC_PLAYER_LIST_DLG));
+
+			search.OnBackButton();
+			Assert.True(add.Panel.activeSelf);
+			Click(add, "popup/btn_suggested");
+			MsgBox_NoEventDlg_UGUI notice = (MsgBox_NoEventDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_NO_EVENT);
+			Assert.Equal("SUGGESTED FRIENDS", TextAt(notice, "popup/TitleText"));
+		}
+
+		[Fact]
+		public void Chat_ReceivedLinesReachTheCommandBox_AndATypedLineGoesToTheServer()
+		{
+			ChatManager chat = NrTSingleton<ChatManager>.Instance;
+			while (chat.GetChatMsgCount() > 0)
+			{
+				chat.ChatMsgDequeue();
+			}
+			CommandBoxDlg_UGUI box = (CommandBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.COMMAND_BOX_DLG);
+			chat.PushMsg(CHAT_TYPE.GENERAL, ChatManager.GetChatNameStr("Mara", true), 5, "anyone near the mall?");
+			chat.PushClanMsg(CHAT_TYPE.GUILD, "[Dax]", 6, "raid at noon");
+			chat.PushSystemMsg("NOTICE", "Server restarts soon", "303");
+			m_console.RunFrames(1);
+
+			string log = TextAt(box, "popup/txt_log");
+			Assert.Contains("anyone near the mall?\nraid at noon\nServer restarts soon\n", log);
+			Assert.Equal("[Mara]", chat.ChatMsgQueue.Last(m => m.type == CHAT_TYPE.GENERAL).name);
+			Assert.Equal("raid at noon", chat.ClanMsgQueue.Last().msg);
+			Assert.Equal(CHAT_TYPE.SYSTEM, chat.ChatMsgQueue.Last().type);
+
+			Type(box, "popup/Enter_recipient", "/lu 0");
+			Click(box, "popup/btn_send");
+			GS_CHAT_REQ req = Request<GS_CHAT_REQ>();
+			Assert.Equal((int)CHAT_TYPE.GENERAL, req.ChatType);
+			Assert.Equal("/lu 0", TKString.NEWString(req.szChatStr));
+		}
+
+		[Fact]
+		public void ChatManager_KeepsTheLastFiftyLines_AndDropsAnsweredShardRequests()
+		{
+			ChatManager chat = NrTSingleton<ChatManager>.Instance;
+			for (int i = 0; i < 60; i++)
+			{
+				chat.PushMsg(CHAT_TYPE.GENERAL, "[Bot]", 9, "line " + i);
+			}
+			Assert.Equal(50, chat.ChatMsgQueue.Count);
+			Assert.Equal("line 10", chat.ChatMsgQueue.First().msg);
+
+			SOLDIER_INFO[] sol = { new SOLDIER_INFO { SolID = 77, CharKind = 3 } };
+			ITEM[] items = new ITEM[0];
+			byte[] positions = new byte[6];
+			chat.PushClanLinkMsg(CHAT_TYPE.GUILD_LINK, SQUAD_LINK_TYPE.SOLDIER, "[Mara]", 5, "", 1, ref sol, ref items, ref positions);
+			Assert.Equal(77, chat.ClanMsgQueue.Last().solInfo[0].SolID);
+			chat.RemoveClanLinkMsg(77);
+			Assert.DoesNotContain(chat.ClanMsgQueue, m => m.type == CHAT_TYPE.GUILD_LINK && m.solInfo[0].SolID == 77);
+		}
+
+		[Fact]
+		public void Whisper_RoomsFollowTheServersNotices_AndTheInviteBoxAnswers()
+		{
+			WhisperManager whisper = NrTSingleton<WhisperManager>.Instance;
+			whisper.AddUser(31, 5, "Mara", 1, 0, 0);
+			whisper.AddUser(31, 6, "Dax", 1, 0, 0);
+			whisper.ChangeRoom(31);
+			whisper.PushText(31, "[Mara]", 5, "psst", 0, false);
+			whisper.SetUserStateChange(6, 31, 2);
+			Assert.Equal(31, whisper.CurrentRoom);
+			Assert.Equal("psst", whisper.GetRoom(31).GetMsgs().Last().msg);
+			Assert.Equal(2, whisper.GetRoom(31).GetUsers()[6].m_i8ChatState);
+			whisper.DelUser(31, 6);
+			Assert.Equal(new long[] { 5 }, whisper.GetRoom(31).GetUsers().Keys);
+			whisper.DelRoom(31);
+			Assert.Null(whisper.GetRoom(31));
+			Assert.Equal(-1, whisper.CurrentRoom);
+
+			// GS_WHISPER_INVITE_ACK asks the player through the message box
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_DLG);
+			box.SetMsg(whisper.WhisperApplyYesDelegate, null, whisper.WhisperApplyNoDelegate, null, "WHISPER", "Mara invites you", eMsgType.MB_OK_CANCEL);
+			Click(box, "popup/btn_cancel");
+			Assert.True(whisper.WindowClose);
+			box = (MsgBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_DLG);
+			box.SetMsg(whisper.WhisperApplyYesDelegate, null, whisper.WhisperApplyNoDelegate, null, "WHISPER", "Mara invites you", eMsgType.MB_OK_CANCEL);
+			Click(box, "popup/btn_ok");
+			Assert.False(whisper.WindowClose);
+		}
+
+		[Fact]
+		public void SystemMessages_ShowAboveTheFormsForAFewSeconds()
+		{
+			Main_UI_SystemMessage_UGUI.ADDMessage("Not enough resources.", SYSTEM_MESSAGE_TYPE.FAIL);
+			Main_UI_SystemMessage_UGUI.ADDMessage("Clan chat needs a clan.");
+
+			Transform hud = GameObject.Find("SystemMessage").transform;
+			Assert.Equal("SYSTEMMESSAGE", hud.parent.name);
+			Text[] lines = hud.GetComponentsInChildren<Text>();
+			Assert.Equal(new[] { "Not enough resources.", "Clan chat needs a clan." }, lines.Select(t => t.text));
+			Assert.Equal(Color.red, lines[0].color);
+
+			PlayerLoop.RunFrame(3.5f);
+			Assert.Empty(hud.GetComponentsInChildren<Text>());
+		}
+	}
+}

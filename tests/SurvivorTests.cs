@@ -1,0 +1,297 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+	// Survivors: the patch collection and who wears each patch, as the patch acks leave them.
+	[Collection("Engine")]
+	public class SurvivorTests
+	{
+		public SurvivorTests()
+		{
+			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
+		}
+
+		static PLAYER_PATCH_INFO Owned(int patchID)
+		{
+			PLAYER_PATCH_INFO info = new PLAYER_PATCH_INFO();
+			info.i32PatchID = patchID;
+			info.i64Timestamp = 1700000000L;
+			return info;
+		}
+
+		[Fact]
+		public void PatchCollectionThenEquipSwapAndUnequip()
+		{
+			PatchManager patches = NrTSingleton<PatchManager>.Instance;
+			// GS_PLAYER_PATCH_GET_ACK: the player owns patch 2 of the two in the table
+			patches.AddPlayerPatchInfo(Owned(2));
+			Assert.Equal(new List<int> { 1, 2 }, patches.GetPatchList().Select(p => p.PATCH_ID).ToList());
+			Assert.Null(patches.GetPlayerPatchInfo(1));
+			Assert.Equal(1700000000L, patches.GetPlayerPatchInfo(2).i64Timestamp);
+			Assert.Equal("SoC_patch_02", patches.GetPatchInfo(2).ASSET_PATH);
+
+			// GS_SOLDIER_PATCH_SET_ACK: soldier 1001 wears patch 2
+			patches.SetPatchEquipped(1001L, 2);
+			Assert.True(patches.PatchEquipped(2));
+			Assert.Equal(1001L, patches.GetEquippedSoldier(2));
+
+			// GS_SOLDIER_PATCH_UNEQUIP_SET_ACK: the patch moves from 1001 to 1002
+			patches.SetPatchEquipped(1002L, 2);
+			Assert.Equal(1002L, patches.GetEquippedSoldier(2));
+
+			// a new patch over it in the same slot: the old one comes off
+			patches.UnequipPatch(2);
+			Assert.False(patches.PatchEquipped(2));
+			Assert.Equal(0L, patches.GetEquippedSoldier(2));
+		}
+	}
+}
+
+#if SURVIVOR_SCREENS
+namespace Tests
+{
+	using System;
+	using System.Diagnostics;
+	using System.IO;
+	using GameMessage;
+	using Player;
+	using PROTOCOL;
+	using PROTOCOL.GAME;
+	using PROTOCOL.GAME.ID;
+	using ServerStandIn;
+	using UnityEngine;
+	using UnityEngine.UI;
+
+	// The survivor screens through their real forms, opened as the game opens them (LoadForm), clicked through the
+	// player console; their requests reach the in-process server stand-in and its answers are fed to the methods the
+	// packet handlers call.
+	[Collection("Engine")]
+	public class SurvivorScreenTests : IDisposable
+	{
+		const string REPLIES =
+			"on GS_PLAYER_PATCH_GET_REQ\n" +
+			"GS_PLAYER_PATCH_GET_ACK i32PatchCount=1\n" +
+			"+ PLAYER_PATCH_INFO i32PatchID=2 i64Timestamp=4102444800\n" +
+			"on GS_SOLDIER_PATCH_SET_REQ\n" +
+			"GS_SOLDIER_PATCH_SET_ACK i32Result=0 i64SolID=1001 i32SkillIndex=0 i32SkillUnique=2\n" +
+			"on GS_SOLDIER_PATCH_UNEQUIP_SET_REQ\n" +
+			"GS_SOLDIER_PATCH_UNEQUIP_SET_ACK i32Result=0 i64Sol1ID=1002 i64Sol2ID=1001 i32SkillIndex1=1 i32SkillIndex2=0 i32SkillUnique=2\n";
+
+		readonly GameServerStandIn m_server;
+		readonly PlayerConsole m_console;
+		int m_replies;
+
+		static FormsManager_UGUI Forms
+		{
+			get { return NrTSingleton<FormsManager_UGUI>.Instance; }
+		}
+
+		public SurvivorScreenTests()
+		{
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			PlayerConsole.BuildStartScene();
+			PlayerLoop.AddFrameHook(Forms.Update);
+			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
+			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
+			m_console = new PlayerConsole(1, false);
+
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			GS_LOAD_CHAR_NFY load = new GS_LOAD_CHAR_NFY();
+			load.PersonID = 77;
+			chars.SetMyChar(load);
+			GAME.NEW_MAKECHAR_INFO make = new GAME.NEW_MAKECHAR_INFO();
+			make.PersonID = 77;
+			make.CharUnique = 5;
+			make.szCharName = "Rex".ToCharArray();
+			chars.SetChar(make, false, false);
+			NrPersonInfoBase person = chars.GetCharPersonInfo(1);
+			person.SetSoldierInfo(0, Soldier(1001, 101));
+			person.SetSoldierInfo(1, Soldier(1002, 102));
+
+			m_server = new GameServerStandIn(REPLIES, null, TextWriter.Null);
+			m_server.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+			NetReceiver.SetReceiveFunction(Receive);
+		}
+
+		public void Dispose()
+		{
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			NetReceiver.SetReceiveFunction(null);
+			BaseNet_Game.GetInstance().Quit();
+			m_server.Stop();
+		}
+
+		static GAME.SOLDIER_INFO Soldier(long solID, int charKind)
+		{
+			GAME.SOLDIER_INFO info = new GAME.SOLDIER_INFO();
+			info.SolID = solID;
+			info.CharKind = charKind;
+			info.Level = 1;
+			info.Rank = 1;
+			info.SolPosType = 1;
+			return info;
+		}
+
+		static NkSoldierInfo Sol(long solID)
+		{
+			return NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1).GetSoldierInfoFromSolID(solID);
+		}
+
+		// the server's answers, read and applied as the packet handlers (NrReceiveGame) do
+		int Receive(byte[] buffer, int index, PacketHeader header)
+		{
+			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
+			PatchManager patches = NrTSingleton<PatchManager>.Instance;
+			if (header.type == (int)eGAME_PACKET_ID.GS_PLAYER_PATCH_GET_ACK)
+			{
+				GS_PLAYER_PATCH_GET_ACK ack = reader.GetPacket<GS_PLAYER_PATCH_GET_ACK>();
+				for (int i = 0; i < ack.i32PatchCount; i++)
+				{
+					patches.AddPlayerPatchInfo(reader.GetPacket<PLAYER_PATCH_INFO>());
+				}
+				PatchesDlg_UGUI dlg = Forms.GetForm(G_ID_UGUI.PATCH_DLG) as PatchesDlg_UGUI;
+				if (dlg != null)
+				{
+					dlg.ShowPatches();
+				}
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_SOLDIER_PATCH_SET_ACK)
+			{
+				GS_SOLDIER_PATCH_SET_ACK ack = reader.GetPacket<GS_SOLDIER_PATCH_SET_ACK>();
+				Sol(ack.i64SolID).SetPatchSkillData(ack.i32SkillIndex, ack.i32SkillUnique);
+				((PatchEquipDlg_UGUI)Forms.GetForm(G_ID_UGUI.PATCH_EQUIP_DLG)).OnEquipReceived();
+				patches.SetPatchEquipped(ack.i64SolID, ack.i32SkillUnique);
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_SOLDIER_PATCH_UNEQUIP_SET_ACK)
+			{
+				GS_SOLDIER_PATCH_UNEQUIP_SET_ACK ack = reader.GetPacket<GS_SOLDIER_PATCH_UNEQUIP_SET_ACK>();
+				Sol(ack.i64Sol1ID).SetPatchSkillData(ack.i32SkillIndex1, ack.i32SkillUnique);
+				Sol(ack.i64Sol2ID).SetPatchSkillData(ack.i32SkillIndex2, 0);
+				((PatchEquipDlg_UGUI)Forms.GetForm(G_ID_UGUI.PATCH_EQUIP_DLG)).OnEquipReceived();
+				patches.SetPatchEquipped(ack.i64Sol1ID, ack.i32SkillUnique);
+			}
+			m_replies++;
+			return reader.TotalReadByte;
+		}
+
+		T Request<T>() where T : class
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (true)
+			{
+				T packet = m_server.GetRequests().Select(r => r.Packet as T).LastOrDefault(p => p != null);
+				if (packet != null)
+				{
+					return packet;
+				}
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no " + typeof(T).Name + " reached the server");
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		void WaitForReplies(int count)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (m_replies < count)
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no reply from the server");
+				NetReceiver.Update();
+				System.Threading.Thread.Sleep(5);
+			}
+			m_console.RunFrames(1);
+		}
+
+		void Click(Form_UGUI form, string path)
+		{
+			Click(form.Panel.transform.Find(path));
+		}
+
+		void Click(Transform t)
+		{
+			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(t)));
+		}
+
+		// the console's path: "name#k" for the k-th active child of that name
+		static string PathOf(Transform t)
+		{
+			if (t.parent == null)
+			{
+				return t.name;
+			}
+			int k = 0;
+			int count = 0;
+			foreach (Transform sibling in t.parent)
+			{
+				if (sibling.name == t.name && sibling.gameObject.activeSelf)
+				{
+					count++;
+					if (sibling == t)
+					{
+						k = count;
+					}
+				}
+			}
+			return PathOf(t.parent) + "/" + (count > 1 ? t.name + "#" + k : t.name);
+		}
+
+		static string TextAt(Form_UGUI form, string path)
+		{
+			return form.Panel.transform.Find(path).GetComponent<Text>().text;
+		}
+
+		[Fact]
+		public void PatchCollectionDetailEquipAndSwap()
+		{
+			// the HUD's patches button: the form asks for the collection and shows it when it comes
+			PatchesDlg_UGUI patches = Forms.LoadForm(G_ID_UGUI.PATCH_DLG) as PatchesDlg_UGUI;
+			Request<GS_PLAYER_PATCH_GET_REQ>();
+			WaitForReplies(1);
+			Assert.True(patches.Panel.activeSelf);
+			Transform list = patches.Panel.transform.Find("list/content");
+			Assert.Equal(3, list.childCount);
+			Assert.False(list.GetChild(1).Find("new_txt").gameObject.activeSelf);
+			Assert.True(list.GetChild(2).Find("new_txt").gameObject.activeSelf);
+			Click(list.GetChild(2));
+			PatchDetailDlg_UGUI detail = Forms.GetForm(G_ID_UGUI.PATCH_DETAIL_DLG) as PatchDetailDlg_UGUI;
+			Assert.Equal("Wolf Patch", TextAt(detail, "txt_name"));
+
+			// equip the owned patch on soldier 1001, slot 0
+			PatchEquipDlg_UGUI equip = Forms.LoadForm(G_ID_UGUI.PATCH_EQUIP_DLG) as PatchEquipDlg_UGUI;
+			equip.SetData(1001, 0, 0);
+			Click(equip.Panel.transform.Find("list/content").GetChild(1));
+			Assert.Equal("WOLF PATCH", TextAt(equip, "selected/txt_name"));
+			Click(equip, "selected/btn_equip");
+			GS_SOLDIER_PATCH_SET_REQ set = Request<GS_SOLDIER_PATCH_SET_REQ>();
+			Assert.Equal(1001L, set.i64SolID);
+			Assert.Equal(2, set.i32PatchID);
+			WaitForReplies(2);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.PATCH_EQUIP_DLG));
+			Assert.Equal(2, Sol(1001).GetPatchSkillData(0).PatchID);
+
+			// the same patch for soldier 1002, slot 1: it is on 1001, so the swap popup asks first
+			equip = Forms.LoadForm(G_ID_UGUI.PATCH_EQUIP_DLG) as PatchEquipDlg_UGUI;
+			equip.SetData(1002, 1, 0);
+			Click(equip.Panel.transform.Find("list/content").GetChild(1));
+			Click(equip, "selected/btn_equip");
+			PatchSwapDlg_UGUI swap = Forms.GetForm(G_ID_UGUI.PATCH_SWAP_DLG) as PatchSwapDlg_UGUI;
+			Click(swap, "btn_ok");
+			GS_SOLDIER_PATCH_UNEQUIP_SET_REQ move = Request<GS_SOLDIER_PATCH_UNEQUIP_SET_REQ>();
+			Assert.Equal(1002L, move.i64Sol1ID);
+			Assert.Equal(1001L, move.i64Sol2ID);
+			Assert.Equal(0, move.i32SkillIndex2);
+			WaitForReplies(3);
+			Assert.Equal(0, Sol(1001).GetPatchSkillData(0).PatchID);
+			Assert.Equal(2, Sol(1002).GetPatchSkillData(1).PatchID);
+			Assert.Equal(1002L, NrTSingleton<PatchManager>.Instance.GetEquippedSoldier(2));
+		}
+	}
+}
+#endif
