@@ -39,8 +39,14 @@ namespace Tests
 		}
 	}
 
+	// The game's start (GameMain) starts the SDK: its web stand-in runs for every test of the engine.
+	[CollectionDefinition("Engine")]
+	public class EngineCollection : ICollectionFixture<NxServerFixture>
+	{
+	}
+
 	[Collection("Engine")]
-	public class AnalyticsTests : IClassFixture<NxServerFixture>
+	public class AnalyticsTests
 	{
 		readonly NxAnalyticsServer m_server;
 
@@ -61,14 +67,7 @@ namespace Tests
 			string step = "eLoginFunnelStep_" + Guid.NewGuid().ToString("N");
 			NxSignal.reportCustomEvent("funnel_f", new Dictionary<string, object> { { "funnel_step", step }, { "instance_id", -1L } });
 
-			JObject uploaded = null;
-			for (int wait = 0; wait < 300 && uploaded == null; wait++)
-			{
-				Thread.Sleep(100);
-				uploaded = m_server.Requests().Where(r => r.Path == "/api/raw" && r.Status == 200)
-					.SelectMany(r => (JArray)JObject.Parse(r.Body)["e"]).OfType<JObject>()
-					.FirstOrDefault(e => (string)e["fs"] == step);
-			}
+			JObject uploaded = Uploaded("fs", step);
 			Assert.NotNull(uploaded);
 			Assert.Contains(m_server.Requests(), r => r.Path == "/api/config" && r.Query == "?current_version=1");
 			NxAnalyticsServer.Request sigRequest = m_server.Requests().Single(r => r.Path == "/api/create_sig");
@@ -84,6 +83,33 @@ namespace Tests
 				Thread.Sleep(100);
 			}
 			Assert.False(stored());
+		}
+
+		// the first event that the server took in a batch whose column (short name) has this value
+		JObject Uploaded(string column, string value)
+		{
+			JObject uploaded = null;
+			for (int wait = 0; wait < 300 && uploaded == null; wait++)
+			{
+				Thread.Sleep(100);
+				uploaded = m_server.Requests().Where(r => r.Path == "/api/raw" && r.Status == 200)
+					.SelectMany(r => (JArray)JObject.Parse(r.Body)["e"]).OfType<JObject>()
+					.FirstOrDefault(e => (string)e[column] == value);
+			}
+			return uploaded;
+		}
+
+		[Fact]
+		public void GameEventWithItsDefaultValuesReachesTheServer()
+		{
+			string error = "Connection lost " + Guid.NewGuid().ToString("N");
+			NrTSingleton<Analytics>.Instance.SetGuildID(4077L);
+			NrTSingleton<Analytics>.Instance.SendErrorMessageEvent(error + Environment.NewLine + "retry");
+
+			JObject uploaded = Uploaded("e2", error + " retry");
+			Assert.NotNull(uploaded);
+			Assert.Equal("error_f", (string)uploaded["et"]);
+			Assert.Equal("4077", (string)uploaded["sg"]);
 		}
 
 		static Dictionary<string, object> Event(string eventType, params object[] keyValues)

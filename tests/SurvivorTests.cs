@@ -77,7 +77,11 @@ namespace Tests
 			"on GS_SOLDIER_PATCH_SET_REQ\n" +
 			"GS_SOLDIER_PATCH_SET_ACK i32Result=0 i64SolID=1001 i32SkillIndex=0 i32SkillUnique=2\n" +
 			"on GS_SOLDIER_PATCH_UNEQUIP_SET_REQ\n" +
-			"GS_SOLDIER_PATCH_UNEQUIP_SET_ACK i32Result=0 i64Sol1ID=1002 i64Sol2ID=1001 i32SkillIndex1=1 i32SkillIndex2=0 i32SkillUnique=2\n";
+			"GS_SOLDIER_PATCH_UNEQUIP_SET_ACK i32Result=0 i64Sol1ID=1002 i64Sol2ID=1001 i32SkillIndex1=1 i32SkillIndex2=0 i32SkillUnique=2\n" +
+			"on GS_SOLDIERS_LEVELUP_REQ\n" +
+			"GS_SOLDIERS_LEVELUP_ACK i32Result=0 i64BaseSolID=1001 i16NewLevel=3 i64NewExp=300\n" +
+			"on GS_SOLDIER_RANKUP_REQ\n" +
+			"GS_SOLDIER_RANKUP_ACK i32Result=0 i64SolID=1003 i8Grade=2 i32Shards=5\n";
 
 		readonly GameServerStandIn m_server;
 		readonly PlayerConsole m_console;
@@ -95,9 +99,12 @@ namespace Tests
 			PlayerConsole.BuildStartScene();
 			PlayerLoop.AddFrameHook(Forms.Update);
 			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			MsgHandler.Register("PortraitFileName", new Func<int, int, string>(UIImageBundleManager.PortraitFileName));
 			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
 			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
 			m_console = new PlayerConsole(1, false);
+			// the territory's camera, which the roster borrows for its 3D stage
+			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
 
 			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
 			chars.Init(false);
@@ -112,6 +119,9 @@ namespace Tests
 			NrPersonInfoBase person = chars.GetCharPersonInfo(1);
 			person.SetSoldierInfo(0, Soldier(1001, 101));
 			person.SetSoldierInfo(1, Soldier(1002, 102));
+			GAME.SOLDIER_INFO ready = Soldier(1003, 102);
+			ready.Shards = 25;
+			person.SetSoldierInfo(2, ready);
 
 			m_server = new GameServerStandIn(REPLIES, null, TextWriter.Null);
 			m_server.Start(0, 0, 0);
@@ -177,6 +187,20 @@ namespace Tests
 				Sol(ack.i64Sol2ID).SetPatchSkillData(ack.i32SkillIndex2, 0);
 				((PatchEquipDlg_UGUI)Forms.GetForm(G_ID_UGUI.PATCH_EQUIP_DLG)).OnEquipReceived();
 				patches.SetPatchEquipped(ack.i64Sol1ID, ack.i32SkillUnique);
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_SOLDIERS_LEVELUP_ACK)
+			{
+				GS_SOLDIERS_LEVELUP_ACK ack = reader.GetPacket<GS_SOLDIERS_LEVELUP_ACK>();
+				Sol(ack.i64BaseSolID).SetExp(ack.i64NewExp);
+				Sol(ack.i64BaseSolID).SetLevel(ack.i16NewLevel);
+				((ManageCharactersDlg_UGUI)Forms.GetForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG)).ProcessLevelUpAck(ack);
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_SOLDIER_RANKUP_ACK)
+			{
+				GS_SOLDIER_RANKUP_ACK ack = reader.GetPacket<GS_SOLDIER_RANKUP_ACK>();
+				Sol(ack.i64SolID).SetRank(ack.i8Grade);
+				Sol(ack.i64SolID).SetShards(ack.i32Shards);
+				((ManageCharactersDlg_UGUI)Forms.GetForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG)).ProcessRankUpAck(ack);
 			}
 			m_replies++;
 			return reader.TotalReadByte;
@@ -245,6 +269,36 @@ namespace Tests
 		static string TextAt(Form_UGUI form, string path)
 		{
 			return form.Panel.transform.Find(path).GetComponent<Text>().text;
+		}
+
+		[Fact]
+		public void SurvivorListSelectLevelUpWithSerumAndRankUpWithShards()
+		{
+			// the HUD's survivors button
+			ManageCharactersDlg_UGUI manage = Forms.LoadForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG) as ManageCharactersDlg_UGUI;
+			Assert.Equal(1, Request<GS_SCAVENGE_CITY_GET_REQ>().i8IsManageCharacters);
+			Transform list = manage.Panel.transform.Find("goCharacterScrollView/content");
+			Assert.Equal(6, list.childCount);
+			m_console.RunFrames(1);
+
+			foreach (Transform t in list) System.Console.WriteLine("DBG " + t.name + " " + t.gameObject.activeSelf + " " + t.Find("character_txt").GetComponent<Text>().text);
+			// pick Max: his card, then the serum tab and its upgrade
+			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("character_txt").GetComponent<Text>().text == "MAX");
+			Click(max);
+			Assert.Equal("MAX", TextAt(manage, "txtCharacterName"));
+			Click(manage, "tglSerum");
+			Click(manage, "msdSerum/btnUpgrade");
+			Assert.Equal(1001L, Request<GS_SOLDIERS_LEVELUP_REQ>().i64BaseSolID);
+			WaitForReplies(1);
+			Assert.Equal(3, Sol(1001).GetLevel());
+
+			// the second Anna has the shards for rank 2: her ready card asks for the rank up
+			Transform readyCard = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponent<Button>() != null);
+			Click(readyCard);
+			Assert.Equal(1003L, Request<GS_SOLDIER_RANKUP_REQ>().i64SolID);
+			WaitForReplies(2);
+			Assert.Equal(2, Sol(1003).GetRank());
+			Assert.NotNull(Forms.GetForm(G_ID_UGUI.SOLDIER_RANKUP_DLG));
 		}
 
 		[Fact]

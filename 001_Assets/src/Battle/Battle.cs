@@ -1,8 +1,363 @@
 using System.Collections.Generic;
+using GAME;
+using PROTOCOL;
+using PROTOCOL.GAME.ID;
 using UnityEngine;
+using UnityEngine.Events;
 
 // The running battle: static session settings and the battle driven by the server's GS_BATTLE_* / GS_BF_* packets.
 public class Battle
 {
 	public static Battle BATTLE;
+
+	public static bool IsCampaign;
+	public static int CategoryID = -1;
+	public static int ChapterID = -1;
+	public static int MissionID = -1;
+	public static bool IsTrackedCampaign;
+	public static bool IsPVP;
+	public static bool IsBaseRaid;
+	public static bool IsResourceNode;
+	public static long NodePlateLayout;
+	public static string QuestName = string.Empty;
+	public static bool Replay;
+	public static eEndTurnReason m_endTurnReason;
+	public static int BabelPartyCount = 1;
+
+	public const float DefaultGameSpeed = 1f;
+	public const float SpeedUpAmount = 1f;
+	public const float SpeedUpGameSpeed = DefaultGameSpeed + SpeedUpAmount;
+
+	public Dictionary<int, SkillHitInfo> m_mapSkillInfo = new Dictionary<int, SkillHitInfo>();
+	public GS_BF_TURN_ACTIVE_POWER[] m_TurnActivePower;
+	public int m_nBattleContinueCount;
+	public int totalWaveCount = 1;
+	public bool PauseBattleAttackOrders;
+	public eBATTLE_ALLY MyAlly = eBATTLE_ALLY.eBATTLE_ALLY_0;
+	public eBATTLE_ALLY CurrentTurnAlly = eBATTLE_ALLY.eBATTLE_ALLY_0;
+	public eBATTLE_ROOMTYPE BattleRoomtype = eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVE;
+	public eBATTLE_ORDER REQUEST_ORDER;
+	public int m_iBattleSkillIndex;
+	public int COMPOUND_INDEX;
+	public int COMPOUND_ITEM_UNIQUE;
+	public int COMPOUND_EQUIP_SLOT;
+	public float GameSpeed = DefaultGameSpeed;
+	public bool IsGameSpedUp;
+	public bool Observer;
+	public bool ExitReservation;
+	public float m_fContinueBattleWaitTime;
+	public UnityEvent m_waveWipeFinishedEvent = new UnityEvent();
+	public int CurrentAttackWave;
+	public int CurrentDefenseWave;
+	public bool Busy;
+	public bool SkillCamActive;
+	public bool WillUseSkillCam;
+	public bool IsPerformingSkill;
+	public bool InputControlTrigger;
+	public List<GAME.SOLDIER_INFO> checkpointSoldierList = new List<GAME.SOLDIER_INFO>();
+	public Dictionary<GAME.ITEM, int> checkpointItemList = new Dictionary<GAME.ITEM, int>();
+
+	private NmBattleGridManager m_kGridManager = new NmBattleGridManager();
+	private BattleCamera m_kBattleCamera = new BattleCamera();
+	private List<BATTLE_SOLDIER_INFO> m_kSoldierList = new List<BATTLE_SOLDIER_INFO>();
+	private eBATTLE_ROOM_STATE m_eRoomState = eBATTLE_ROOM_STATE.Schedule_None;
+	private int m_nTurnCount;
+	private short m_nSelectBUID = -1;
+	private bool m_bAuto;
+
+	public NmBattleGridManager GRID_MANAGER
+	{
+		get
+		{
+			return m_kGridManager;
+		}
+	}
+
+	public BattleCamera BattleCamera
+	{
+		get
+		{
+			return m_kBattleCamera;
+		}
+	}
+
+	public int TurnCount
+	{
+		get
+		{
+			return m_nTurnCount;
+		}
+	}
+
+	// a battle opened by the server (GS_BATTLE_OPEN_ACK): a new battle scene with its HUD
+	public static void Create(eBATTLE_ROOMTYPE roomType)
+	{
+		NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
+		BATTLE = new Battle();
+		BATTLE.BattleRoomtype = roomType;
+	}
+
+	public eBATTLE_ROOM_STATE GetBattleRoomState()
+	{
+		return m_eRoomState;
+	}
+
+	public bool IsEnableOrderTime
+	{
+		get
+		{
+			return m_eRoomState == eBATTLE_ROOM_STATE.Schedule_None && CurrentTurnAlly == MyAlly && !PauseBattleAttackOrders;
+		}
+	}
+
+	// the soldiers of the player's squad, in the order GS_BATTLE_CHAR_POS_NFY refers to them
+	public void GS_BATTLE_SOLDIER_LIST_NFY(BATTLE_SOLDIER_INFO[] soldiers)
+	{
+		m_kSoldierList.Clear();
+		m_kSoldierList.AddRange(soldiers);
+	}
+
+	// one character takes its place on the grid
+	public void GS_BATTLE_CHAR_POS_NFY(GS_BATTLE_CHAR_POS_NFY packet)
+	{
+		NkSoldierInfo info = new NkSoldierInfo();
+		if (packet.i32SoldierIndex >= 0 && packet.i32SoldierIndex < m_kSoldierList.Count)
+		{
+			info.Set(m_kSoldierList[packet.i32SoldierIndex]);
+		}
+		else
+		{
+			info.Set(packet.i64SolID, packet.i32CharKind, packet.i16Level);
+		}
+		info.SetSolID(packet.i64SolID);
+		NkBattleChar battleChar = new NkBattleChar(packet.i16BUID, (eBATTLE_ALLY)packet.i8Ally, info, packet.i32MaxHP, packet.i32HP);
+		battleChar.Waveindex = packet.i32WaveIndex;
+		NrTSingleton<NkBattleCharManager>.Instance.AddChar(battleChar);
+		m_kGridManager.SetChar(battleChar, packet.i8GridPos);
+	}
+
+	// whose turn it is: the side's characters count their effects and cooldowns down
+	public void GS_BF_TURNINFO_NFY(GS_BF_TURNINFO_NFY packet)
+	{
+		CurrentTurnAlly = (eBATTLE_ALLY)packet.i8TurnAlly;
+		m_nTurnCount = packet.i32TurnCount;
+		m_eRoomState = eBATTLE_ROOM_STATE.Schedule_None;
+		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetChars(CurrentTurnAlly))
+		{
+			battleChar.m_SkillHandler.InitTurn();
+			battleChar.ActionComplete = false;
+		}
+		if (m_TurnActivePower != null)
+		{
+			foreach (GS_BF_TURN_ACTIVE_POWER power in m_TurnActivePower)
+			{
+				NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(power.i16BUID);
+				if (battleChar != null)
+				{
+					battleChar.ActivePower = power.i32ActivePower;
+				}
+			}
+		}
+		m_nSelectBUID = -1;
+		SelectNextChar();
+	}
+
+	public void GS_BF_TURNREADY_NFY(GS_BF_TURNREADY_NFY packet)
+	{
+		m_eRoomState = eBATTLE_ROOM_STATE.Schedule_Turn;
+	}
+
+	public void GS_BF_TURN_STATE_NFY(GS_BF_TURN_STATE_NFY packet)
+	{
+		m_eRoomState = packet.i8TurnState == (byte)eBATTLE_TURN_STATE.eTURN_STATE_WAIT ? eBATTLE_ROOM_STATE.Schedule_Turn : eBATTLE_ROOM_STATE.Schedule_None;
+	}
+
+	// the result of an order: the skill lands on the target, which takes the damage and may die
+	public void GS_BF_ORDER_ACK(GS_BF_ORDER_ACK packet)
+	{
+		REQUEST_ORDER = eBATTLE_ORDER.eORDER_NONE;
+		if (packet.i32Result != 0)
+		{
+			return;
+		}
+		NkBattleCharManager manager = NrTSingleton<NkBattleCharManager>.Instance;
+		NkBattleChar caster = manager.GetCharByBUID(packet.i16FromBUID);
+		NkBattleChar target = manager.GetCharByBUID(packet.i16TargetBUID);
+		if (caster == null || target == null)
+		{
+			return;
+		}
+		caster.ActionComplete = true;
+		caster.m_SkillHandler.ResetSkillCooldown(packet.i32SkillUnique);
+		if (packet.i32SkillUnique > 0 && packet.i32ParamFlag != 0)
+		{
+			ABILITY_INFO info = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(packet.i32SkillUnique);
+			if (info != null)
+			{
+				List<int> turns = new List<int>();
+				foreach (ABILITY_STAT stat in info.m_vStats)
+				{
+					turns.Add(stat.m_nTurnCount);
+				}
+				target.m_SkillHandler.ReceiveSkillFromGS(caster, packet.i32SkillUnique, packet.i32ParamFlag, packet.i8IsCrit != 0, turns);
+			}
+		}
+		target.SetHP(packet.i32TargetHP);
+		if (target.IsDead())
+		{
+			target.m_SkillHandler.ProcessDeath();
+			m_kGridManager.RemoveChar(target);
+		}
+		if (CurrentTurnAlly == MyAlly)
+		{
+			SelectNextChar();
+		}
+	}
+
+	// the battle is over: the result screen comes with GS_BATTLE_RESULT_NFY
+	public void GS_BATTLE_CLOSE_NFY(GS_BATTLE_CLOSE_NFY packet)
+	{
+		m_eRoomState = eBATTLE_ROOM_STATE.Schedule_End;
+		REQUEST_ORDER = eBATTLE_ORDER.eORDER_NONE;
+	}
+
+	public bool IsTeamAlive(eBATTLE_ALLY ally)
+	{
+		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetChars(ally))
+		{
+			if (!battleChar.IsDead())
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public bool IsEnableMouseInput()
+	{
+		return !Busy && !IsPerformingSkill && IsEnableOrderTime;
+	}
+
+	// the player chooses a new order (true) or drops the chosen one (false)
+	public void Init_BattleSkill_Input(bool bReset)
+	{
+		REQUEST_ORDER = eBATTLE_ORDER.eORDER_NONE;
+		if (bReset)
+		{
+			m_iBattleSkillIndex = 0;
+			COMPOUND_INDEX = 0;
+			COMPOUND_ITEM_UNIQUE = 0;
+			COMPOUND_EQUIP_SLOT = 0;
+		}
+	}
+
+	// the parties of a side by grid line, each with the BUIDs standing on the line
+	public Dictionary<int, BATTLE_POS_GRID> GetBattleGrid(eBATTLE_ALLY ally)
+	{
+		Dictionary<int, BATTLE_POS_GRID> party = new Dictionary<int, BATTLE_POS_GRID>();
+		foreach (NmBattleGridManager.eGRID_LINE_TYPE line in System.Enum.GetValues(typeof(NmBattleGridManager.eGRID_LINE_TYPE)))
+		{
+			List<short> buids = new List<short>();
+			foreach (NmBattleGrid grid in m_kGridManager.GetBattleGridList(ally, line))
+			{
+				if (grid.BattleChar != null)
+				{
+					buids.Add(grid.BattleChar.GetBUID());
+				}
+			}
+			BATTLE_POS_GRID pos = new BATTLE_POS_GRID();
+			pos.m_veBUID = buids.ToArray();
+			party[(int)line] = pos;
+		}
+		return party;
+	}
+
+	public void ClearSelectCharList()
+	{
+		m_nSelectBUID = -1;
+	}
+
+	public NkBattleChar GetCurrentSelectChar()
+	{
+		return NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(m_nSelectBUID);
+	}
+
+	public NkBattleChar SelectBattleSkillChar()
+	{
+		return GetCurrentSelectChar();
+	}
+
+	public void SelectCharacter(short buid)
+	{
+		m_nSelectBUID = buid;
+	}
+
+	// the next living character of the player's side that has not acted this turn
+	public void SelectNextChar()
+	{
+		if (CurrentTurnAlly != MyAlly)
+		{
+			return;
+		}
+		List<NkBattleChar> chars = NrTSingleton<NkBattleCharManager>.Instance.GetChars(MyAlly);
+		int start = chars.FindIndex(c => c.GetBUID() == m_nSelectBUID);
+		for (int i = 1; i <= chars.Count; i++)
+		{
+			NkBattleChar battleChar = chars[(start + i + chars.Count) % chars.Count];
+			if (!battleChar.IsDead() && !battleChar.ActionComplete)
+			{
+				m_nSelectBUID = battleChar.GetBUID();
+				return;
+			}
+		}
+		m_nSelectBUID = -1;
+	}
+
+	// a tap on a character: with an order chosen, the selected character uses it on the target
+	public void OnClickCharacter(NkBattleChar target)
+	{
+		NkBattleChar caster = GetCurrentSelectChar();
+		if (caster == null || target == null || target.IsDead() || !IsEnableOrderTime || REQUEST_ORDER == eBATTLE_ORDER.eORDER_NONE)
+		{
+			return;
+		}
+		GS_BF_ORDER_REQ req = new GS_BF_ORDER_REQ();
+		req.i8Order = (byte)REQUEST_ORDER;
+		req.i16FromBUID = caster.GetBUID();
+		req.i16TargetBUID = target.GetBUID();
+		req.i32SkillUnique = caster.GetSoldierInfo().GetBattleSkillUnique(m_iBattleSkillIndex);
+		if (REQUEST_ORDER == eBATTLE_ORDER.eORDER_GEAR)
+		{
+			req.i32CompoundItemUnique = COMPOUND_ITEM_UNIQUE;
+			req.i32CompoundEquipSlot = COMPOUND_EQUIP_SLOT;
+		}
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BF_ORDER_REQ, req);
+		m_eRoomState = eBATTLE_ROOM_STATE.Schedule_Turn;
+	}
+
+	public void Send_GS_BATTLE_AUTO_REQ()
+	{
+		m_bAuto = !m_bAuto;
+		GS_BATTLE_AUTO_REQ req = new GS_BATTLE_AUTO_REQ();
+		req.i8Auto = (byte)(m_bAuto ? 1 : 0);
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BATTLE_AUTO_REQ, req);
+	}
+
+	public void Send_GS_BATTLE_CLOSE_REQ()
+	{
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BATTLE_CLOSE_REQ, new GS_BATTLE_CLOSE_REQ());
+	}
+
+	public void Send_GS_BF_HOPE_TO_ENDTURN_REQ()
+	{
+		m_endTurnReason = eEndTurnReason.eEndTurnReason_PLAYER;
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BF_HOPE_TO_ENDTURN_REQ, new GS_BF_HOPE_TO_ENDTURN_REQ());
+	}
+
+	public void Send_GS_BATTLE_SPEEDUP_NFY()
+	{
+		GS_BATTLE_SPEEDUP_NFY nfy = new GS_BATTLE_SPEEDUP_NFY();
+		nfy.i8SpeedUp = (byte)(IsGameSpedUp ? 1 : 0);
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BATTLE_SPEEDUP_NFY, nfy);
+	}
 }

@@ -54,3 +54,18 @@ public enum CameraShakeType
 	RegularDamage = 0,
 	CriticalDamage = 1,
 }
+
+// ABILITY_INFO.m_nSkillType values as the battle HUD reads them
+public enum eSkillType
+{
+	eSkillType_BasicAttack = 0,
+	eSkillType_Active1 = 1,
+	eSkillType_Active2 = 2,
+	eSkillType_BattleStart = 3,
+}
+
+// One party's line-up on the grid: the BUIDs standing on it.
+public class BATTLE_POS_GRID
+{
+	public short[] m_veBUID = new short[0];
+}

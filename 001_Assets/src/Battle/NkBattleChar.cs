@@ -1,7 +1,139 @@
 using GAME;
 using UnityEngine;
 
-// One soldier on the battle grid: its soldier data, side, grid cell, hit points and skill state.
+// One character on the battle grid: its soldier data, side, grid cell, hit points and skill state.
 public class NkBattleChar
 {
+	// battle-skill state flags (ATB_DISARMED = 2 is read by the battle HUD as it is)
+	public const int ATB_SILENCED = 1;
+
+	public BattleCharSkillHandler m_SkillHandler = new BattleCharSkillHandler();
+	public int Waveindex = -1;
+	public int GridIndex = -1;
+	public int ActivePower;
+	public bool ActionComplete;
+	public bool PerformingPuppetSkill;
+	public GS_CHAR_PATH[] MovePath;
+
+	private short m_nBUID;
+	private eBATTLE_ALLY m_eAlly;
+	private NkSoldierInfo m_kSoldierInfo;
+	private int m_nHP;
+	private int m_nMaxHP;
+	private int m_nBattleSkillCharATB;
+	private eBATTLE_TURN_STATE m_eTurnState = eBATTLE_TURN_STATE.eTURN_STATE_ACT;
+
+	public NkBattleChar(short buid, eBATTLE_ALLY ally, NkSoldierInfo soldierInfo, int maxHP, int hp)
+	{
+		m_nBUID = buid;
+		m_eAlly = ally;
+		m_kSoldierInfo = soldierInfo;
+		m_nMaxHP = maxHP;
+		m_nHP = hp;
+		m_SkillHandler.m_pBattleChar = this;
+		m_SkillHandler.Init();
+	}
+
+	public eBATTLE_ALLY Ally
+	{
+		get
+		{
+			return m_eAlly;
+		}
+	}
+
+	public short GetBUID()
+	{
+		return m_nBUID;
+	}
+
+	public NkSoldierInfo GetSoldierInfo()
+	{
+		return m_kSoldierInfo;
+	}
+
+	public int GetHP()
+	{
+		return m_nHP;
+	}
+
+	public int GetMaxHP()
+	{
+		return m_nMaxHP;
+	}
+
+	public void SetHP(int hp)
+	{
+		m_nHP = Mathf.Clamp(hp, 0, m_nMaxHP);
+	}
+
+	public bool IsDead()
+	{
+		return m_nHP <= 0;
+	}
+
+	public long GetSolID()
+	{
+		return m_kSoldierInfo.GetSolID();
+	}
+
+	public string GetCharName()
+	{
+		return m_kSoldierInfo.GetName();
+	}
+
+	public NrCharKindInfo GetCharKindInfo()
+	{
+		return m_kSoldierInfo.GetCharKindInfo();
+	}
+
+	// a flag of the character's kind (128 = boss)
+	public bool IsCharKindATB(long atb)
+	{
+		NrCharKindInfo kindInfo = GetCharKindInfo();
+		return kindInfo != null && kindInfo.IsATB(atb);
+	}
+
+	// the battle-skill state flags the server sets (GS_BATTLE_BATTLESKILL_ATB_NFY)
+	public void SetBattleSkillCharATB(int atb)
+	{
+		m_nBattleSkillCharATB = atb;
+	}
+
+	public bool IsBattleCharATB(int atb)
+	{
+		return (m_nBattleSkillCharATB & atb) != 0;
+	}
+
+	public bool IsSilenced()
+	{
+		return IsBattleCharATB(ATB_SILENCED);
+	}
+
+	public eBATTLE_TURN_STATE GetTurnState()
+	{
+		return ActionComplete ? eBATTLE_TURN_STATE.eTURN_STATE_WAIT : m_eTurnState;
+	}
+
+	public int GetBattleSkillIndexByUnique(int skillUnique)
+	{
+		return m_kSoldierInfo.GetBattleSkillIndexByUnique(skillUnique);
+	}
+
+	public PROTOCOL.GAME.BATTLESKILL_DATA GetBattleSkillDataByUnique(int skillUnique)
+	{
+		return m_kSoldierInfo.GetBattleSkillDataByUnique(skillUnique);
+	}
+
+	public void RemoveBuff(eBATTLESKILL_DETAIL_CODE code, int skillUnique)
+	{
+	}
+
+	public void RemoveBuffEffects(eBATTLESKILL_DETAIL_CODE code)
+	{
+	}
+
+	public void PlayDeathVfx(ABILITY_NOTIF_EFFECTS effects)
+	{
+	}
 }

@@ -1,16 +1,119 @@
 using System.Collections.Generic;
 
-// The battle grid: 9 cells per side, each holding at most one character.
+// The battle grid: 9 cells per side (3 lines of 3), each holding at most one character.
 public class NmBattleGridManager
 {
+	public const int GRID_COUNT = 9;
+
 	public enum eGRID_LINE_TYPE
 	{
 		FRONT = 0,
 		MIDDLE = 1,
 		BACK = 2,
 	}
+
+	private NmBattleGrid[][] m_kGrids = new NmBattleGrid[2][];
+
+	public NmBattleGridManager()
+	{
+		for (int side = 0; side < 2; side++)
+		{
+			m_kGrids[side] = new NmBattleGrid[GRID_COUNT];
+			for (int i = 0; i < GRID_COUNT; i++)
+			{
+				m_kGrids[side][i] = new NmBattleGrid((eBATTLE_ALLY)side, i);
+			}
+		}
+	}
+
+	public NmBattleGrid GetGrid(eBATTLE_ALLY ally, int index)
+	{
+		return m_kGrids[(int)ally][index];
+	}
+
+	public void SetChar(NkBattleChar battleChar, int index)
+	{
+		RemoveChar(battleChar);
+		m_kGrids[(int)battleChar.Ally][index].BattleChar = battleChar;
+		battleChar.GridIndex = index;
+	}
+
+	public void RemoveChar(NkBattleChar battleChar)
+	{
+		if (battleChar.GridIndex >= 0 && m_kGrids[(int)battleChar.Ally][battleChar.GridIndex].BattleChar == battleChar)
+		{
+			m_kGrids[(int)battleChar.Ally][battleChar.GridIndex].BattleChar = null;
+		}
+	}
+
+	// the cells of a side holding a character
+	public List<NmBattleGrid> GetBattleGridList(eBATTLE_ALLY ally)
+	{
+		List<NmBattleGrid> list = new List<NmBattleGrid>();
+		foreach (NmBattleGrid grid in m_kGrids[(int)ally])
+		{
+			if (grid.BattleChar != null)
+			{
+				list.Add(grid);
+			}
+		}
+		return list;
+	}
+
+	// the cells of one line of a side (cell index / 3 is the line)
+	public List<NmBattleGrid> GetBattleGridList(eBATTLE_ALLY ally, eGRID_LINE_TYPE line)
+	{
+		List<NmBattleGrid> list = new List<NmBattleGrid>();
+		foreach (NmBattleGrid grid in m_kGrids[(int)ally])
+		{
+			if (grid.Index / 3 == (int)line)
+			{
+				list.Add(grid);
+			}
+		}
+		return list;
+	}
+
+	public bool CharExists(eBATTLE_ALLY ally, string name)
+	{
+		foreach (NmBattleGrid grid in GetBattleGridList(ally))
+		{
+			if (grid.BattleChar.GetSoldierInfo().GetName() == name)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
 }
 
+// One cell of the battle grid.
 public class NmBattleGrid
 {
+	public NkBattleChar BattleChar;
+
+	private eBATTLE_ALLY m_eAlly;
+	private int m_nIndex;
+
+	public NmBattleGrid(eBATTLE_ALLY ally, int index)
+	{
+		m_eAlly = ally;
+		m_nIndex = index;
+	}
+
+	public eBATTLE_ALLY Ally
+	{
+		get
+		{
+			return m_eAlly;
+		}
+	}
+
+	public int Index
+	{
+		get
+		{
+			return m_nIndex;
+		}
+	}
 }

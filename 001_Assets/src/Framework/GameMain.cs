@@ -8,6 +8,8 @@ public class GameMain : MonoBehaviour
     void Awake()
     {
         DontDestroyOnLoad(gameObject);
+        // the analytics SDK's bridge: a component of the start scene in Unity
+        gameObject.AddComponent<NativeSystemCallbackBehavior>();
 
         MsgHandler.Register("CreateForm_UGUI", new System.Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
         MsgHandler.Register("IsNPCTalkState", new System.Func<bool>(IsNPCTalkState));

@@ -7,12 +7,13 @@ public class ABILITY_INFO : NrTableData
 {
 	public enum eSKILLTYPE
 	{
-		ST_PASSIVE = 0,
+		ST_BASIC = 0,
 		ST_ACTIVE = 1,
+		ST_PASSIVE = 3,
 	}
 
 	public int m_nSkillUnique;
-	public eSKILLTYPE m_nSkillType;
+	public SkillTypeCode m_nSkillType;
 	public string m_strNameKey = string.Empty;
 	public string m_strDescKey = string.Empty;
 	public string m_strIcon = string.Empty;
@@ -33,7 +34,7 @@ public class ABILITY_INFO : NrTableData
 		m_nAPCost = row.getInt("AP_COST");
 		m_nCooldown = row.getInt("COOLDOWN");
 		m_nGridType = row.getInt("GRID_TYPE");
-		// STATS: "<detail code>:<value>" entries separated by '|'
+		// STATS: "<detail code>:<value>[:<turns>]" entries separated by '|'; the entry's place is its sub-param id
 		m_vStats.Clear();
 		foreach (string entry in row.getString("STATS").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
 		{
@@ -41,6 +42,8 @@ public class ABILITY_INFO : NrTableData
 			ABILITY_STAT stat = new ABILITY_STAT();
 			stat.m_nParam = (int)NrTableUtil.ParseEnum<GAME.eBATTLESKILL_DETAIL_CODE>(parts[0]);
 			stat.m_nValue = parts.Length > 1 ? int.Parse(parts[1]) : 0;
+			stat.m_nTurnCount = parts.Length > 2 ? int.Parse(parts[2]) : 1;
+			stat.m_nSubParamID = m_vStats.Count;
 			m_vStats.Add(stat);
 		}
 	}
@@ -68,11 +71,50 @@ public class ABILITY_STAT
 {
 	public int m_nParam;
 	public int m_nValue;
+	public int m_nSubParamID;
+	public int m_nTurnCount = 1;
+	public int m_nTurnBehavior;
+	public bool m_bUseCombatCalc;
+
+	// the effect's amount at a skill level (+10% per level above 1; the promotion type does not change it)
+	public int CalcValue(int skillLevel, int promoType)
+	{
+		return m_nValue + m_nValue * (skillLevel - 1) / 10;
+	}
 
 	public bool IsPositiveParam()
 	{
 		return m_nValue >= 0;
 	}
+}
+
+// An ABILITY_INFO's skill type: compared with ABILITY_INFO.eSKILLTYPE and with the plain numbers of eSkillType.
+public struct SkillTypeCode
+{
+	private int m_nValue;
+
+	public static implicit operator int(SkillTypeCode code)
+	{
+		return code.m_nValue;
+	}
+
+	public static implicit operator ABILITY_INFO.eSKILLTYPE(SkillTypeCode code)
+	{
+		return (ABILITY_INFO.eSKILLTYPE)code.m_nValue;
+	}
+
+	public static implicit operator SkillTypeCode(ABILITY_INFO.eSKILLTYPE type)
+	{
+		SkillTypeCode code;
+		code.m_nValue = (int)type;
+		return code;
+	}
+}
+
+// The effects shown when a character under an effect dies.
+public class ABILITY_NOTIF_EFFECTS
+{
+	public string m_szDeathVfx = string.Empty;
 }
 
 // How an effect of a skill is shown (icon and texts), one row per detail code.
@@ -140,6 +182,12 @@ public class BattleSkill_Manager
 	public ABILITY_NOTIF GetAbilityNotif(GAME.eBATTLESKILL_DETAIL_CODE detailCode)
 	{
 		return NrTSingleton<NrBaseTableManager>.Instance.GetData<ABILITY_NOTIF>(((int)detailCode).ToString());
+	}
+
+	// no effect of the table has death effects
+	public ABILITY_NOTIF_EFFECTS GetAbilityNotifEffects(GAME.eBATTLESKILL_DETAIL_CODE detailCode)
+	{
+		return null;
 	}
 
 	public string GetBattleSkillTexture(int skillUnique)

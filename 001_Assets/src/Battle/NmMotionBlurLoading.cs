@@ -1,0 +1,9 @@
+// The move into a battle once the server opened it (GS_BATTLE_OPEN_ACK): the battle starts empty and is filled by
+// the server's GS_BATTLE_SOLDIER_LIST_NFY / GS_BATTLE_CHAR_POS_NFY that follow.
+public static class NmMotionBlurLoading
+{
+	public static void GoToNormalBattle()
+	{
+		Battle.Create(Battle.IsPVP ? eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVP : eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVE);
+	}
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GameMessage;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using PROTOCOL.GAME.ID;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	// The client-side battle through its real classes: the battle is fed the packets the server sends (the methods the
+	// GS_BATTLE_* / GS_BF_* handlers call), and its requests reach the in-process server stand-in decoded.
+	[Collection("Engine")]
+	public class BattleTests : IDisposable
+	{
+		readonly GameServerStandIn m_server;
+
+		public BattleTests()
+		{
+			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+			PlayerLoop.Reset();
+			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+			m_server = new GameServerStandIn(string.Empty, null, TextWriter.Null);
+			m_server.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+		}
+
+		public void Dispose()
+		{
+			Battle.BATTLE = null;
+			NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
+			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+			PlayerLoop.Reset();
+			BaseNet_Game.GetInstance().Quit();
+			m_server.Stop();
+		}
+
+		T Request<T>() where T : class
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (true)
+			{
+				T packet = m_server.GetRequests().Select(r => r.Packet as T).LastOrDefault(p => p != null);
+				if (packet != null)
+				{
+					return packet;
+				}
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no " + typeof(T).Name + " reached the server");
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		static BATTLE_SOLDIER_INFO Soldier(int charKind, int skillUnique)
+		{
+			BATTLE_SOLDIER_INFO info = new BATTLE_SOLDIER_INFO();
+			info.CharKind = charKind;
+			info.Level = 5;
+			info.HP = 100;
+			info.BattleSkillData[0].BattleSkillUnique = skillUnique;
+			info.BattleSkillData[0].BattleSkillLevel = 1;
+			return info;
+		}
+
+		static GS_BATTLE_CHAR_POS_NFY Pos(short buid, eBATTLE_ALLY ally, byte grid, int soldierIndex, int hp)
+		{
+			GS_BATTLE_CHAR_POS_NFY nfy = new GS_BATTLE_CHAR_POS_NFY();
+			nfy.i16BUID = buid;
+			nfy.i8Ally = (sbyte)ally;
+			nfy.i8GridPos = grid;
+			nfy.i32SoldierIndex = soldierIndex;
+			nfy.i64SolID = 1000 + buid;
+			nfy.i32HP = hp;
+			nfy.i32MaxHP = 100;
+			return nfy;
+		}
+
+		// the battle starts from the server's packets: the squad's soldiers and the enemy take their grid cells
+		static void StartBattle()
+		{
+			Battle.IsPVP = false;
+			NmMotionBlurLoading.GoToNormalBattle();
+			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(new BATTLE_SOLDIER_INFO[] { Soldier(1, 601), Soldier(2, 601) });
+			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(1, eBATTLE_ALLY.eBATTLE_ALLY_0, 4, 0, 100));
+			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(2, eBATTLE_ALLY.eBATTLE_ALLY_0, 7, 1, 100));
+			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(11, eBATTLE_ALLY.eBATTLE_ALLY_1, 1, -1, 40));
+		}
+
+		[Fact]
+		public void BattleStartPutsTheCharactersOnTheGrid()
+		{
+			StartBattle();
+
+			Assert.Equal(eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVE, Battle.BATTLE.BattleRoomtype);
+			NmBattleGridManager grid = Battle.BATTLE.GRID_MANAGER;
+			Assert.Equal(new short[] { 1, 2 }, grid.GetBattleGridList(eBATTLE_ALLY.eBATTLE_ALLY_0).Select(g => g.BattleChar.GetBUID()).ToArray());
+			Assert.Equal(7, grid.GetBattleGridList(eBATTLE_ALLY.eBATTLE_ALLY_0)[1].Index);
+			Assert.Equal(601, grid.GetGrid(eBATTLE_ALLY.eBATTLE_ALLY_0, 4).BattleChar.GetSoldierInfo().GetBattleSkillUnique(0));
+			Assert.Equal(40, grid.GetGrid(eBATTLE_ALLY.eBATTLE_ALLY_1, 1).BattleChar.GetHP());
+			Assert.True(Battle.BATTLE.IsTeamAlive(eBATTLE_ALLY.eBATTLE_ALLY_1));
+		}
+
+		[Fact]
+		public void ATurnsAttackReachesTheServerAndItsResultKillsTheTarget()
+		{
+			StartBattle();
+			Battle battle = Battle.BATTLE;
+			GS_BF_TURNINFO_NFY turn = new GS_BF_TURNINFO_NFY();
+			turn.i8TurnAlly = (sbyte)eBATTLE_ALLY.eBATTLE_ALLY_0;
+			turn.i32TurnCount = 1;
+			battle.GS_BF_TURNINFO_NFY(turn);
+			Assert.Equal(1, battle.GetCurrentSelectChar().GetBUID());
+
+			// no order chosen yet: a tap on the enemy does nothing
+			NkBattleChar enemy = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(11);
+			battle.OnClickCharacter(enemy);
+			battle.REQUEST_ORDER = eBATTLE_ORDER.eORDER_ATTACK;
+			battle.m_iBattleSkillIndex = 0;
+			battle.OnClickCharacter(enemy);
+			GS_BF_ORDER_REQ req = Request<GS_BF_ORDER_REQ>();
+			Assert.Equal(new object[] { (byte)eBATTLE_ORDER.eORDER_ATTACK, (short)1, (short)11, 601 }, new object[] { req.i8Order, req.i16FromBUID, req.i16TargetBUID, req.i32SkillUnique });
+			Assert.Single(m_server.GetRequests().Where(r => r.Packet is GS_BF_ORDER_REQ));
+
+			GS_BF_ORDER_ACK ack = new GS_BF_ORDER_ACK();
+			ack.i16FromBUID = 1;
+			ack.i16TargetBUID = 11;
+			ack.i32SkillUnique = 601;
+			ack.i32ParamFlag = 1;
+			ack.i32TargetHP = 0;
+			battle.GS_BF_ORDER_ACK(ack);
+
+			Assert.True(enemy.IsDead());
+			Assert.Null(battle.GRID_MANAGER.GetGrid(eBATTLE_ALLY.eBATTLE_ALLY_1, 1).BattleChar);
+			Assert.False(battle.IsTeamAlive(eBATTLE_ALLY.eBATTLE_ALLY_1));
+			NkBattleChar caster = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(1);
+			Assert.True(caster.m_SkillHandler.SkillOnCooldown(601));
+			Assert.Equal(2, battle.GetCurrentSelectChar().GetBUID());
+
+			// the next turn of the side counts the cooldown down
+			battle.GS_BF_TURNINFO_NFY(turn);
+			Assert.Equal(2, caster.m_SkillHandler.GetSkillCooldown(601));
+		}
+	}
+}
