@@ -28,14 +28,30 @@ namespace Tests
 					Directory.Delete(stored, true);
 				}
 			}
-			string url = AnalyticsTests.ShippedConfig().getAnalyticsConfig().getApiUrl("dev");
-			Server = new NxAnalyticsServer(new Uri(url).Port, null);
-			Server.Start();
+			// another test run on this machine may hold the port for a while: wait for it, then go on without (only the
+			// upload tests fail then, not every test of the engine)
+			int port = new Uri(AnalyticsTests.ShippedConfig().getAnalyticsConfig().getApiUrl("dev")).Port;
+			for (int attempt = 0; attempt < 150 && Server == null; attempt++)
+			{
+				try
+				{
+					NxAnalyticsServer server = new NxAnalyticsServer(port, null);
+					server.Start();
+					Server = server;
+				}
+				catch (System.Net.HttpListenerException)
+				{
+					Thread.Sleep(200);
+				}
+			}
 		}
 
 		public void Dispose()
 		{
-			Server.Stop();
+			if (Server != null)
+			{
+				Server.Stop();
+			}
 		}
 	}
 
@@ -88,6 +104,7 @@ namespace Tests
 		// the first event that the server took in a batch whose column (short name) has this value
 		JObject Uploaded(string column, string value)
 		{
+			Assert.True(m_server != null, "the analytics web stand-in could not listen on its port");
 			JObject uploaded = null;
 			for (int wait = 0; wait < 300 && uploaded == null; wait++)
 			{

@@ -3,11 +3,13 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using GameMessage;
+using Player;
 using PROTOCOL;
 using PROTOCOL.GAME;
 using PROTOCOL.GAME.ID;
 using ServerStandIn;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -23,6 +25,8 @@ namespace Tests
 		{
 			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
 			PlayerLoop.Reset();
+			PlayerConsole.BuildStartScene();
+			PlayerLoop.AddFrameHook(NrTSingleton<FormsManager_UGUI>.Instance.Update);
 			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
 			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
 			m_server = new GameServerStandIn(string.Empty, null, TextWriter.Null);
@@ -134,7 +138,20 @@ namespace Tests
 			ack.i32TargetHP = 0;
 			battle.GS_BF_ORDER_ACK(ack);
 
-			Assert.True(enemy.IsDead());
+			Assert.True(enemy.IsDead);
+			// the active skill plays behind the wipe banner with its name; its hit text waits for the skill's end
+			Battle_Wipe_UGUI wipe = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_WIPE_DLG) as Battle_Wipe_UGUI;
+			Assert.Equal("Piercing Shot", wipe.Panel.transform.Find("skillused_txt").GetComponent<Text>().text);
+			Transform hits = NrTSingleton<FormsManager_UGUI>.Instance.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform;
+			Assert.Equal(0, hits.childCount);
+			wipe.CameraCut();
+			Assert.True(battle.IsPerformingSkill);
+			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(wipe.Panel.transform) + "/btn_tapexit"));
+			Assert.False(battle.IsPerformingSkill);
+			Assert.False(wipe.Panel.activeSelf);
+			Transform hit = hits.GetChild(0);
+			Assert.True(hit.Find("dmg/dmg").gameObject.activeSelf);
+			Assert.Equal("40", hit.Find("dmg/dmg/txt").GetComponent<Text>().text);
 			Assert.Null(battle.GRID_MANAGER.GetGrid(eBATTLE_ALLY.eBATTLE_ALLY_1, 1).BattleChar);
 			Assert.False(battle.IsTeamAlive(eBATTLE_ALLY.eBATTLE_ALLY_1));
 			NkBattleChar caster = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(1);
@@ -144,6 +161,39 @@ namespace Tests
 			// the next turn of the side counts the cooldown down
 			battle.GS_BF_TURNINFO_NFY(turn);
 			Assert.Equal(2, caster.m_SkillHandler.GetSkillCooldown(601));
+		}
+
+		// PvP revenge: GS_INFIBATTLE_RETALIATION_INFO_GET_ACK opens the retaliation screen, "battle" asks for the revenge raid
+		[Fact]
+		public void RetaliationShowsTheRaidAndAsksForARevengeMatch()
+		{
+			GS_INFIBATTLE_RETALIATION_INFO_GET_ACK ack = new GS_INFIBATTLE_RETALIATION_INFO_GET_ACK();
+			ack.i64InfinityBattleRecordID = 7001;
+			ack.strEnemyName = "Raider".ToCharArray();
+			ack.strEnemyGuildName = "Wolves".ToCharArray();
+			ack.i64StealableSoftCurrency = 1500;
+			ack.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_HIT_MELEE] = 100;
+			ack.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_HIT_SKILL] = 20;
+			ack.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_DMG_DOT] = 3;
+			PVP_RetaliationDlg_UGUI dlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_RETALIATION_DLG) as PVP_RetaliationDlg_UGUI;
+			dlg.SetInfo(ack);
+
+			Transform panel = dlg.Panel.transform;
+			Assert.Equal("Raider", panel.Find("Player/txt_player_name").GetComponent<Text>().text);
+			Assert.Equal("Wolves", panel.Find("Player/txt_ClanName").GetComponent<Text>().text);
+			Assert.Equal(TextHelper.Display(1500L), panel.Find("Resources/Resources/rsc_food/txt_obtained").GetComponent<Text>().text);
+			// damage dealt = melee + skill + damage over time
+			Assert.StartsWith(TextHelper.Display(123L) + Environment.NewLine, panel.Find("Stats/txt_target").GetComponent<Text>().text);
+
+			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(panel) + "/btn_battle"));
+			GS_INFIBATTLE_MATCH_REQ req = Request<GS_INFIBATTLE_MATCH_REQ>();
+			Assert.Equal((byte)eBATTLE_MODE.BATTLE_MODE_REVENGE, req.i8Mode);
+			Assert.Equal(7001L, req.i64InfinityBattleRecordID);
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
 		}
 	}
 }

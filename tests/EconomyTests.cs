@@ -505,5 +505,89 @@ namespace Tests
 			Assert.True(panel.Find("drops/ammo").gameObject.activeSelf);
 			Assert.False(panel.Find("drops/hc").gameObject.activeSelf);
 		}
+
+		// GS_ACHIEVEMENT_COMPLETED_ACK: one toast per completed achievement, the next once the shown one ends
+		[Fact]
+		public void AchievementCompleted_ShowsOneToastAtATime_WithTheAchievementsName()
+		{
+			AchievementNotificationManager notifications = NrTSingleton<AchievementNotificationManager>.Instance;
+			notifications.DisplayAchievementNotification(101);
+			notifications.DisplayAchievementNotification(102);
+			PlayerLoop.RunFrame();
+
+			Form_UGUI toast = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_NOTIFICATION_DLG);
+			Text name = toast.Panel.transform.Find("achievement_name_txt").GetComponent<Text>();
+			Assert.Equal("Daily Raider", name.text);
+			Assert.Equal(Animator.StringToHash("achievement_complete"), toast.Panel.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).shortNameHash);
+
+			// the toast's animation ends (its event)
+			toast.Panel.GetComponent<AchievementNotificationPopUpDlg_Controls>().EndNotification();
+			Assert.Equal("Veteran", name.text);
+			toast.Panel.GetComponent<AchievementNotificationPopUpDlg_Controls>().EndNotification();
+			Assert.Equal("Veteran", name.text);
+		}
+
+		static GS_BATTLE_REWARD_ITEM Reward(int unique, int amount)
+		{
+			GS_BATTLE_REWARD_ITEM reward = new GS_BATTLE_REWARD_ITEM();
+			reward.i16Type = 0;
+			reward.i32UniqueID = unique;
+			reward.i32Amount = amount;
+			return reward;
+		}
+
+		// at login the daily reward is asked for once its time has come; GS_GET_DAILY_REWARDS_ACK opens the screen
+		[Fact]
+		public void DailyLogin_AsksForTheRewards_ShowsTodayAndTheNextSixDays_AndClaimShowsItReceived()
+		{
+			ConnectServer();
+			PlayerConsole console = new PlayerConsole(1, false);
+			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			me.SetCharSubData(eCHAR_SUBDATA.DAILY_LOGIN_REWARD_NEXT_TIME, PublicMethod.GetCurTime() - 1);
+			me.SetCharSubData(eCHAR_SUBDATA.DAILY_LOGIN_REWARD_DAY, 2);
+			Assert.True(Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin());
+			Assert.False(Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin());
+			WaitForRequests("GS_DAILY_LOGIN_REWARDS_REQ", 1);
+
+			List<GS_BATTLE_REWARD_ITEM> rewards = Enumerable.Range(0, 7).Select(d => Reward(70000, 100 * (d + 1))).ToList();
+			Daily_Login_Reward_Dlg_UGUI.LoadDailyLogin(rewards, 2);
+			PlayerLoop.RunFrame();
+
+			Transform panel = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.DAILY_LOGIN_REWARD_DLG).Panel.transform;
+			Assert.Equal("Gold", panel.Find("today/name_txt").GetComponent<Text>().text);
+			Assert.Equal("x100", panel.Find("today/quantity_txt").GetComponent<Text>().text);
+			Assert.Equal(new[] { "Day 4", "Day 5", "Day 6", "Day 7", "Day 8", "Day 9" },
+				Enumerable.Range(1, 6).Select(i => panel.Find("days").GetChild(i)).Select(t => t.Find("day_txt").GetComponent<Text>().text));
+			Assert.Equal("x700", panel.Find("days").GetChild(6).Find("quantity_txt").GetComponent<Text>().text);
+
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/btn_claim"));
+			Assert.False(panel.Find("btn_claim").gameObject.activeSelf);
+			Assert.True(panel.Find("received").gameObject.activeSelf);
+			Assert.Contains("\"Claimed! Come back tomorrow.\"", PlayerConsole.Show());
+		}
+
+		// GS_PLAYER_LEVEL_UP_NFY keeps the level-up until a reward screen lets it show; its close resumes that screen
+		[Fact]
+		public void LevelUp_IsKeptUntilValidated_ThenShowsTheNewLevelAndEnergyCaps_AndClosingResumes()
+		{
+			PlayerConsole console = new PlayerConsole(1, false);
+			LevelUpStorageManager levelUps = NrTSingleton<LevelUpStorageManager>.Instance;
+			List<bool> resumed = new List<bool>();
+			levelUps.PushLevelUp(3, 4, new List<GS_BATTLE_REWARD_ITEM>());
+			levelUps.PushLevelUp(4, 5, new List<GS_BATTLE_REWARD_ITEM>());
+			Assert.True(levelUps.PlayerLeveledUp());
+
+			levelUps.ValidateLevelUp(b => resumed.Add(b));
+			PlayerLoop.RunFrame();
+			Assert.False(levelUps.PlayerLeveledUp());
+			Transform panel = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_LEVELUP_DLG).Panel.transform;
+			Assert.Equal("5", panel.Find("level_txt").GetComponent<Text>().text);
+			Assert.Equal("+4", panel.Find("energy/pve/energy_txt").GetComponent<Text>().text);
+			Assert.Equal("+1", panel.Find("energy/pvp/energy_txt").GetComponent<Text>().text);
+			Assert.Equal(new[] { false }, resumed);
+
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/btn_continue"));
+			Assert.Equal(new[] { false, true }, resumed);
+		}
 	}
 }

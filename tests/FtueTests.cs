@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Dalvovio.Ftue.Actions;
 using DalvovioUtility;
 using GameMessage;
+using Newtonsoft.Json.Linq;
+using NxServer;
 using HutongGames.PlayMaker;
 using Player;
 using PlayMakerTests;
@@ -32,6 +36,7 @@ namespace Tests
         const string MailButton = Canvas + "/MAIN/HUD(Clone)/BtnMail";
 
         readonly PlayerConsole m_console = new PlayerConsole(1, false);
+        readonly NxAnalyticsServer m_analyticsServer;
 
         static FormsManager_UGUI Forms
         {
@@ -43,8 +48,9 @@ namespace Tests
             get { return NrTSingleton<FtueSystem.Manager>.Instance; }
         }
 
-        public FtueTests()
+        public FtueTests(NxServerFixture fixture)
         {
+            m_analyticsServer = fixture.Server;
             string views = Path.Combine(AppContext.BaseDirectory, "Views");
             if (!ResourceFiles.Folders.Contains(views))
             {
@@ -334,6 +340,36 @@ namespace Tests
             Assert.Equal("Done", fsm.ActiveStateName);
             Assert.Equal(1, loaded);
             Assert.Null(Forms.GetForm(G_ID_UGUI.MAIL_DLG));
+        }
+
+        [Fact]
+        public void AnalyticEvents_OpenStepAndCloseTheFunnelWithOneInstanceId()
+        {
+            string tag = "ftue_welcome_" + Guid.NewGuid().ToString("N");
+            Fsm fsm = new Fsm();
+            fsm.AddState("Idle").AddTransition("Go", "Open");
+            fsm.AddState("Open", new AnalyticEvent { m_funnel = AnalyticEvent.FUNNEL_TYPE.START, m_str = tag + "_open" }).AddTransition("FINISHED", "Step");
+            fsm.AddState("Step", new AnalyticEvent { m_funnel = AnalyticEvent.FUNNEL_TYPE.STEP, m_str = tag + "_step" }).AddTransition("FINISHED", "Close");
+            fsm.AddState("Close", new AnalyticEvent { m_funnel = AnalyticEvent.FUNNEL_TYPE.END, m_str = tag + "_close" });
+            fsm.Start();
+            fsm.Event("Go");
+
+            Assert.Equal("Close", fsm.ActiveStateName);
+            long id = long.Parse(PlayerPrefs.GetString("FTUE_ANALYTICS_ID"));
+            foreach (string step in new[] { "_open", "_step", "_close" })
+            {
+                JObject uploaded = null;
+                for (int wait = 0; wait < 300 && uploaded == null; wait++)
+                {
+                    Thread.Sleep(100);
+                    uploaded = m_analyticsServer.Requests().Where(r => r.Path == "/api/raw" && r.Status == 200)
+                        .SelectMany(r => (JArray)JObject.Parse(r.Body)["e"]).OfType<JObject>()
+                        .FirstOrDefault(e => (string)e["fs"] == tag + step);
+                }
+                Assert.NotNull(uploaded);
+                Assert.Equal("funnel_f", (string)uploaded["et"]);
+                Assert.Equal(id, (long)uploaded["ii"]);
+            }
         }
     }
 }

@@ -62,6 +62,7 @@ namespace Tests
 
 		public void Dispose()
 		{
+			NrTSingleton<NewGuildManager>.Instance.Clear();
 			foreach (long id in Friends.GetFriendInfoValues().Select(f => (long)f.nPersonID).ToList())
 			{
 				Friends.DelFriend(id);
@@ -203,6 +204,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ClickBlocker_ClosesOnTheItemMoveAnswer_AndCallsBackOnlyOnSuccess()
+		{
+			List<long> moved = new List<long>();
+			ClickBlockerDlg_UGUI blocker = (ClickBlockerDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLICK_BLOCKER_DLG);
+			blocker.SetItemMoveCallback(55, id => moved.Add(id));
+			GS_ITEM_MOVE_ACK failed = new GS_ITEM_MOVE_ACK();
+			failed.m_nResult = 3;
+			failed.m_cDestItemInfo.m_nItemID = 55;
+			blocker.OnAck(failed);
+			Assert.Empty(moved);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.CLICK_BLOCKER_DLG));
+
+			blocker = (ClickBlockerDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLICK_BLOCKER_DLG);
+			blocker.SetItemMoveCallback(55, id => moved.Add(id));
+			GS_ITEM_MOVE_ACK done = new GS_ITEM_MOVE_ACK();
+			done.m_cDestItemInfo.m_nItemID = 55;
+			blocker.OnAck(done);
+			Assert.Equal(new long[] { 55 }, moved);
+		}
+
+		[Fact]
 		public void ComposeReply_AfterTheConfirmBox_SendsTheLetterToTheServer()
 		{
 			// MailMessageDlg_UGUI.Reply opens the compose screen this way
@@ -249,7 +271,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FriendsList_SortsFiltersOnlineAndFollowsLoginUpdates()
+		public void FriendsList_SortsFiltersOnline_AndFollowsTheServersFriendUpdates()
 		{
 			Friends.AddFriend(Friend(5, "Mara", 14, true));
 			Friends.AddFriend(Friend(6, "Dax", 31, false));
@@ -281,6 +303,14 @@ namespace Tests
 			dlg.RefreshItems();
 			m_console.RunFrames(1);
 			Assert.Equal(new[] { "Dax" }, RowTexts(dlg, LIST, "txt_player_name"));
+
+			// GS_ADD_FRIEND_ACK / GS_DEL_FRIEND_ACK: the friend joins or leaves the list
+			Friends.AddFriend(Friend(7, "Zed", 12, true));
+			Friends.DelFriend(6);
+			dlg.RefreshItems();
+			m_console.RunFrames(1);
+			Assert.Equal(new[] { "Zed" }, RowTexts(dlg, LIST, "txt_player_name"));
+			Assert.Equal("2", TextAt(dlg, "popup/txt_friends"));
 		}
 
 		[Fact]
@@ -345,6 +375,66 @@ namespace Tests
 			Click(add, "popup/btn_suggested");
 			MsgBox_NoEventDlg_UGUI notice = (MsgBox_NoEventDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_NO_EVENT);
 			Assert.Equal("SUGGESTED FRIENDS", TextAt(notice, "popup/TitleText"));
+		}
+
+		static List<string> ChatLines(ChatDlg_UGUI chat, string panel)
+		{
+			return chat.Panel.transform.Find("popup/" + panel + "/Content Panel").Cast<Transform>()
+				.Select(row => row.Find("txt") ?? row.Find("text/body_txt")).Select(t => t.GetComponent<Text>().text).ToList();
+		}
+
+		[Fact]
+		public void GlobalChat_SendsTypedLines_AndShowsReceivedOnes()
+		{
+			ChatDlg_UGUI chat = (ChatDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CHAT_DLG);
+			Assert.False(chat.Panel.transform.Find("popup/tabs/tab_clan").gameObject.activeSelf);
+			Click(chat, "popup/tabs/tab_clan_disabled");
+			Assert.Equal("Join a clan to chat with it.", GameObject.Find("SystemMessage").GetComponentInChildren<Text>().text);
+
+			Type(chat, "popup/input", "hello survivors");
+			GS_CHAT_REQ req = Request<GS_CHAT_REQ>();
+			Assert.Equal(0, req.ChatType);
+			Assert.Equal("hello survivors", TKString.NEWString(req.szChatStr));
+			Assert.Equal(string.Empty, TextAt(chat, "popup/input/txt_input"));
+
+			// GS_CHAT_ACK (global): the line is pushed and the open chat refreshed
+			NrTSingleton<ChatManager>.Instance.PushMsg(CHAT_TYPE.GENERAL, ChatManager.GetChatNameStr("Mara", true), 5, "hello survivors");
+			NrTSingleton<ChatManager>.Instance.PushSystemMsg("NOTICE", "Server restarts soon", "303");
+			chat.GlobalRefresh();
+			m_console.RunFrames(1);
+			List<string> lines = ChatLines(chat, "global");
+			Assert.Equal(new[] { "hello survivors", "Server restarts soon" }, lines.Skip(lines.Count - 2));
+			Transform row = chat.Panel.transform.Find("popup/global/Content Panel").Cast<Transform>().Last(r => r.Find("txt") != null);
+			Assert.Equal("[MARA]", row.Find("name_txt").GetComponent<Text>().text);
+			Assert.EndsWith(" ago", row.Find("sent_txt").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void ClanChat_OpensForClanMembers_AndShowsJoinsAndLines()
+		{
+			GS_NEWGUILD_INFO_ACK info = new GS_NEWGUILD_INFO_ACK();
+			info.GuildInfo.i64GuildID = 77;
+			NrTSingleton<NewGuildManager>.Instance.AddGuildInfo(info);
+			ChatDlg_UGUI chat = (ChatDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CHAT_DLG);
+
+			Click(chat, "popup/tabs/tab_clan");
+			Assert.True(chat.Panel.transform.Find("popup/clan").gameObject.activeSelf);
+			Assert.False(chat.Panel.transform.Find("popup/global").gameObject.activeSelf);
+			Assert.True(chat.Panel.transform.Find("popup/btn_shard_request").gameObject.activeSelf);
+
+			Type(chat, "popup/input", "raid at noon");
+			GS_CHAT_REQ req = Request<GS_CHAT_REQ>();
+			Assert.Equal(1, req.ChatType);
+			Assert.Equal("raid at noon", TKString.NEWString(req.szChatStr));
+
+			// GS_CHAT_ACK (clan): a join notice and a line
+			NrTSingleton<ChatManager>.Instance.PushClanMsg(CHAT_TYPE.GUILD_JOINED, "[Dax]", 6, "joined the clan");
+			NrTSingleton<ChatManager>.Instance.PushClanMsg(CHAT_TYPE.GUILD, "[Mara]", 5, "raid at noon");
+			chat.ClanRefresh();
+			m_console.RunFrames(1);
+			List<string> lines = ChatLines(chat, "clan");
+			Assert.Equal(new[] { "joined the clan", "raid at noon" }, lines.Skip(lines.Count - 2));
+			Assert.Contains(chat.Panel.transform.Find("popup/clan/Content Panel").Cast<Transform>(), r => r.name == "player_join(Clone)");
 		}
 
 		[Fact]

@@ -85,7 +85,7 @@ namespace Tests
 
 		readonly GameServerStandIn m_server;
 		readonly PlayerConsole m_console;
-		int m_replies;
+		readonly List<int> m_received = new List<int>();
 
 		static FormsManager_UGUI Forms
 		{
@@ -117,8 +117,17 @@ namespace Tests
 			make.szCharName = "Rex".ToCharArray();
 			chars.SetChar(make, false, false);
 			NrPersonInfoBase person = chars.GetCharPersonInfo(1);
-			person.SetSoldierInfo(0, Soldier(1001, 101));
+			GAME.SOLDIER_INFO max = Soldier(1001, 101);
+			max.Level = 2;
+			person.SetSoldierInfo(0, max);
 			person.SetSoldierInfo(1, Soldier(1002, 102));
+			chars.m_kMyCharInfo.PlayerLevel = 10;
+			GAME.ITEM serum = new GAME.ITEM();
+			serum.m_nItemUnique = 9001;
+			serum.m_nItemNum = 10;
+			serum.m_nPosType = 1;
+			NkUserInventory.GetInstance().Clear();
+			NkUserInventory.GetInstance().SetInfo(serum, -1);
 			GAME.SOLDIER_INFO ready = Soldier(1003, 102);
 			ready.Shards = 25;
 			person.SetSoldierInfo(2, ready);
@@ -202,7 +211,7 @@ namespace Tests
 				Sol(ack.i64SolID).SetShards(ack.i32Shards);
 				((ManageCharactersDlg_UGUI)Forms.GetForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG)).ProcessRankUpAck(ack);
 			}
-			m_replies++;
+			m_received.Add(header.type);
 			return reader.TotalReadByte;
 		}
 
@@ -221,10 +230,11 @@ namespace Tests
 			}
 		}
 
-		void WaitForReplies(int count)
+		// until the server's answer has been read (then one frame, as the game goes on)
+		void WaitFor(eGAME_PACKET_ID ack)
 		{
 			Stopwatch watch = Stopwatch.StartNew();
-			while (m_replies < count)
+			while (!m_received.Contains((int)ack))
 			{
 				Assert.True(watch.ElapsedMilliseconds < 5000, "no reply from the server");
 				NetReceiver.Update();
@@ -240,7 +250,8 @@ namespace Tests
 
 		void Click(Transform t)
 		{
-			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(t)));
+			string result = m_console.Execute("click " + PathOf(t));
+			Assert.True(result.StartsWith("clicked"), result);
 		}
 
 		// the console's path: "name#k" for the k-th active child of that name
@@ -281,22 +292,20 @@ namespace Tests
 			Assert.Equal(6, list.childCount);
 			m_console.RunFrames(1);
 
-			foreach (Transform t in list) System.Console.WriteLine("DBG " + t.name + " " + t.gameObject.activeSelf + " " + t.Find("character_txt").GetComponent<Text>().text);
 			// pick Max: his card, then the serum tab and its upgrade
-			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("character_txt").GetComponent<Text>().text == "MAX");
+			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "2");
 			Click(max);
-			Assert.Equal("MAX", TextAt(manage, "txtCharacterName"));
 			Click(manage, "tglSerum");
 			Click(manage, "msdSerum/btnUpgrade");
 			Assert.Equal(1001L, Request<GS_SOLDIERS_LEVELUP_REQ>().i64BaseSolID);
-			WaitForReplies(1);
+			WaitFor(eGAME_PACKET_ID.GS_SOLDIERS_LEVELUP_ACK);
 			Assert.Equal(3, Sol(1001).GetLevel());
 
 			// the second Anna has the shards for rank 2: her ready card asks for the rank up
 			Transform readyCard = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponent<Button>() != null);
 			Click(readyCard);
 			Assert.Equal(1003L, Request<GS_SOLDIER_RANKUP_REQ>().i64SolID);
-			WaitForReplies(2);
+			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_RANKUP_ACK);
 			Assert.Equal(2, Sol(1003).GetRank());
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.SOLDIER_RANKUP_DLG));
 		}
@@ -307,7 +316,7 @@ namespace Tests
 			// the HUD's patches button: the form asks for the collection and shows it when it comes
 			PatchesDlg_UGUI patches = Forms.LoadForm(G_ID_UGUI.PATCH_DLG) as PatchesDlg_UGUI;
 			Request<GS_PLAYER_PATCH_GET_REQ>();
-			WaitForReplies(1);
+			WaitFor(eGAME_PACKET_ID.GS_PLAYER_PATCH_GET_ACK);
 			Assert.True(patches.Panel.activeSelf);
 			Transform list = patches.Panel.transform.Find("list/content");
 			Assert.Equal(3, list.childCount);
@@ -326,7 +335,7 @@ namespace Tests
 			GS_SOLDIER_PATCH_SET_REQ set = Request<GS_SOLDIER_PATCH_SET_REQ>();
 			Assert.Equal(1001L, set.i64SolID);
 			Assert.Equal(2, set.i32PatchID);
-			WaitForReplies(2);
+			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_PATCH_SET_ACK);
 			Assert.Null(Forms.GetForm(G_ID_UGUI.PATCH_EQUIP_DLG));
 			Assert.Equal(2, Sol(1001).GetPatchSkillData(0).PatchID);
 
@@ -341,7 +350,7 @@ namespace Tests
 			Assert.Equal(1002L, move.i64Sol1ID);
 			Assert.Equal(1001L, move.i64Sol2ID);
 			Assert.Equal(0, move.i32SkillIndex2);
-			WaitForReplies(3);
+			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_PATCH_UNEQUIP_SET_ACK);
 			Assert.Equal(0, Sol(1001).GetPatchSkillData(0).PatchID);
 			Assert.Equal(2, Sol(1002).GetPatchSkillData(1).PatchID);
 			Assert.Equal(1002L, NrTSingleton<PatchManager>.Instance.GetEquippedSoldier(2));

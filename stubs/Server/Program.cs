@@ -43,6 +43,9 @@ namespace ServerStandIn
 			}
 			GameServerStandIn server = new GameServerStandIn(replies == null ? null : File.ReadAllText(replies), http, Console.Out);
 			server.Start(loginPort, gamePort, httpPort);
+			// the analytics SDK's web server, at the address of the SDK's config resource
+			NxServer.NxAnalyticsServer analytics = new NxServer.NxAnalyticsServer(18630, null);
+			analytics.Start();
 			Console.WriteLine("type the name of an 'on' section of the reply file to send it to every client, 'quit' to stop");
 			while (true)
 			{
@@ -62,6 +65,7 @@ namespace ServerStandIn
 				}
 			}
 			server.Stop();
+			analytics.Stop();
 			return 0;
 		}
 	}

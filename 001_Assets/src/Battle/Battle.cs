@@ -57,6 +57,7 @@ public class Battle
 	public List<GAME.SOLDIER_INFO> checkpointSoldierList = new List<GAME.SOLDIER_INFO>();
 	public Dictionary<GAME.ITEM, int> checkpointItemList = new Dictionary<GAME.ITEM, int>();
 
+	private HitTextManager m_kHitText = new HitTextManager();
 	private NmBattleGridManager m_kGridManager = new NmBattleGridManager();
 	private BattleCamera m_kBattleCamera = new BattleCamera();
 	private List<BATTLE_SOLDIER_INFO> m_kSoldierList = new List<BATTLE_SOLDIER_INFO>();
@@ -81,12 +82,28 @@ public class Battle
 		}
 	}
 
+	public HitTextManager HitText
+	{
+		get
+		{
+			return m_kHitText;
+		}
+	}
+
 	public int TurnCount
 	{
 		get
 		{
 			return m_nTurnCount;
 		}
+	}
+
+	// the plate skill of a grid cell in a plate layout, 0 for none
+	public static long GetBattlePlate(long layoutID, int gridIndex)
+	{
+		int skillUnique;
+		BASE_BATTLE_PLATE_Manager.GetInstance().GetPlateLayout((short)layoutID).TryGetValue((short)gridIndex, out skillUnique);
+		return skillUnique;
 	}
 
 	// a battle opened by the server (GS_BATTLE_OPEN_ACK): a new battle scene with its HUD
@@ -160,6 +177,7 @@ public class Battle
 		}
 		m_nSelectBUID = -1;
 		SelectNextChar();
+		NrTSingleton<NkBattleCharManager>.Instance.NeedsTurnVFX = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) != null;
 	}
 
 	public void GS_BF_TURNREADY_NFY(GS_BF_TURNREADY_NFY packet)
@@ -189,21 +207,30 @@ public class Battle
 		}
 		caster.ActionComplete = true;
 		caster.m_SkillHandler.ResetSkillCooldown(packet.i32SkillUnique);
-		if (packet.i32SkillUnique > 0 && packet.i32ParamFlag != 0)
+		ABILITY_INFO skillInfo = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(packet.i32SkillUnique);
+		if (skillInfo != null && skillInfo.m_nSkillType == ABILITY_INFO.eSKILLTYPE.ST_ACTIVE)
 		{
-			ABILITY_INFO info = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(packet.i32SkillUnique);
-			if (info != null)
+			// an active skill plays behind the wipe banner with its name; its hits wait for the skill's end
+			WillUseSkillCam = true;
+			Battle_Wipe_UGUI wipe = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_WIPE_DLG) as Battle_Wipe_UGUI;
+			if (wipe != null)
 			{
-				List<int> turns = new List<int>();
-				foreach (ABILITY_STAT stat in info.m_vStats)
-				{
-					turns.Add(stat.m_nTurnCount);
-				}
-				target.m_SkillHandler.ReceiveSkillFromGS(caster, packet.i32SkillUnique, packet.i32ParamFlag, packet.i8IsCrit != 0, turns);
+				wipe.BeginWipe(caster, NrTSingleton<BattleSkill_Manager>.Instance.GetBattleSkillName(packet.i32SkillUnique), true);
 			}
 		}
+		if (skillInfo != null && packet.i32ParamFlag != 0)
+		{
+			List<int> turns = new List<int>();
+			foreach (ABILITY_STAT stat in skillInfo.m_vStats)
+			{
+				turns.Add(stat.m_nTurnCount);
+			}
+			target.m_SkillHandler.ReceiveSkillFromGS(caster, packet.i32SkillUnique, packet.i32ParamFlag, packet.i8IsCrit != 0, turns);
+		}
+		int oldHP = target.GetHP();
 		target.SetHP(packet.i32TargetHP);
-		if (target.IsDead())
+		m_kHitText.AddHit(packet.i32SkillUnique, caster, target, target.GetHP() - oldHP, 0, target.GetHP() - oldHP, packet.i8IsCrit != 0);
+		if (target.IsDead)
 		{
 			target.m_SkillHandler.ProcessDeath();
 			m_kGridManager.RemoveChar(target);
@@ -225,7 +252,7 @@ public class Battle
 	{
 		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetChars(ally))
 		{
-			if (!battleChar.IsDead())
+			if (!battleChar.IsDead)
 			{
 				return true;
 			}
@@ -304,7 +331,7 @@ public class Battle
 		for (int i = 1; i <= chars.Count; i++)
 		{
 			NkBattleChar battleChar = chars[(start + i + chars.Count) % chars.Count];
-			if (!battleChar.IsDead() && !battleChar.ActionComplete)
+			if (!battleChar.IsDead && !battleChar.ActionComplete)
 			{
 				m_nSelectBUID = battleChar.GetBUID();
 				return;
@@ -317,7 +344,7 @@ public class Battle
 	public void OnClickCharacter(NkBattleChar target)
 	{
 		NkBattleChar caster = GetCurrentSelectChar();
-		if (caster == null || target == null || target.IsDead() || !IsEnableOrderTime || REQUEST_ORDER == eBATTLE_ORDER.eORDER_NONE)
+		if (caster == null || target == null || target.IsDead || !IsEnableOrderTime || REQUEST_ORDER == eBATTLE_ORDER.eORDER_NONE)
 		{
 			return;
 		}

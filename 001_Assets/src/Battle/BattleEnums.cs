@@ -69,3 +69,52 @@ public class BATTLE_POS_GRID
 {
 	public short[] m_veBUID = new short[0];
 }
+
+// GS_INFIBATTLE_MATCH_REQ.i8Mode of a revenge raid
+public enum eBATTLE_MODE
+{
+	BATTLE_MODE_REVENGE = 2,
+}
+
+// The places of an infinity-battle record's stats (GS_INFIBATTLE_RETALIATION_INFO_GET_ACK.i64SubDataValue)
+public enum eINFI_ARGUMENT_VALUE_TYPE
+{
+	INFI_ARGUMENT_VALUE_TOTAL_HIT_MELEE = 0,
+	INFI_ARGUMENT_VALUE_TOTAL_HIT_SKILL = 1,
+	INFI_ARGUMENT_VALUE_TOTAL_DMG_DOT = 2,
+	INFI_ARGUMENT_VALUE_TOTAL_DEF = 3,
+	INFI_ARGUMENT_VALUE_TOTAL_CONSUME_SKILL_COUNT = 4,
+	INFI_ARGUMENT_VALUE_SUM_CHAR_ATTACK_POWER = 5,
+	INFI_ARGUMENT_VALUE_SUM_CHAR_DEFENSE_POWER = 6,
+	INFI_ARGUMENT_VALUE_SUM_CHAR_SPECIAL_POWER = 7,
+	INFI_ARGUMENT_VALUE_SUM_CHAR_LIFE_POWER = 8,
+	INFI_ARGUMENT_VALUE_MAX = 9,
+}
+
+namespace GAME
+{
+	// whether a skill effect helps or harms its target
+	public enum eBATTLESKILL_POLARITY
+	{
+		POSITIVE = 0,
+		NEGATIVE = 1,
+	}
+}
+
+// named by "using NSDefine;" in the battle overlays; nothing of it is used
+namespace NSDefine
+{
+}
+
+namespace GAME
+{
+	// who a battle skill is aimed at (ABILITY_INFO.GetTargetType)
+	public enum eBATTLE_BATTLESKILL_TARGETTYPE
+	{
+		NONE = 0,
+		ATTACK = 1,
+		RANGE = 2,
+		ATTACK_ALL = 3,
+		RANGE_ALL = 4,
+	}
+}

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GAME;
 using UnityEngine;
 
@@ -13,6 +14,7 @@ public class NkBattleChar
 	public int ActivePower;
 	public bool ActionComplete;
 	public bool PerformingPuppetSkill;
+	public bool StealingAP;
 	public GS_CHAR_PATH[] MovePath;
 
 	private short m_nBUID;
@@ -21,7 +23,33 @@ public class NkBattleChar
 	private int m_nHP;
 	private int m_nMaxHP;
 	private int m_nBattleSkillCharATB;
+	private Nr3DCharBase m_k3DChar;
+	private bool m_bShowHPBar = true;
+	private int m_nHPBarSaved;
+	private List<eBATTLESKILL_DETAIL_CODE> m_kBuffs = new List<eBATTLESKILL_DETAIL_CODE>();
 	private eBATTLE_TURN_STATE m_eTurnState = eBATTLE_TURN_STATE.eTURN_STATE_ACT;
+
+	// the skill's camera cut begins (the wipe banner is over): hits wait until the skill ends
+	public void BeginSkill()
+	{
+		Battle.BATTLE.WillUseSkillCam = false;
+		Battle.BATTLE.SkillCamActive = true;
+		Battle.BATTLE.IsPerformingSkill = true;
+	}
+
+	public void EndSkill()
+	{
+		Battle.BATTLE.WillUseSkillCam = false;
+		Battle.BATTLE.SkillCamActive = false;
+		Battle.BATTLE.IsPerformingSkill = false;
+		Battle.BATTLE.HitText.PlayQueuedHits();
+	}
+
+	// the player taps to skip the skill
+	public void AbortSkill()
+	{
+		EndSkill();
+	}
 
 	public NkBattleChar(short buid, eBATTLE_ALLY ally, NkSoldierInfo soldierInfo, int maxHP, int hp)
 	{
@@ -32,6 +60,67 @@ public class NkBattleChar
 		m_nHP = hp;
 		m_SkillHandler.m_pBattleChar = this;
 		m_SkillHandler.Init();
+		m_k3DChar = new Nr3DCharBase("BattleChar_" + buid);
+	}
+
+	public Nr3DCharBase Get3DChar()
+	{
+		return m_k3DChar;
+	}
+
+	public bool IsReady3DModel()
+	{
+		return m_k3DChar != null && m_k3DChar.GetRootGameObject() != null;
+	}
+
+	// the character's side wins the rock-paper-scissors of the soldier types against the target
+	public bool HasAdvantage(NkBattleChar target)
+	{
+		int mine = (int)m_kSoldierInfo.GetRPS();
+		int theirs = (int)target.GetSoldierInfo().GetRPS();
+		return mine != 0 && theirs != 0 && (mine - theirs + 3) % 3 == 2;
+	}
+
+	public bool IsHPBarShown
+	{
+		get
+		{
+			return m_bShowHPBar;
+		}
+	}
+
+	public void ShowHideHPBar(bool show)
+	{
+		m_bShowHPBar = show;
+	}
+
+	// the hit points the HP bar shows until the next hit
+	public void SaveStateHPBar()
+	{
+		m_nHPBarSaved = m_nHP;
+	}
+
+	public int GetSavedHPBar()
+	{
+		return m_nHPBarSaved;
+	}
+
+	// the effects on the character, as its HP bar lists them
+	public List<eBATTLESKILL_DETAIL_CODE> GetBuffs()
+	{
+		return m_kBuffs;
+	}
+
+	public void AddBuff(eBATTLESKILL_DETAIL_CODE code, eBATTLESKILL_POLARITY polarity, bool fromAlly, int skillUnique)
+	{
+		if (!m_kBuffs.Contains(code))
+		{
+			m_kBuffs.Add(code);
+		}
+	}
+
+	public void AddBuffEffects(eBATTLESKILL_DETAIL_CODE code, bool isSelf)
+	{
 	}
 
 	public eBATTLE_ALLY Ally
@@ -62,14 +151,23 @@ public class NkBattleChar
 		return m_nMaxHP;
 	}
 
+	// the HP bars ask for the maximum with or without the shield; the battle keeps no shield over the maximum
+	public int GetMaxHP(bool withShield)
+	{
+		return m_nMaxHP;
+	}
+
 	public void SetHP(int hp)
 	{
 		m_nHP = Mathf.Clamp(hp, 0, m_nMaxHP);
 	}
 
-	public bool IsDead()
+	public bool IsDead
 	{
-		return m_nHP <= 0;
+		get
+		{
+			return m_nHP <= 0;
+		}
 	}
 
 	public long GetSolID()
@@ -127,6 +225,7 @@ public class NkBattleChar
 
 	public void RemoveBuff(eBATTLESKILL_DETAIL_CODE code, int skillUnique)
 	{
+		m_kBuffs.Remove(code);
 	}
 
 	public void RemoveBuffEffects(eBATTLESKILL_DETAIL_CODE code)

@@ -39,11 +39,25 @@ public class NkBattleCharManager : NrTSingleton<NkBattleCharManager>
 	// a wave is cleared: its dead characters leave the battle
 	public void DeleteDeadChar()
 	{
-		m_kChars.RemoveAll(c => c.IsDead());
+		m_kChars.RemoveAll(c => c.IsDead);
+	}
+
+	// the turn's start effects wait for the HUD's turn banner; hits wait for them
+	public bool NeedsTurnVFX;
+
+	// the banner is gone: the hits that waited are shown
+	public void ShowTurnVFX()
+	{
+		NeedsTurnVFX = false;
+		Battle.BATTLE.HitText.PlayQueuedHits();
 	}
 
 	public void DeleteAll()
 	{
+		foreach (NkBattleChar battleChar in m_kChars)
+		{
+			battleChar.Get3DChar().Release();
+		}
 		m_kChars.Clear();
 	}
 }

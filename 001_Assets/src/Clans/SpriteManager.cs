@@ -10,7 +10,7 @@ public class SpriteManager
 
 	private Dictionary<string, Sprite> m_kSprites = new Dictionary<string, Sprite>();
 
-	public void LoadSprites(GameObject goHolder)
+	public void LoadSprites(GameObject goHolder = null)
 	{
 		m_kSprites.Clear();
 		foreach (Sprite sprite in Resources.LoadAll<Sprite>(SPRITE_LIST_PATH))

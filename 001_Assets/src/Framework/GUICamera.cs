@@ -8,6 +8,12 @@ public static class GUICamera
     {
         return new Vector3(screenPos.x - Screen.width * 0.5f, Screen.height * 0.5f - screenPos.y, 0.0f);
     }
+
+    // world point (seen by the main camera) -> GUI point
+    public static Vector3 WorldToEZ(Vector3 worldPos)
+    {
+        return ScreenToGUIPoint(Camera.main.WorldToScreenPoint(worldPos));
+    }
 }
 
 /////////////////////////////////////////////////////////////////////////// class : UIPanelManager

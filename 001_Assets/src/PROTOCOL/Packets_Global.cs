@@ -533,7 +533,6 @@ public class GS_BF_ORDER_ACK
 	public int i32SkillUnique;
 	public int i32ParamFlag;
 	public byte i8IsCrit;
-	public int i32Damage;
 	public int i32TargetHP;
 }
 
@@ -1955,6 +1954,14 @@ public class GS_SOLDIER_CHANGE_POSTYPE_ACK
 }
 
 [Serializable]
+public class GS_SOLDIER_DONATION_REQ
+{
+	public long i64SolID;
+	public long i64ToSolID;
+	public long i64ToPersonID;
+}
+
+[Serializable]
 public class GS_SOLDIER_DONATION_ACK
 {
 	public int i32NewShardAmount;
@@ -2826,4 +2833,10 @@ public class GS_BF_HOPE_TO_ENDTURN_REQ
 public class GS_BATTLE_SPEEDUP_NFY
 {
 	public byte i8SpeedUp;
+}
+
+[Serializable]
+public class GS_INFIBATTLE_START_REQ
+{
+	public byte i8IsPractice;
 }

@@ -21,6 +21,8 @@ public class ABILITY_INFO : NrTableData
 	public int m_nAPCost;
 	public int m_nCooldown;
 	public int m_nGridType;
+	public int m_nTargetType;
+	public int m_nRangeType;
 	public List<ABILITY_STAT> m_vStats = new List<ABILITY_STAT>();
 
 	public override void SetData(TsDataReader.Row row)
@@ -34,6 +36,8 @@ public class ABILITY_INFO : NrTableData
 		m_nAPCost = row.getInt("AP_COST");
 		m_nCooldown = row.getInt("COOLDOWN");
 		m_nGridType = row.getInt("GRID_TYPE");
+		m_nTargetType = row.getInt("TARGET_TYPE");
+		m_nRangeType = row.getInt("RANGE_TYPE");
 		// STATS: "<detail code>:<value>[:<turns>]" entries separated by '|'; the entry's place is its sub-param id
 		m_vStats.Clear();
 		foreach (string entry in row.getString("STATS").Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
@@ -52,6 +56,12 @@ public class ABILITY_INFO : NrTableData
 	public int GetGridType()
 	{
 		return m_nGridType;
+	}
+
+	// GAME.eBATTLE_BATTLESKILL_TARGETTYPE: who the skill can be aimed at
+	public int GetTargetType()
+	{
+		return m_nTargetType;
 	}
 
 	// the skill's main effect, null for a skill without effects
@@ -75,6 +85,15 @@ public class ABILITY_STAT
 	public int m_nTurnCount = 1;
 	public int m_nTurnBehavior;
 	public bool m_bUseCombatCalc;
+
+	// GAME.eBATTLESKILL_POLARITY: a buff (positive amount) or a debuff
+	public int m_nPolarity
+	{
+		get
+		{
+			return (int)(IsPositiveParam() ? GAME.eBATTLESKILL_POLARITY.POSITIVE : GAME.eBATTLESKILL_POLARITY.NEGATIVE);
+		}
+	}
 
 	// the effect's amount at a skill level (+10% per level above 1; the promotion type does not change it)
 	public int CalcValue(int skillLevel, int promoType)
@@ -127,6 +146,7 @@ public class ABILITY_NOTIF : NrTableData
 	public string m_szTextDescription = string.Empty;
 	public string m_szMenuTextKey = string.Empty;
 	public string m_szMenuTextDescription = string.Empty;
+	public string m_szHitBg = string.Empty;
 
 	public override void SetData(TsDataReader.Row row)
 	{
@@ -137,6 +157,7 @@ public class ABILITY_NOTIF : NrTableData
 		m_szTextDescription = row.getString("TEXT_DESC");
 		m_szMenuTextKey = row.getString("MENU_TEXT_KEY");
 		m_szMenuTextDescription = row.getString("MENU_TEXT_DESC");
+		m_szHitBg = row.getString("HIT_BG");
 	}
 
 	public override string GetKey()

@@ -21,6 +21,7 @@ public class NrBaseTableManager
 		{
 			COMMON_CONSTANT_Manager.GetInstance(),
 			BATTLE_CONSTANT_Manager.GetInstance(),
+			BASE_BATTLE_PLATE_Manager.GetInstance(),
 			new NkTablePricingTableInfo(),
 			new NkTableVaultInfo(),
 			new NkTableWarehouseInfo(),

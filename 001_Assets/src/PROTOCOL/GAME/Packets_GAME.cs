@@ -803,7 +803,7 @@ namespace PROTOCOL.GAME
 		public long i64InfinityBattleRecordID;
 		public long i64RetrievableSoftCurrency;
 		public long i64StealableSoftCurrency;
-		public long[] i64SubDataValue = new long[6];
+		public long[] i64SubDataValue = new long[9];
 		public char[] strEnemyGuildName = new char[0];
 		public char[] strEnemyName = new char[0];
 	}
@@ -1520,7 +1520,7 @@ namespace PROTOCOL.GAME
 	public class GS_WORLDMAP_TERRITORY_NAME_REQ
 	{
 		public char[] Name = new char[0];
-		public int nGuildID;
+		public long nGuildID;
 	}
 
 	[Serializable]

@@ -30,6 +30,10 @@ public class COMMON_CONSTANT_Manager : NrTableBase
 	{
 		m_kConstantCode.InsertCodeValue(	"MAX_SOLDIER_LEVEL",	eCOMMON_CONSTANT.MAX_SOLDIER_LEVEL	);
         m_kConstantCode.InsertCodeValue("MAX_SOLDIER_RANK", eCOMMON_CONSTANT.MAX_SOLDIER_RANK);
+		m_kConstantCode.InsertCodeValue("TANK_SERUM", eCOMMON_CONSTANT.TANK_SERUM);
+		m_kConstantCode.InsertCodeValue("FIGHTER_SERUM", eCOMMON_CONSTANT.FIGHTER_SERUM);
+		m_kConstantCode.InsertCodeValue("SUPPORT_SERUM", eCOMMON_CONSTANT.SUPPORT_SERUM);
+		m_kConstantCode.InsertCodeValue("SPECIALIST_SERUM", eCOMMON_CONSTANT.SPECIALIST_SERUM);
 		m_kConstantCode.InsertCodeValue("SOLCOMPOSE", eCOMMON_CONSTANT.SOLCOMPOSE);
 
 		m_kConstantCode.InsertCodeValue("BASE_ACTIVITY", eCOMMON_CONSTANT.BASE_ACTIVITY);

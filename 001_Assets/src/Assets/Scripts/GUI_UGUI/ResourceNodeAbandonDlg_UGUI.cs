@@ -205,7 +205,7 @@ public class ResourceNodeAbandonDlg_UGUI : Form_UGUI
 		NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
 		foreach (NkSoldierInfo solInfo in readySolList.GetList().Values)
 		{
-			if (0 == solInfo.GetPosType())
+			if (0 == solInfo.GetSolPosType())
 				continue;
 
 			if (solInfo.GetSolPosType() != (byte)ITEM.eGET_TYPE.RESOURCE_NODE)

@@ -129,7 +129,7 @@ public class PVP_RetaliationDlg_UGUI : Form_UGUI
 
         //적이 준 피해 합
         long lBasic = ACK.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_HIT_MELEE];
-        long lSkill = ACK.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_HIT_MELEE];
+        long lSkill = ACK.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_HIT_SKILL];
         long lDOT = ACK.i64SubDataValue[(int)eINFI_ARGUMENT_VALUE_TYPE.INFI_ARGUMENT_VALUE_TOTAL_DMG_DOT];
         m_nEnemyDamageDealt = lBasic + lSkill + lDOT;
         m_nEnemyBasicDamageDealt = lBasic;

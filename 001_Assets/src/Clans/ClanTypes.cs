@@ -12,3 +12,9 @@ public enum PersonInfoType
 {
 	USER = NkCharManager.SELF,
 }
+
+// How a district move is paid (GS_WORLDMAP_TERRITORY_MOVE_REQ.nPurchaseType): the free move restarts its cooldown.
+public enum eDISTRICT_CHANGE_PURCHASE_TYPE
+{
+	UPDATE_LAST_FREEMOVE_TIME = 0,
+}
