@@ -38,6 +38,8 @@ namespace Tests
 		public void Dispose()
 		{
 			Battle.BATTLE = null;
+			Battle.IsPVP = false;
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
 			NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
 			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
 			PlayerLoop.Reset();
@@ -88,6 +90,7 @@ namespace Tests
 		static void StartBattle()
 		{
 			Battle.IsPVP = false;
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
 			NmMotionBlurLoading.GoToNormalBattle();
 			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(new BATTLE_SOLDIER_INFO[] { Soldier(1, 601), Soldier(2, 601) });
 			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(1, eBATTLE_ALLY.eBATTLE_ALLY_0, 4, 0, 100));
@@ -189,6 +192,50 @@ namespace Tests
 			GS_INFIBATTLE_MATCH_REQ req = Request<GS_INFIBATTLE_MATCH_REQ>();
 			Assert.Equal((byte)eBATTLE_MODE.BATTLE_MODE_REVENGE, req.i8Mode);
 			Assert.Equal(7001L, req.i64InfinityBattleRecordID);
+		}
+
+		// PvP hunt: the free cards are asked for at once; the server's answers (GS_INFIBATTLE_FLIP_MATCH_CARD_ACK → DoFlipCard)
+		// turn them over; "attack" starts the infinity battle
+		[Fact]
+		public void HuntFlipsTheFreeCardsAndAttackStartsTheRaid()
+		{
+			PVP_Hunt_MinigameDlg_UGUI hunt = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_HUNT_MINIGAME_DLG) as PVP_Hunt_MinigameDlg_UGUI;
+			Request<GS_INFIBATTLE_FLIP_MATCH_CARD_REQ>();
+			hunt.DoFlipCard(0, 1200);
+			Stopwatch watch = Stopwatch.StartNew();
+			while (m_server.GetRequests().Count(r => r.Packet is GS_INFIBATTLE_FLIP_MATCH_CARD_REQ) < 2)
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "the second free card was not asked for");
+				System.Threading.Thread.Sleep(5);
+			}
+			hunt.DoFlipCard(2, 500);
+
+			Transform cards = hunt.Panel.transform.Find("cards");
+			Assert.Equal("Attack", cards.GetChild(0).Find("label").GetComponent<Text>().text);
+			Assert.Equal(TextHelper.Display(500), cards.GetChild(1).Find("txt").GetComponent<Text>().text);
+			Assert.True(cards.GetChild(1).Find("icon_food").GetComponent<Image>().enabled);
+			Assert.Equal(2, hunt.GetNumCardsFlipped());
+			// the third card is not free: its price shows
+			Assert.True(cards.GetChild(2).Find("price").gameObject.activeSelf);
+
+			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(hunt.Panel.transform) + "/btn_scavenge"));
+			Assert.Equal(0, Request<GS_INFIBATTLE_START_REQ>().i8IsPractice);
+			Assert.True(Battle.IsPVP);
+		}
+
+		// GS_INFIBATTLE_SOL_UNEQUIPPED_NFY: a raid took a survivor's weapon; the side notice names the survivor and its squad
+		[Fact]
+		public void UnequippedSurvivorNoticeNamesTheSurvivorAndSquad()
+		{
+			NkSoldierInfo survivor = new NkSoldierInfo();
+			survivor.Set(4242L, 101, 5);
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().AddSolInfo(survivor);
+			PVP_UnequippedSurvivor_Notif_UGUI notice = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_UNEQUIPPED_SURVIVOR_NOTIF) as PVP_UnequippedSurvivor_Notif_UGUI;
+			notice.SetUnequippedSolID(4242L, false, true, false, 1);
+
+			Assert.Equal("Max lost the weapon in PvP Attack.", notice.Panel.transform.Find("txt_body").GetComponent<Text>().text);
+			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(notice.Panel.transform) + "/BTN_auto"));
+			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PVP_UNEQUIPPED_SURVIVOR_NOTIF));
 		}
 
 		static string PathOf(Transform t)

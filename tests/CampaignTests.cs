@@ -15,7 +15,7 @@ namespace Tests
 		}
 
 		// what the GS_SCAVENGE_CITY_GET_ACK handler hands the manager: missions, their loot tables and spoils
-		internal static void Ack(params object[] missions)
+		internal static void Ack(params object[][] missions)
 		{
 			List<SCAVENGE_MISSION_INFO> list = new List<SCAVENGE_MISSION_INFO>();
 			List<LOOT_TABLE_INFO> loot = new List<LOOT_TABLE_INFO>();

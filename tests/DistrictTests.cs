@@ -187,6 +187,151 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BaronBattlefieldAttack_AsksForABaronNodeFight()
+		{
+			BaronNode_Battlefield_AttackDlg_UGUI attack = (BaronNode_Battlefield_AttackDlg_UGUI)Forms.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_ATTACK_DLG);
+			attack.SetPlayerInfo(new BARONNODE_BATTLEFIELD_PLAYER_INFO { i64PersonID = 77, szCharName = "Rook".ToCharArray() }, new BARONNODE_BATTLEFIELD_PLAYER_INFO { i64PersonID = 5, i8NumAttacksDone = 1 });
+			Assert.Equal("ATTACK Rook", attack.Panel.transform.Find("popup/txt_header").GetComponent<Text>().text);
+
+			Click(attack.Panel.transform.Find("popup/BTN_Attack"));
+			GS_INFIBATTLE_MATCH_REQ req = Requests<GS_INFIBATTLE_MATCH_REQ>(1).Single();
+			Assert.Equal((byte)eINFIBATTLE_MODE.en_MODE_BARONNODE_PVP, req.i8Mode);
+			Assert.Equal(77L, req.i64DesiredTargetPersonID);
+		}
+
+		[Fact]
+		public void BaronTab_BossIdle_MasterStartsTheChallenge_ClanIdleShowsTheOwner()
+		{
+			long me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
+			NewGuildManager clan = NrTSingleton<NewGuildManager>.Instance;
+			long[] members = { me, me + 1, me + 2 };
+			foreach (long id in members)
+			{
+				byte rank = (byte)(id == me ? NewGuildDefine.eNEWGUILD_MEMBER_RANK.NEWGUILD_MEMBER_RANK_MASTER : NewGuildDefine.eNEWGUILD_MEMBER_RANK.NEWGUILD_MEMBER_RANK_NONE);
+				clan.AddMemberInfo(new NEWGUILDMEMBER_INFO { i64PersonID = id, ui8Rank = rank });
+			}
+			try
+			{
+				GameObject node = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Mobile/DLG_UGUI_NEW/Territory/Baron Node"));
+				node.AddComponent<Canvas>();
+				Transform control = node.transform.Find("Content/Baron Control");
+				TerritoryBaronNodeDlg_TabBaron_UGUI tab = control.gameObject.AddComponent<TerritoryBaronNodeDlg_TabBaron_UGUI>();
+				tab.Initialize();
+
+				tab.SetupBossIdle(new GS_BARON_NODE_INFO_BOSS_IDLE_ACK { i32BossID = 1, i64BaronNodeID = 900 }, BaronNodeDefine.eBARON_NODE_STATE.BOSS_IDLE, 11, 0);
+				Assert.True(control.Find("Boss Idle").gameObject.activeSelf);
+				Assert.False(control.Find("Clan Idle").gameObject.activeSelf);
+				Assert.Equal("The Warden", control.Find("Boss Idle/txt_name").GetComponent<Text>().text);
+				Click(control.Find("Boss Idle/Description/BTN_Attack"));
+				GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ req = Requests<GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ>(1).Single();
+				Assert.Equal(900L, req.i64BaronNodeID);
+				Assert.Equal(1, req.i8IsStartingBaronNodeChallenge);
+
+				tab.SetupClanIdle(new GS_BARON_NODE_INFO_CLAN_IDLE_ACK { i64GuildID = 77, szGuildName = "Wolves".ToCharArray() }, 900, 11, 0);
+				Assert.False(control.Find("Boss Idle").gameObject.activeSelf);
+				Assert.Equal("Wolves", control.Find("Clan Idle/txt_owner_clan").GetComponent<Text>().text);
+			}
+			finally
+			{
+				foreach (long id in members)
+				{
+					clan.RemoveGuildMember(id);
+				}
+			}
+		}
+
+		[Fact]
+		public void PlayerBasePopup_AllyCannotBeAttacked()
+		{
+			PopupPlayerBaseDlg_UGUI popup = (PopupPlayerBaseDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_PLAYER_BASE_DLG);
+			Assert.False(popup.Panel.activeSelf);
+			popup.SetInfo(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = 8, szName = "Alina".ToCharArray() }, true);
+
+			Assert.True(popup.Panel.activeSelf);
+			Assert.Equal("ALINA BASE", popup.Panel.transform.Find("popup/txt_header").GetComponent<Text>().text);
+			Assert.False(popup.Panel.transform.Find("popup/btn_battle").gameObject.activeSelf);
+			Assert.True(popup.Panel.transform.Find("popup/btn_battle_disabled").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void NodeNotification_TellsStolenFromLeftAndGone()
+		{
+			long me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
+			Notif_ResourceNodeStolen_UGUI notif = (Notif_ResourceNodeStolen_UGUI)Forms.LoadForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG);
+			Text body = notif.Panel.transform.Find("panel/txt_body").GetComponent<Text>();
+			Assert.False(body.enabled);
+
+			notif.InitializeUpdate(new GS_WORLDMAP_TERRITORY_RESOURCE_UPDATE_NFY { i64PrevOwner2 = me }, new WORLDMAP_TERRITORY_RESOURCE_INFO { lPerson2ID = me + 5 });
+			Assert.Equal("Another player took your resource node.", body.text);
+			notif.InitializeUpdate(new GS_WORLDMAP_TERRITORY_RESOURCE_UPDATE_NFY { i64PrevOwner2 = me, i8Abandon = 1 }, new WORLDMAP_TERRITORY_RESOURCE_INFO());
+			Assert.Equal("Your squad left the resource node.", body.text);
+			notif.InitializeDelete(new GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY());
+			Assert.Equal("Your resource node ran dry.", body.text);
+
+			Click(notif.Panel.transform.Find("panel/BTN_auto"));
+			Assert.Null(Forms.GetForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG));
+		}
+
+		[Fact]
+		public void DistrictIntro_FliesOutOnce()
+		{
+			Notify_District_Intro_UGUI intro = (Notify_District_Intro_UGUI)Forms.LoadForm(G_ID_UGUI.TERRITORY_INTRO_DLG);
+			Assert.False(intro.Panel.activeSelf);
+			intro.BeginFlyout("Harbor", 5, 37, 0, "Wolves");
+
+			Assert.True(intro.Panel.activeSelf);
+			Assert.Equal("HARBOR", intro.Panel.transform.Find("banner/territory_name_txt").GetComponent<Text>().text);
+			Assert.Equal("Level 5-9", intro.Panel.transform.Find("banner/txt_level").GetComponent<Text>().text);
+			Assert.False(intro.Panel.transform.Find("banner/clan").gameObject.activeSelf);
+			PlayerLoop.RunFrame();
+			Assert.False(intro.Panel.activeSelf);
+		}
+
+		[Fact]
+		public void BaseLost_ShowsItsPicture_ThenClosesAfterItsIntro()
+		{
+			BaseChangedDlg_UGUI changed = (BaseChangedDlg_UGUI)Forms.LoadForm(G_ID_UGUI.BASE_CHANGED_DLG);
+			changed.ShowBaseLost();
+
+			Assert.True(changed.Panel.transform.Find("base_lost").gameObject.activeSelf);
+			Assert.False(changed.Panel.transform.Find("empty_base").gameObject.activeSelf);
+			Assert.Equal("BASE LOST", changed.Panel.transform.Find("txt_header").GetComponent<Text>().text);
+			PlayerLoop.RunFrame();
+			Assert.Null(Forms.GetForm(G_ID_UGUI.BASE_CHANGED_DLG));
+		}
+
+		[Fact]
+		public void ResourceReport_ListsTheNodesIHold_ByResource()
+		{
+			long me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
+			List<WORLDMAP_TERRITORY_PLAYER_INFO> players = new List<WORLDMAP_TERRITORY_PLAYER_INFO>
+			{
+				new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = me, szName = "Me".ToCharArray() },
+				new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = me + 9, szName = "Raider".ToCharArray(), szGuildName = "Wolves".ToCharArray() },
+			};
+			List<WORLDMAP_TERRITORY_RESOURCE_INFO> nodes = new List<WORLDMAP_TERRITORY_RESOURCE_INFO>
+			{
+				new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, nResourceType = 0, sSize = 2, lPerson1ID = me, lPerson2ID = me + 9, nTimeLimit = 3600, nTimeUsed = 600, nHarvestRate = 120, szName = "Quarry".ToCharArray() },
+				new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, nResourceType = 1, sSize = 1, lPerson1ID = me + 9, szName = "Mine".ToCharArray() },
+				new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 3, nResourceType = 1, sSize = 1, lPerson1ID = me, szName = "Well".ToCharArray() },
+			};
+			Base_BuildingResourceReportDlg_UGUI report = (Base_BuildingResourceReportDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RESOURCE_REPORT_DLG);
+			report.InitializeList(new GS_WORLDMAP_TERRITORY_INFO_ACK(), players, nodes);
+
+			Transform list = report.Panel.transform.Find("Content/ScrollView/List");
+			Assert.Equal(new[] { "Quarry", "Well" }, list.Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.Find("txt_name").GetComponent<Text>().text));
+			Assert.Equal("2", report.Panel.transform.Find("Content/Header/txt_nodes").GetComponent<Text>().text);
+			Transform quarry = list.Find("node_info 0");
+			Assert.Equal("50m", quarry.Find("txt_time").GetComponent<Text>().text);
+			Assert.Equal("Contested", quarry.Find("Control/txt_last").GetComponent<Text>().text);
+
+			// without ore, only the wood node stays
+			Click(report.Panel.transform.Find("Content/Resources/Ore"));
+			Assert.False(list.Find("node_info 2").gameObject.activeSelf);
+			Assert.Equal("1", report.Panel.transform.Find("Content/Header/txt_nodes").GetComponent<Text>().text);
+		}
+
+		[Fact]
 		public void TerritoryPositions_LevelDistrictsStayPutAndApart()
 		{
 			TerritoryPositionManager positions = NrTSingleton<TerritoryPositionManager>.Instance;

@@ -79,13 +79,19 @@ namespace Tests
 			"on GS_SOLDIER_PATCH_UNEQUIP_SET_REQ\n" +
 			"GS_SOLDIER_PATCH_UNEQUIP_SET_ACK i32Result=0 i64Sol1ID=1002 i64Sol2ID=1001 i32SkillIndex1=1 i32SkillIndex2=0 i32SkillUnique=2\n" +
 			"on GS_SOLDIERS_LEVELUP_REQ\n" +
-			"GS_SOLDIERS_LEVELUP_ACK i32Result=0 i64BaseSolID=1001 i16NewLevel=3 i64NewExp=300\n" +
+			"GS_SOLDIERS_LEVELUP_ACK i32Result=0 i64BaseSolID=1001 i16NewLevel=11 i64NewExp=3000\n" +
 			"on GS_SOLDIER_RANKUP_REQ\n" +
-			"GS_SOLDIER_RANKUP_ACK i32Result=0 i64SolID=1003 i8Grade=2 i32Shards=5\n";
+			"GS_SOLDIER_RANKUP_ACK i32Result=0 i64SolID=1003 i8Grade=2 i32Shards=5\n" +
+			"on GS_SOLDIER_ENHANCE_REQ\n" +
+			"GS_SOLDIER_ENHANCE_ACK i32Result=0 i64SolID=1001 i32Skill1ID=601 i32Skill1Level=1 i32Skill2ID=602 i32Skill3ID=603\n" +
+			"on GS_SOLDIER_CHANGE_POSTYPE_REQ\n" +
+			"GS_SOLDIER_CHANGE_POSTYPE_ACK SolID=1002 SolPosType=1\n";
 
 		readonly GameServerStandIn m_server;
 		readonly PlayerConsole m_console;
 		readonly List<int> m_received = new List<int>();
+		Exception m_error;
+		SquadManager m_squads;
 
 		static FormsManager_UGUI Forms
 		{
@@ -118,16 +124,21 @@ namespace Tests
 			chars.SetChar(make, false, false);
 			NrPersonInfoBase person = chars.GetCharPersonInfo(1);
 			GAME.SOLDIER_INFO max = Soldier(1001, 101);
-			max.Level = 2;
+			max.Level = 10;
+			max.Rank = 2;
 			person.SetSoldierInfo(0, max);
 			person.SetSoldierInfo(1, Soldier(1002, 102));
-			chars.m_kMyCharInfo.PlayerLevel = 10;
-			GAME.ITEM serum = new GAME.ITEM();
-			serum.m_nItemUnique = 9001;
-			serum.m_nItemNum = 10;
-			serum.m_nPosType = 1;
+			chars.m_kMyCharInfo.PlayerLevel = 20;
+			GAME.BASE_ENTITY_INFO vault = new GAME.BASE_ENTITY_INFO();
+			vault.nEntityCode = 2;
+			vault.nLevel = 1;
+			chars.m_kMyCharInfo.GetBaseEntityList().AddEntityInfo(vault);
+			GAME.ITEM serum = Item(9001, 10, 0);
 			NkUserInventory.GetInstance().Clear();
 			NkUserInventory.GetInstance().SetInfo(serum, -1);
+			NkUserInventory.GetInstance().SetInfo(Item(70001, 1500, 1), -1);
+			NkUserInventory.GetInstance().SetInfo(Item(9002, 3, 2), -1);
+			NkUserInventory.GetInstance().SetInfo(Item(9121, 2, 3), -1);
 			GAME.SOLDIER_INFO ready = Soldier(1003, 102);
 			ready.Shards = 25;
 			person.SetSoldierInfo(2, ready);
@@ -155,8 +166,19 @@ namespace Tests
 			info.CharKind = charKind;
 			info.Level = 1;
 			info.Rank = 1;
+			info.EnhanceLevel = 1;
 			info.SolPosType = 1;
 			return info;
+		}
+
+		static GAME.ITEM Item(int unique, int count, int pos)
+		{
+			GAME.ITEM item = new GAME.ITEM();
+			item.m_nItemUnique = unique;
+			item.m_nItemNum = count;
+			item.m_nPosType = 1;
+			item.m_nItemPos = pos;
+			return item;
 		}
 
 		static NkSoldierInfo Sol(long solID)
@@ -166,6 +188,19 @@ namespace Tests
 
 		// the server's answers, read and applied as the packet handlers (NrReceiveGame) do
 		int Receive(byte[] buffer, int index, PacketHeader header)
+		{
+			try
+			{
+				return Read(buffer, index, header);
+			}
+			catch (Exception e)
+			{
+				m_error = e;
+				throw;
+			}
+		}
+
+		int Read(byte[] buffer, int index, PacketHeader header)
 		{
 			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
 			PatchManager patches = NrTSingleton<PatchManager>.Instance;
@@ -211,6 +246,19 @@ namespace Tests
 				Sol(ack.i64SolID).SetShards(ack.i32Shards);
 				((ManageCharactersDlg_UGUI)Forms.GetForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG)).ProcessRankUpAck(ack);
 			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_SOLDIER_ENHANCE_ACK)
+			{
+				GS_SOLDIER_ENHANCE_ACK ack = reader.GetPacket<GS_SOLDIER_ENHANCE_ACK>();
+				NkSoldierInfo sol = Sol(ack.i64SolID);
+				sol.SetBattleSkillData(0, ack.i32Skill1ID, ack.i32Skill1Level);
+				sol.SetEnhanceLevel((byte)(sol.GetEnhanceLevel() + 1));
+				((ManageCharactersDlg_UGUI)Forms.GetForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG)).ProcessEnhanceAck();
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_SOLDIER_CHANGE_POSTYPE_ACK)
+			{
+				reader.GetPacket<GS_SOLDIER_CHANGE_POSTYPE_ACK>();
+				m_squads.SendNextCampaignPosTypeRequest();
+			}
 			m_received.Add(header.type);
 			return reader.TotalReadByte;
 		}
@@ -236,6 +284,7 @@ namespace Tests
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!m_received.Contains((int)ack))
 			{
+				Assert.True(m_error == null, m_error == null ? "" : m_error.ToString());
 				Assert.True(watch.ElapsedMilliseconds < 5000, "no reply from the server");
 				NetReceiver.Update();
 				System.Threading.Thread.Sleep(5);
@@ -283,7 +332,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SurvivorListSelectLevelUpWithSerumAndRankUpWithShards()
+		public void SurvivorListSelectLevelUpEnhanceAndRankUp()
 		{
 			// the HUD's survivors button
 			ManageCharactersDlg_UGUI manage = Forms.LoadForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG) as ManageCharactersDlg_UGUI;
@@ -293,13 +342,21 @@ namespace Tests
 			m_console.RunFrames(1);
 
 			// pick Max: his card, then the serum tab and its upgrade
-			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "2");
+			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "10");
 			Click(max);
 			Click(manage, "tglSerum");
 			Click(manage, "msdSerum/btnUpgrade");
 			Assert.Equal(1001L, Request<GS_SOLDIERS_LEVELUP_REQ>().i64BaseSolID);
 			WaitFor(eGAME_PACKET_ID.GS_SOLDIERS_LEVELUP_ACK);
-			Assert.Equal(3, Sol(1001).GetLevel());
+			Assert.Equal(11, Sol(1001).GetLevel());
+
+			// his next enhancement: the recipe's cash and materials are there, the upgrade asks the server
+			Click(manage, "tglEnhance");
+			Click(manage, "msdEnhance/btnUpgrade");
+			Assert.Equal(1001L, Request<GS_SOLDIER_ENHANCE_REQ>().i64SolID);
+			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_ENHANCE_ACK);
+			Assert.Equal(2, Sol(1001).GetEnhanceLevel());
+			Assert.NotNull(Forms.GetForm(G_ID_UGUI.SOLDIER_ENHANCEUP_DLG));
 
 			// the second Anna has the shards for rank 2: her ready card asks for the rank up
 			Transform readyCard = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponent<Button>() != null);
@@ -308,6 +365,59 @@ namespace Tests
 			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_RANKUP_ACK);
 			Assert.Equal(2, Sol(1003).GetRank());
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.SOLDIER_RANKUP_DLG));
+		}
+
+		[Fact]
+		public void SquadsForCampaignAndRaidSaveInOrderAndRefuseAnEmptyDefense()
+		{
+			bool saved = false;
+			m_squads = new SquadManager();
+			m_squads.Init();
+			m_squads.SetSaveCallback(() => saved = true);
+
+			// an attack squad but no defense: the save is refused
+			m_squads.SetSelectedSquadType(GAME.eSQUAD_TYPE.RAID_ATTACK);
+			m_squads.AddSurvivor(Sol(1002), 0);
+			m_squads.Save();
+			Assert.False(saved);
+			Assert.True(m_squads.IsSquadEmpty(GAME.eSQUAD_TYPE.RAID_DEFENSE));
+
+			// auto formation fills the defense; Anna joins the campaign squad and Max leaves it
+			m_squads.SetSelectedSquadType(GAME.eSQUAD_TYPE.RAID_DEFENSE);
+			m_squads.DoAutoFormation();
+			Assert.False(m_squads.IsSquadEmpty(GAME.eSQUAD_TYPE.RAID_DEFENSE));
+			m_squads.SetSelectedSquadType(GAME.eSQUAD_TYPE.CAMPAIGN);
+			m_squads.AddSurvivor(Sol(1002), 3);
+			m_squads.RemoveSurvivorBySolID(1001);
+			m_squads.Save();
+
+			// the position types go one by one, each after the server's answer, then the battle positions
+			Assert.Equal(1002L, Request<GS_SOLDIER_CHANGE_POSTYPE_REQ>().SolID);
+			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_CHANGE_POSTYPE_ACK);
+			GS_SOLDIER_CHANGE_BATTLEPOS_REQ positions = Request<GS_SOLDIER_CHANGE_BATTLEPOS_REQ>();
+			Assert.Contains(1002L, positions.SolID);
+			Assert.DoesNotContain(1001L, positions.SolID);
+			Assert.True(saved);
+			List<string> order = m_server.GetRequests().Select(r => r.Name).ToList();
+			Assert.True(order.LastIndexOf("GS_SOLDIER_CHANGE_POSTYPE_REQ") < order.IndexOf("GS_SOLDIER_CHANGE_BATTLEPOS_REQ"));
+			Assert.Equal(new[] { 3, 4 }, m_server.GetRequests().Select(r => r.Packet).OfType<GS_INFIBATTLE_SET_SOLMAKEUP_REQ>().Select(p => p.m_nMode).ToArray());
+		}
+
+		[Fact]
+		public void TooltipsOneAtATime()
+		{
+			TooltipManager tips = NrTSingleton<TooltipManager>.Instance;
+			tips.DisplayTooltip("Bleed", null, "The target loses health every turn.");
+			Form_UGUI tip = Forms.GetForm(G_ID_UGUI.TOOLTIP_DLG);
+			Assert.Equal("Bleed", TextAt(tip, "txtHeader1"));
+			Assert.False(tip.Panel.transform.Find("txtHeader2").gameObject.activeSelf);
+
+			// the OVR tooltip of Max takes its place, with his stats
+			tips.DisplayOVRTooltip(Sol(1001));
+			m_console.RunFrames(1);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.TOOLTIP_DLG));
+			Form_UGUI ovr = Forms.GetForm(G_ID_UGUI.OVR_TOOLTIP_DLG);
+			Assert.Equal(NrTSingleton<StatInfo_Manager>.Instance.GetHP(101, 2, 10, 1).ToString(), TextAt(ovr, "hp"));
 		}
 
 		[Fact]

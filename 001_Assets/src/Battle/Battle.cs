@@ -54,17 +54,23 @@ public class Battle
 	public bool WillUseSkillCam;
 	public bool IsPerformingSkill;
 	public bool InputControlTrigger;
+	public BattleMapAudio MapAudio;
+	public BattleBabelTowerCharInfo[] babelCharInfo = new BattleBabelTowerCharInfo[0];
 	public List<GAME.SOLDIER_INFO> checkpointSoldierList = new List<GAME.SOLDIER_INFO>();
-	public Dictionary<GAME.ITEM, int> checkpointItemList = new Dictionary<GAME.ITEM, int>();
+	public List<KeyValuePair<GAME.ITEM, int>> checkpointItemList = new List<KeyValuePair<GAME.ITEM, int>>();
+	public bool Stop;
+	public bool ReceivingPreTurnDoT;
+	public int ChangeSolCount;
 
 	private HitTextManager m_kHitText = new HitTextManager();
 	private NmBattleGridManager m_kGridManager = new NmBattleGridManager();
 	private BattleCamera m_kBattleCamera = new BattleCamera();
 	private List<BATTLE_SOLDIER_INFO> m_kSoldierList = new List<BATTLE_SOLDIER_INFO>();
 	private eBATTLE_ROOM_STATE m_eRoomState = eBATTLE_ROOM_STATE.Schedule_None;
-	private int m_nTurnCount;
 	private short m_nSelectBUID = -1;
 	private bool m_bAuto;
+	private bool m_bIndicators;
+	private int m_nSkillRange;
 
 	public NmBattleGridManager GRID_MANAGER
 	{
@@ -90,14 +96,6 @@ public class Battle
 		}
 	}
 
-	public int TurnCount
-	{
-		get
-		{
-			return m_nTurnCount;
-		}
-	}
-
 	// the plate skill of a grid cell in a plate layout, 0 for none
 	public static long GetBattlePlate(long layoutID, int gridIndex)
 	{
@@ -112,6 +110,10 @@ public class Battle
 		NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
 		BATTLE = new Battle();
 		BATTLE.BattleRoomtype = roomType;
+		if (Camera.main != null && Camera.main.GetComponent<maxCamera>() == null)
+		{
+			Camera.main.gameObject.AddComponent<maxCamera>();
+		}
 	}
 
 	public eBATTLE_ROOM_STATE GetBattleRoomState()
@@ -157,12 +159,11 @@ public class Battle
 	public void GS_BF_TURNINFO_NFY(GS_BF_TURNINFO_NFY packet)
 	{
 		CurrentTurnAlly = (eBATTLE_ALLY)packet.i8TurnAlly;
-		m_nTurnCount = packet.i32TurnCount;
 		m_eRoomState = eBATTLE_ROOM_STATE.Schedule_None;
 		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetChars(CurrentTurnAlly))
 		{
 			battleChar.m_SkillHandler.InitTurn();
-			battleChar.ActionComplete = false;
+			battleChar.HasActed = false;
 		}
 		if (m_TurnActivePower != null)
 		{
@@ -205,7 +206,7 @@ public class Battle
 		{
 			return;
 		}
-		caster.ActionComplete = true;
+		caster.HasActed = true;
 		caster.m_SkillHandler.ResetSkillCooldown(packet.i32SkillUnique);
 		ABILITY_INFO skillInfo = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(packet.i32SkillUnique);
 		if (skillInfo != null && skillInfo.m_nSkillType == ABILITY_INFO.eSKILLTYPE.ST_ACTIVE)
@@ -241,11 +242,125 @@ public class Battle
 		}
 	}
 
+	// the server's messages about the battle itself; a server error stops it
+	public void InPacket(PacketClientOrder order)
+	{
+		if (order.m_strName == "GS_BATTLE_SERVER_ERROR_NFY")
+		{
+			Stop = true;
+		}
+	}
+
+	public void GS_BATTLE_STOP_NFY(GS_BATTLE_STOP_NFY packet)
+	{
+		Stop = true;
+	}
+
+	public void GS_BATTLE_RESTART_NFY(GS_BATTLE_RESTART_NFY packet)
+	{
+		Stop = false;
+	}
+
+	// the server turned the speed-up down
+	public void GS_BATTLE_SLOW_ACK(GS_BATTLE_SLOW_ACK packet)
+	{
+		IsGameSpedUp = false;
+		GameSpeed = DefaultGameSpeed;
+	}
+
+	// characters change cells
+	public void GS_BATTLE_CHANGE_POS_LIST_NFY(GS_BATTLE_CHANGE_POS[] changes)
+	{
+		foreach (GS_BATTLE_CHANGE_POS change in changes)
+		{
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(change.i16BUID);
+			if (battleChar != null)
+			{
+				m_kGridManager.SetChar(battleChar, change.i8GridPos);
+			}
+		}
+	}
+
+	// a character walks its path (GS_BF_MOVE_POS_LIST_NFY filled its MovePath): it ends at the last point
+	public void GS_BF_MOVE_POS_LIST_NFY(GS_BF_MOVE_POS_LIST_NFY packet)
+	{
+		NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID((short)packet.iFromBFCharUnique);
+		if (battleChar != null && battleChar.MovePath != null && battleChar.MovePath.Length > 0)
+		{
+			battleChar.Get3DChar().GetRootGameObject().transform.position = battleChar.MovePath[battleChar.MovePath.Length - 1].Pos;
+		}
+	}
+
+	public void DoGS_BF_CHARINFO_NFY(GS_BF_CHARINFO_NFY packet)
+	{
+		NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+		if (battleChar != null)
+		{
+			battleChar.SetMaxHP(packet.i32MaxHP);
+			battleChar.SetHP(packet.i32HP);
+		}
+	}
+
+	// back in a running battle after a reconnect: the squad, then who has acted this turn
+	public void BATTLE_RECONNECT_PROCESS(BATTLE_SOLDIER_INFO[] soldiers)
+	{
+		GS_BATTLE_SOLDIER_LIST_NFY(soldiers);
+	}
+
+	public void BATTLE_RECONNECT_PROCESS(GS_BATTLE_RECONNECT_SOLDIERINFO[] states)
+	{
+		foreach (GS_BATTLE_RECONNECT_SOLDIERINFO state in states)
+		{
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(state.i16BUID);
+			if (battleChar != null)
+			{
+				battleChar.HasActed = state.i8TurnState == (byte)eBATTLE_TURN_STATE.eTURN_STATE_WAIT;
+			}
+		}
+	}
+
+	// a friend's helping character leaves
+	public void DeleteFriendChar(short buid)
+	{
+		NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(buid);
+		if (battleChar != null)
+		{
+			m_kGridManager.RemoveChar(battleChar);
+			NrTSingleton<NkBattleCharManager>.Instance.DeleteChar(battleChar);
+		}
+	}
+
+	// a caster makes another character use its skill
+	public void StartPuppetSkill(short casterBUID, short puppetBUID)
+	{
+		NkBattleChar puppet = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(puppetBUID);
+		if (puppet != null)
+		{
+			puppet.PerformingPuppetSkill = true;
+		}
+	}
+
 	// the battle is over: the result screen comes with GS_BATTLE_RESULT_NFY
 	public void GS_BATTLE_CLOSE_NFY(GS_BATTLE_CLOSE_NFY packet)
 	{
 		m_eRoomState = eBATTLE_ROOM_STATE.Schedule_End;
 		REQUEST_ORDER = eBATTLE_ORDER.eORDER_NONE;
+	}
+
+	// the party of a horde battle, as its result screen shows it
+	public void SetBabelCharInfo(GS_BATTLE_BABELTOWER_CHARINFO_ACK packet)
+	{
+		babelCharInfo = new BattleBabelTowerCharInfo[packet.kCharInfo.Count];
+		for (int i = 0; i < babelCharInfo.Length; i++)
+		{
+			BABELTOWER_CHARINFO info = packet.kCharInfo[i];
+			babelCharInfo[i] = new BattleBabelTowerCharInfo();
+			babelCharInfo[i].nCharUnique = info.i16CharUnique;
+			babelCharInfo[i].nLevel = info.i32Level;
+			babelCharInfo[i].charName = TKString.NEWString(info.szCharName);
+			babelCharInfo[i].damage = info.i32Damage;
+			babelCharInfo[i].kills = info.i32Kills;
+		}
 	}
 
 	public bool IsTeamAlive(eBATTLE_ALLY ally)
@@ -258,6 +373,59 @@ public class Battle
 			}
 		}
 		return false;
+	}
+
+	public void ShowIndicators()
+	{
+		m_bIndicators = REQUEST_ORDER != eBATTLE_ORDER.eORDER_NONE;
+	}
+
+	public void HideAllIndicators()
+	{
+		m_bIndicators = false;
+	}
+
+	public void ShowBattleSkillRange(bool show, int skillUnique)
+	{
+		m_nSkillRange = show ? skillUnique : 0;
+	}
+
+	public void PlayBossBGM()
+	{
+		NrSound.ImmedatePlay("BGM", "BATTLE_BGM_BOSS");
+	}
+
+	public void ShowAllHpBars()
+	{
+		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetCharArray())
+		{
+			battleChar.ShowHideHPBar(!battleChar.IsDead);
+		}
+	}
+
+	public void HideAllHpBars()
+	{
+		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetCharArray())
+		{
+			battleChar.ShowHideHPBar(false);
+		}
+	}
+
+	// the hit frame of an attack animation: the waiting hits are shown
+	public void ApplyNextDamage(NkBattleChar attacker)
+	{
+		m_kHitText.PlayQueuedHits();
+	}
+
+	public void CameraShake(CameraShakeType type)
+	{
+		m_kBattleCamera.Shake(type);
+	}
+
+	// a hidden (skill camera) character died: the camera returns to the wave
+	public void FrameAfterSkill()
+	{
+		m_kBattleCamera.FrameBattleWave();
 	}
 
 	public bool IsEnableMouseInput()
@@ -331,7 +499,7 @@ public class Battle
 		for (int i = 1; i <= chars.Count; i++)
 		{
 			NkBattleChar battleChar = chars[(start + i + chars.Count) % chars.Count];
-			if (!battleChar.IsDead && !battleChar.ActionComplete)
+			if (!battleChar.IsDead && !battleChar.HasActed)
 			{
 				m_nSelectBUID = battleChar.GetBUID();
 				return;
@@ -368,6 +536,21 @@ public class Battle
 		GS_BATTLE_AUTO_REQ req = new GS_BATTLE_AUTO_REQ();
 		req.i8Auto = (byte)(m_bAuto ? 1 : 0);
 		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BATTLE_AUTO_REQ, req);
+	}
+
+	// the friends' captains that can help in this battle (answered by GS_CAPTAIN_LIST_ACK)
+	public void Send_GS_CAPTAIN_LIST_REQ(long personID)
+	{
+		GS_CAPTAIN_LIST_REQ req = new GS_CAPTAIN_LIST_REQ();
+		req.i64PersonID = personID;
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_CAPTAIN_LIST_REQ, req);
+	}
+
+	public void Send_GS_CAPTAIN_ASSIST_REQ(long friendPersonID)
+	{
+		GS_CAPTAIN_ASSIST_REQ req = new GS_CAPTAIN_ASSIST_REQ();
+		req.i64FriendPersonID = friendPersonID;
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_CAPTAIN_ASSIST_REQ, req);
 	}
 
 	public void Send_GS_BATTLE_CLOSE_REQ()

@@ -118,3 +118,16 @@ namespace GAME
 		RANGE_ALL = 4,
 	}
 }
+
+// A server message about the battle handed to the running battle (Battle.InPacket): its packet name and body.
+public class PacketClientOrder
+{
+	public string m_strName;
+	public object m_kPacket;
+
+	public PacketClientOrder(string name, object packet)
+	{
+		m_strName = name;
+		m_kPacket = packet;
+	}
+}

@@ -12,10 +12,13 @@ public class NkBattleChar
 	public int Waveindex = -1;
 	public int GridIndex = -1;
 	public int ActivePower;
-	public bool ActionComplete;
+	public bool HasActed;
 	public bool PerformingPuppetSkill;
 	public bool StealingAP;
+	// the character takes damage over time at the start of its turn (GS_DOT_NFY)
+	public bool ReceivingDoT;
 	public GS_CHAR_PATH[] MovePath;
+	public Nr3DCharBase m_k3DChar;
 
 	private short m_nBUID;
 	private eBATTLE_ALLY m_eAlly;
@@ -23,7 +26,9 @@ public class NkBattleChar
 	private int m_nHP;
 	private int m_nMaxHP;
 	private int m_nBattleSkillCharATB;
-	private Nr3DCharBase m_k3DChar;
+	private bool m_bSkillReady;
+	private bool m_bCanBeginAttack;
+	private int m_nStartPosIndex = -1;
 	private bool m_bShowHPBar = true;
 	private int m_nHPBarSaved;
 	private List<eBATTLESKILL_DETAIL_CODE> m_kBuffs = new List<eBATTLESKILL_DETAIL_CODE>();
@@ -45,6 +50,35 @@ public class NkBattleChar
 		Battle.BATTLE.HitText.PlayQueuedHits();
 	}
 
+	// the character's attack animation is over: it has acted this turn
+	public void ActionComplete()
+	{
+		HasActed = true;
+	}
+
+	// the hits of the attack not yet shown are shown
+	public void ApplyRemainingDamage()
+	{
+		Battle.BATTLE.HitText.PlayQueuedHits();
+	}
+
+	// the server lets the character's attack animation begin (GS_BEGIN_ATTACK_ANIM_NFY)
+	public void SetCanBeginAttack(bool canBegin)
+	{
+		m_bCanBeginAttack = canBegin;
+	}
+
+	public void SetSkillReady(bool ready)
+	{
+		m_bSkillReady = ready;
+	}
+
+	// the grid cell the character started the battle on
+	public int GetStartPosIndex()
+	{
+		return m_nStartPosIndex;
+	}
+
 	// the player taps to skip the skill
 	public void AbortSkill()
 	{
@@ -60,7 +94,7 @@ public class NkBattleChar
 		m_nHP = hp;
 		m_SkillHandler.m_pBattleChar = this;
 		m_SkillHandler.Init();
-		m_k3DChar = new Nr3DCharBase("BattleChar_" + buid);
+		m_k3DChar = new Nr3DCharBase("BattleChar_" + buid, this);
 	}
 
 	public Nr3DCharBase Get3DChar()
@@ -81,11 +115,11 @@ public class NkBattleChar
 		return mine != 0 && theirs != 0 && (mine - theirs + 3) % 3 == 2;
 	}
 
-	public bool IsHPBarShown
+	public void SetStartPosIndex(int index)
 	{
-		get
+		if (m_nStartPosIndex < 0)
 		{
-			return m_bShowHPBar;
+			m_nStartPosIndex = index;
 		}
 	}
 
@@ -98,17 +132,6 @@ public class NkBattleChar
 	public void SaveStateHPBar()
 	{
 		m_nHPBarSaved = m_nHP;
-	}
-
-	public int GetSavedHPBar()
-	{
-		return m_nHPBarSaved;
-	}
-
-	// the effects on the character, as its HP bar lists them
-	public List<eBATTLESKILL_DETAIL_CODE> GetBuffs()
-	{
-		return m_kBuffs;
 	}
 
 	public void AddBuff(eBATTLESKILL_DETAIL_CODE code, eBATTLESKILL_POLARITY polarity, bool fromAlly, int skillUnique)
@@ -155,6 +178,11 @@ public class NkBattleChar
 	public int GetMaxHP(bool withShield)
 	{
 		return m_nMaxHP;
+	}
+
+	public void SetMaxHP(int maxHP)
+	{
+		m_nMaxHP = maxHP;
 	}
 
 	public void SetHP(int hp)
@@ -210,7 +238,7 @@ public class NkBattleChar
 
 	public eBATTLE_TURN_STATE GetTurnState()
 	{
-		return ActionComplete ? eBATTLE_TURN_STATE.eTURN_STATE_WAIT : m_eTurnState;
+		return HasActed ? eBATTLE_TURN_STATE.eTURN_STATE_WAIT : m_eTurnState;
 	}
 
 	public int GetBattleSkillIndexByUnique(int skillUnique)

@@ -36,9 +36,19 @@ public class NkBattleCharManager : NrTSingleton<NkBattleCharManager>
 		return GetChars((eBATTLE_ALLY)ally);
 	}
 
+	public void DeleteChar(NkBattleChar battleChar)
+	{
+		battleChar.Get3DChar().Release();
+		m_kChars.Remove(battleChar);
+	}
+
 	// a wave is cleared: its dead characters leave the battle
 	public void DeleteDeadChar()
 	{
+		foreach (NkBattleChar battleChar in m_kChars.FindAll(c => c.IsDead))
+		{
+			battleChar.Get3DChar().Release();
+		}
 		m_kChars.RemoveAll(c => c.IsDead);
 	}
 

@@ -36,6 +36,7 @@ public class NmBattleGridManager
 		RemoveChar(battleChar);
 		m_kGrids[(int)battleChar.Ally][index].BattleChar = battleChar;
 		battleChar.GridIndex = index;
+		battleChar.SetStartPosIndex(index);
 	}
 
 	public void RemoveChar(NkBattleChar battleChar)
@@ -72,6 +73,27 @@ public class NmBattleGridManager
 			}
 		}
 		return list;
+	}
+
+	// the other characters a skill aimed at a cell also hits, by the skill's grid type:
+	// 1 the target's line, 2 the target's column, 3 the whole side, otherwise none
+	public List<NkBattleChar> GetSkillTargets(eBATTLE_ALLY ally, int startPosIndex, int gridIndex, int skillUnique)
+	{
+		List<NkBattleChar> targets = new List<NkBattleChar>();
+		ABILITY_INFO info = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(skillUnique);
+		int gridType = info == null ? 0 : info.GetGridType();
+		foreach (NmBattleGrid grid in GetBattleGridList(ally))
+		{
+			if (grid.Index == gridIndex)
+			{
+				continue;
+			}
+			if ((gridType == 1 && grid.Index / 3 == gridIndex / 3) || (gridType == 2 && grid.Index % 3 == gridIndex % 3) || gridType == 3)
+			{
+				targets.Add(grid.BattleChar);
+			}
+		}
+		return targets;
 	}
 
 	public bool CharExists(eBATTLE_ALLY ally, string name)

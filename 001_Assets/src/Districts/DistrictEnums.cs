@@ -3,3 +3,13 @@ public enum eINFIBATTLE_MODE
 {
 	en_MODE_BARONNODE_PVP = 6,
 }
+
+namespace GAME
+{
+	// Whose node a squad last attacked (COOLDOWN_INFO.m_nType): the cooldown hours differ.
+	public enum eATTACK_COOLDOWN
+	{
+		ATTACK_HOME = 0,
+		ATTACK_ENEMY = 1,
+	}
+}

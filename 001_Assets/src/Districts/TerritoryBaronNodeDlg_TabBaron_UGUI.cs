@@ -39,7 +39,7 @@ public class TerritoryBaronNodeDlg_TabBaron_UGUI : MonoBehaviour
 		}
 		if (m_goClanIdle != null)
 		{
-			m_txtClanIdleName = m_goClanIdle.transform.Find("txt_clan").GetComponent<Text>();
+			m_txtClanIdleName = m_goClanIdle.transform.Find("txt_owner_clan").GetComponent<Text>();
 		}
 		ShowPanel(null);
 	}

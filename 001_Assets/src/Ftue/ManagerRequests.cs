@@ -1,21 +1,24 @@
-using UnityEngine;
+using PROTOCOL;
+using PROTOCOL.GAME.ID;
 
 namespace FtueSystem
 {
     /////////////////////////////////////////////////////////////////////////// class : ManagerRequests
     // The requests of the FTUE manager to the game server.
-    // The request packets (GS_FTUE_GET_MODULES_REQ, GS_FTUE_SAVE_MODULE_REQ {szModuleName, szStateName}) are not
-    // in the protocol yet: until they are, a request is only logged.
     static class ManagerRequests
     {
+        // the answer is GS_FTUE_GET_MODULES_ACK
         public static void SendLoadModules()
         {
-            Debug.LogWarning("FtueSystem.Manager: GS_FTUE_GET_MODULES_REQ is not in the protocol; modules not requested");
+            SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_FTUE_GET_MODULES_REQ, new GS_FTUE_GET_MODULES_REQ());
         }
 
         public static void SendSaveModule(string moduleName, string stateName)
         {
-            Debug.LogWarning("FtueSystem.Manager: GS_FTUE_SAVE_MODULE_REQ is not in the protocol; \"" + moduleName + "\" = \"" + stateName + "\" not saved");
+            GS_FTUE_SAVE_MODULE_REQ req = new GS_FTUE_SAVE_MODULE_REQ();
+            TKString.StringChar(moduleName, ref req.szModuleName);
+            TKString.StringChar(stateName, ref req.szStateName);
+            SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_FTUE_SAVE_MODULE_REQ, req);
         }
     }
 }

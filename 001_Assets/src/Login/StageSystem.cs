@@ -42,6 +42,7 @@ namespace Teldetec.Framework.Stage
         public static void ChangeSceneType(Type type)
         {
             s_curScene = type;
+            global::Main.s_sceneChangeEvent.Invoke(type);
         }
     }
 

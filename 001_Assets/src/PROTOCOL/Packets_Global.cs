@@ -308,6 +308,17 @@ public class GS_BATTLE_AUTO_ACK
 [Serializable]
 public class GS_BATTLE_BABELTOWER_CHARINFO_ACK
 {
+	public List<global::BABELTOWER_CHARINFO> kCharInfo = new List<global::BABELTOWER_CHARINFO>();
+}
+
+[Serializable]
+public class BABELTOWER_CHARINFO
+{
+	public short i16CharUnique;
+	public int i32Level;
+	public char[] szCharName = new char[0];
+	public int i32Damage;
+	public int i32Kills;
 }
 
 [Serializable]
@@ -332,6 +343,8 @@ public class GS_BATTLE_BOSS_AGGRO_NFY
 [Serializable]
 public class GS_BATTLE_CHANGE_POS
 {
+	public short i16BUID;
+	public byte i8GridPos;
 }
 
 [Serializable]
@@ -442,6 +455,8 @@ public class GS_BATTLE_RECONNECTINFO_NFY
 [Serializable]
 public class GS_BATTLE_RECONNECT_SOLDIERINFO
 {
+	public short i16BUID;
+	public byte i8TurnState;
 }
 
 [Serializable]
@@ -515,6 +530,9 @@ public class GS_BF_CHARINFO_LIST_NFY
 [Serializable]
 public class GS_BF_CHARINFO_NFY
 {
+	public short i16BUID;
+	public int i32HP;
+	public int i32MaxHP;
 }
 
 [Serializable]
@@ -888,6 +906,18 @@ public class GS_FTUE_GET_MODULES_ACK
 
 [Serializable]
 public class GS_FTUE_MODULE_STATE
+{
+	public char[] szModuleName = new char[0];
+	public char[] szStateName = new char[0];
+}
+
+[Serializable]
+public class GS_FTUE_GET_MODULES_REQ
+{
+}
+
+[Serializable]
+public class GS_FTUE_SAVE_MODULE_REQ
 {
 	public char[] szModuleName = new char[0];
 	public char[] szStateName = new char[0];
@@ -2839,4 +2869,16 @@ public class GS_BATTLE_SPEEDUP_NFY
 public class GS_INFIBATTLE_START_REQ
 {
 	public byte i8IsPractice;
+}
+
+[Serializable]
+public class GS_CAPTAIN_LIST_REQ
+{
+	public long i64PersonID;
+}
+
+[Serializable]
+public class GS_CAPTAIN_ASSIST_REQ
+{
+	public long i64FriendPersonID;
 }

@@ -9,6 +9,12 @@ public enum eTOOLTIP_OFFSET
 	eTOOLTIP_OFFSET_RIGHT,
 }
 
+// The char kind ATB bits the survivor screens test (NrCharKindInfo.IsATB).
+public enum ActionToBit : long
+{
+	DEFENSIVESTRUCTURETYPE = 1L << 59,
+}
+
 // One queued "shards obtained" popup (CharacterShardNotificationManager).
 public struct CharacterShardInfo
 {
@@ -57,8 +63,10 @@ namespace GAME
 		SOLDIER_POSTYPE_SQUAD = eSOL_POSTYPE.BATTLE,
 	}
 
+	// what holds a soldier (SolPosType): nothing (a waiting soldier), a quest, a resource node
 	public enum eSolType
 	{
+		NONE = eSOL_POSTYPE.READY,
 		QUEST_OCCUPY = 8,
 		RESOURCE_OCCUPY = 9,
 	}

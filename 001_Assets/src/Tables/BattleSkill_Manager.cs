@@ -85,6 +85,43 @@ public class ABILITY_STAT
 	public int m_nTurnCount = 1;
 	public int m_nTurnBehavior;
 	public bool m_bUseCombatCalc;
+	// the effect's presentation: sound, map effect and node, target effect and bone, impact effect (none when empty)
+	public string m_strSFX = string.Empty;
+	public string m_strMapVFX = string.Empty;
+	public string m_strMapVFXNode = string.Empty;
+	public string m_strTargetVFX = string.Empty;
+	public string m_strTargetVFXBone = string.Empty;
+	public string m_strImpactVFX = string.Empty;
+
+	public string GetSFXName()
+	{
+		return m_strSFX;
+	}
+
+	public string GetMapVFXName()
+	{
+		return m_strMapVFX;
+	}
+
+	public string GetMapVFXNode()
+	{
+		return m_strMapVFXNode;
+	}
+
+	public string GetTargetVFXName()
+	{
+		return m_strTargetVFX;
+	}
+
+	public string GetTargetVFXBone()
+	{
+		return m_strTargetVFXBone;
+	}
+
+	public string GetImpactVFXName()
+	{
+		return m_strImpactVFX;
+	}
 
 	// GAME.eBATTLESKILL_POLARITY: a buff (positive amount) or a debuff
 	public int m_nPolarity
@@ -147,6 +184,9 @@ public class ABILITY_NOTIF : NrTableData
 	public string m_szMenuTextKey = string.Empty;
 	public string m_szMenuTextDescription = string.Empty;
 	public string m_szHitBg = string.Empty;
+	// the HP bar shows one icon per group, the lowest priority number first (a negative priority shows none)
+	public int m_nGroupId;
+	public int m_nPriority;
 
 	public override void SetData(TsDataReader.Row row)
 	{
@@ -158,6 +198,8 @@ public class ABILITY_NOTIF : NrTableData
 		m_szMenuTextKey = row.getString("MENU_TEXT_KEY");
 		m_szMenuTextDescription = row.getString("MENU_TEXT_DESC");
 		m_szHitBg = row.getString("HIT_BG");
+		m_nGroupId = row.getInt("GROUP_ID");
+		m_nPriority = row.getInt("PRIORITY");
 	}
 
 	public override string GetKey()

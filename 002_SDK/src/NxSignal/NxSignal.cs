@@ -67,6 +67,12 @@ namespace Cyletix
 
 		public static void setFieldDefaultValues(Dictionary<string, object> defaultValues)
 		{
+			// through the instance: the SDK is started first, as its init drops the values set before it
+			Instance.setDefaults(defaultValues);
+		}
+
+		private void setDefaults(Dictionary<string, object> defaultValues)
+		{
 			NxAnalytics.Instance.setDefaultValues(new Dictionary<string, object>(defaultValues));
 		}
 

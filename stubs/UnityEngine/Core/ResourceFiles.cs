@@ -5,6 +5,7 @@
 //   name.view             a prefab: a GameObject template, see below
 //   name.<anything else>  a TextAsset (text = the file as UTF-8, bytes = the raw file)
 //   name.list             for Resources.LoadAll: each line names one placeholder asset of the requested type
+//                         (for Resources.Load of an animator controller: each line names one of its clips)
 // Art that is not shipped (Sprite, Texture2D, Material, AudioClip, ...) loads as a blank placeholder of the requested type.
 //
 // VIEW FORMAT (UTF-8 text, one statement per line; blank lines and lines starting with '#' are ignored):

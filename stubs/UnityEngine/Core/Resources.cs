@@ -101,7 +101,23 @@ namespace UnityEngine
 					return ResourceFiles.LoadText(file);
 				}
 			}
-			return Placeholder(Path.GetFileName(path), type);
+			Object placeholder = Placeholder(Path.GetFileName(path), type);
+			RuntimeAnimatorController controller = placeholder as RuntimeAnimatorController;
+			string clips = controller != null ? ResourceFiles.FindFile(path, ".list") : null;
+			if (clips != null)
+			{
+				// an animator controller's clips: one name a line in "<path>.list"
+				foreach (string line in File.ReadAllLines(clips))
+				{
+					if (line.Trim().Length > 0)
+					{
+						AnimationClip clip = new AnimationClip();
+						clip.name = line.Trim();
+						controller.m_clips.Add(clip);
+					}
+				}
+			}
+			return placeholder;
 		}
 
 		// A blank asset of a kind the project does not ship (art, sound, ...).

@@ -271,6 +271,8 @@ public class CampaignDlg_UGUI : Form_UGUI
          {
             bLocked = false;
          }
+         if (scavengeInfo == null && !bLocked)
+            scavengeInfo = new GAME.SCAVENGE_MISSION_INFO { i32CategoryID = m_nCategoryID, i32ChapterID = chapterId, i32MissionID = i };
 
          if (bLocked)
             slot = (GameObject)GameObject.Instantiate(m_control.m_objExampleMissionLocked);

@@ -251,6 +251,11 @@ public class COMMON_CONSTANT_Manager : NrTableBase
 
         m_kConstantCode.InsertCodeValue("PVE_GOLD_COST", eCOMMON_CONSTANT.PVE_GOLD_COST);
         m_kConstantCode.InsertCodeValue("PVP_GOLD_COST", eCOMMON_CONSTANT.PVP_GOLD_COST);
+        m_kConstantCode.InsertCodeValue("PVP_HUNT_MATCH_CARD_CASH_COST", eCOMMON_CONSTANT.PVP_HUNT_MATCH_CARD_CASH_COST);
+        m_kConstantCode.InsertCodeValue("PVP_HUNT_MATCH_FREE_REVEALS", eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
+        m_kConstantCode.InsertCodeValue("PVP_HUNT_MATCH_REVEAL_COST", eCOMMON_CONSTANT.PVP_HUNT_MATCH_REVEAL_COST);
+        m_kConstantCode.InsertCodeValue("PVP_HUNT_MATCH_TARGET_COST", eCOMMON_CONSTANT.PVP_HUNT_MATCH_TARGET_COST);
+        m_kConstantCode.InsertCodeValue("PVP_HUNT_MATCH_TIMEOUT", eCOMMON_CONSTANT.PVP_HUNT_MATCH_TIMEOUT);
 
         m_kConstantCode.InsertCodeValue("FORGE_EXP_TO_SC", eCOMMON_CONSTANT.FORGE_EXP_TO_SC);
         m_kConstantCode.InsertCodeValue("FORGE_EXP_TO_RES", eCOMMON_CONSTANT.FORGE_EXP_TO_RES);
