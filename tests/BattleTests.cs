@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GameMessage;
 using Player;
 using PROTOCOL;
@@ -29,6 +30,7 @@ namespace Tests
 			PlayerLoop.AddFrameHook(NrTSingleton<FormsManager_UGUI>.Instance.Update);
 			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
 			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+			LogIn();
 			m_server = new GameServerStandIn(string.Empty, null, TextWriter.Null);
 			m_server.Start(0, 0, 0);
 			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
@@ -92,10 +94,33 @@ namespace Tests
 			Battle.IsPVP = false;
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
 			NmMotionBlurLoading.GoToNormalBattle();
-			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(new BATTLE_SOLDIER_INFO[] { Soldier(1, 601), Soldier(2, 601) });
+			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(new BATTLE_SOLDIER_INFO[] { Soldier(101, 601), Soldier(102, 601) });
 			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(1, eBATTLE_ALLY.eBATTLE_ALLY_0, 4, 0, 100));
 			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(2, eBATTLE_ALLY.eBATTLE_ALLY_0, 7, 1, 100));
-			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(11, eBATTLE_ALLY.eBATTLE_ALLY_1, 1, -1, 40));
+			GS_BATTLE_CHAR_POS_NFY enemy = Pos(11, eBATTLE_ALLY.eBATTLE_ALLY_1, 1, -1, 40);
+			enemy.i32CharKind = 101;
+			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(enemy);
+		}
+
+		// the player's character and its leader, as the login sets them (the battle HUD shows the leader's gear)
+		static void LogIn()
+		{
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			GS_LOAD_CHAR_NFY load = new GS_LOAD_CHAR_NFY();
+			load.PersonID = 77;
+			chars.SetMyChar(load);
+			GAME.NEW_MAKECHAR_INFO make = new GAME.NEW_MAKECHAR_INFO();
+			make.PersonID = 77;
+			make.CharUnique = 5;
+			make.szCharName = "Rex".ToCharArray();
+			chars.SetChar(make, false, false);
+			GAME.SOLDIER_INFO leader = new GAME.SOLDIER_INFO();
+			leader.SolID = 1001;
+			leader.CharKind = 101;
+			leader.Level = 5;
+			leader.Rank = 1;
+			chars.GetCharPersonInfo(1).SetSoldierInfo(0, leader);
 		}
 
 		[Fact]
@@ -146,13 +171,14 @@ namespace Tests
 			Battle_Wipe_UGUI wipe = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_WIPE_DLG) as Battle_Wipe_UGUI;
 			Assert.Equal("Piercing Shot", wipe.Panel.transform.Find("skillused_txt").GetComponent<Text>().text);
 			Transform hits = NrTSingleton<FormsManager_UGUI>.Instance.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform;
-			Assert.Equal(0, hits.childCount);
+			// only the HP bars the turn put over the three characters
+			Assert.Equal(3, hits.childCount);
 			wipe.CameraCut();
 			Assert.True(battle.IsPerformingSkill);
 			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(wipe.Panel.transform) + "/btn_tapexit"));
 			Assert.False(battle.IsPerformingSkill);
 			Assert.False(wipe.Panel.activeSelf);
-			Transform hit = hits.GetChild(0);
+			Transform hit = hits.GetChild(hits.childCount - 1);
 			Assert.True(hit.Find("dmg/dmg").gameObject.activeSelf);
 			Assert.Equal("40", hit.Find("dmg/dmg/txt").GetComponent<Text>().text);
 			Assert.Null(battle.GRID_MANAGER.GetGrid(eBATTLE_ALLY.eBATTLE_ALLY_1, 1).BattleChar);
@@ -236,6 +262,68 @@ namespace Tests
 			Assert.Equal("Max lost the weapon in PvP Attack.", notice.Panel.transform.Find("txt_body").GetComponent<Text>().text);
 			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(notice.Panel.transform) + "/BTN_auto"));
 			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PVP_UNEQUIPPED_SURVIVOR_NOTIF));
+		}
+
+		// a soldier's animation event (Unity calls the function its clip's event names, with the event): the effect it names
+		// plays on the bone it names; a later event of the clip stops it
+		[Fact]
+		public void AnimationEventPlaysItsEffectOnTheBoneUntilALaterEventStopsIt()
+		{
+			StartBattle();
+			PlayerLoop.RunFrame();
+			CharacterAnimator animator = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(1).Get3DChar().GetCharAnimator();
+			Transform head = CharacterAnimator.FindChildTransform(animator.transform, Nr3DCharBase.HEAD_BONE);
+			CharacterAnimator.EventData flash = new CharacterAnimator.EventData();
+			flash.name = "flash";
+			flash.triggerFx = "Muzzle_Flash";
+			flash.triggerParent = Nr3DCharBase.HEAD_BONE;
+			FireAnimationEvent(animator, flash);
+			Assert.True(head.Find("muzzle_flash_mobile").gameObject.activeInHierarchy);
+
+			CharacterAnimator.EventData stop = new CharacterAnimator.EventData();
+			stop.name = "stop";
+			stop.disableTriggerFx = "flash";
+			FireAnimationEvent(animator, stop);
+			PlayerLoop.RunFrame();
+			Assert.Null(head.Find("muzzle_flash_mobile"));
+		}
+
+		static void FireAnimationEvent(CharacterAnimator animator, CharacterAnimator.EventData data)
+		{
+			typeof(CharacterAnimator).GetMethod("OnEvent", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(animator, new object[] { CharacterAnimatorEvent.Create(data) });
+		}
+
+		// a new turn: the battle HUD shows "your turn" and puts the HP bars over the living characters' heads (level, HP
+		// by colour)
+		[Fact]
+		public void TurnShowsTheTurnNoticeAndHpBars()
+		{
+			NmMotionBlurLoading.GoToNormalBattle();
+			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(new BATTLE_SOLDIER_INFO[] { Soldier(101, 601) });
+			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(Pos(1, eBATTLE_ALLY.eBATTLE_ALLY_0, 4, 0, 100));
+			GS_BATTLE_CHAR_POS_NFY enemy = Pos(11, eBATTLE_ALLY.eBATTLE_ALLY_1, 1, -1, 20);
+			enemy.i32CharKind = 102;
+			enemy.i16Level = 7;
+			Battle.BATTLE.GS_BATTLE_CHAR_POS_NFY(enemy);
+			PlayerLoop.RunFrame();
+			GS_BF_TURNINFO_NFY turn = new GS_BF_TURNINFO_NFY();
+			turn.i8TurnAlly = (sbyte)eBATTLE_ALLY.eBATTLE_ALLY_0;
+			Battle.BATTLE.GS_BF_TURNINFO_NFY(turn);
+			Form_UGUI hud = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
+			Assert.True(hud.Panel.transform.Find("your_turn").gameObject.activeSelf);
+			Assert.False(hud.Panel.transform.Find("enemy_turn").gameObject.activeSelf);
+			// the bar slides down to the hit points in a second
+			PlayerLoop.RunFrame(0.99f);
+
+			Transform bars = NrTSingleton<FormsManager_UGUI>.Instance.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform;
+			Assert.Equal(2, bars.childCount);
+			Transform enemyBar = bars.GetChild(0);
+			Assert.True(enemyBar.gameObject.activeSelf);
+			Assert.Equal("7", enemyBar.Find("hp/base/lvl").GetComponent<Text>().text);
+			Assert.InRange(enemyBar.Find("hp/bar").GetComponent<Slider>().value, 20f, 21f);
+			Color red;
+			ColorUtility.TryParseHtmlString(Battle_HpDlg_UGUI.red, out red);
+			Assert.Equal(red, enemyBar.Find("hp/bar/fill").GetComponent<Image>().color);
 		}
 
 		static string PathOf(Transform t)

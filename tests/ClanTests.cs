@@ -21,7 +21,7 @@ namespace Tests
 	// through the player console; its requests reach the in-process server stand-in decoded, and the server's answers are
 	// fed to the public methods the packet handlers call (NewGuildManager's setters, the forms' Set... methods).
 	[Collection("Engine")]
-	public class ClanTests : IDisposable
+	public partial class ClanTests : IDisposable
 	{
 		const long ME = 100;
 		const long ALINA = 200;

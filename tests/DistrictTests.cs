@@ -303,32 +303,42 @@ namespace Tests
 		[Fact]
 		public void ResourceReport_ListsTheNodesIHold_ByResource()
 		{
-			long me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
-			List<WORLDMAP_TERRITORY_PLAYER_INFO> players = new List<WORLDMAP_TERRITORY_PLAYER_INFO>
+			// an empty seat (0) must not count as mine
+			NrMyCharInfo myInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			long saved = myInfo.m_PersonID;
+			long me = myInfo.m_PersonID = 5001;
+			try
 			{
-				new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = me, szName = "Me".ToCharArray() },
-				new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = me + 9, szName = "Raider".ToCharArray(), szGuildName = "Wolves".ToCharArray() },
-			};
-			List<WORLDMAP_TERRITORY_RESOURCE_INFO> nodes = new List<WORLDMAP_TERRITORY_RESOURCE_INFO>
+				List<WORLDMAP_TERRITORY_PLAYER_INFO> players = new List<WORLDMAP_TERRITORY_PLAYER_INFO>
+				{
+					new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = (int)me, szName = "Me".ToCharArray() },
+					new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = (int)me + 9, szName = "Raider".ToCharArray(), szGuildName = "Wolves".ToCharArray() },
+				};
+				List<WORLDMAP_TERRITORY_RESOURCE_INFO> nodes = new List<WORLDMAP_TERRITORY_RESOURCE_INFO>
+				{
+					new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, nResourceType = 0, sSize = 2, lPerson1ID = me, lPerson2ID = me + 9, nTimeLimit = 3600, nTimeUsed = 600, nHarvestRate = 120, szName = "Quarry".ToCharArray() },
+					new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, nResourceType = 1, sSize = 1, lPerson1ID = me + 9, szName = "Mine".ToCharArray() },
+					new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 3, nResourceType = 1, sSize = 1, lPerson1ID = me, szName = "Well".ToCharArray() },
+				};
+				Base_BuildingResourceReportDlg_UGUI report = (Base_BuildingResourceReportDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RESOURCE_REPORT_DLG);
+				report.InitializeList(new GS_WORLDMAP_TERRITORY_INFO_ACK(), players, nodes);
+
+				Transform list = report.Panel.transform.Find("Content/ScrollView/List");
+				Assert.Equal(new[] { "Quarry", "Well" }, list.Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.Find("txt_name").GetComponent<Text>().text));
+				Assert.Equal("2", report.Panel.transform.Find("Content/Header/txt_nodes").GetComponent<Text>().text);
+				Transform quarry = list.Find("node_info 0");
+				Assert.Equal("50m", quarry.Find("txt_time").GetComponent<Text>().text);
+				Assert.Equal("Contested", quarry.Find("Control/txt_last").GetComponent<Text>().text);
+
+				// without ore, only the wood node stays
+				Click(report.Panel.transform.Find("Content/Resources/Ore"));
+				Assert.False(list.Find("node_info 2").gameObject.activeSelf);
+				Assert.Equal("1", report.Panel.transform.Find("Content/Header/txt_nodes").GetComponent<Text>().text);
+			}
+			finally
 			{
-				new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, nResourceType = 0, sSize = 2, lPerson1ID = me, lPerson2ID = me + 9, nTimeLimit = 3600, nTimeUsed = 600, nHarvestRate = 120, szName = "Quarry".ToCharArray() },
-				new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, nResourceType = 1, sSize = 1, lPerson1ID = me + 9, szName = "Mine".ToCharArray() },
-				new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 3, nResourceType = 1, sSize = 1, lPerson1ID = me, szName = "Well".ToCharArray() },
-			};
-			Base_BuildingResourceReportDlg_UGUI report = (Base_BuildingResourceReportDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RESOURCE_REPORT_DLG);
-			report.InitializeList(new GS_WORLDMAP_TERRITORY_INFO_ACK(), players, nodes);
-
-			Transform list = report.Panel.transform.Find("Content/ScrollView/List");
-			Assert.Equal(new[] { "Quarry", "Well" }, list.Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.Find("txt_name").GetComponent<Text>().text));
-			Assert.Equal("2", report.Panel.transform.Find("Content/Header/txt_nodes").GetComponent<Text>().text);
-			Transform quarry = list.Find("node_info 0");
-			Assert.Equal("50m", quarry.Find("txt_time").GetComponent<Text>().text);
-			Assert.Equal("Contested", quarry.Find("Control/txt_last").GetComponent<Text>().text);
-
-			// without ore, only the wood node stays
-			Click(report.Panel.transform.Find("Content/Resources/Ore"));
-			Assert.False(list.Find("node_info 2").gameObject.activeSelf);
-			Assert.Equal("1", report.Panel.transform.Find("Content/Header/txt_nodes").GetComponent<Text>().text);
+				myInfo.m_PersonID = saved;
+			}
 		}
 
 		[Fact]

@@ -1,74 +1,29 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using GameMessage;
+using Player;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using PROTOCOL.GAME.ID;
+using PROTOCOL.GAME.SYS;
+using ServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
+// The tests under SURVIVOR_SCREENS need the survivor screens in the build (they wait for Main_HUD_Dlg_UGUI,
+// PlayerWalletDlg_UGUI, Shop_LowCurrency_UGUI, MissionFindDlg_UGUI, BlackMarketDlg_UGUI, PerspTouchCamera,
+// BattleLoadoutDlg_UGUI, Battle, TsBundle.Holder and NrMainSystem.GetInputManager).
 namespace Tests
 {
-	// Survivors: the patch collection and who wears each patch, as the patch acks leave them.
-	[Collection("Engine")]
-	public class SurvivorTests
-	{
-		public SurvivorTests()
-		{
-			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
-		}
-
-		static PLAYER_PATCH_INFO Owned(int patchID)
-		{
-			PLAYER_PATCH_INFO info = new PLAYER_PATCH_INFO();
-			info.i32PatchID = patchID;
-			info.i64Timestamp = 1700000000L;
-			return info;
-		}
-
-		[Fact]
-		public void PatchCollectionThenEquipSwapAndUnequip()
-		{
-			PatchManager patches = NrTSingleton<PatchManager>.Instance;
-			// GS_PLAYER_PATCH_GET_ACK: the player owns patch 2 of the two in the table
-			patches.AddPlayerPatchInfo(Owned(2));
-			Assert.Equal(new List<int> { 1, 2 }, patches.GetPatchList().Select(p => p.PATCH_ID).ToList());
-			Assert.Null(patches.GetPlayerPatchInfo(1));
-			Assert.Equal(1700000000L, patches.GetPlayerPatchInfo(2).i64Timestamp);
-			Assert.Equal("SoC_patch_02", patches.GetPatchInfo(2).ASSET_PATH);
-
-			// GS_SOLDIER_PATCH_SET_ACK: soldier 1001 wears patch 2
-			patches.SetPatchEquipped(1001L, 2);
-			Assert.True(patches.PatchEquipped(2));
-			Assert.Equal(1001L, patches.GetEquippedSoldier(2));
-
-			// GS_SOLDIER_PATCH_UNEQUIP_SET_ACK: the patch moves from 1001 to 1002
-			patches.SetPatchEquipped(1002L, 2);
-			Assert.Equal(1002L, patches.GetEquippedSoldier(2));
-
-			// a new patch over it in the same slot: the old one comes off
-			patches.UnequipPatch(2);
-			Assert.False(patches.PatchEquipped(2));
-			Assert.Equal(0L, patches.GetEquippedSoldier(2));
-		}
-	}
-}
-
-#if SURVIVOR_SCREENS
-namespace Tests
-{
-	using System;
-	using System.Diagnostics;
-	using System.IO;
-	using GameMessage;
-	using Player;
-	using PROTOCOL;
-	using PROTOCOL.GAME;
-	using PROTOCOL.GAME.ID;
-	using ServerStandIn;
-	using UnityEngine;
-	using UnityEngine.UI;
-
 	// The survivor screens through their real forms, opened as the game opens them (LoadForm), clicked through the
 	// player console; their requests reach the in-process server stand-in and its answers are fed to the methods the
 	// packet handlers call.
 	[Collection("Engine")]
-	public class SurvivorScreenTests : IDisposable
+	public class SurvivorTests : IDisposable
 	{
 		const string REPLIES =
 			"on GS_PLAYER_PATCH_GET_REQ\n" +
@@ -91,14 +46,16 @@ namespace Tests
 		readonly PlayerConsole m_console;
 		readonly List<int> m_received = new List<int>();
 		Exception m_error;
+#if SURVIVOR_SCREENS
 		SquadManager m_squads;
+#endif
 
 		static FormsManager_UGUI Forms
 		{
 			get { return NrTSingleton<FormsManager_UGUI>.Instance; }
 		}
 
-		public SurvivorScreenTests()
+		public SurvivorTests()
 		{
 			Forms.DeleteAll();
 			PlayerLoop.Reset();
@@ -109,8 +66,10 @@ namespace Tests
 			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
 			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
 			m_console = new PlayerConsole(1, false);
+#if SURVIVOR_SCREENS
 			// the territory's camera, which the roster borrows for its 3D stage
 			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
+#endif
 
 			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
 			chars.Init(false);
@@ -203,6 +162,7 @@ namespace Tests
 		int Read(byte[] buffer, int index, PacketHeader header)
 		{
 			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
+#if SURVIVOR_SCREENS
 			PatchManager patches = NrTSingleton<PatchManager>.Instance;
 			if (header.type == (int)eGAME_PACKET_ID.GS_PLAYER_PATCH_GET_ACK)
 			{
@@ -259,6 +219,7 @@ namespace Tests
 				reader.GetPacket<GS_SOLDIER_CHANGE_POSTYPE_ACK>();
 				m_squads.SendNextCampaignPosTypeRequest();
 			}
+#endif
 			m_received.Add(header.type);
 			return reader.TotalReadByte;
 		}
@@ -332,6 +293,51 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TooltipsOneAtATime()
+		{
+			TooltipManager tips = NrTSingleton<TooltipManager>.Instance;
+			tips.DisplayTooltip("Bleed", null, "The target loses health every turn.");
+			Form_UGUI tip = Forms.GetForm(G_ID_UGUI.TOOLTIP_DLG);
+			Assert.Equal("Bleed", TextAt(tip, "txtHeader1"));
+			Assert.False(tip.Panel.transform.Find("txtHeader2").gameObject.activeSelf);
+
+			// the OVR tooltip of Max takes its place, with his stats
+			tips.DisplayOVRTooltip(Sol(1001));
+			m_console.RunFrames(1);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.TOOLTIP_DLG));
+			Form_UGUI ovr = Forms.GetForm(G_ID_UGUI.OVR_TOOLTIP_DLG);
+			Assert.Equal(NrTSingleton<StatInfo_Manager>.Instance.GetHP(101, 2, 10, 1).ToString(), TextAt(ovr, "hp"));
+		}
+
+		[Fact]
+		public void CharacterCheatGrantsARankedCharacterThroughChat()
+		{
+			Form_UGUI cheat = Forms.LoadForm(G_ID_UGUI.CHARACTER_CHEAT_DLG);
+			Transform list = cheat.Panel.transform.Find("list/content");
+			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("char_name_txt").GetComponent<Text>().text == "Max");
+			Click(cheat, "up_btn");
+			Click(max);
+			Assert.Equal("/ga 0 5001 2", new string(Request<GS_CHAT_REQ>().szChatStr).TrimEnd('\0'));
+		}
+
+		[Fact]
+		public void ShardPopupsQueueOneAfterTheOther()
+		{
+			CharacterShardNotificationManager shards = NrTSingleton<CharacterShardNotificationManager>.Instance;
+			shards.DisplayCharacterShardNotification(101, 0, 4, 0);
+			shards.DisplayCharacterShardNotification(102, 2, 7, 0);
+			Form_UGUI popup = Forms.GetForm(G_ID_UGUI.CHARACTER_SHARDS_OBTAINED_DLG);
+			Assert.Equal("Max", TextAt(popup, "txtCharacterName"));
+
+			// the popup's end-of-animation event shows the next one
+			Assert.False(shards.FinishDisplayingShardNotification());
+			m_console.RunFrames(1);
+			Assert.Equal("Anna", TextAt(Forms.GetForm(G_ID_UGUI.CHARACTER_SHARDS_OBTAINED_DLG), "txtCharacterName"));
+			Assert.True(shards.FinishDisplayingShardNotification());
+		}
+
+#if SURVIVOR_SCREENS
+		[Fact]
 		public void SurvivorListSelectLevelUpEnhanceAndRankUp()
 		{
 			// the HUD's survivors button
@@ -404,23 +410,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TooltipsOneAtATime()
-		{
-			TooltipManager tips = NrTSingleton<TooltipManager>.Instance;
-			tips.DisplayTooltip("Bleed", null, "The target loses health every turn.");
-			Form_UGUI tip = Forms.GetForm(G_ID_UGUI.TOOLTIP_DLG);
-			Assert.Equal("Bleed", TextAt(tip, "txtHeader1"));
-			Assert.False(tip.Panel.transform.Find("txtHeader2").gameObject.activeSelf);
-
-			// the OVR tooltip of Max takes its place, with his stats
-			tips.DisplayOVRTooltip(Sol(1001));
-			m_console.RunFrames(1);
-			Assert.Null(Forms.GetForm(G_ID_UGUI.TOOLTIP_DLG));
-			Form_UGUI ovr = Forms.GetForm(G_ID_UGUI.OVR_TOOLTIP_DLG);
-			Assert.Equal(NrTSingleton<StatInfo_Manager>.Instance.GetHP(101, 2, 10, 1).ToString(), TextAt(ovr, "hp"));
-		}
-
-		[Fact]
 		public void PatchCollectionDetailEquipAndSwap()
 		{
 			// the HUD's patches button: the form asks for the collection and shows it when it comes
@@ -465,6 +454,40 @@ namespace Tests
 			Assert.Equal(2, Sol(1002).GetPatchSkillData(1).PatchID);
 			Assert.Equal(1002L, NrTSingleton<PatchManager>.Instance.GetEquippedSoldier(2));
 		}
+#endif
+
+		static PLAYER_PATCH_INFO Owned(int patchID)
+		{
+			PLAYER_PATCH_INFO info = new PLAYER_PATCH_INFO();
+			info.i32PatchID = patchID;
+			info.i64Timestamp = 1700000000L;
+			return info;
+		}
+
+		[Fact]
+		public void PatchCollectionThenEquipSwapAndUnequip()
+		{
+			PatchManager patches = NrTSingleton<PatchManager>.Instance;
+			// GS_PLAYER_PATCH_GET_ACK: the player owns patch 2 of the two in the table
+			patches.AddPlayerPatchInfo(Owned(2));
+			Assert.Equal(new List<int> { 1, 2 }, patches.GetPatchList().Select(p => p.PATCH_ID).ToList());
+			Assert.Null(patches.GetPlayerPatchInfo(1));
+			Assert.Equal(1700000000L, patches.GetPlayerPatchInfo(2).i64Timestamp);
+			Assert.Equal("SoC_patch_02", patches.GetPatchInfo(2).ASSET_PATH);
+
+			// GS_SOLDIER_PATCH_SET_ACK: soldier 1001 wears patch 2
+			patches.SetPatchEquipped(1001L, 2);
+			Assert.True(patches.PatchEquipped(2));
+			Assert.Equal(1001L, patches.GetEquippedSoldier(2));
+
+			// GS_SOLDIER_PATCH_UNEQUIP_SET_ACK: the patch moves from 1001 to 1002
+			patches.SetPatchEquipped(1002L, 2);
+			Assert.Equal(1002L, patches.GetEquippedSoldier(2));
+
+			// a new patch over it in the same slot: the old one comes off
+			patches.UnequipPatch(2);
+			Assert.False(patches.PatchEquipped(2));
+			Assert.Equal(0L, patches.GetEquippedSoldier(2));
+		}
 	}
 }
-#endif

@@ -97,6 +97,34 @@ namespace Tests
 		}
 
 		[Fact]
+		public void BaronNodeInfoOpensTheBaronDialogOnTheDistrict()
+		{
+			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
+			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+			TerritoryViewDlg_UGUI view = EnterTerritory(1);
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = 42;
+			GS_WORLDMAP_TERRITORY_INFO_ACK ack = District(view, 42);
+			ack.extendedInfo.nPopulation = 37;
+			ack.extendedInfo.szName = "Harbor".ToCharArray();
+
+			// asked for before the district's info and the node holders' profiles are in: it opens once they are
+			view.TryToOpenBaronNodeDialog();
+			view.InstantiateBaronNode();
+			view.OnResourceNodePlayerLookup(new GS_CHAR_PROFILE_ACK { i64PlayerID = 99, szCharName = "Rival".ToCharArray(), szClanName = "Wolves".ToCharArray() });
+			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_BARON_NODE_DLG));
+			view.OnResourceNodePlayerLookup(new GS_CHAR_PROFILE_ACK { i64PlayerID = 42, szCharName = "Me".ToCharArray() });
+			Territory_Baron_Node_Dlg_UGUI dlg = (Territory_Baron_Node_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_BARON_NODE_DLG);
+			Assert.NotNull(dlg);
+			Assert.Equal("37/120", dlg.Panel.transform.Find("Content/Header/population/txt_population").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Equal("2/45", dlg.Panel.transform.Find("Content/Header/resource_nodes/txt_resource_nodes").GetComponent<UnityEngine.UI.Text>().text);
+
+			// the node's state answer fills the baron tab
+			view.OnRecvBossIdleAck(new GS_BARON_NODE_INFO_BOSS_IDLE_ACK { i32BossID = 1, i64BaronNodeID = 900 });
+			Assert.True(dlg.Panel.transform.Find("Content/Baron Control/Boss Idle").gameObject.activeSelf);
+			Assert.Equal((byte)BaronNodeDefine.eBARON_NODE_STATE.BOSS_IDLE, view.GetTerritoryInfo().extendedInfo.nBaronNodeState);
+		}
+
+		[Fact]
 		public void PanToResourceMovesTheCameraOverIt()
 		{
 			TerritoryViewDlg_UGUI view = EnterTerritory(1);

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 
 // The running battle: static session settings and the battle driven by the server's GS_BATTLE_* / GS_BF_* packets.
-public class Battle
+public partial class Battle
 {
 	public static Battle BATTLE;
 
@@ -19,6 +19,10 @@ public class Battle
 	public static bool IsBaseRaid;
 	public static bool IsResourceNode;
 	public static long NodePlateLayout;
+	// cheats: no battle plates; the battle map named by OverrideMap instead of the battle's own
+	public static bool IsPlateOverride;
+	public static bool IsMapOverride;
+	public static string OverrideMap = string.Empty;
 	public static string QuestName = string.Empty;
 	public static bool Replay;
 	public static eEndTurnReason m_endTurnReason;
@@ -100,6 +104,10 @@ public class Battle
 	public static long GetBattlePlate(long layoutID, int gridIndex)
 	{
 		int skillUnique;
+		if (IsPlateOverride)
+		{
+			return 0;
+		}
 		BASE_BATTLE_PLATE_Manager.GetInstance().GetPlateLayout((short)layoutID).TryGetValue((short)gridIndex, out skillUnique);
 		return skillUnique;
 	}
@@ -179,7 +187,11 @@ public class Battle
 		m_nSelectBUID = -1;
 		SelectNextChar();
 		NrTSingleton<NkBattleCharManager>.Instance.NeedsTurnVFX = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) != null;
+		SwapHudTurn(CurrentTurnAlly == MyAlly);
 	}
+
+	// the battle HUD shows whose turn it is (BattleHud.cs, which comes in with the HUD)
+	partial void SwapHudTurn(bool playerTurn);
 
 	public void GS_BF_TURNREADY_NFY(GS_BF_TURNREADY_NFY packet)
 	{
@@ -231,6 +243,14 @@ public class Battle
 		int oldHP = target.GetHP();
 		target.SetHP(packet.i32TargetHP);
 		m_kHitText.AddHit(packet.i32SkillUnique, caster, target, target.GetHP() - oldHP, 0, target.GetHP() - oldHP, packet.i8IsCrit != 0);
+		if (skillInfo != null && skillInfo.m_nSkillType == ABILITY_INFO.eSKILLTYPE.ST_ACTIVE)
+		{
+			NkBattleChar.s_skillOrderEvent.Invoke((int)target.Ally);
+		}
+		else
+		{
+			NkBattleChar.s_executeOrderEvent.Invoke((int)target.Ally);
+		}
 		if (target.IsDead)
 		{
 			target.m_SkillHandler.ProcessDeath();
@@ -453,15 +473,24 @@ public class Battle
 		foreach (NmBattleGridManager.eGRID_LINE_TYPE line in System.Enum.GetValues(typeof(NmBattleGridManager.eGRID_LINE_TYPE)))
 		{
 			List<short> buids = new List<short>();
+			Vector3 center = Vector3.zero;
 			foreach (NmBattleGrid grid in m_kGridManager.GetBattleGridList(ally, line))
 			{
 				if (grid.BattleChar != null)
 				{
 					buids.Add(grid.BattleChar.GetBUID());
+					if (grid.BattleChar.IsReady3DModel())
+					{
+						center += grid.BattleChar.Get3DChar().GetRootGameObject().transform.position;
+					}
 				}
 			}
 			BATTLE_POS_GRID pos = new BATTLE_POS_GRID();
 			pos.m_veBUID = buids.ToArray();
+			if (buids.Count > 0)
+			{
+				pos.SetCenter(center / buids.Count);
+			}
 			party[(int)line] = pos;
 		}
 		return party;
@@ -569,5 +598,34 @@ public class Battle
 		GS_BATTLE_SPEEDUP_NFY nfy = new GS_BATTLE_SPEEDUP_NFY();
 		nfy.i8SpeedUp = (byte)(IsGameSpedUp ? 1 : 0);
 		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_BATTLE_SPEEDUP_NFY, nfy);
+	}
+
+	private Dictionary<short, Battle_HpDlg_UGUI> m_kHpBars = new Dictionary<short, Battle_HpDlg_UGUI>();
+	private BattleInput m_kBattleInput = new BattleInput();
+
+	public BattleInput GetBattleInput()
+	{
+		return m_kBattleInput;
+	}
+
+	// the living characters of the wave get their HP bar over their heads
+	public void SetHeadPosHpBars()
+	{
+		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetCharArray())
+		{
+			if (battleChar.IsDead || !battleChar.IsReady3DModel())
+			{
+				continue;
+			}
+			Battle_HpDlg_UGUI hpBar;
+			if (!m_kHpBars.TryGetValue(battleChar.GetBUID(), out hpBar))
+			{
+				hpBar = NrTSingleton<FormsManager_UGUI>.Instance.LoadGroupForm(G_ID_UGUI.BATTLE_HP_DLG) as Battle_HpDlg_UGUI;
+				hpBar.Set(battleChar);
+				m_kHpBars.Add(battleChar.GetBUID(), hpBar);
+			}
+			hpBar.SetHeadPos();
+			hpBar.UpdateHP();
+		}
 	}
 }

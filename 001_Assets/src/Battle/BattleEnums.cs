@@ -68,6 +68,28 @@ public enum eSkillType
 public class BATTLE_POS_GRID
 {
 	public short[] m_veBUID = new short[0];
+
+	private UnityEngine.Vector3 m_vCenter;
+
+	// where the party stands (the centre of its characters)
+	public UnityEngine.Vector3 GetCenter()
+	{
+		return m_vCenter;
+	}
+
+	public void SetCenter(UnityEngine.Vector3 center)
+	{
+		m_vCenter = center;
+	}
+
+	// the line-up of another party, from its startIndex-th BUID on
+	public void Set(BATTLE_POS_GRID src, int startIndex)
+	{
+		int count = System.Math.Max(0, src.m_veBUID.Length - startIndex);
+		m_veBUID = new short[count];
+		System.Array.Copy(src.m_veBUID, startIndex, m_veBUID, 0, count);
+		m_vCenter = src.m_vCenter;
+	}
 }
 
 // GS_INFIBATTLE_MATCH_REQ.i8Mode of a revenge raid

@@ -27,6 +27,7 @@ public enum SkillType
 public enum SkillBehavior
 {
 	Normal = 0,
+	clip,
 	SyncedAnim,
 }
 
@@ -62,6 +63,7 @@ public enum WeaponAxis
 public enum AnimEventType
 {
 	Normal = 0,
+	clip,
 }
 
 // The battle map's sounds: the footstep sound of its ground.

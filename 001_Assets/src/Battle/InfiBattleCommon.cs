@@ -9,6 +9,16 @@ public static class InfiBattleCommon
 		NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.GetMyCharInfo();
 		return myCharInfo == null ? null : myCharInfo.GetSoldierInfoBySolID(solID);
 	}
+
+	// the squads the soldier stands in: the raid attack squad, the campaign (scouting) squad, the raid defense squad;
+	// squadCount is how many of them
+	public static void GetSurvivorSquadInfo(NkSoldierInfo solInfo, ref bool bIsAttack, ref bool bIsDefense, ref bool bIsPVPDefense, ref int squadCount)
+	{
+		bIsAttack = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK) > 0;
+		bIsDefense = solInfo.GetBattlePos() >= 0;
+		bIsPVPDefense = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE) > 0;
+		squadCount = (bIsAttack ? 1 : 0) + (bIsDefense ? 1 : 0) + (bIsPVPDefense ? 1 : 0);
+	}
 }
 
 // The start of an infinity battle once its squad is set (the loadout's attack, the hunt's countdown): the server opens it.

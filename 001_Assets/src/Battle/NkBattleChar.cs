@@ -12,6 +12,14 @@ public class NkBattleChar
 	public int Waveindex = -1;
 	public int GridIndex = -1;
 	public int ActivePower;
+	// the ally of the character an attack (execute order) or a skill (skill order) hits
+	public class OrderEvent : UnityEngine.Events.UnityEvent<int>
+	{
+	}
+
+	public static OrderEvent s_executeOrderEvent = new OrderEvent();
+	public static OrderEvent s_skillOrderEvent = new OrderEvent();
+
 	public bool HasActed;
 	public bool PerformingPuppetSkill;
 	public bool StealingAP;
@@ -32,6 +40,7 @@ public class NkBattleChar
 	private bool m_bShowHPBar = true;
 	private int m_nHPBarSaved;
 	private List<eBATTLESKILL_DETAIL_CODE> m_kBuffs = new List<eBATTLESKILL_DETAIL_CODE>();
+	private Dictionary<eBATTLESKILL_DETAIL_CODE, eBATTLESKILL_POLARITY> m_kBuffPolarity = new Dictionary<eBATTLESKILL_DETAIL_CODE, eBATTLESKILL_POLARITY>();
 	private eBATTLE_TURN_STATE m_eTurnState = eBATTLE_TURN_STATE.eTURN_STATE_ACT;
 
 	// the skill's camera cut begins (the wipe banner is over): hits wait until the skill ends
@@ -92,6 +101,7 @@ public class NkBattleChar
 		m_kSoldierInfo = soldierInfo;
 		m_nMaxHP = maxHP;
 		m_nHP = hp;
+		m_kSoldierInfo.SetHP(hp);
 		m_SkillHandler.m_pBattleChar = this;
 		m_SkillHandler.Init();
 		m_k3DChar = new Nr3DCharBase("BattleChar_" + buid, this);
@@ -140,6 +150,12 @@ public class NkBattleChar
 		{
 			m_kBuffs.Add(code);
 		}
+		m_kBuffPolarity[code] = polarity;
+	}
+
+	public bool HasBuff(eBATTLESKILL_POLARITY polarity)
+	{
+		return m_kBuffPolarity.ContainsValue(polarity);
 	}
 
 	public void AddBuffEffects(eBATTLESKILL_DETAIL_CODE code, bool isSelf)
@@ -185,9 +201,11 @@ public class NkBattleChar
 		m_nMaxHP = maxHP;
 	}
 
+	// the soldier's data keeps the battle's hit points too (the HP bar and the HUD's card read them there)
 	public void SetHP(int hp)
 	{
 		m_nHP = Mathf.Clamp(hp, 0, m_nMaxHP);
+		m_kSoldierInfo.SetHP(m_nHP);
 	}
 
 	public bool IsDead
@@ -254,13 +272,43 @@ public class NkBattleChar
 	public void RemoveBuff(eBATTLESKILL_DETAIL_CODE code, int skillUnique)
 	{
 		m_kBuffs.Remove(code);
+		m_kBuffPolarity.Remove(code);
 	}
 
 	public void RemoveBuffEffects(eBATTLESKILL_DETAIL_CODE code)
 	{
 	}
 
+	// the character strikes back (GS_COUNTER_NFY): the counter effect plays on it once
+	public void PlayCounterVFX()
+	{
+		if (!IsReady3DModel())
+		{
+			return;
+		}
+		uint effectID = NrTSingleton<NkEffectManager>.Instance.AddEffect("fx_counter_mobile", m_k3DChar.GetRootGameObject(), true, false);
+		NrTSingleton<NkEffectManager>.Instance.SetEffectPlaybackSpeed(effectID, Battle.BATTLE.GameSpeed);
+		NrTSingleton<NkEffectManager>.Instance.ForceLooping(effectID, false);
+	}
+
 	public void PlayDeathVfx(ABILITY_NOTIF_EFFECTS effects)
 	{
+	}
+
+	// the effects the character is under, in the order they came; an effect without a display row is not shown
+	public List<Buff> GetBuffs()
+	{
+		List<Buff> buffs = new List<Buff>();
+		foreach (eBATTLESKILL_DETAIL_CODE code in m_kBuffs)
+		{
+			ABILITY_NOTIF notif = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityNotif(code);
+			if (notif != null)
+			{
+				Buff buff = new Buff();
+				buff.m_abilityNotif = notif;
+				buffs.Add(buff);
+			}
+		}
+		return buffs;
 	}
 }

@@ -39,6 +39,20 @@ public class NmBattleGridManager
 		battleChar.SetStartPosIndex(index);
 	}
 
+	// a party takes the cells of a line of its side, its i-th BUID on the line's i-th cell
+	public void Insert(eBATTLE_ALLY ally, int line, BATTLE_POS_GRID posGrid)
+	{
+		for (int i = 0; i < posGrid.m_veBUID.Length && i < 3; i++)
+		{
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(posGrid.m_veBUID[i]);
+			int index = line * 3 + i;
+			if (battleChar != null && battleChar.Ally == ally && index >= 0 && index < GRID_COUNT)
+			{
+				SetChar(battleChar, index);
+			}
+		}
+	}
+
 	public void RemoveChar(NkBattleChar battleChar)
 	{
 		if (battleChar.GridIndex >= 0 && m_kGrids[(int)battleChar.Ally][battleChar.GridIndex].BattleChar == battleChar)
@@ -96,6 +110,29 @@ public class NmBattleGridManager
 		return targets;
 	}
 
+	// no cell is highlighted (auto battle)
+	public void SetAllOffMode()
+	{
+		foreach (NmBattleGrid[] side in m_kGrids)
+		{
+			foreach (NmBattleGrid grid in side)
+			{
+				grid.Selected = false;
+			}
+		}
+	}
+
+	// the cell of the character whose turn it is lights up
+	public void ShowSelectGrid(bool show)
+	{
+		SetAllOffMode();
+		NkBattleChar selected = Battle.BATTLE.GetCurrentSelectChar();
+		if (show && selected != null && selected.GridIndex >= 0)
+		{
+			GetGrid(selected.Ally, selected.GridIndex).Selected = true;
+		}
+	}
+
 	public bool CharExists(eBATTLE_ALLY ally, string name)
 	{
 		foreach (NmBattleGrid grid in GetBattleGridList(ally))
@@ -112,7 +149,16 @@ public class NmBattleGridManager
 // One cell of the battle grid.
 public class NmBattleGrid
 {
+	// the battle grid cell of each squad position (SquadManager.SQUAD_GRID_POS), per side: the server places the
+	// squads by their position, so a position is its cell
+	public static readonly int[,] squadGridPosToBattleGridIndex =
+	{
+		{ 0, 1, 2, 3, 4, 5, 6, 7, 8 },
+		{ 0, 1, 2, 3, 4, 5, 6, 7, 8 },
+	};
+
 	public NkBattleChar BattleChar;
+	public bool Selected;
 
 	private eBATTLE_ALLY m_eAlly;
 	private int m_nIndex;
@@ -136,6 +182,31 @@ public class NmBattleGrid
 		get
 		{
 			return m_nIndex;
+		}
+	}
+
+	public int INDEX
+	{
+		get
+		{
+			return m_nIndex;
+		}
+	}
+
+	// the character on the cell has a positive / negative buff
+	public bool POSITIVE
+	{
+		get
+		{
+			return BattleChar != null && BattleChar.HasBuff(GAME.eBATTLESKILL_POLARITY.POSITIVE);
+		}
+	}
+
+	public bool NEGATIVE
+	{
+		get
+		{
+			return BattleChar != null && BattleChar.HasBuff(GAME.eBATTLESKILL_POLARITY.NEGATIVE);
 		}
 	}
 }

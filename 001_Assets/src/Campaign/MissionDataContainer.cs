@@ -87,6 +87,23 @@ public class Mission
 	public string m_patchImg;
 	public int m_plateLayoutID;
 	public MissionFloorRef m_floor = new MissionFloorRef();
+
+	// the mission's name text key and energy cost as the mission lists name them
+	public string MISSION_TEXT
+	{
+		get { return m_tkName; }
+	}
+
+	public int ENERGY
+	{
+		get { return m_energyCost; }
+	}
+
+	// the mission's place in the table: the index of its art in the campaign atlas
+	public int MISSION_ART_POSITION { get; set; }
+
+	// the mission's stage in its chapter, 1 for the first
+	public int MISSION_LEVEL { get; set; }
 }
 
 public class MissionRef
@@ -204,6 +221,7 @@ public class MissionDataContainer
 					mission.m_floor.m_floor.m_rps = int.Parse(f[11]);
 					mission.m_floor.m_floor.m_enemyRPS = ParseInts(f[12]);
 					mission.m_plateLayoutID = int.Parse(f[13]);
+					mission.MISSION_ART_POSITION = m_missionsMap.Count;
 					m_missionsMap[mission.m_name] = mission;
 				}
 				break;
@@ -221,7 +239,10 @@ public class MissionDataContainer
 						chapter.m_missions[i] = new MissionRef();
 						Mission mission;
 						if (m_missionsMap.TryGetValue(names[i].Trim(), out mission))
+						{
 							chapter.m_missions[i].m_mission = mission;
+							mission.MISSION_LEVEL = i + 1;
+						}
 					}
 					m_chaptersMap[chapter.m_name] = chapter;
 				}

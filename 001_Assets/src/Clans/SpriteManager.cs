@@ -43,4 +43,21 @@ public class SpriteManager
 	{
 		return GetSprite("PvP_Accolade_" + nAccoladeID);
 	}
+
+	// the grade a scavenge mission was cleared with
+	public Sprite GetScavengeRankSprite(int nRank)
+	{
+		return GetSprite("Scavenge_Rank_" + nRank);
+	}
+
+	// the survivor's portrait on the icon object
+	public void SetSurvivorIcon(NkSoldierInfo solInfo, GameObject goIcon)
+	{
+		ItemTexture_UGUI texture = goIcon.GetComponent<ItemTexture_UGUI>();
+		if (texture == null)
+		{
+			texture = goIcon.AddComponent<ItemTexture_UGUI>();
+		}
+		texture.SetSolImageTexture(UnityForms.eCharImageType.SMALL, solInfo.GetCharKind(), solInfo.GetRank());
+	}
 }

@@ -58,7 +58,7 @@ public class DashItemResourceReport : DashboardItem
 
     protected override void OnStartItem()
     {
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemResourceReport), OnResourceReportInfo))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemResourceReport), new System.Action<GAME.SUPPLY_REPORT_RESOURCE_INFO[]>(OnResourceReportInfo)))
         {
             PROTOCOL.NrReceiveGame.s_warehouseSupplyReportAckEvent.AddListener(OnResourceReportInfo);
         }

@@ -22,22 +22,22 @@ public class DashItemSoldierEnhancementAvailable : DashItemSoldierBase
 
     protected override void AddPersistentListeners()
     {
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), OnSoldierEnhancementAvailable))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), new System.Action<NkSoldierInfo>(OnSoldierEnhancementAvailable)))
         {
             SoldierEvents.s_soldierEnhancementAvailableEvent.AddListener(OnSoldierEnhancementAvailable);
         }
 
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), OnSoldierEnhanced))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), new System.Action<NkSoldierInfo>(OnSoldierEnhanced)))
         {
             SoldierEvents.s_soldierEnhancedEvent.AddListener(OnSoldierEnhanced);
         }
 
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), OnPromotionMaterialObtained))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), new System.Action(OnPromotionMaterialObtained)))
         {
             SoldierEvents.s_soldierPromotionMaterialObtainedEvent.AddListener(OnPromotionMaterialObtained);
         }
 
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), OnSupplyMaterialObtained))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierEnhancementAvailable), new System.Action(OnSupplyMaterialObtained)))
         {
             SoldierEvents.s_soldierSupplyObtainedEvent.AddListener(OnSupplyMaterialObtained);
         }

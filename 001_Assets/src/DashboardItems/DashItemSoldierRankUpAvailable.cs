@@ -22,17 +22,17 @@ public class DashItemSoldierRankUpAvailable : DashItemSoldierBase
 
     protected override void AddPersistentListeners()
     {
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierRankUpAvailable), OnSoldierLevelUp))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierRankUpAvailable), new System.Action<NkSoldierInfo>(OnSoldierLevelUp)))
         {
             SoldierEvents.s_soldierEligibleRankUpEvent.AddListener(OnSoldierLevelUp);
         }
 
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierRankUpAvailable), OnSoldierRankedUp))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierRankUpAvailable), new System.Action<NkSoldierInfo>(OnSoldierRankedUp)))
         {
             SoldierEvents.s_soldierRankedUpEvent.AddListener(OnSoldierRankedUp);
         }
 
-        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierRankUpAvailable), OnSoldierUnlocked))
+        if (NrTSingleton<DashboardSystem>.Instance.RegisterPersistentListener(typeof(DashItemSoldierRankUpAvailable), new System.Action<NkSoldierInfo>(OnSoldierUnlocked)))
         {
             SoldierEvents.s_soldierUnlockedEvent.AddListener(OnSoldierUnlocked);
         }

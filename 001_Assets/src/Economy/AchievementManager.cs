@@ -168,6 +168,40 @@ public class AchievementManager : NrTSingleton<AchievementManager>
 		return m_loot.TryGetValue(achievementId, out loot) ? loot : null;
 	}
 
+	// a stat achievement whose counter already reached its goal but is not in the completed list
+	// (kills counted before the history arrived): ask the server for the history again
+	public void CheckSocialAchievements()
+	{
+		foreach (ACHIEVEMENT_DATA data in GetAchievementList())
+		{
+			if (CompletedListContainsAchievement(data.i64AchievementId))
+			{
+				continue;
+			}
+			// the goal as the achievements screen reads it: the stat being there, its count, or the count of one param
+			GAME.eAchievementType kind = (GAME.eAchievementType)data.i8AchievementType;
+			StatManager stats = NrTSingleton<StatManager>.Instance;
+			bool reached;
+			if (data.i64TriggerParam1 != -1)
+			{
+				reached = stats.GetCount(data.i16StatType, data.i64TriggerParam0, kind) >= data.i64TriggerParam1;
+			}
+			else if (data.i64TriggerParam0 != -1)
+			{
+				reached = stats.GetCount(data.i16StatType, kind) >= data.i64TriggerParam0;
+			}
+			else
+			{
+				reached = stats.StatIsPresent(data.i16StatType);
+			}
+			if (reached)
+			{
+				RequestHistoryUpdate(true);
+				return;
+			}
+		}
+	}
+
 	public void SetDailyAchievementInfo(List<long> achievementIds, long startTime, long endTime)
 	{
 		m_dailyAchievementIds = achievementIds;

@@ -66,6 +66,16 @@ public abstract class DashboardItem : MonoBehaviour
 		UpdatePriority();
 	}
 
+	// tells the dashboard's listeners that the item of this type changed
+	protected static void FormChangeItemFireEvent(System.Type itemType)
+	{
+		DashboardItem item = NrTSingleton<DashboardSystem>.Instance.GetItem(itemType);
+		if (item != null)
+		{
+			s_itemChanged.Invoke(item);
+		}
+	}
+
 	public bool IsVisible()
 	{
 		return m_enabled && m_visible;

@@ -87,18 +87,29 @@ public struct ScreenViewStruct
 
 namespace GAME
 {
-	// The player's squads; the order is that of the analytics squad names.
+	// The player's squads; the order is that of the analytics squad names. Each value's own name comes
+	// first and its other spellings follow it in value order, so that ToString (the analytics value)
+	// gives the own name.
 	public enum eSQUAD_TYPE
 	{
 		CAMPAIGN = 0,
+		NORMAL = CAMPAIGN,
+		SQUAD_CAMPAIGN = CAMPAIGN,
+		OFFENSE = CAMPAIGN,
+		PVE_NORMAL = CAMPAIGN,
 		RAID_ATTACK,
+		eSQUAD_TYPE_ATTACK = RAID_ATTACK,
+		SQUAD_RAID_ATTACK = RAID_ATTACK,
 		RAID_DEFENSE,
+		SQUAD_RAID_DEFENSE = RAID_DEFENSE,
 		RESOURCE_NODE,
+		SQUAD_RESOURCE_NODE = RESOURCE_NODE,
 		QUEST,
+		SQUAD_TERRITORY = QUEST,
 		eSQUAD_TYPE_DEPOT_BATTLE,
 		eSQUAD_TYPE_COUNT,
-		NORMAL = CAMPAIGN,
 		END = eSQUAD_TYPE_COUNT,
+		SQUAD_NONE = -1,
 	}
 
 	// The soldier's battle-item equip slots (NkSoldierInfo.GetEquipItem takes the slot number).
@@ -123,5 +134,13 @@ namespace GAME
 		AT_DAILY = GAT_DAILY,
 		eAchievementType_DAILY_ACHIEVEMENT = GAT_DAILY,
 		eAchievement_Type_Daily = GAT_DAILY,
+	}
+
+	// The stat counters of StatManager (ACHIEVEMENT_INFO's STAT_TYPE, GS_STATS_NFY's stat id).
+	public enum eStatistics
+	{
+		STAT_BR_HN_WIN_COUNT = 1,
+		STAT_BR_HN_LOSE_COUNT = 2,
+		STAT_CT_COMPLETE_BATTLE = 3,
 	}
 }

@@ -65,6 +65,12 @@ public class UIImageBundleManager
 		}
 	}
 
+	// the folder of the character images of one size
+	public static string _ImagePath(eCharImageType type)
+	{
+		return BUNDLE_ROOT + "Char/" + type;
+	}
+
 	public void RequestCharImage(string assetPath, eCharImageType type, ImageLoadedCallback callback)
 	{
 		Request("Char/" + type + "/", assetPath, callback);

@@ -19,6 +19,8 @@ public class GameMain : MonoBehaviour
         NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
         gameObject.AddComponent<NmMainFrameWork>();
         NrTSingleton<FormsManager_UGUI>.Instance.Initialize();
+        PROTOCOL.NrReceiveGame.RegisterReceivePacketFunction();
+        PROTOCOL.NetReceiver.SetReceiveFunction(PROTOCOL.NrReceiveGame.Receive_GamePacket);
     }
 
     void Start()

@@ -36,6 +36,12 @@ public class NmMainFrameWork : MonoBehaviour
     // work finished on other threads, whose callback runs on the main thread
     List<KeyValuePair<Task, Action>> m_pending = new List<KeyValuePair<Task, Action>>();
 
+    // the battery saver (the "SavePower" pref) halves the frame rate
+    public static void ApplySmartFPS()
+    {
+        Application.targetFrameRate = PlayerPrefs.GetInt("SavePower", 0) == 1 ? 30 : 60;
+    }
+
     void Awake()
     {
         m_instance = this;

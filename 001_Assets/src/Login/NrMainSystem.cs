@@ -20,6 +20,17 @@ public class NrMainSystem
     {
     }
 
+    // the memory the game holds, in MB
+    public long AppMemory
+    {
+        get { return System.GC.GetTotalMemory(false) / (1024 * 1024); }
+    }
+
+    public NkInputCommandManager GetInputManager()
+    {
+        return NrTSingleton<NkInputCommandManager>.Instance;
+    }
+
     public void SetLatestPersonID(string strPersonID)
     {
         PlayerPrefs.SetString(NrPrefsKey.LATEST_PERSONID, strPersonID);

@@ -110,6 +110,9 @@ public class CLOSE_SESSION_ACK
 [Serializable]
 public class COOLDOWN_INFO
 {
+	public long m_lPersonID;
+	public long m_lTerritoryID;
+	public int m_nPositionIndex;
 	public long m_lUTCTime;
 	public int m_nType;
 }
@@ -1674,7 +1677,7 @@ public class GS_NEWGUILD_MARK_RESET_NFY
 [Serializable]
 public class GS_NEWGUILD_MEMBER_APPLY_ACK
 {
-	public int ApplicantInfo;
+	public NEWGUILDMEMBER_APPLICANT_INFO ApplicantInfo = new NEWGUILDMEMBER_APPLICANT_INFO();
 	public int i32Result;
 	public char[] strGuildName = new char[0];
 }
@@ -1688,7 +1691,7 @@ public class GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK
 [Serializable]
 public class GS_NEWGUILD_MEMBER_APPLY_NFY
 {
-	public int ApplicantInfo;
+	public NEWGUILDMEMBER_APPLICANT_INFO ApplicantInfo = new NEWGUILDMEMBER_APPLICANT_INFO();
 	public int i32Result;
 }
 
@@ -2304,6 +2307,8 @@ public class GS_WORLDMAP_TERRITORY_MOVE_REQ
 [Serializable]
 public class GS_WORLDMAP_TERRITORY_NAME_ACK
 {
+	public int i32Result;
+	public char[] szName = new char[0];
 }
 
 [Serializable]
@@ -2329,6 +2334,8 @@ public class GS_WORLDMAP_TERRITORY_REMOVE_BASE_NFY
 [Serializable]
 public class GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_ACK
 {
+	public int i32Result;
+	public int nPositionIndex;
 }
 
 [Serializable]
@@ -2409,7 +2416,7 @@ public class INVITE_PERSONINFO
 	public int Invite_PersonLevel;
 	public string Invite_UserName = string.Empty;
 	public string Invite_User_InfoMsg = string.Empty;
-	public int eInvte_type;
+	public eFRIEND_INVITETYPE eInvte_type;
 	public List<global::INIVITEPERSON_FRIENDINFO> list_InvitePerson_FriendList = new List<global::INIVITEPERSON_FRIENDINFO>();
 }
 
@@ -2577,8 +2584,6 @@ public class NEWGUILD_INFO
 	public char[] strGuildMessage = new char[0];
 	public char[] strMasterName = new char[0];
 	public long i64CreateDate;
-	public long i64CreateMoney;
-	public short i16CreateLevel;
 }
 
 [Serializable]

@@ -15,3 +15,22 @@ namespace MESSAGE.ID
 		MESSAGE_NEW_MAIL
 	}
 }
+
+// The state of a supply depot in the warehouse's supply report (SUPPLY_REPORT_RESOURCE_INFO.ui8NodeState):
+// working, lost, depleted, and the two "supplies ready to claim" states that make the report blink.
+public enum eSupply_Report_Stat
+{
+	SUPPLY_STAT_NONE = 0,
+	SUPPLY_STAT_NORMAL = 1,
+	SUPPLY_STAT_LOST = 2,
+	SUPPLY_STAT_BLINK = 3,
+	SUPPLY_STAT_EMPTY = 4,
+	SUPPLY_STAT_BLINK_SELECT = 5,
+}
+
+// The kind of a gacha event (GS_GACHA_EVENT_INFO.i8EventType).
+public enum eEVENT_TYPE
+{
+	EVENT_NONE = 0,
+	EVENT_AUCTION = 1,
+}

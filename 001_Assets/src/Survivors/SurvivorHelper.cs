@@ -59,6 +59,23 @@ public static class SurvivorHelper
 		RequestLoadSurvivor(charFile, setCharInfo, callback);
 	}
 
+	// the model of a char kind at a rank, for a screen that shows it in its own viewer
+	public static void RequestLoadSurvivorByCharKind(int charKind, byte rank, long solID, funcLoadSurvivorCallBack callback)
+	{
+		NrCharKindInfo info = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(charKind);
+		if (info == null)
+		{
+			return;
+		}
+		SurvivorPositioningSetCharInfo setCharInfo = new SurvivorPositioningSetCharInfo();
+		setCharInfo.m_goCharRoot = new GameObject(charKind.ToString());
+		setCharInfo.m_CharKind = charKind;
+		setCharInfo.m_SolGrade = rank;
+		setCharInfo.m_SolID = solID;
+		string bundlePath = (info.IsATB(1L) ? "Char/Player/" : "characters/") + info.GetBundlePath();
+		RequestLoadSurvivorByCharKind(bundlePath.ToLower(), setCharInfo, callback);
+	}
+
 	public static void UnloadLastSurvivor()
 	{
 		if (s_lastSurvivor != null)

@@ -15,6 +15,14 @@ public enum ActionToBit : long
 	DEFENSIVESTRUCTURETYPE = 1L << 59,
 }
 
+// The leader's gear slots (NkSoldierInfo.GetEquipItem), the battle-item parts 0..2.
+public enum SOLDIER_EQUIP_TYPE
+{
+	E_TYPE_HEAD = 0,
+	E_TYPE_LEFT = 1,
+	E_TYPE_RIGHT = 2,
+}
+
 // One queued "shards obtained" popup (CharacterShardNotificationManager).
 public struct CharacterShardInfo
 {

@@ -40,6 +40,7 @@ public static class CDefinePath
 	public const string BATTLESKILL_INFO_URL = "TableData/BATTLESKILL_INFO";
 	public const string ABILITY_NOTIF_URL = "TableData/ABILITY_NOTIF";
 	public const string BASE_BATTLE_PLATE_URL = "TableData/BASE_BATTLE_PLATE";
+	public const string BASE_BATTLE_MAP_URL = "TableData/BASE_BATTLE_MAP";
 	public const string INFIBATTLE_SQUAD_SIZE_URL = "TableData/INFIBATTLE_SQUAD_SIZE";
 	public const string CAMERA_INFO_URL = "TableData/CAMERA_INFO";
 }

@@ -22,6 +22,7 @@ public class NrBaseTableManager
 			COMMON_CONSTANT_Manager.GetInstance(),
 			BATTLE_CONSTANT_Manager.GetInstance(),
 			BASE_BATTLE_PLATE_Manager.GetInstance(),
+			BASE_BATTLE_MAP_Manager.GetInstance(),
 			NrTSingleton<InfiBattleSquadSize_Manager>.Instance,
 			new NkTablePricingTableInfo(),
 			new NkTableVaultInfo(),

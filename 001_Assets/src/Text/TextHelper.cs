@@ -26,6 +26,15 @@ public static class TextHelper
 		return (Math.Floor(scaled * 10.0) / 10.0).ToString("0.#", CultureInfo.InvariantCulture) + s_strUnits[unit];
 	}
 
+	// one effect of a battle plate as the grid shows it: "+15% Guard", "-20% Burn"
+	public static string ParamToString(ABILITY_STAT stat)
+	{
+		GAME.eBATTLESKILL_DETAIL_CODE code = (GAME.eBATTLESKILL_DETAIL_CODE)stat.m_nParam;
+		ABILITY_NOTIF notif = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityNotif(code);
+		string name = notif != null ? NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(notif.m_szMenuTextKey) : code.ToString();
+		return (stat.m_nValue >= 0 ? "+" : string.Empty) + stat.m_nValue.ToString(CultureInfo.InvariantCulture) + "% " + name;
+	}
+
 	public static string GetTextFromRPS(GAME.eCharRPSType rps)
 	{
 		return NrTSingleton<NrTextMgr>.Instance.GetTextFromRPS(rps);
@@ -56,7 +65,7 @@ public static class TextHelper
 	}
 
 	// "1d 02h", "3h 05m", "4m 09s"; bSeconds keeps the seconds of a time of an hour or more: "3h 05m 09s"
-	public static string SecondsToTimeLeft(int seconds, bool bSeconds)
+	public static string SecondsToTimeLeft(int seconds, bool bSeconds = false)
 	{
 		if (seconds < 0)
 		{

@@ -67,6 +67,9 @@ namespace UnityEngine
 			get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
 		}
 
+		// the frame rate the game asks for (the console player runs frames as commands come, unpaced)
+		public static int targetFrameRate { get; set; }
+
 		public static string dataPath
 		{
 			get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }

@@ -54,7 +54,7 @@ public class AchievementsDlg_UGUI : Form_UGUI
     //////////////////////////////////////////////////////////////////////////
     public override void InitializeComponent()
     {
-        InstantiatePanel("Mobile/GUI/Social/Achievements_new", _FormLayer: FormLayer_UGUI.MAIN);
+        InstantiatePanel("Mobile/GUI/Social/Achievements_new", FormLayer_UGUI.MAIN);
 
         ShowSceneType = UnityForms.FormsManager.FORM_TYPE_MAIN;
 

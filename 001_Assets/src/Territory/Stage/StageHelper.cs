@@ -54,6 +54,37 @@ namespace StageHelper
 			yield return null;
 		}
 
+		// the map form stands on the map scene that the stage has just let go: it goes with it
+		public static IEnumerator InitializeChangeScene()
+		{
+			NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+			yield return null;
+		}
+
+		// the scene's lighting and sky are art that is not shipped: nothing to load but a frame
+		public static IEnumerator LoadEnvironment(bool bTerritory)
+		{
+			yield return null;
+		}
+
+		// side by side with the stage: runs while the territory is the scene, until a battle's stage takes over
+		public static IEnumerator WaitGoToBattleWorld()
+		{
+			while (Scene.IsCurScene(Scene.Type.TERRITORY))
+			{
+				yield return null;
+			}
+		}
+
+		// the loading page stays while the server sets the raid up, until the battle's stage takes over
+		public static IEnumerator WaitGoToBaseRaid()
+		{
+			while (Scene.IsCurScene(Scene.Type.WAIT_TO_BASERAID))
+			{
+				yield return null;
+			}
+		}
+
 		// bHideLoading: the loading page closes now (otherwise when the stage's loading items are done)
 		public static IEnumerator FinalizeChangeScene(bool bHideLoading)
 		{

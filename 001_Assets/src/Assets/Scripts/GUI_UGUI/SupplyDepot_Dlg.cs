@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using GAME;
 using UnityForms;
 using PublicDelegate;
-using ITEM;
+using static GAME.ITEM;
 using PROTOCOL;
 using PROTOCOL.GAME;
 

@@ -235,7 +235,7 @@ public class MovingReward : MonoBehaviour
 		{
 			MovingQuest.IncKills( ajp );
 			tempObject.SetActiveRecursively(false);
-			List<GAME.LOOT_TABLE_AMOUNT_INFO> lootInfoList = MivoLioSingleton<LeaderboardManager>.Instance.GetLootTableInfo(GetLootTableID());
+			List<GAME.LOOT_TABLE_AMOUNT_INFO> lootInfoList = NrTSingleton<LeaderboardManager>.Instance.GetLootTableInfo(GetLootTableID());
 			Int64 lootItemId = 0;
 			int lootAmount = 0;
 			if (lootInfoList.Count > 0){

@@ -74,7 +74,7 @@ public class DashItemBaseRaid : DashboardItem
 		pkReq.i32MailType_Begin = 20006;
 		pkReq.i32MailType_End = 20006;
 
-		SendPacket.GetInstance().SendObject(ID.eGAME_PACKET_ID.GS_INFIBATTLE_NOTIFS_GET_REQ, pkReq);
+		SendPacket.GetInstance().SendObject(GAME.ID.eGAME_PACKET_ID.GS_INFIBATTLE_NOTIFS_GET_REQ, pkReq);
 	}
 
 	void OnBaseRaidLogOpened()

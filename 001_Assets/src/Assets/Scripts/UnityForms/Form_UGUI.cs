@@ -186,6 +186,12 @@ public abstract class Form_UGUI
 
 
 
+	// a form tests true while it exists, as the packet handlers test it
+	public static implicit operator bool(Form_UGUI form)
+	{
+		return form != null;
+	}
+
 	public static T Instantiate<T>(T original) where T : Object
 	{
 		return Object.Instantiate(original);

@@ -589,14 +589,9 @@ namespace PROTOCOL
 			if (object.ReferenceEquals(source, null))
 				return default(T);
 
-			IFormatter formatter = new BinaryFormatter();
-			Stream stream = new MemoryStream();
-			using (stream)
-			{
-				formatter.Serialize(stream, source);
-				stream.Seek(0, SeekOrigin.Begin);
-				return (T)formatter.Deserialize(stream);
-			}
+			T copy = (T)Activator.CreateInstance(typeof(T));
+			PacketCopy.Copy(source, copy);
+			return copy;
 		}
 	}
 }

@@ -497,7 +497,7 @@ public class PVP_UnequippedSurvivorDlg_UGUI : Form_UGUI
 	{
 		GS_SOLDIER_KICK_FROM_SQUADS_REQ request = new GS_SOLDIER_KICK_FROM_SQUADS_REQ();
 		request.i64SolID = m_unequippedSolID;
-		PROTOCOL.SendPacket.GetInstance().SendObject(ID.eGAME_PACKET_ID.GP_SOLDIER_KICK_FROM_SQUADS_REQ, request);
+		PROTOCOL.SendPacket.GetInstance().SendObject(GAME.ID.eGAME_PACKET_ID.GP_SOLDIER_KICK_FROM_SQUADS_REQ, request);
 		
 		Close();
 	}

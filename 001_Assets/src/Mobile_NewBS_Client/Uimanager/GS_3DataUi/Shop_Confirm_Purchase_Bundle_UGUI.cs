@@ -355,21 +355,21 @@ public class Shop_Confirm_Purchase_Bundle_UGUI : Form_UGUI
                 {
                     requiredProductId = 70000;
                     requiredCount = NkUserInventory.GetInstance().GetItemCnt((ushort)requiredProductId);
-                    NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_IAP, requiredCount, price, requiredProductId, productId, false, false);
+                    NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_IAP, requiredCount, price, requiredProductId, productId, false, false, false);
                 }
                 break;
             case GAME.eITEMMALL_MONEY_TYPE.GOLD:
                 {
                     requiredProductId = 78007;
                     requiredCount = NkUserInventory.GetInstance().GetItemCnt((ushort)requiredProductId);
-                    NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_IAP, requiredCount, price, requiredProductId, productId, false, false);
+                    NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_IAP, requiredCount, price, requiredProductId, productId, false, false, false);
                 }
                 break;
             case GAME.eITEMMALL_MONEY_TYPE.COIN:
                 {
                     requiredProductId = 70001;
                     requiredCount = NkUserInventory.GetInstance().GetItemCnt((ushort)requiredProductId);
-                    NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_IAP, requiredCount, price, requiredProductId, productId, false, false);
+                    NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_IAP, requiredCount, price, requiredProductId, productId, false, false, false);
                 }
                 break;
             case GAME.eITEMMALL_MONEY_TYPE.CASH:
@@ -457,7 +457,7 @@ public class Shop_Confirm_Purchase_Bundle_UGUI : Form_UGUI
 						"patch/",
 						"soldier_shard",
 						"soldier_shard/msk/portrait",
-						true);
+						true, 0);
 						
 					// Get the player's shards
 					int playerShards = 0;

@@ -277,7 +277,7 @@ public class Battle_SimulationDlg_UGUI : Form_UGUI
 			req.i32CategoryID = m_categoryId;
 			req.i32ChapterID = m_chapterId;
 			req.i32MissionID = m_missionId;
-			SendPacket.GetInstance().SendObject(ID.eGAME_PACKET_ID.GSRefreshShardReq, req);
+			SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GSRefreshShardReq, req);
 		}
 		else
 		{
@@ -332,7 +332,7 @@ public class Battle_SimulationDlg_UGUI : Form_UGUI
 		
 		long currentPVEEnergy = info.GetPVEEnergy();
 		long maxPVEEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVEEnergy("PLAYER", info.GetLevel());
-		int secondsLeft = info.GetPercentPVERecharge();
+		float secondsLeft = info.GetPercentPVERecharge();
 		m_pveEnergy.UpdateEnergy(currentPVEEnergy, maxPVEEnergy, secondsLeft, false);
 
 		Mission mission = MissionDataContainer.MissionDataInstance.m_campaign.GetMissionInfo(m_categoryId, m_chapterId, m_missionId);

@@ -6,6 +6,7 @@ using PROTOCOL;
 using PROTOCOL.GAME;
 using GAME;
 using QuestSystem;
+using UnityForms;
 
 public class BattleLoadoutDlg_UGUI : Form_UGUI
 {

@@ -50,7 +50,7 @@ public class BuildingVFX : MonoBehaviour
 		List<TerritoryBuildingObject> list = new List<TerritoryBuildingObject>();
 		foreach( KeyValuePair<TerritoryBuildingObject, GameObject> things in m_effectMap ) {
 			TerritoryBuildingObject building = things.Key;
-			if( TerritoryBuildingObject.Building.CAMPAIGN == building.m_type ) {
+			if( (byte)TerritoryBuildingObject.Building.CAMPAIGN == building.m_type ) {
 				// maybe have an fx?
 				list.Add( building );
 			}

@@ -83,7 +83,7 @@ public class CampaignPromotionTooltipDlg_Control : MonoBehaviour
 
         ItemTexture_UGUI iteminfo = tmpIcon.AddComponent<ItemTexture_UGUI>();
 
-        iteminfo.SetSolImageTexture(eCharImageType.SMALL, info.m_kBase.CharKind);           
+        iteminfo.SetSolImageTexture(eCharImageType.SMALL, info.m_kBase.CharKind, -1);           
         tmpImg.sprite = SpriteSheetCommon.GetClassSprite( info.GetClassInfo().CLASSCODE );
     }
 }

@@ -279,7 +279,7 @@ public class Main_HUD_Dlg_UGUI : Form_UGUI
         TKString.StringChar(strNewName, ref req.szChangeName);
 
         req.nPersonID = personinfo.GetPersonID();
-        PROTOCOL.SendPacket.GetInstance().SendObject((short)PROTOCOL.WORLD.WORLD_PACKET_ID.WS_CHANGE_CHAR_NAME_REQ, req);
+        PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.WORLD.WORLD_PACKET_ID.WS_CHANGE_CHAR_NAME_REQ, req);
     }
 
     private void OnClickClan()
@@ -478,7 +478,7 @@ public class Main_HUD_Dlg_UGUI : Form_UGUI
         LeaveFromSubButton();
 
         ManageSquadsDlg_UGUI dlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MANAGE_SQUADS_DLG) as ManageSquadsDlg_UGUI;
-        dlg.ManageSquadsSetup(false);
+        dlg.ManageSquadsSetup(false, false);
     }
 
     private void OnClickCodex()

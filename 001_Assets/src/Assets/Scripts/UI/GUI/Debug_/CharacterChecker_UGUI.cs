@@ -210,7 +210,7 @@ public class CharacterChecker_UGUI : Form_UGUI
 
 		WWWItem wItem = Holder.TryGetOrCreateBundle(strbundlepath + Option.extAsset, string.Empty);
 		wItem.SetItemType(ItemType.ASSET_BUNDLE);
-		wItem.SetProtocol(Protocol.ASSETBUNDLE_LZ4);
+		wItem.SetProtocol(TsBundle.Protocol.ASSETBUNDLE_LZ4);
 
 		TsImmortal.bundleService.StartCoroutine(DownloadItem(wItem, new UnityEngine.Events.UnityAction<WWWItem>((WWWItem wFinishedItem) => 
 		{
@@ -227,7 +227,7 @@ public class CharacterChecker_UGUI : Form_UGUI
 				{
 					foreach (CharacterAnimator.EventData ed in ca.Events)
 					{
-						if (CharacterAnimator.EventData.eEventType.clip != ed.eventType)
+						if (AnimEventType.clip != ed.eventType)
 						{
 							continue;
 						}
@@ -258,7 +258,7 @@ public class CharacterChecker_UGUI : Form_UGUI
 
 		WWWItem wItem = Holder.TryGetOrCreateBundle(strDownloadFilePath + Option.extAsset, GameMessage.MsgHandler.HandleReturn<string>("UIBundleStackName"));
 		wItem.SetItemType(ItemType.ASSET_BUNDLE);
-		wItem.SetProtocol(Protocol.ASSETBUNDLE_LZ4);
+		wItem.SetProtocol(TsBundle.Protocol.ASSETBUNDLE_LZ4);
 
 		TsImmortal.bundleService.StartCoroutine(DownloadItem(wItem, new UnityEngine.Events.UnityAction<WWWItem>((WWWItem wFinishedItem) => 
 		{
@@ -311,7 +311,7 @@ public class CharacterChecker_UGUI : Form_UGUI
 		string c = string.Format( "ui/skills/{1}", b, texImageName + NrTSingleton<UnityForms.UIDataManager>.Instance.AddFilePath );
 		WWWItem wItem = Holder.TryGetOrCreateBundle(c + Option.extAsset, GameMessage.MsgHandler.HandleReturn<string>("UIBundleStackName"));
 		wItem.SetItemType(ItemType.ASSET_BUNDLE);
-		wItem.SetProtocol(Protocol.ASSETBUNDLE_LZ4);
+		wItem.SetProtocol(TsBundle.Protocol.ASSETBUNDLE_LZ4);
 
 		TsImmortal.bundleService.StartCoroutine(DownloadItem(wItem, new UnityEngine.Events.UnityAction<WWWItem>((WWWItem wFinishedItem) => 
 		{
@@ -348,7 +348,7 @@ public class CharacterChecker_UGUI : Form_UGUI
 
 		WWWItem wItem = Holder.TryGetOrCreateBundle(strpath + Option.extAsset, GameMessage.MsgHandler.HandleReturn<string>("UIBundleStackName"));
 		wItem.SetItemType(ItemType.ASSET_BUNDLE);
-		wItem.SetProtocol(Protocol.ASSETBUNDLE_LZ4);
+		wItem.SetProtocol(TsBundle.Protocol.ASSETBUNDLE_LZ4);
 
 		TsImmortal.bundleService.StartCoroutine(DownloadItem(wItem, new UnityEngine.Events.UnityAction<WWWItem>((WWWItem wFinishedItem) => 
 		{

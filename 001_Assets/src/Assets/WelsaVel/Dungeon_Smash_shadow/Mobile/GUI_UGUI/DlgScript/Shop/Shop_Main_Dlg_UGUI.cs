@@ -1385,7 +1385,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
                 SpriteSheetCommon.SetSpoilItemIcon(m_goReceivedItems[index], (int)info.i64ItemId, info.i32Amount,
                     "img", "img/gear", "raw_img",
                     "soldier_shard", "patch",
-                    "text/amount_txt");
+                    "text/amount_txt", true);
             }
                 // Solider Shard
             else if (info.i8ItemType == 2)
@@ -1397,7 +1397,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
                     "text/amount_txt",
                     "img", "img/gear",
                     "raw_img",
-                    "patch/", "soldier_shard", "soldier_shard/msk/portrait");
+                    "patch/", "soldier_shard", "soldier_shard/msk/portrait", true, 0);
 
             }
                 // Character Shard
@@ -1410,7 +1410,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
                     "text/amount_txt",
                     "img", "img/gear",
                     "raw_img",
-                    "patch/", "soldier_shard", "soldier_shard/msk/portrait");
+                    "patch/", "soldier_shard", "soldier_shard/msk/portrait", true, 0);
 
                 int shardCount = 0;
                 NrPersonInfoUser kPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);

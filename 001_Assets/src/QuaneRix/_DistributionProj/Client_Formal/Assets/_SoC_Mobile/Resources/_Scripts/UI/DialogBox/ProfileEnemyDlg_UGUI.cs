@@ -472,7 +472,7 @@ public class ProfileEnemyDlg_UGUI : Form_UGUI
               if (m_energyRequired > NrTSingleton<NkCharManager>.Instance.GetMyCharInfo().GetPVPEnergy())
               {
                   Shop_LowCurrency_UGUI dialog = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
-                  dialog.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_BATTLE, 1337979);
+                  dialog.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_BATTLE, 1337979, 0L, 0L);
               }
               else
               {

@@ -1,0 +1,9 @@
+namespace AudioChannelTags
+{
+	// The mixer channels a sound plays on.
+	public enum Channels
+	{
+		SFX = 0,
+		BGM,
+	}
+}

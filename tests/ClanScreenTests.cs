@@ -1,0 +1,377 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GAME;
+using GameMessage;
+using Player;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using PROTOCOL.GAME.ID;
+using ServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	// PENDING, NOT YET RUN (rename to .cs when Main_HUD_Dlg_UGUI, ProfileEnemyDlg_UGUI, ProfileYoursDlg_UGUI,
+	// Shop_LowCurrency_UGUI and TerritoryInfoDlg_UGUI come into the build, with the clan / leaderboard screens).
+	// The clan list, create, dashboard, admin and leaderboard screens.
+	[Collection("Engine")]
+	public class ClanScreenTests : IDisposable
+	{
+		const long ME = 100;
+
+		const string REPLIES =
+			"on GS_NEWGUILD_LIST_REQ\n" +
+			"GS_NEWGUILD_LIST_ACK i16GuildListNum=2 i16ReqLevel=5 i64ReqMoney=500\n" +
+			"+ NEWGUILD_LIST_INFO i64GuildID=77 strGuildName=Wolves i16CurGuildNum=12 i16MaxGuildNum=50 i32ELO=2100 i32GangPower=9000 ui8DecalID=3\n" +
+			"+ NEWGUILD_LIST_INFO i64GuildID=78 strGuildName=Crows i16CurGuildNum=4 i16MaxGuildNum=50 i32ELO=800 i32GangPower=1200 ui8DecalID=1\n" +
+			"on GS_NEWGUILD_DETAILINFO_REQ\n" +
+			"GS_NEWGUILD_DETAILINFO_ACK i64GuildID=$i64GuildID i16CurMemberNum=2 strGuildName=Wolves strMasterName=Alina strGuildMessage=\"Raid at dawn\"\n" +
+			"+ NEWGUILDMEMBER_INFO i64PersonID=200 strCharName=Alina ui8Rank=5 i16Level=31 i32ELO=2100 i32GangPower=1400 i64TerritoryID=5 strTerritoryName=Dockside\n" +
+			"+ NEWGUILDMEMBER_INFO i64PersonID=300 strCharName=Boris ui8Rank=2 i16Level=9 i32ELO=800 i32GangPower=300 i64TerritoryID=8 strTerritoryName=\"Old Mill\"\n";
+
+		readonly GameServerStandIn m_server;
+		readonly PlayerConsole m_console;
+		int m_nReceived;
+
+		static FormsManager_UGUI Forms
+		{
+			get { return NrTSingleton<FormsManager_UGUI>.Instance; }
+		}
+
+		static NewGuildManager Guild
+		{
+			get { return NrTSingleton<NewGuildManager>.Instance; }
+		}
+
+		public ClanScreenTests()
+		{
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			PlayerConsole.BuildStartScene();
+			PlayerLoop.AddFrameHook(Forms.Update);
+			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
+			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = ME;
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.PlayerLevel = 12;
+			Guild.Clear();
+			m_console = new PlayerConsole(1, false);
+
+			m_server = new GameServerStandIn(REPLIES, null, TextWriter.Null);
+			m_server.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+			NetReceiver.SetReceiveFunction(Receive);
+		}
+
+		public void Dispose()
+		{
+			Guild.Clear();
+			NkUserInventory.GetInstance().Clear();
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			NetReceiver.SetReceiveFunction(null);
+			BaseNet_Game.GetInstance().Quit();
+			m_server.Stop();
+		}
+
+		// what the server sends, handled as GS_NEWGUILD_LIST_ACK / GS_NEWGUILD_DETAILINFO_ACK's handlers handle it
+		int Receive(byte[] buffer, int index, PacketHeader header)
+		{
+			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
+			if (header.type == (int)eGAME_PACKET_ID.GS_NEWGUILD_LIST_ACK)
+			{
+				GS_NEWGUILD_LIST_ACK ack = reader.GetPacket<GS_NEWGUILD_LIST_ACK>();
+				ClanListDlg_UGUI list = Forms.GetForm(G_ID_UGUI.CLAN_LIST_DLG) as ClanListDlg_UGUI;
+				if (list != null)
+				{
+					list.SetClanList(ack, reader);
+				}
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_NEWGUILD_DETAILINFO_ACK)
+			{
+				GS_NEWGUILD_DETAILINFO_ACK ack = reader.GetPacket<GS_NEWGUILD_DETAILINFO_ACK>();
+				ClanDlg_UGUI clan = Forms.LoadForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+				List<NEWGUILDMEMBER_INFO> members = new List<NEWGUILDMEMBER_INFO>();
+				for (int i = 0; i < ack.i16CurMemberNum; i++)
+				{
+					members.Add(reader.GetPacket<NEWGUILDMEMBER_INFO>());
+				}
+				clan.SetClanInfo(ack, members);
+				clan.SetClanFlag(ack);
+			}
+			m_nReceived++;
+			return reader.TotalReadByte;
+		}
+
+		void WaitForReplies(int count)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (m_nReceived < count)
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no reply from the server");
+				NetReceiver.Update();
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		List<ReceivedRequest> Requests(string name)
+		{
+			return m_server.GetRequests().Where(r => r.Name == name).ToList();
+		}
+
+		T Request<T>(int id) where T : class
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (true)
+			{
+				ReceivedRequest request = m_server.GetRequests().LastOrDefault(r => r.Id == id);
+				if (request != null)
+				{
+					return (T)request.Packet;
+				}
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no request " + id + " reached the server");
+				System.Threading.Thread.Sleep(5);
+			}
+		}
+
+		void Click(Form_UGUI form, string path)
+		{
+			string result = m_console.Execute("click " + PathOf(form.Panel.transform) + "/" + path);
+			Assert.StartsWith("clicked", result);
+		}
+
+		void Type(Form_UGUI form, string path, string text)
+		{
+			Assert.StartsWith("typed", m_console.Execute("type " + PathOf(form.Panel.transform) + "/" + path + " " + text));
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		static string TextAt(Form_UGUI form, string path)
+		{
+			return form.Panel.transform.Find(path).GetComponent<Text>().text;
+		}
+
+		static List<Transform> Rows(Form_UGUI form, string listPath, string rowName)
+		{
+			return form.Panel.transform.Find(listPath).Cast<Transform>().Where(t => t.name == rowName && t.gameObject.activeSelf).ToList();
+		}
+
+		static void GiveHardCurrency(int amount)
+		{
+			ITEM hc = new ITEM();
+			hc.m_nItemUnique = 70000;
+			hc.m_nItemNum = amount;
+			hc.m_nPosType = 1;
+			NkUserInventory.GetInstance().SetInfo(hc, 0);
+		}
+
+		[Fact]
+		public void ClanList_SearchesByName_OpensAClan_AndAppliesToJoin()
+		{
+			// Main_HUD_Dlg_UGUI.OnClickClanList: without a clan the suggested tab asks for clans
+			ClanListDlg_UGUI list = (ClanListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_LIST_DLG);
+			Assert.Equal(0, ((GS_NEWGUILD_LIST_REQ)Requests("GS_NEWGUILD_LIST_REQ").Last().Packet).i8SortType);
+			WaitForReplies(1);
+			List<Transform> rows = Rows(list, "ScrollView/Content", "clan(Clone)");
+			Assert.Equal(2, rows.Count);
+			Assert.Equal("Wolves", rows[0].Find("content/clan_name/txt").GetComponent<Text>().text);
+			Assert.Equal("12/50", rows[0].Find("content/members/txt").GetComponent<Text>().text);
+
+			Click(list, "tabs/tab_search");
+			Type(list, "search/input", "FourteenLetter");
+			Assert.Single(Requests("GS_NEWGUILD_LIST_REQ"));
+			Type(list, "search/input", "Wol");
+			GS_NEWGUILD_LIST_REQ search = Requests("GS_NEWGUILD_LIST_REQ").Last().Packet as GS_NEWGUILD_LIST_REQ;
+			Assert.Equal(1, search.i8SortType);
+			Assert.Equal("Wol", TKString.NEWString(search.strGuildName));
+			WaitForReplies(2);
+
+			Click(list, "ScrollView/Content/clan(Clone)#1");
+			WaitForReplies(3);
+			ClanDlg_UGUI clan = (ClanDlg_UGUI)Forms.GetForm(G_ID_UGUI.CLAN_DLG);
+			Assert.Equal("WOLVES", TextAt(clan, "clan/txt_clan_name"));
+			Assert.Equal("ALINA", TextAt(clan, "clan/txt_leader_name"));
+			Assert.Equal(2, Rows(clan, "members/list", "player(Clone)").Count);
+			Assert.Equal("2900", TextAt(clan, "clan/txt_reputation"));
+
+			Click(clan, "buttons/btn_join");
+			Assert.Equal(77, Request<GS_NEWGUILD_MEMBER_APPLY_REQ>(18306).i64GuildID);
+		}
+
+		[Fact]
+		public void CreateClan_ChecksTheNameAndTheCost_ThenSendsTheClan()
+		{
+			ClanListDlg_UGUI list = (ClanListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_LIST_DLG);
+			WaitForReplies(1);
+			Click(list, "footer/btn_create");
+			Form_UGUI create = Forms.GetForm(G_ID_UGUI.CLAN_INPUT_DLG);
+			Assert.Equal("500", TextAt(create, "create/btn_create/txt_cost"));
+
+			Type(create, "name/input", "Wolves!");
+			Type(create, "desc/input", "Raid at dawn");
+			Click(create, "create/btn_create");
+			Assert.Empty(Requests("GS_NEWGUILD_CREATE_REQ"));
+
+			// not enough hard currency: the mini shop opens instead
+			Type(create, "name/input", "Iron Wolves");
+			Click(create, "create/btn_create");
+			Assert.NotNull(Forms.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG));
+			Assert.Empty(Requests("GS_NEWGUILD_CREATE_REQ"));
+
+			GiveHardCurrency(600);
+			Click(create, "sigil/btn_right");
+			Click(create, "sigil_colors/color_4");
+			Click(create, "create/btn_create");
+			GS_NEWGUILD_CREATE_REQ req = Request<GS_NEWGUILD_CREATE_REQ>((int)eGAME_PACKET_ID.PKID_GS_NEWGUILD_CREATE_REQ);
+			Assert.Equal("Iron Wolves", TKString.NEWString(req.strGuildName));
+			Assert.Equal("Raid at dawn", TKString.NEWString(req.strGuildMessage));
+			Assert.Equal(2, req.ui8DecalID);
+			Assert.Equal(4, req.ui8DecalColorID);
+		}
+	
+		// what GS_NEWGUILD_INFO_ACK does with my clan (I am an officer; Alina leads)
+		static void LoadMyClan()
+		{
+			GS_NEWGUILD_INFO_ACK ack = new GS_NEWGUILD_INFO_ACK();
+			ack.GuildInfo.i64GuildID = 77;
+			ack.GuildInfo.strGuildName = "Wolves".ToCharArray();
+			ack.GuildInfo.strGuildMessage = "Raid at dawn".ToCharArray();
+			ack.GuildInfo.strMasterName = "Alina".ToCharArray();
+			Guild.Clear();
+			Guild.AddGuildInfo(ack);
+			Guild.AddMemberInfo(Member(ME, "Me", NewGuildDefine.eNEWGUILD_MEMBER_RANK.NEWGUILD_MEMBER_RANK_OFFICER, 1500, 900, 5, "Dockside"));
+			Guild.AddMemberInfo(Member(200, "Alina", NewGuildDefine.eNEWGUILD_MEMBER_RANK.NEWGUILD_MEMBER_RANK_MASTER, 2100, 1400, 5, "Dockside"));
+			Guild.AddMemberInfo(Member(300, "Boris", NewGuildDefine.eNEWGUILD_MEMBER_RANK.NEWGUILD_MEMBER_RANK_NORMAL, 800, 300, 8, "Old Mill"));
+			NEWGUILDMEMBER_APPLICANT_INFO applicant = new NEWGUILDMEMBER_APPLICANT_INFO();
+			applicant.i64PersonID = 400;
+			applicant.strCharName = "Cyra".ToCharArray();
+			applicant.i16Level = 7;
+			Guild.AddApplicantInfo(applicant);
+			Guild.FinishReset();
+		}
+
+		static NEWGUILDMEMBER_INFO Member(long id, string name, NewGuildDefine.eNEWGUILD_MEMBER_RANK rank, int elo, int power, long territory, string territoryName)
+		{
+			NEWGUILDMEMBER_INFO info = new NEWGUILDMEMBER_INFO();
+			info.i64PersonID = id;
+			info.strCharName = name.ToCharArray();
+			info.ui8Rank = (byte)rank;
+			info.i16Level = 10;
+			info.i32ELO = elo;
+			info.i32GangPower = power;
+			info.i64TerritoryID = territory;
+			info.strTerritoryName = territoryName.ToCharArray();
+			return info;
+		}
+
+		[Fact]
+		public void Dashboard_ShowsMembersNoticeAndDistricts_AndAnOfficerAnswersRequests()
+		{
+			LoadMyClan();
+			// Main_HUD_Dlg_UGUI.OnClickClan asks for my clan and opens the dashboard; GS_NEWGUILD_INFO_ACK fills it
+			ClanDlg_UGUI clan = (ClanDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_DLG);
+			clan.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+			Assert.Equal("Raid at dawn", TextAt(clan, "clan/txt_description"));
+			Assert.Equal("Members (3)", TextAt(clan, "tabs/tab_members/label"));
+			Assert.Equal("2600", TextAt(clan, "clan/txt_power"));
+			List<Transform> members = Rows(clan, "members/list", "player(Clone)");
+			Assert.Equal(new[] { "Me", "Alina", "Boris" }, members.Select(m => m.Find("player/content/player_txt").GetComponent<Text>().text));
+			Assert.Equal("LEADER", members[1].Find("status/player_txt").GetComponent<Text>().text);
+
+			Click(clan, "tabs/tab_districts");
+			Assert.Equal(new[] { "DOCKSIDE", "OLD MILL" }, Rows(clan, "districts/list", "district(Clone)").Select(d => d.Find("player_txt").GetComponent<Text>().text));
+
+			// GS_NEWGUILD_NOTICE_SET_ACK
+			Guild.ChangeGuildNotice("New rules");
+			clan.RefreshClanMessage();
+			Assert.Equal("New rules", TextAt(clan, "clan/txt_description"));
+
+			Click(clan, "tabs/tab_pending");
+			Click(clan, "pending/list/request(Clone)/player/btn_yes");
+			GS_NEWGUILD_MEMBER_JOIN_REQ join = Request<GS_NEWGUILD_MEMBER_JOIN_REQ>(18312);
+			Assert.True(join.bApprove);
+			Assert.Equal(400, join.i64PersonID_NewMember);
+		}
+
+		[Fact]
+		public void AdminPanel_CountsApplications_TheRequestsListDeclines_AndLeaveAsks()
+		{
+			LoadMyClan();
+			Form_UGUI admin = Forms.LoadForm(G_ID_UGUI.CLAN_ADMIN_DLG);
+			Assert.Equal("1", TextAt(admin, "popup/btn_request/notif/notif_#"));
+			Assert.Equal("OFFICER", TextAt(admin, "popup/txt_clan_name 1"));
+
+			Click(admin, "popup/btn_request");
+			ClanRequestsDlg_UGUI requests = (ClanRequestsDlg_UGUI)Forms.GetForm(G_ID_UGUI.CLAN_REQUESTS_DLG);
+			Assert.Equal("Cyra", TextAt(requests, "popup/list/ScrollView/Content/player_request(Clone)/txt_player_name"));
+			Click(requests, "popup/list/ScrollView/Content/player_request(Clone)/CancelButton");
+			GS_NEWGUILD_MEMBER_JOIN_REQ decline = Request<GS_NEWGUILD_MEMBER_JOIN_REQ>(18312);
+			Assert.False(decline.bApprove);
+
+			// GS_NEWGUILD_MEMBER_JOIN_ACK: the applicant is gone and the row says so
+			Guild.RemoveApplicant(400);
+			requests.SetData(400, false);
+			Assert.Equal("Declined", TextAt(requests, "popup/list/ScrollView/Content/player_request(Clone)/txt_request_msg"));
+			Click(requests, "popup/x_button");
+			Assert.False(TextAt(admin, "popup/btn_request/notif/notif_#") == "1");
+
+			Click(admin, "popup/btn_leave");
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_DLG);
+			Click(box, "popup/btn_ok");
+			Request<object>(18314);
+		}
+
+		[Fact]
+		public void Leaderboards_SwitchBoards_ShowRows_AndOpenTheRewards()
+		{
+			// Main_HUD_Dlg_UGUI.OnClickLeaderboards
+			LeaderboardsDlg_UGUI board = (LeaderboardsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.LEADERBOARDS_DLG);
+			Assert.Single(Requests("GS_LEADERBOARD_TIME_LEFT_REQ"));
+			Assert.Single(Requests("GS_LEADERBOARD_DISTRICT_BASE_RAIDS_REQ"));
+
+			Click(board, "range/tgl_clan");
+			Assert.Single(Requests("GS_LEADERBOARD_CLAN_BASE_RAIDS_REQ"));
+			// GS_LEADERBOARD_CLAN_BASE_RAIDS_ACK and GS_LEADERBOARD_TIME_LEFT_ACK
+			LEADERBOARD_CLAN_DATA[] clans = new LEADERBOARD_CLAN_DATA[2];
+			clans[0] = new LEADERBOARD_CLAN_DATA();
+			clans[0].nGuildID = 77;
+			clans[0].szGuildName = "Wolves".ToCharArray();
+			clans[0].nScore = 40;
+			clans[1] = new LEADERBOARD_CLAN_DATA();
+			clans[1].nGuildID = 78;
+			clans[1].szGuildName = "Crows".ToCharArray();
+			clans[1].nScore = 12;
+			board.SetClanBaseRaids(2, ref clans);
+			board.SetTimeLeft(7200, 3600, 600);
+			List<Transform> rows = Rows(board, "ScrollView/Content Panel", "clan(Clone)");
+			Assert.Equal(new[] { "1", "2" }, rows.Select(r => r.Find("rank_txt").GetComponent<Text>().text));
+			Assert.Equal("Crows", rows[1].Find("clan_txt").GetComponent<Text>().text);
+			Assert.True(board.Panel.transform.Find("options/btn_rewards").gameObject.activeSelf);
+
+			Click(board, "ScrollView/Content Panel/clan(Clone)#2");
+			Assert.Equal(78, Request<GS_NEWGUILD_DETAILINFO_REQ>((int)eGAME_PACKET_ID.GS_NEWGUILD_DETAILINFO_REQ).i64GuildID);
+
+			// GS_LEADERBOARD_REWARD_INFO_ACK for the clan season's loot tables
+			foreach (KeyValuePair<int, long> band in NrTSingleton<LeaderboardManager>.Instance.GetRewards(LeaderboardManager.eLEADERBOARD_TYPE.SEASON_CLAN))
+			{
+				LOOT_TABLE_AMOUNT_INFO loot = new LOOT_TABLE_AMOUNT_INFO();
+				loot.i8ItemType = 2;
+				NrTSingleton<LeaderboardManager>.Instance.AddLootTableValues(band.Value, loot);
+			}
+			Click(board, "options/btn_rewards");
+			Form_UGUI rewards = Forms.GetForm(G_ID_UGUI.LEADERBOARD_REWARDS_DLG);
+			// clan season: ranks 1, 2, 3 in their slots, then one "4+" band row
+			Assert.Equal(new[] { "4+" }, Rows(rewards, "popup/list", "template(Clone)").Select(t => t.Find("rank_txt").GetComponent<Text>().text));
+		}
+	}
+}
