@@ -161,8 +161,10 @@ namespace Tests
 			return form.Panel.transform.Find(path).GetComponent<Text>().text;
 		}
 
+		// the rows the player sees: Destroy takes effect at the end of the frame
 		static List<Transform> Rows(Form_UGUI form, string listPath, string rowName)
 		{
+			PlayerLoop.RunFrame();
 			return form.Panel.transform.Find(listPath).Cast<Transform>().Where(t => t.name == rowName && t.gameObject.activeSelf).ToList();
 		}
 
@@ -180,8 +182,8 @@ namespace Tests
 		{
 			// Main_HUD_Dlg_UGUI.OnClickClanList: without a clan the suggested tab asks for clans
 			ClanListDlg_UGUI list = (ClanListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_LIST_DLG);
-			Assert.Equal(0, ((GS_NEWGUILD_LIST_REQ)Requests("GS_NEWGUILD_LIST_REQ").Last().Packet).i8SortType);
 			WaitForReplies(1);
+			Assert.Equal(0, ((GS_NEWGUILD_LIST_REQ)Requests("GS_NEWGUILD_LIST_REQ").Last().Packet).i8SortType);
 			List<Transform> rows = Rows(list, "ScrollView/Content", "clan(Clone)");
 			Assert.Equal(2, rows.Count);
 			Assert.Equal("Wolves", rows[0].Find("content/clan_name/txt").GetComponent<Text>().text);
@@ -191,10 +193,11 @@ namespace Tests
 			Type(list, "search/input", "FourteenLetter");
 			Assert.Single(Requests("GS_NEWGUILD_LIST_REQ"));
 			Type(list, "search/input", "Wol");
+			WaitForReplies(2);
+			Assert.Equal(2, Requests("GS_NEWGUILD_LIST_REQ").Count);
 			GS_NEWGUILD_LIST_REQ search = Requests("GS_NEWGUILD_LIST_REQ").Last().Packet as GS_NEWGUILD_LIST_REQ;
 			Assert.Equal(1, search.i8SortType);
 			Assert.Equal("Wol", TKString.NEWString(search.strGuildName));
-			WaitForReplies(2);
 
 			Click(list, "ScrollView/Content/clan(Clone)#1");
 			WaitForReplies(3);

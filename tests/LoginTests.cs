@@ -188,10 +188,14 @@ namespace Tests
             Assert.Contains("initializing_txt \"100%\"", screen);
             Assert.Contains("loading_txt \"0%\"", screen);
 
+            // the page goes on with the territory's loading step
             NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = true;
+            var sw = new StringWriter(); var olderr = Console.Error; Console.SetError(sw);
             m_console.RunFrames(3);
-            Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.DLG_INITIALIZING_PAGE));
-            Assert.Equal(Scene.Type.TERRITORY, Scene.CurScene);
+            Console.SetError(olderr);
+            Assert.True(Scene.Type.TERRITORY == Scene.CurScene, sw.ToString());
+            Assert.NotNull(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG));
+            Assert.Contains("\"Loading Territory\"", PlayerConsole.Show());
 
             // from the game (a relogin) the loading page shows instead, with a tip
             NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = false;

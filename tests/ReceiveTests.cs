@@ -24,7 +24,8 @@ namespace Tests
 			"GS_NOTICE_NFY Msg=\"Server restarts soon\"\n" +
 			"GS_PLAYER_LEVEL_UP_NFY i32PrevLevel=3 i32CurLevel=4\n" +
 			"on GS_FRIEND_APPLY_REQ\n" +
-			"GS_CLOSE_SESSION_ACK\n";
+			"# GS_CLOSE_SESSION_ACK: its packet class is CLOSE_SESSION_ACK (no fields), so the bare id, empty body\n" +
+			"132\n";
 
 		private readonly GameServerStandIn m_kServer;
 

@@ -14,9 +14,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The tests under SURVIVOR_SCREENS need the survivor screens in the build (they wait for Main_HUD_Dlg_UGUI,
-// PlayerWalletDlg_UGUI, Shop_LowCurrency_UGUI, MissionFindDlg_UGUI, BlackMarketDlg_UGUI, PerspTouchCamera,
-// BattleLoadoutDlg_UGUI, Battle, TsBundle.Holder and NrMainSystem.GetInputManager).
 namespace Tests
 {
 	// The survivor screens through their real forms, opened as the game opens them (LoadForm), clicked through the
@@ -46,9 +43,7 @@ namespace Tests
 		readonly PlayerConsole m_console;
 		readonly List<int> m_received = new List<int>();
 		Exception m_error;
-#if SURVIVOR_SCREENS
 		SquadManager m_squads;
-#endif
 
 		static FormsManager_UGUI Forms
 		{
@@ -66,10 +61,8 @@ namespace Tests
 			Assert.True(NrTSingleton<NrBaseTableManager>.Instance.LoadTables());
 			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
 			m_console = new PlayerConsole(1, false);
-#if SURVIVOR_SCREENS
 			// the territory's camera, which the roster borrows for its 3D stage
 			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
-#endif
 
 			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
 			chars.Init(false);
@@ -162,7 +155,6 @@ namespace Tests
 		int Read(byte[] buffer, int index, PacketHeader header)
 		{
 			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
-#if SURVIVOR_SCREENS
 			PatchManager patches = NrTSingleton<PatchManager>.Instance;
 			if (header.type == (int)eGAME_PACKET_ID.GS_PLAYER_PATCH_GET_ACK)
 			{
@@ -219,7 +211,6 @@ namespace Tests
 				reader.GetPacket<GS_SOLDIER_CHANGE_POSTYPE_ACK>();
 				m_squads.SendNextCampaignPosTypeRequest();
 			}
-#endif
 			m_received.Add(header.type);
 			return reader.TotalReadByte;
 		}
@@ -336,7 +327,6 @@ namespace Tests
 			Assert.True(shards.FinishDisplayingShardNotification());
 		}
 
-#if SURVIVOR_SCREENS
 		[Fact]
 		public void SurvivorListSelectLevelUpEnhanceAndRankUp()
 		{
@@ -454,7 +444,6 @@ namespace Tests
 			Assert.Equal(2, Sol(1002).GetPatchSkillData(1).PatchID);
 			Assert.Equal(1002L, NrTSingleton<PatchManager>.Instance.GetEquippedSoldier(2));
 		}
-#endif
 
 		static PLAYER_PATCH_INFO Owned(int patchID)
 		{

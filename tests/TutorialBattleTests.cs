@@ -22,6 +22,22 @@ namespace Tests
 			PlayerConsole.BuildStartScene();
 			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
 			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+
+			// the player's own character and leader, whose gear the battle HUD shows
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			GS_LOAD_CHAR_NFY load = new GS_LOAD_CHAR_NFY();
+			load.PersonID = 77;
+			chars.SetMyChar(load);
+			GAME.NEW_MAKECHAR_INFO make = new GAME.NEW_MAKECHAR_INFO();
+			make.PersonID = 77;
+			make.CharUnique = 5;
+			chars.SetChar(make, false, false);
+			GAME.SOLDIER_INFO leader = new GAME.SOLDIER_INFO();
+			leader.SolID = 1001;
+			leader.CharKind = 1;
+			leader.Level = 1;
+			chars.GetCharPersonInfo(1).SetSoldierInfo(0, leader);
 		}
 
 		public void Dispose()

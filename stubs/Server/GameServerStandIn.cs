@@ -166,8 +166,10 @@ namespace ServerStandIn
 			{
 				// a client closed by Stop before this thread starts is already disposed: the catch below ends it
 				NetworkStream stream = client.GetStream();
-				Log("client connected on port " + ((IPEndPoint)client.Client.LocalEndPoint).Port);
-				SendReplies(stream, ReplyBook.CONNECT, null);
+				int port = ((IPEndPoint)client.Client.LocalEndPoint).Port;
+				Log("client connected on port " + port);
+				// "on CONNECT" greets the login server's clients; "on CONNECT_GAME" the game server's
+				SendReplies(stream, port == LoginPort ? ReplyBook.CONNECT : ReplyBook.CONNECT + "_GAME", null);
 				while (m_bRunning && ReadFully(stream, head, head.Length))
 				{
 					PacketHeader header = PacketHeader.Read(head, 0);

@@ -45,7 +45,14 @@ namespace ServerStandIn
 			server.Start(loginPort, gamePort, httpPort);
 			// the analytics SDK's web server, at the address of the SDK's config resource
 			NxServer.NxAnalyticsServer analytics = new NxServer.NxAnalyticsServer(18630, null);
-			analytics.Start();
+			try
+			{
+				analytics.Start();
+			}
+			catch (System.Net.HttpListenerException e)
+			{
+				Console.WriteLine("analytics stand-in not started (port 18630: " + e.Message + ")");
+			}
 			Console.WriteLine("type the name of an 'on' section of the reply file to send it to every client, 'quit' to stop");
 			while (true)
 			{

@@ -18,7 +18,8 @@ namespace ServerStandIn
 
 	// Reply file:
 	//   # comment
-	//   on CONNECT                      packets sent when a client connects
+	//   on CONNECT                      packets sent when a client connects to the login port
+	//   on CONNECT_GAME                 packets sent when a client connects to the game port
 	//   on GS_FRIEND_APPLY_REQ          packets sent when this request arrives
 	//   GS_FRIEND_APPLY_ACK i32Result=0 szName="two words" kInfo.i32Level=3 i64Ids=1,2,3 i64SequenceID=$seq
 	//   + USER_FRIEND_INFO nPersonID=5  a struct written after the packet above, in the same packet
