@@ -16,8 +16,6 @@ using Xunit;
 
 namespace Tests
 {
-	// PENDING, NOT YET RUN (rename to .cs when Main_HUD_Dlg_UGUI, ProfileEnemyDlg_UGUI, ProfileYoursDlg_UGUI,
-	// Shop_LowCurrency_UGUI and TerritoryInfoDlg_UGUI come into the build, with the clan / leaderboard screens).
 	// The clan list, create, dashboard, admin and leaderboard screens.
 	[Collection("Engine")]
 	public class ClanScreenTests : IDisposable
@@ -120,8 +118,15 @@ namespace Tests
 			}
 		}
 
-		List<ReceivedRequest> Requests(string name)
+		// the requests of that name the server has read, once at least atLeast of them have come
+		List<ReceivedRequest> Requests(string name, int atLeast = 0)
 		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (m_server.GetRequests().Count(r => r.Name == name) < atLeast)
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "no " + name + " reached the server");
+				System.Threading.Thread.Sleep(5);
+			}
 			return m_server.GetRequests().Where(r => r.Name == name).ToList();
 		}
 
@@ -339,11 +344,11 @@ namespace Tests
 		{
 			// Main_HUD_Dlg_UGUI.OnClickLeaderboards
 			LeaderboardsDlg_UGUI board = (LeaderboardsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.LEADERBOARDS_DLG);
-			Assert.Single(Requests("GS_LEADERBOARD_TIME_LEFT_REQ"));
-			Assert.Single(Requests("GS_LEADERBOARD_DISTRICT_BASE_RAIDS_REQ"));
+			Assert.Single(Requests("GS_LEADERBOARD_TIME_LEFT_REQ", 1));
+			Assert.Single(Requests("GS_LEADERBOARD_DISTRICT_BASE_RAIDS_REQ", 1));
 
 			Click(board, "range/tgl_clan");
-			Assert.Single(Requests("GS_LEADERBOARD_CLAN_BASE_RAIDS_REQ"));
+			Assert.Single(Requests("GS_LEADERBOARD_CLAN_BASE_RAIDS_REQ", 1));
 			// GS_LEADERBOARD_CLAN_BASE_RAIDS_ACK and GS_LEADERBOARD_TIME_LEFT_ACK
 			LEADERBOARD_CLAN_DATA[] clans = new LEADERBOARD_CLAN_DATA[2];
 			clans[0] = new LEADERBOARD_CLAN_DATA();

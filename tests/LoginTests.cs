@@ -19,8 +19,6 @@ namespace Tests
     [Collection("Engine")]
     public class LoginTests : IDisposable
     {
-        const string POPUPS_MISSING = "MessageBoxNetworkDlg_UGUI is not built yet (needs Analytics, StateTracker, FtueSystem.Manager, SpriteSheetCommon, DalvovioButton)";
-
         readonly string m_httpFolder = Path.Combine(Path.GetTempPath(), "h9-login-" + Guid.NewGuid().ToString("N"));
         GameServerStandIn m_server;
         PlayerConsole m_console;
@@ -109,7 +107,7 @@ namespace Tests
         }
 
         // and Retry, once the maintenance is over, logs in
-        [Fact(Skip = POPUPS_MISSING)]
+        [Fact]
         public void MaintenanceText_ShowsTheMaintenancePopup_AndRetryLogsIn()
         {
             Start("Back at 10:00 UTC", true);
@@ -126,7 +124,7 @@ namespace Tests
             Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG));
         }
 
-        [Fact(Skip = POPUPS_MISSING)]
+        [Fact]
         public void VersionMissing_ShowsTheDisconnectedPopup()
         {
             Start(null, false);
@@ -171,8 +169,8 @@ namespace Tests
             Assert.Equal(100, auth.nMode);
         }
 
-        // GS_AUTH_SESSION_ACK's message: the initializing page shows until the character is in (GS_LOAD_CHAR_NFY),
-        // then the Main HUD opens and the game goes to the territory
+        // GS_AUTH_SESSION_ACK's message: the initializing page shows "Loading Character" until the character is in
+        // (GS_LOAD_CHAR_NFY), then the Main HUD opens and the game goes to the territory (the page loads it)
         [Fact]
         public void PrepareGame_ShowsTheInitializingPage_UntilTheCharacterIsIn()
         {
@@ -188,12 +186,15 @@ namespace Tests
             Assert.Contains("initializing_txt \"100%\"", screen);
             Assert.Contains("loading_txt \"0%\"", screen);
 
-            // the page goes on with the territory's loading step
+            // GS_BASE_ENTITY_NFY's base (the vault the Main HUD shows), then the character is in: the page goes on
+            // with the territory's loading step
+            GAME.BASE_ENTITY_INFO vault = new GAME.BASE_ENTITY_INFO();
+            vault.nEntityCode = 2;
+            vault.nLevel = 1;
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetBaseEntityList().AddEntityInfo(vault);
             NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_bGameConnected = true;
-            var sw = new StringWriter(); var olderr = Console.Error; Console.SetError(sw);
             m_console.RunFrames(3);
-            Console.SetError(olderr);
-            Assert.True(Scene.Type.TERRITORY == Scene.CurScene, sw.ToString());
+            Assert.Equal(Scene.Type.TERRITORY, Scene.CurScene);
             Assert.NotNull(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG));
             Assert.Contains("\"Loading Territory\"", PlayerConsole.Show());
 
@@ -234,11 +235,10 @@ namespace Tests
         public void LostConnection_ReloginConnectsAgain_AndSendsTheKeptGamePackets()
         {
             Start(string.Empty, true);
+            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_szAuthKey = string.Empty;
             Login("player-1");
-            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
-            // WS_USER_LOGIN_ACK's handler
-            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID = 7;
-            NrTSingleton<NkAutoRelogin>.Instance.SetActivity(true);
+            // WS_USER_LOGIN_ACK's handler keeps the account and turns the relogin on
+            RunUntil(() => NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_szAuthKey == "auth-7");
 
             BaseNet_Login.GetInstance().Quit();
             int cached = SendPacket.GetInstance().GetNumCachedMessages();
@@ -246,15 +246,8 @@ namespace Tests
             Assert.Equal(cached + 1, SendPacket.GetInstance().GetNumCachedMessages());
             m_console.RunFrames(3);
             Assert.True(BaseNet_Login.GetInstance().IsConnected());
-            if (NrTSingleton<NkAutoRelogin>.Instance.IsWaitingEncryptKey())
-            {
-                // WS_ENCRYPTKEY_NFY's handler, while NrReceiveGame is not in the build
-                NrTSingleton<NkAutoRelogin>.Instance.OnReceivedEncryptKey();
-            }
+            // the handlers of WS_ENCRYPTKEY_NFY and WS_USER_LOGIN_ACK log in again and send the kept packets
             RunUntil(() => HasRequest("WS_USER_LOGIN_REQ"));
-
-            // WS_USER_LOGIN_ACK's handler
-            NrTSingleton<NkAutoRelogin>.Instance.SetActivity(true);
             RunUntil(() => HasRequest("GS_LOAD_COMPLETED_REQ"));
             Assert.Equal(0, SendPacket.GetInstance().GetNumCachedMessages());
         }
@@ -295,12 +288,7 @@ namespace Tests
             NrTSingleton<CMovingServer>.Instance.SetMovingWorldInfo(7, 5555, "127.0.0.1", 1002, 1);
             MsgHandler.Handle("Rcv_ServerMoveResetStage");
             Assert.True(BaseNet_Login.GetInstance().IsConnected());
-            m_console.RunFrames(3);
-            if (NrTSingleton<CMovingServer>.Instance.IsMovingWorld())
-            {
-                // WS_ENCRYPTKEY_NFY's handler, while NrReceiveGame is not in the build
-                NrTSingleton<CMovingServer>.Instance.OnReceivedEncryptKey();
-            }
+            // WS_ENCRYPTKEY_NFY's handler opens the session with the key of the move
             RunUntil(() => Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").PersonID == 1002);
             Assert.Equal(5555, Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").SessionKey);
         }

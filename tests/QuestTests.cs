@@ -8,7 +8,7 @@ namespace Tests
     // The quest system's jobs through its real classes, on the shipped quest definitions.
     public class QuestTests
     {
-        static readonly string s_questsXml = Path.Combine(AppContext.BaseDirectory, "Resources", "data", "gamedata", "xml", "all_quests.xml");
+        static readonly string s_questsXml = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "data", "gamedata", "xml", "all_quests.xml");
 
         [Fact]
         public void LoadsTheShippedQuestDefinitions()

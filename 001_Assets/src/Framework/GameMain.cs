@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using GameMessage;
 
@@ -26,6 +27,16 @@ public class GameMain : MonoBehaviour
     void Start()
     {
         NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MOBILE_LOGIN_DLG);
+        StartCoroutine(LoadQuestSystemInfo());
+    }
+
+    // the quest definitions, from the file the quest system names
+    IEnumerator LoadQuestSystemInfo()
+    {
+        QuestSystem.QuestSystemManager quests = NrTSingleton<QuestSystem.QuestSystemManager>.Instance;
+        WWW www = new WWW(quests.GetLocalFilePath());
+        yield return www;
+        quests.InitQuestSystemInfo(www);
     }
 
     void Update()

@@ -1877,7 +1877,7 @@ public class GS_QUESTSYS_BATTLE_INFO_ACK
 public class GS_QUESTSYS_BATTLE_INFO_REQ
 {
 	public long i64QuestID;
-	public char[] szScenarioID = new char[0];
+	public char[] szScenarioID = new char[21];
 }
 
 [Serializable]
