@@ -282,7 +282,8 @@ namespace Tests
             RunUntil(() => HasRequest("GS_AUTH_SESSION_REQ"));
             GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
             Assert.Equal(new long[] { 7, 1001, 300 }, new long[] { auth.UID, auth.PersonID, auth.nMode });
-            Assert.Equal(Scene.Type.WORLD_SELECT, Scene.CurScene);
+            // GS_AUTH_SESSION_ACK's handler goes on to the game
+            RunUntil(() => Scene.CurScene == Scene.Type.PREPARE_GAME);
 
             NetSettings.Parse(new string[] { "login_port=" + m_server.LoginPort });
             NrTSingleton<CMovingServer>.Instance.SetMovingWorldInfo(7, 5555, "127.0.0.1", 1002, 1);
