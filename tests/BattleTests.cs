@@ -41,6 +41,7 @@ namespace Tests
 		{
 			Battle.BATTLE = null;
 			Battle.IsPVP = false;
+			Battle.IsCampaign = false;
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
 			NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
 			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
@@ -324,6 +325,37 @@ namespace Tests
 			Color red;
 			ColorUtility.TryParseHtmlString(Battle_HpDlg_UGUI.red, out red);
 			Assert.Equal(red, enemyBar.Find("hp/bar/fill").GetComponent<Image>().color);
+		}
+
+		// the FTUE's first battle opens the loadout with the campaign setup; auto set fills the grid, attack saves the squad
+		// and, once saved, the battle open request goes
+		[Fact]
+		public void LoadoutAttackSavesTheSquadThenOpensTheBattle()
+		{
+			// the leader stands in the raid defense (a save without one is refused) but not yet in the campaign squad
+			NkSoldierInfo leader = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1).GetSoldierInfoFromSolID(1001);
+			leader.SetSolSubData((int)GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE, 1);
+			leader.SetBattlePos(-1);
+			Dalvovio.Ftue.Actions.StartBattle start = new Dalvovio.Ftue.Actions.StartBattle();
+			start.openLoadout = true;
+			start.missionName = "m_1_1";
+			start.OnEnter();
+			BattleLoadoutDlg_UGUI loadout = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+			Assert.Equal(GAME.eSQUAD_TYPE.SQUAD_CAMPAIGN, loadout.GetSelectedSquadType());
+			PlayerConsole console = new PlayerConsole(1, false);
+			string panel = PathOf(loadout.Panel.transform);
+
+			Assert.StartsWith("clicked", console.Execute("click " + panel + "/btn_autoset"));
+			Assert.Equal("1", loadout.Panel.transform.Find("squad/num_txt").GetComponent<Text>().text);
+			Assert.StartsWith("clicked", console.Execute("click " + panel + "/btn_attack"));
+			Assert.Equal(1001L, Request<GS_SOLDIER_CHANGE_POSTYPE_REQ>().SolID);
+			Assert.Empty(m_server.GetRequests().Where(r => r.Packet is GS_BATTLE_SCAVENGE_SPECIFIC_OPEN_REQ));
+
+			// the position type's answer (NrReceiveGame) sends the next one; none is left: the positions, then the battle
+			loadout.SendNextCampaignPosTypeRequest();
+			Assert.Contains(1001L, Request<GS_SOLDIER_CHANGE_BATTLEPOS_REQ>().SolID);
+			Assert.Equal("m_1_1", new string(Request<GS_BATTLE_SCAVENGE_SPECIFIC_OPEN_REQ>().szMissionName).TrimEnd('\0'));
+			Assert.True(Battle.IsCampaign);
 		}
 
 		static string PathOf(Transform t)

@@ -8,6 +8,7 @@ using GameMessage;
 using Player;
 using PROTOCOL;
 using PROTOCOL.GAME;
+using PROTOCOL.GAME.ID;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -354,6 +355,48 @@ namespace Tests
 			Assert.Equal(first.Take(4), again);
 			Assert.Equal(7, first.Distinct().Count());
 			Assert.All(first, p => Assert.InRange(p.y, 0f, 1f));
+		}
+
+		// a move to a full district (GS_WORLDMAP_TERRITORY_MOVE_ACK result -5, the district the player is in): the map
+		// stays on the district, no stage change is asked for
+		[Fact]
+		public void DistrictMove_ToAFullDistrict_KeepsTheDistrict()
+		{
+			Teldetec.Framework.Stage.StageSystem.SetStage(Teldetec.Framework.Stage.Scene.Type.LOGIN);
+			NrTSingleton<NkCharManager>.Instance.GetMyCharInfo().m_nTerritoryID = 1;
+			TerritoryViewDlg_UGUI view = (TerritoryViewDlg_UGUI)Forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+			GameServerStandIn full = new GameServerStandIn("on GS_WORLDMAP_TERRITORY_MOVE_REQ\nGS_WORLDMAP_TERRITORY_MOVE_ACK result=-5 nNewTerritoryID=1\n", null, TextWriter.Null);
+			full.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().Quit();
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", full.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+			NrReceiveGame.RegisterReceivePacketFunction();
+			NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
+			try
+			{
+				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WORLDMAP_TERRITORY_MOVE_REQ, new GS_WORLDMAP_TERRITORY_MOVE_REQ { nNewTerritoryID = 7 });
+				Stopwatch watch = Stopwatch.StartNew();
+				while (!full.GetRequests().Any(r => r.Name == "GS_WORLDMAP_TERRITORY_MOVE_REQ") && watch.ElapsedMilliseconds < 5000)
+				{
+					System.Threading.Thread.Sleep(5);
+				}
+				for (int i = 0; i < 20; i++)
+				{
+					System.Threading.Thread.Sleep(10);
+					NetReceiver.Update();
+				}
+				Teldetec.Framework.Stage.StageSystem.Update();
+
+				Assert.Equal(1, NrTSingleton<NkCharManager>.Instance.GetMyCharInfo().m_nTerritoryID);
+				Assert.Equal(1, view.GetTerritoryID());
+				Assert.Null(Teldetec.Framework.Stage.StageSystem.CurrentStage);
+				Assert.Same(view, Forms.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG));
+			}
+			finally
+			{
+				NetReceiver.SetReceiveFunction(null);
+				full.Stop();
+			}
 		}
 	}
 }

@@ -252,6 +252,22 @@ namespace Tests
             Assert.Equal(0, SendPacket.GetInstance().GetNumCachedMessages());
         }
 
+        // the whole login from the UUID: the Main HUD shows the name, level, currencies and energy of the game server's packets
+        [Fact]
+        public void UUID_LogsInToTheMainHUD_WithThePlayersDataFromThePackets()
+        {
+            Start(string.Empty, true);
+            Login("player-1");
+            RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) != null);
+            m_console.RunFrames(2);
+            string screen = PlayerConsole.Show();
+            Assert.Contains("btn_player/txt_name \"Rook\"", screen);
+            Assert.Contains("btn_player/txt_level \"5\"", screen);
+            Assert.Contains("btn_hc/txt_owned \"25\"", screen);
+            Assert.Contains("btn_sc/txt_owned \"1,200\"", screen);
+            Assert.Contains("btn_energy/txt_energy \"40\"", screen);
+        }
+
         // ReLogin (a failed world move, a new patch level): both connections close, the login form comes back with
         // the UUID and logs in again
         [Fact]

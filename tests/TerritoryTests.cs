@@ -8,6 +8,7 @@ using PROTOCOL.GAME;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using Teldetec.Framework.Stage;
 
 namespace Tests
 {
@@ -313,6 +314,30 @@ namespace Tests
 			Assert.Equal(21, wacky.vertices.Length);
 			Assert.NotEqual(circle.vertices[1], wacky.vertices[1]);
 			Assert.True(GameObject.Find("toys/Ring").GetComponent<MeshFilter>().mesh.triangles.Length > 0);
+		}
+
+		// the login's move to the territory stage: its tasks switch to the territory scene and open the map form on
+		// the player's district, which builds the map
+		[Fact]
+		public void TheTerritoryStageOpensTheMapOnThePlayersDistrict()
+		{
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID = 1;
+			StageSystem.MoveStage(Scene.Type.TERRITORY);
+			// the server's GS_GACHA_INFO_ACK to the stage's GS_GACHA_INFO_REQ: the map form waits for it
+			NrTSingleton<BlackMarketManager>.Instance.SetReady();
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			TerritoryViewDlg_UGUI view = null;
+			while ((null == view || !view.IsLoadingDone) && watch.ElapsedMilliseconds < 8000)
+			{
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+				view = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			}
+
+			Assert.True(null != view && view.IsLoadingDone, "no map; screen:\n" + PlayerConsole.Show());
+			Assert.Equal(1, view.GetTerritoryID());
+			Assert.Equal(18, view.GetMap().GetBuildings().Count);
+			Assert.True(MeshOf("Extruded").vertices.Length > 0);
 		}
 
 		[Fact]
