@@ -358,6 +358,39 @@ namespace Tests
 			Assert.True(Battle.IsCampaign);
 		}
 
+		// GS_BATTLE_RESULT_NFY (the calls its handler makes): a lost scavenge battle shows the defeat, the fallen survivor,
+		// the turns used and no spoils
+		[Fact]
+		public void DefeatShowsTheFallenSurvivorAndNoSpoils()
+		{
+			GS_BATTLE_RESULT_NFY result = new GS_BATTLE_RESULT_NFY();
+			result.i8WinAlly = 1;
+			result.iNumTurns = 6;
+			GS_BATTLE_RESULT_SOLDIER fallen = new GS_BATTLE_RESULT_SOLDIER();
+			fallen.SolID = 1001;
+			fallen.CharKind = 101;
+			fallen.SolGrade = 1;
+			fallen.i16Level = 5;
+			fallen.i32MaxHp = 100;
+			fallen.i32Kills = 2;
+			fallen.i32WaveDied = 2;
+			MsgHandler.Register("PortraitFileName", new Func<int, int, string>(UIImageBundleManager.PortraitFileName));
+			Battle_VictoryDefeatDlg_UGUI dlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
+			dlg.SetBasicData(result);
+			dlg.AddSolData(fallen);
+			dlg.ConfigureForScavengePVE();
+			PlayerLoop.RunFrame(0.1f);
+
+			Transform results = dlg.Panel.transform.Find("Battle_Results");
+			Assert.True(results.Find("Defeat").gameObject.activeSelf);
+			Assert.False(results.Find("Victory").gameObject.activeSelf);
+			Assert.Equal("6", results.Find("stats_spoils/turns_used/turns_txt").GetComponent<Text>().text);
+			Assert.True(results.Find("stats_spoils/nospoils_lbl").gameObject.activeSelf);
+			Transform dead = results.Find("stats_player/Soldiers").Cast<Transform>().Single(t => t.gameObject.activeSelf && t.Find("killed_txt") != null);
+			Assert.Equal("Killed on Wave 2", dead.Find("killed_txt").GetComponent<Text>().text);
+			Assert.Equal("2", dead.Find("kills_txt").GetComponent<Text>().text);
+		}
+
 		static string PathOf(Transform t)
 		{
 			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;

@@ -381,5 +381,80 @@ namespace Tests
 			// clan season: ranks 1, 2, 3 in their slots, then one "4+" band row
 			Assert.Equal(new[] { "4+" }, Rows(rewards, "popup/list", "template(Clone)").Select(t => t.Find("rank_txt").GetComponent<Text>().text));
 		}
+			[Fact]
+		public void Motd_AddsAuctionAndLeaderboardPages_AndShowsTheirData()
+		{
+			// GS_MOTD_DATA_ACK: no messages of its own, an auction is on and a season is over
+			MOTDMainDlg_UGUI.bDoShow = true;
+			MOTDMainDlg_UGUI motd = (MOTDMainDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MOTD_MAIN_DLG);
+			motd.SetMessages(new MOTD_DATA[0], true, true);
+			Assert.Single(Requests("GS_GACHA_AUCTION_ENTER_REQ", 1));
+			Assert.Single(Requests("GS_LEADERBOARD_MOTD_REQ", 1));
+			Assert.True(FindDeep(motd, "Auction").gameObject.activeSelf);
+			Assert.False(FindDeep(motd, "left_arrow").gameObject.activeSelf);
+
+			// GS_GACHA_AUCTION_ENTER_ACK: the bid picks the highest level it reaches
+			GS_GACHA_AUCTION_ENTER_ACK ack = new GS_GACHA_AUCTION_ENTER_ACK();
+			ack.i32AuctionInfoCount = 2;
+			ack.i32AuctionRoomIdx = 4;
+			ack.i32CurrentBid = 250;
+			ack.i32SecondsRemaining = 3600;
+			List<byte> infos = new List<byte>();
+			foreach (int threshold in new[] { 0, 200 })
+			{
+				GS_GACHA_AUCTION_INFO info = new GS_GACHA_AUCTION_INFO();
+				info.i32BidThreshold = threshold;
+				info.titleCode = threshold == 200 ? "1" : "none";
+				infos.AddRange(NkPacketSerializer.Serialize(info));
+			}
+			motd.SetAuctionData(ack, new NkDeserializePacket(infos.ToArray(), 0));
+			Assert.Equal("250", FindDeep(motd, "Auction").Find("Bid/txt_bid").GetComponent<Text>().text);
+			Assert.Equal("Auction", FindDeep(motd, "Auction").Find("txt_name").GetComponent<Text>().text);
+
+			// GS_LEADERBOARD_MOTD_ACK, then the next page shows the winners
+			GS_LEADERBOARD_MOTD_ACK board = new GS_LEADERBOARD_MOTD_ACK();
+			board.szClan1Name = "Wolves".ToCharArray();
+			board.i64Clan1Score = 40;
+			board.szPlayer1Name = "Alina".ToCharArray();
+			board.i64Player1Score = 12;
+			motd.SetLeaderboardData(board);
+			Click(motd, PathIn(motd, FindDeep(motd, "right_arrow")));
+			Transform page = FindDeep(motd, "LeaderBoards");
+			Assert.True(page.gameObject.activeSelf);
+			Assert.False(FindDeep(motd, "Auction").gameObject.activeSelf);
+			Assert.Equal("Wolves", page.Find("Clan/Layout/First/txt_clan").GetComponent<Text>().text);
+			Assert.Equal("Alina", page.Find("Players/Layout/First/txt_player").GetComponent<Text>().text);
+
+			// closing leaves the auction room
+			Click(motd, PathIn(motd, FindDeep(motd, "BTN_Close")));
+			Assert.Equal(4, Request<GS_GACHA_AUCTION_LEAVE_NFY>((int)eGAME_PACKET_ID.GS_GACHA_AUCTION_LEAVE_NFY).i32AuctionRoomIdx);
+		}
+
+		[Fact]
+		public void IntelCodex_ListsTheGangs_AndNextShowsTheNextGangsMembers()
+		{
+			// Main_HUD_Dlg_UGUI.OnClickCodex: one toggle per gang of GANG_INFO, the first one shown
+			IntelGangsDlg_UGUI codex = (IntelGangsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_GANGS_DLG);
+			IntelGangsDlg_Controls controls = codex.Panel.GetComponent<IntelGangsDlg_Controls>();
+			Assert.Equal(3, Rows(codex, "gangs", "gang(Clone)").Count);
+			Assert.Equal("KINGS", controls.m_txtName.text);
+			Assert.Equal("Casino Row", controls.m_txtBossTurf.text);
+
+			Click(codex, PathIn(codex, controls.m_btnNext.transform));
+			Assert.Equal("MEDICS", controls.m_txtName.text);
+			List<Transform> members = Rows(codex, PathIn(codex, controls.m_goMembers.transform), "member(Clone)");
+			Assert.Single(members);
+			Assert.False(members[0].Find("owned").gameObject.activeSelf);
+		}
+
+		static Transform FindDeep(Form_UGUI form, string name)
+		{
+			return form.Panel.GetComponentsInChildren<Transform>(true).First(t => t.name == name);
+		}
+
+		static string PathIn(Form_UGUI form, Transform t)
+		{
+			return t.parent == form.Panel.transform ? t.name : PathIn(form, t.parent) + "/" + t.name;
+		}
 	}
 }

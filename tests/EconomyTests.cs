@@ -425,6 +425,29 @@ namespace Tests
 			Assert.Equal(3, ((GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet).MallIndex);
 		}
 
+		// short of hard currency (the shop's greyed pawn refresh, the black market's crates): the mini shop offers the
+		// packs covering the shortfall; tapping one opens the purchase confirmation with that pack
+		[Fact]
+		public void LowCurrency_OpensTheMiniShop_WithThePacksCoveringTheShortfall_AndAnOfferOpensTheConfirmation()
+		{
+			FillCatalogue();
+			PlayerConsole console = new PlayerConsole(1, false);
+			Give(70000, 200);
+			Shop_LowCurrency_UGUI miniShop = (Shop_LowCurrency_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG);
+			miniShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_HC, 70000, NkUserInventory.GetInstance().Get_First_ItemCnt(70000), 1000);
+			PlayerLoop.RunFrame();
+
+			Transform options = miniShop.Panel.transform.Find("content/options");
+			Assert.Equal("x2,500", options.Find("item_1/amount_txt").GetComponent<Text>().text);
+			Assert.False(options.Find("item_3").gameObject.activeSelf);
+
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(options) + "/item_1"));
+			PlayerLoop.RunFrame();
+			Transform confirm = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform;
+			Assert.True(confirm.Find("buttons/btn_cash").gameObject.activeSelf);
+			Assert.Contains("19.99", confirm.Find("buttons/btn_cash/btn_txt").GetComponent<Text>().text);
+		}
+
 		[Fact]
 		public void ConfirmPurchase_OfARealMoneyItem_ShowsTheStorePrice_AndTheUnpaidStoreGrantsNothing()
 		{
@@ -445,6 +468,34 @@ namespace Tests
 			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
 			Assert.Contains("The purchase could not be completed.", SystemMessages());
 			Assert.Equal(0, NkUserInventory.GetInstance().GetItemCnt(70000));
+		}
+
+		// the wallet shows the resources owned; its warehouse tooltip shows what waits there (mined + stolen) and collects it
+		[Fact]
+		public void Wallet_ShowsTheResources_AndItsWarehouseTooltipCollects_OnceTheCooldownIsOver()
+		{
+			ConnectServer();
+			PlayerConsole console = new PlayerConsole(1, false);
+			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			me.SetCharSubData(eCHAR_SUBDATA.RESOURCE_MINED_AMMO, 30);
+			me.SetCharSubData(eCHAR_SUBDATA.RESOURCE_STOLEN_AMMO, 20);
+			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, PublicMethod.GetCurTime() + 3600);
+			Give(40001, 1500);
+			Form_UGUI wallet = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PLAYER_WALLET_DLG);
+			PlayerLoop.RunFrame();
+
+			Transform panel = wallet.Panel.transform;
+			Assert.Equal("1,500", panel.Find("owned/ammo/amount_txt").GetComponent<Text>().text);
+			Assert.Equal("50", panel.Find("warehouse_tooltip/ammo/amount_txt").GetComponent<Text>().text);
+			// collected within the hour: locked until the cooldown ends
+			Assert.True(panel.Find("warehouse_tooltip/locked").gameObject.activeSelf);
+			Assert.False(panel.Find("warehouse_tooltip/btn_collect").gameObject.activeSelf);
+
+			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			((PlayerWalletDlg_UGUI)wallet).RefreshResourcesInWarehouse();
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/btn_warehouse"));
+			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/warehouse_tooltip/btn_collect"));
+			WaitForRequests("GS_WAREHOUSE_COLLECT_REQ", 1);
 		}
 
 		// GS_ITEMMALL_TRADE_ACK of the starter pack (mall 5001) opens its screen, which takes the first gold change of
