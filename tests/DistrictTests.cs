@@ -172,6 +172,60 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ResourceNodePopup_MyNode_SquadLeadsToTheAbandonRequest()
+		{
+			NrMyCharInfo myInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			long saved = myInfo.m_PersonID;
+			long me = myInfo.m_PersonID = 5001;
+			WORLDMAP_TERRITORY_EXTENDED_INFO savedDistrict = myInfo.m_nTerritoryExtInfo;
+			myInfo.m_nTerritoryExtInfo = new WORLDMAP_TERRITORY_EXTENDED_INFO { nAverageLevel = 1 };
+			try
+			{
+				PopupResourceNodeDlg_UGUI popup = (PopupResourceNodeDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG);
+				WORLDMAP_TERRITORY_RESOURCE_INFO node = new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 3, nSlots = 4, lPerson1ID = me, nTimeLimit = 3600, nTimeUsed = 600, nHarvestRate = 120, szName = "Quarry".ToCharArray() };
+				popup.SetInfo(0, null, 11, node, new[] { new GS_CHAR_PROFILE_ACK { i16CharLevel = 12, szCharName = "Me".ToCharArray(), szClanName = new char[0] } }, 0f, 0f);
+
+				Assert.Equal("Quarry", popup.Panel.transform.Find("txtHeader").GetComponent<Text>().text);
+				Assert.Equal("4/4", popup.Panel.transform.Find("txtSquadSize").GetComponent<Text>().text);
+				Assert.True(popup.Panel.transform.Find("goPlayerOwned").gameObject.activeSelf);
+				Assert.False(popup.Panel.transform.Find("btnAttack").gameObject.activeSelf);
+
+				Click(popup.Panel.transform.Find("btnSquad"));
+				SupplyDepotAbandonDlg_UGUI abandon = (SupplyDepotAbandonDlg_UGUI)Forms.GetForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG);
+				Click(abandon.Panel.transform.Find("btn_abandon"));
+				Click(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG).Panel.transform.Find("popup/btn_ok"));
+
+				GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = Requests<GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ>(1).Single();
+				Assert.Equal(11L, req.lTerritoryID);
+				Assert.Equal(3, req.nPositionID);
+				Assert.True(popup.WaitingOnAbandon);
+			}
+			finally
+			{
+				myInfo.m_PersonID = saved;
+				myInfo.m_nTerritoryExtInfo = savedDistrict;
+			}
+		}
+
+		[Fact]
+		public void SupplyDepotAbandon_SendsOnlyWhenConfirmed()
+		{
+			SupplyDepotAbandonDlg_UGUI abandon = (SupplyDepotAbandonDlg_UGUI)Forms.LoadForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG);
+			abandon.SetInfo(11, 4, 6, 80, 3, 0);
+			Assert.Equal("/6", abandon.Panel.transform.Find("txt_slots").GetComponent<Text>().text);
+
+			Click(abandon.Panel.transform.Find("btn_abandon"));
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_DLG);
+			Assert.DoesNotContain(m_server.GetRequests(), r => r.Packet is GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ);
+			Click(box.Panel.transform.Find("popup/btn_ok"));
+
+			GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = Requests<GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ>(1).Single();
+			Assert.Equal(11L, req.lTerritoryID);
+			Assert.Equal(4, req.nPositionID);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG));
+		}
+
+		[Fact]
 		public void Promotion_ReceivedInBattle_TapKeepsTheDistrict()
 		{
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.GetMyCharInfo();

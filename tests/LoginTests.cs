@@ -55,6 +55,7 @@ namespace Tests
             BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
 
             NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = 0;
             PlayerLoop.Reset();
             StageSystem.SetStage(Scene.Type.LOGIN);
             PlayerConsole.BuildStartScene();
@@ -266,6 +267,41 @@ namespace Tests
             Assert.Contains("btn_hc/txt_owned \"25\"", screen);
             Assert.Contains("btn_sc/txt_owned \"1,200\"", screen);
             Assert.Contains("btn_energy/txt_energy \"40\"", screen);
+        }
+
+        // the Main HUD's buttons (the sub-menu ones after their menu button) each open their form
+        [Fact]
+        public void MainHUDButtons_OpenTheirForms()
+        {
+            Start(string.Empty, true);
+            Login("player-1");
+            RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) != null);
+            m_console.RunFrames(2);
+            string hud = PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG).Panel.transform);
+            string[] clicks = { "Chat/btn_chat", "BottomBar/btn_social SubMenu/btn_mail", "BottomBar/btn_social SubMenu/btn_leaderboards", "BottomBar/btn_soldiers", "BottomBar/btn_gangs SubMenu/btn_tips" };
+            G_ID_UGUI[] forms = { G_ID_UGUI.CHAT_DLG, G_ID_UGUI.MAIL_DLG, G_ID_UGUI.LEADERBOARDS_DLG, G_ID_UGUI.MANAGE_CHARACTERS_DLG, G_ID_UGUI.TIPS_TRICKS_DLG };
+            for (int i = 0; i < forms.Length; i++)
+            {
+                foreach (string button in clicks[i].Split(' '))
+                {
+                    Assert.StartsWith("clicked", m_console.Execute("click " + hud + "/" + button));
+                }
+                Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(forms[i]), clicks[i]);
+                NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(forms[i]);
+                m_console.RunFrames(1);
+            }
+        }
+
+        // a chat line received goes to the Main HUD's ticker
+        [Fact]
+        public void ChatLine_ShowsOnTheMainHUDTicker()
+        {
+            Start(string.Empty, true);
+            Login("player-1");
+            RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) != null);
+            NrTSingleton<ChatManager>.Instance.PushMsg(CHAT_TYPE.GENERAL, "[Vex]", 55L, "hello all");
+            RunUntil(() => PlayerConsole.Show().Contains("\"hello all\""));
+            Assert.Contains("\"[VEX]\"", PlayerConsole.Show());
         }
 
         // ReLogin (a failed world move, a new patch level): both connections close, the login form comes back with

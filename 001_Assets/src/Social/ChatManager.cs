@@ -188,5 +188,12 @@ public class ChatManager
 		{
 			m_kNewMsgQueue.Dequeue();
 		}
+
+		// the Main HUD's ticker shows the line too
+		Main_HUD_Dlg_UGUI hud = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+		if (hud != null)
+		{
+			hud.AddChat(chat);
+		}
 	}
 }
