@@ -248,7 +248,7 @@ namespace Tests
 		}
 	
 		// what GS_NEWGUILD_INFO_ACK does with my clan (I am an officer; Alina leads)
-		static void LoadMyClan()
+		internal static void LoadMyClan()
 		{
 			GS_NEWGUILD_INFO_ACK ack = new GS_NEWGUILD_INFO_ACK();
 			ack.GuildInfo.i64GuildID = 77;
@@ -309,6 +309,34 @@ namespace Tests
 			GS_NEWGUILD_MEMBER_JOIN_REQ join = Request<GS_NEWGUILD_MEMBER_JOIN_REQ>(18312);
 			Assert.True(join.bApprove);
 			Assert.Equal(400, join.i64PersonID_NewMember);
+		}
+
+		[Fact]
+		public void Dashboard_ClanMail_AfterTheQuestion_GoesToTheWholeClan()
+		{
+			LoadMyClan();
+			ClanDlg_UGUI clan = (ClanDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_DLG);
+			clan.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+			Click(clan, "buttons/btn_mail");
+			MailSendDlg_UGUI mail = (MailSendDlg_UGUI)Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG);
+			Assert.Equal("Wolves", TextAt(mail, "popup/recipient/txt_player_name"));
+			Type(mail, "popup/message", "Raid at dawn");
+			Click(mail, "popup/btn_send");
+			Click(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG), "popup/btn_ok");
+
+			GS_MAILBOX_SEND_REQ req = Request<GS_MAILBOX_SEND_REQ>((int)eGAME_PACKET_ID.GS_MAILBOX_SEND_REQ);
+			Assert.Equal((int)EmMAIL_RECV_TYPE.EMMAIL_REV_GUILD, req.nRecvType);
+			Assert.Equal("wolves", TKString.NEWString(req.szRecvCharName));
+			Assert.Equal("Raid at dawn", TKString.NEWString(req.szComment));
+		}
+
+		[Fact]
+		public void ClanList_BenefitsOpen_AndOkClosesThem()
+		{
+			ClanListDlg_UGUI list = (ClanListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_LIST_DLG);
+			Click(list, "footer/btn_benefits");
+			Click(Forms.GetForm(G_ID_UGUI.CLAN_BENEFITS_DLG), "popup/btn_ok");
+			Assert.Null(Forms.GetForm(G_ID_UGUI.CLAN_BENEFITS_DLG));
 		}
 
 		[Fact]
@@ -445,6 +473,81 @@ namespace Tests
 			List<Transform> members = Rows(codex, PathIn(codex, controls.m_goMembers.transform), "member(Clone)");
 			Assert.Single(members);
 			Assert.False(members[0].Find("owned").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void IntelSurvivor_FromAGangMember_ShowsProfileStatsAndSkills_AndNextGoesOn()
+		{
+			NrTSingleton<NkCharManager>.Instance.Init(false);
+			// the territory's camera, which the viewer borrows for its 3D stage
+			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
+			IntelGangsDlg_UGUI codex = (IntelGangsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_GANGS_DLG);
+			IntelGangsDlg_Controls gangs = codex.Panel.GetComponent<IntelGangsDlg_Controls>();
+			Click(codex, PathIn(codex, gangs.m_btnPrev.transform));
+			Click(codex, PathIn(codex, gangs.m_goMembers.transform) + "/member(Clone)");
+			IntelSurvivorsDlg_UGUI intel = (IntelSurvivorsDlg_UGUI)Forms.GetForm(G_ID_UGUI.INTEL_SURVIVORS_DLG);
+			IntelSurvivorsDlg_Controls c = intel.Panel.GetComponent<IntelSurvivorsDlg_Controls>();
+			Assert.Equal(new[] { "MAX", "RAIDERS", "Focused Gunner", "Common", "O+", "1.85 m" },
+				new[] { c.m_txtCharacterName, c.m_txtGang, c.m_txtProfileClassRole, c.m_txtRarity, c.m_txtProfileBloodType, c.m_txtProfileHeight }.Select(t => t.text));
+			// not owned: the shards rank 1 needs
+			Assert.True(c.m_goCharacterUnlocksIn.activeSelf);
+			Assert.Equal("0/10", c.m_txtShardsOwned.text + c.m_txtShardsTotal.text);
+			// the stats pentagon grows to the survivor's weights
+			for (int i = 0; i < 8; i++)
+			{
+				PlayerLoop.RunFrame(0.1f);
+			}
+			Mesh grid = c.m_idpProfileStatsGrid.GetComponent<MeshFilter>().mesh;
+			StatInfo_Manager.CHARKIND_STATINFO_WEIGHT weights = NrTSingleton<StatInfo_Manager>.Instance.GetSurvivorStatsWeight(101);
+			Assert.Equal(weights.fHP * 72.0f, grid.vertices[1].y, 3);
+			Assert.Equal(weights.fATK * -68.47607f, grid.vertices[5].x, 3);
+
+			// skills: basic attack, two actives, positional
+			Click(intel, "tabs/tab_skills");
+			Assert.False(c.m_goProfile.activeSelf);
+			IntelDlg_Panel_Skills_Control skills = c.m_idpSkillsControl;
+			Assert.Equal(4, Rows(intel, "Details/skills/list", "skill(Clone)").Count);
+			Assert.Equal("Piercing Shot Shotgun", skills.m_txtBasicAttackName.text + " " + skills.m_txtBasicAttackWeaponName.text);
+			Click(intel, "Details/skills/list/skill(Clone)#3/skill_img");
+			Assert.True(skills.m_goActiveSkill.activeSelf);
+			Assert.Equal(new[] { "Field Patch", "4", "3 turns", "Unlocks at the 2nd enhancement." },
+				new[] { skills.m_txtActiveSkillName, skills.m_txtActiveSkillRage, skills.m_txtActiveSkillCooldown, skills.m_txtEnhanceUnlock }.Select(t => t.text));
+			// the positional skill shows no weapon
+			Click(intel, "Details/skills/list/skill(Clone)#4/skill_img");
+			Assert.True(skills.m_goBasicAttack.activeSelf);
+			Assert.False(skills.m_txtBasicAttackWeaponName.gameObject.activeSelf);
+
+			Click(intel, "header/btn_next");
+			Assert.Equal("ANNA", c.m_txtCharacterName.text);
+		}
+
+		[Fact]
+		public void IntelBoss_ADragOnTheViewerTurnsTheBoss()
+		{
+			// IntelGangsDlg_UGUI.OnClickBoss opens it this way (no button calls it)
+			IntelBossesDlg_UGUI viewer = (IntelBossesDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_BOSSES_DLG);
+			viewer.SetBossInfo(NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(900));
+			Assert.Equal("The King", TextAt(viewer, "details/txt_name"));
+			PlayerLoop.RunFrame();
+			Transform king = viewer.GetSelectedTransform();
+			// a drag that starts off the viewer turns nothing
+			Drag(Vector3.zero, -100.0f);
+			Assert.Equal(0.0f, king.localEulerAngles.y, 3);
+			// a drag 100 pixels to the left turns it by 50 degrees; let go, it spins on (slowing down)
+			Drag(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0.0f), -100.0f);
+			Assert.Equal(95.0f, king.localEulerAngles.y, 3);
+		}
+
+		// press, move by dx, let go: a frame each
+		static void Drag(Vector3 from, float dx)
+		{
+			Input.SetMousePosition(from);
+			Input.SetMouseButton(0, true);
+			PlayerLoop.RunFrame();
+			Input.SetMousePosition(from + new Vector3(dx, 0.0f, 0.0f));
+			PlayerLoop.RunFrame();
+			Input.SetMouseButton(0, false);
+			PlayerLoop.RunFrame();
 		}
 
 		static Transform FindDeep(Form_UGUI form, string name)

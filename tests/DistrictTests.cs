@@ -75,7 +75,7 @@ namespace Tests
 		}
 
 		// the console's path of an object: "name#k" for the k-th of active siblings of the same name
-		static string PathOf(Transform t)
+		internal static string PathOf(Transform t)
 		{
 			if (t.parent == null)
 			{

@@ -50,16 +50,23 @@ namespace Tests
 			PROTOCOL.GAME.GS_LOAD_CHAR_NFY load = new PROTOCOL.GAME.GS_LOAD_CHAR_NFY();
 			load.PersonID = 77;
 			chars.SetMyChar(load);
+			PublicMethod.SERVERTIME = 1700000000;
+			PublicMethod.CLIENTTIME = Time.realtimeSinceStartup;
 			NEW_MAKECHAR_INFO make = new NEW_MAKECHAR_INFO();
 			make.PersonID = 77;
 			make.CharUnique = 5;
 			make.szCharName = "Rex".ToCharArray();
 			chars.SetChar(make, false, false);
+			BASE_ENTITY_INFO vault = new BASE_ENTITY_INFO();
+			vault.nEntityCode = 2;
+			vault.nLevel = 1;
+			chars.m_kMyCharInfo.GetBaseEntityList().AddEntityInfo(vault);
 		}
 
 		public void Dispose()
 		{
 			BillingManager.s_nextReceipt = null;
+			NetReceiver.SetReceiveFunction(null);
 			BaseNet_Game.GetInstance().Quit();
 			if (m_server != null)
 			{
@@ -135,6 +142,7 @@ namespace Tests
 			ItemMallItemManager mall = NrTSingleton<ItemMallItemManager>.Instance;
 			mall.ClearItemMallData();
 			mall.ClearItemMallBuyCount();
+			mall.m_enabledDurationItems.Clear();
 			AddMallItem(1, 9, eITEMMALL_MONEY_TYPE.IAP, 499, 9001, "hc_500", 500, 70000).m_strTextKey = "20101";
 			AddMallItem(2, 9, eITEMMALL_MONEY_TYPE.IAP, 1999, 9002, "hc_2500", 2500, 70000);
 			AddMallItem(3, 9, eITEMMALL_MONEY_TYPE.HEARTS, 50, 9003, "", 1000, 78007).m_strTextKey = "20102";

@@ -371,5 +371,18 @@ namespace Tests
                 Assert.Equal(id, (long)uploaded["ii"]);
             }
         }
+
+        // the stock Sleep action stops the owner's body
+        [Fact]
+        public void Sleep_StopsTheOwnersBody()
+        {
+            GameObject crate = new GameObject("Crate");
+            Rigidbody body = crate.AddComponent<Rigidbody>();
+            body.velocity = new Vector3(0f, -3f, 0f);
+            crate.AddComponent<PlayMakerFSM>().Fsm.AddState("Sleep", new HutongGames.PlayMaker.Actions.Sleep { gameObject = new FsmOwnerDefault() });
+            m_console.Execute("frames 1");
+
+            Assert.Equal(Vector3.zero, body.velocity);
+        }
     }
 }

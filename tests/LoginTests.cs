@@ -14,14 +14,13 @@ using Xunit;
 
 namespace Tests
 {
-    // The login from the program's start: the player console builds the start scene and adds GameMain, the UUID is
-    // typed and Login clicked; the server stand-in serves maintenance.txt / version.txt and answers from tests/Login/replies.txt.
-    [Collection("Engine")]
-    public class LoginTests : IDisposable
+    // The program from its start: the player console builds the start scene and adds GameMain, the UUID is typed and
+    // Login clicked; the server stand-in serves maintenance.txt / version.txt and answers from tests/Login/replies.txt.
+    public abstract class ProgramRun : IDisposable
     {
-        readonly string m_httpFolder = Path.Combine(Path.GetTempPath(), "h9-login-" + Guid.NewGuid().ToString("N"));
-        GameServerStandIn m_server;
-        PlayerConsole m_console;
+        protected readonly string m_httpFolder = Path.Combine(Path.GetTempPath(), "h9-login-" + Guid.NewGuid().ToString("N"));
+        protected GameServerStandIn m_server;
+        protected PlayerConsole m_console;
 
         public void Dispose()
         {
@@ -35,23 +34,27 @@ namespace Tests
             Directory.Delete(m_httpFolder, true);
         }
 
-        // the server stand-in with these login files ("version.txt" pointing at its login port unless bVersion is false),
-        // and the program started up to the login form
-        void Start(string maintenance, bool bVersion)
+        protected static string LoginReplies()
+        {
+            return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Login", "replies.txt"));
+        }
+
+        // the server stand-in with these login files ("version.txt" pointing at its login port unless bVersion is false)
+        // and these replies (those of tests/Login/replies.txt if null), and the program started up to the login form
+        protected void Start(string maintenance, bool bVersion, string replies = null)
         {
             Directory.CreateDirectory(m_httpFolder);
             if (maintenance != null)
             {
                 File.WriteAllText(Path.Combine(m_httpFolder, "maintenance.txt"), maintenance);
             }
-            string replies = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Login", "replies.txt"));
-            m_server = new GameServerStandIn(replies, m_httpFolder, TextWriter.Null);
+            m_server = new GameServerStandIn(replies ?? LoginReplies(), m_httpFolder, TextWriter.Null);
             m_server.Start(0, 0, 0);
             if (bVersion)
             {
                 File.WriteAllText(Path.Combine(m_httpFolder, "version.txt"), "{\"1.0.0\": {\"ip\": \"127.0.0.1\", \"port\": " + m_server.LoginPort + "}}");
             }
-            NetSettings.Parse(new string[] { "login_host=127.0.0.1", "http_port=" + m_server.HttpPort, "game_port=" + m_server.GamePort });
+            NetSettings.Parse(new string[] { "login_host=127.0.0.1", "login_port=" + m_server.LoginPort, "http_port=" + m_server.HttpPort, "game_port=" + m_server.GamePort });
             BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
 
             NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
@@ -64,7 +67,7 @@ namespace Tests
             m_console.RunFrames(2);
         }
 
-        void Login(string uuid)
+        protected void Login(string uuid)
         {
             InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
             string formPath = PathOf(field.transform.parent);
@@ -75,7 +78,7 @@ namespace Tests
             Assert.StartsWith("clicked", m_console.Execute("click " + formPath + "/buttonLogin"));
         }
 
-        static string PathOf(Transform t)
+        protected static string PathOf(Transform t)
         {
             string path = t.name;
             for (t = t.parent; t != null; t = t.parent)
@@ -86,7 +89,7 @@ namespace Tests
         }
 
         // runs frames (in real time: the files and packets come from other threads) until done
-        void RunUntil(Func<bool> done)
+        protected void RunUntil(Func<bool> done)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!done())
@@ -97,15 +100,20 @@ namespace Tests
             }
         }
 
-        T Request<T>(string name)
+        protected T Request<T>(string name)
         {
             return (T)m_server.GetRequests().Last(r => r.Name == name).Packet;
         }
 
-        bool HasRequest(string name)
+        protected bool HasRequest(string name)
         {
             return m_server.GetRequests().Any(r => r.Name == name);
         }
+    }
+
+    [Collection("Engine")]
+    public class LoginTests : ProgramRun
+    {
 
         // and Retry, once the maintenance is over, logs in
         [Fact]
@@ -125,12 +133,15 @@ namespace Tests
             Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG));
         }
 
+        // with the login server not answering either, the popup asks for a connection
         [Fact]
-        public void VersionMissing_ShowsTheDisconnectedPopup()
+        public void VersionMissing_WithTheLoginServerDown_ShowsTheNoConnectionPopup()
         {
             Start(null, false);
+            NetSettings.Parse(new string[] { "login_port=1" });
             Login("player-1");
             RunUntil(() => PlayerConsole.Show().Contains("[Code: "));
+            Assert.Contains("\"An Internet connection is required to play State of Chaos.", PlayerConsole.Show());
             Assert.False(BaseNet_Login.GetInstance().IsConnected());
         }
 
@@ -208,26 +219,29 @@ namespace Tests
             Assert.Contains("MISC\t" + GameObject.Find("hint_txt").GetComponent<Text>().text, tips);
         }
 
-        // the downloadable content: the files the server has are stored, a missing one is reported, the part done
-        // goes up to 1 and the done callback comes last
+        // the downloadable content, as the black market's crate opening asks for it: the files the server has are
+        // stored, a missing one is reported, the page counts up to 100% and closes, then the done callback runs
         [Fact]
-        public void DLCDownload_StoresTheFiles_ReportsAMissingOne_AndCountsUpToDone()
+        public void DLCLoading_StoresTheFiles_ReportsAMissingOne_CountsUpAndClosesWithTheDoneCallback()
         {
             Start(string.Empty, true);
             string name = "characters/" + Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(Path.Combine(m_httpFolder, "dlc", "characters"));
             File.WriteAllText(Path.Combine(m_httpFolder, "dlc", name + ".assetbundle"), "bundle");
-            List<float> progress = new List<float>();
             List<string> blocked = new List<string>();
             bool done = false;
 
-            Dalvovio.ExternalStorageMap.DownloadFilesAndTriggerCallback(new List<string> { name + ".assetbundle", name + ".missing" },
-                () => done = true, progress.Add, blocked.Add);
+            DLCLoading_UGUI dlg = (DLCLoading_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.DLC_LOADING_DLG);
+            Text percent = dlg.Panel.transform.Find("loading_txt").GetComponent<Text>();
+            Slider slider = dlg.Panel.transform.Find("loading_slider").GetComponent<Slider>();
+            dlg.SetFilesToDownload(new List<string> { name + ".assetbundle", name + ".missing" }, () => done = true, blocked.Add);
             RunUntil(() => done);
 
             Assert.True(Dalvovio.ExternalStorageMap.FileIsDownloaded(name + ".assetbundle"));
             Assert.Equal(new string[] { name + ".missing" }, blocked.ToArray());
-            Assert.Equal(new float[] { 0.5f, 1f }, progress.ToArray());
+            Assert.Equal("100%", percent.text);
+            Assert.Equal(1f, slider.value);
+            Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.DLC_LOADING_DLG));
         }
 
         // a lost login connection: it is made again, the account logs in again, the game packets kept while it was
@@ -245,12 +259,14 @@ namespace Tests
             int cached = SendPacket.GetInstance().GetNumCachedMessages();
             SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_LOAD_COMPLETED_REQ, new PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ());
             Assert.Equal(cached + 1, SendPacket.GetInstance().GetNumCachedMessages());
-            m_console.RunFrames(3);
+            m_console.RunFrames(1);
             Assert.True(BaseNet_Login.GetInstance().IsConnected());
+            Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.RECONNECTING_DLG));
             // the handlers of WS_ENCRYPTKEY_NFY and WS_USER_LOGIN_ACK log in again and send the kept packets
             RunUntil(() => HasRequest("WS_USER_LOGIN_REQ"));
             RunUntil(() => HasRequest("GS_LOAD_COMPLETED_REQ"));
             Assert.Equal(0, SendPacket.GetInstance().GetNumCachedMessages());
+            Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.RECONNECTING_DLG));
         }
 
         // the whole login from the UUID: the Main HUD shows the name, level, currencies and energy of the game server's packets
@@ -321,29 +337,6 @@ namespace Tests
             MobileLoginDlg_UGUI loginDlg = (MobileLoginDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MOBILE_LOGIN_DLG);
             Assert.Equal("player-1", loginDlg.GetUUID());
             RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
-        }
-
-        // a channel move opens the game session again in the move mode; a world move first connects the new world
-        // server and opens the session with the key of the move
-        [Fact]
-        public void ServerMove_OpensTheGameSessionAgain()
-        {
-            Start(string.Empty, true);
-            NrTSingleton<CMovingServer>.Instance.SetMovingChannelInfo(7, 1001);
-            MsgHandler.Handle("Rcv_ServerMoveResetStage");
-            RunUntil(() => HasRequest("GS_AUTH_SESSION_REQ"));
-            GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
-            Assert.Equal(new long[] { 7, 1001, 300 }, new long[] { auth.UID, auth.PersonID, auth.nMode });
-            // GS_AUTH_SESSION_ACK's handler goes on to the game
-            RunUntil(() => Scene.CurScene == Scene.Type.PREPARE_GAME);
-
-            NetSettings.Parse(new string[] { "login_port=" + m_server.LoginPort });
-            NrTSingleton<CMovingServer>.Instance.SetMovingWorldInfo(7, 5555, "127.0.0.1", 1002, 1);
-            MsgHandler.Handle("Rcv_ServerMoveResetStage");
-            Assert.True(BaseNet_Login.GetInstance().IsConnected());
-            // WS_ENCRYPTKEY_NFY's handler opens the session with the key of the move
-            RunUntil(() => Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").PersonID == 1002);
-            Assert.Equal(5555, Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").SessionKey);
         }
     }
 }

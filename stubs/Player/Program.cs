@@ -32,6 +32,9 @@ namespace Player
 				}
 			}
 
+			// the game quits (Application.Quit): the player ends after the command
+			bool quit = false;
+			UnityEngine.Application.quitting += () => quit = true;
 			PlayerConsole console = new PlayerConsole(framesPerCommand, true);
 			PlayerConsole.BuildStartScene();
 			Console.WriteLine(PlayerConsole.AddBootstrap());
@@ -52,6 +55,11 @@ namespace Player
 				if (output.Length > 0)
 				{
 					Console.WriteLine(output);
+				}
+				if (quit)
+				{
+					Console.WriteLine("the game quit");
+					break;
 				}
 			}
 			return 0;

@@ -73,8 +73,8 @@ public partial class Battle
 	private eBATTLE_ROOM_STATE m_eRoomState = eBATTLE_ROOM_STATE.Schedule_None;
 	private short m_nSelectBUID = -1;
 	private bool m_bAuto;
-	private bool m_bIndicators;
-	private int m_nSkillRange;
+	private Dictionary<short, Battle_IndicatorDlg_UGUI> m_kIndicators = new Dictionary<short, Battle_IndicatorDlg_UGUI>();
+	private Battle_Skill_Name_Dlg_UGUI m_kSkillName;
 
 	public NmBattleGridManager GRID_MANAGER
 	{
@@ -161,6 +161,34 @@ public partial class Battle
 		battleChar.Waveindex = packet.i32WaveIndex;
 		NrTSingleton<NkBattleCharManager>.Instance.AddChar(battleChar);
 		m_kGridManager.SetChar(battleChar, packet.i8GridPos);
+		if (battleChar.Ally != MyAlly && battleChar.IsCharKindATB(128L))
+		{
+			ShowBoss(battleChar);
+		}
+	}
+
+	// a boss steps in: its HP bar comes up and the HUD plays the boss intro
+	private void ShowBoss(NkBattleChar boss)
+	{
+		Battle_BossInfo_DLG_UGUI bossInfo = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_BOSSINFO_DLG) as Battle_BossInfo_DLG_UGUI;
+		if (bossInfo != null)
+		{
+			bossInfo.SetBossData(boss);
+		}
+		Battle_Control_Dlg_UGUI hud = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
+		if (hud != null)
+		{
+			hud.SetChallengeCount(m_nBattleContinueCount, true, null);
+		}
+	}
+
+	private void UpdateBossHP()
+	{
+		Battle_BossInfo_DLG_UGUI bossInfo = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_BOSSINFO_DLG) as Battle_BossInfo_DLG_UGUI;
+		if (bossInfo != null)
+		{
+			bossInfo.UpdateBossHP();
+		}
 	}
 
 	// whose turn it is: the side's characters count their effects and cooldowns down
@@ -207,6 +235,11 @@ public partial class Battle
 	public void GS_BF_ORDER_ACK(GS_BF_ORDER_ACK packet)
 	{
 		REQUEST_ORDER = eBATTLE_ORDER.eORDER_NONE;
+		HideAllIndicators();
+		if (m_kSkillName != null)
+		{
+			m_kSkillName.Hide();
+		}
 		if (packet.i32Result != 0)
 		{
 			return;
@@ -242,6 +275,7 @@ public partial class Battle
 		}
 		int oldHP = target.GetHP();
 		target.SetHP(packet.i32TargetHP);
+		UpdateBossHP();
 		m_kHitText.AddHit(packet.i32SkillUnique, caster, target, target.GetHP() - oldHP, 0, target.GetHP() - oldHP, packet.i8IsCrit != 0);
 		if (skillInfo != null && skillInfo.m_nSkillType == ABILITY_INFO.eSKILLTYPE.ST_ACTIVE)
 		{
@@ -318,6 +352,7 @@ public partial class Battle
 		{
 			battleChar.SetMaxHP(packet.i32MaxHP);
 			battleChar.SetHP(packet.i32HP);
+			UpdateBossHP();
 		}
 	}
 
@@ -395,19 +430,62 @@ public partial class Battle
 		return false;
 	}
 
+	// a chosen order marks what it can hit: a red arrow over the head of each living enemy of the wave
 	public void ShowIndicators()
 	{
-		m_bIndicators = REQUEST_ORDER != eBATTLE_ORDER.eORDER_NONE;
+		HideAllIndicators();
+		if (REQUEST_ORDER == eBATTLE_ORDER.eORDER_NONE)
+		{
+			return;
+		}
+		foreach (NkBattleChar battleChar in NrTSingleton<NkBattleCharManager>.Instance.GetCharArray())
+		{
+			if (battleChar.Ally == MyAlly || battleChar.IsDead || !battleChar.IsReady3DModel())
+			{
+				continue;
+			}
+			Battle_IndicatorDlg_UGUI indicator;
+			if (!m_kIndicators.TryGetValue(battleChar.GetBUID(), out indicator))
+			{
+				indicator = new Battle_IndicatorDlg_UGUI();
+				indicator.InitializeForm();
+				indicator.Set(battleChar);
+				m_kIndicators.Add(battleChar.GetBUID(), indicator);
+			}
+			indicator.SetHeadPos();
+			if (Camera.main != null)
+			{
+				indicator.UpdatePosition();
+			}
+			indicator.SetColor(2);
+			indicator.Show();
+		}
 	}
 
 	public void HideAllIndicators()
 	{
-		m_bIndicators = false;
+		foreach (Battle_IndicatorDlg_UGUI indicator in m_kIndicators.Values)
+		{
+			indicator.Hide();
+		}
 	}
 
+	// the chosen skill's banner: its name, what it targets and its area on the grid
 	public void ShowBattleSkillRange(bool show, int skillUnique)
 	{
-		m_nSkillRange = show ? skillUnique : 0;
+		if (m_kSkillName == null)
+		{
+			m_kSkillName = new Battle_Skill_Name_Dlg_UGUI();
+			m_kSkillName.InitializeForm();
+		}
+		if (show)
+		{
+			m_kSkillName.SetSkill(GetCurrentSelectChar(), skillUnique);
+		}
+		else
+		{
+			m_kSkillName.Hide();
+		}
 	}
 
 	public void PlayBossBGM()

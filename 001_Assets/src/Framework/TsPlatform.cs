@@ -36,9 +36,11 @@ public static class TsPlatform
         get { return Application.platform == RuntimePlatform.WebGLPlayer; }
     }
 
+    // a line of the device's log file (kept in the persistent data folder)
     public static void FileLog(string str)
     {
         TsLog.Log(str);
+        System.IO.File.AppendAllText(System.IO.Path.Combine(Application.persistentDataPath, "FileLog.txt"), System.DateTime.Now.ToString("u") + " " + str + "\n");
     }
 }
 

@@ -38,6 +38,20 @@ public class NkAutoRelogin
         }
     }
 
+    // the login server closed the connection: a kept session is connected again (Update); before the login, or
+    // while connecting again, the popup says why
+    public void OnConnectionLost()
+    {
+        if (m_bReconnecting)
+        {
+            OnReloginFailed();
+        }
+        else if (!m_bActive)
+        {
+            NmMainFrameWork.m_instance.ShowDisconnectedDialogue(false, false, false, string.Empty);
+        }
+    }
+
     public void AttemptReconnect()
     {
         if (0 == NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID)

@@ -45,6 +45,7 @@ public class NmMainFrameWork : MonoBehaviour
     void Awake()
     {
         m_instance = this;
+        PROTOCOL.BaseNet_Login.GetInstance().m_kOnLost = NrTSingleton<NkAutoRelogin>.Instance.OnConnectionLost;
 
         long memory = GC.GetGCMemoryInfo().TotalAvailableMemoryBytes;
         LowMemoryDevice = memory > 0 && memory < 1024L * 1024L * 1024L;

@@ -35,7 +35,7 @@ public static class ItemKeys
 // Item uniques of the currencies.
 public static class MONEY_BASIC_IDX
 {
-	public const int ePRIME_MONEY_SOFTCURRENCY = 70001;
+	public const int ePRIME_MONEY_SOFTCURRENCY = 78007;
 }
 
 // Character ids the code asks the NkCharManager for: the player's own (NkCharManager.SELF).

@@ -19,6 +19,9 @@ namespace PROTOCOL
 
 		protected int m_nPort;
 
+		// called when the server closes the connection (not on Quit)
+		public Action m_kOnLost;
+
 		public void SetServerIPandPort(string strIP, int nPort)
 		{
 			m_strIP = strIP;
@@ -90,6 +93,18 @@ namespace PROTOCOL
 			}
 			try
 			{
+				// readable with nothing to read (asked in this order, so that data coming in between is not taken
+				// for it): the server closed the connection
+				if (m_kClient.Client.Poll(0, SelectMode.SelectRead) && m_kClient.Available == 0)
+				{
+					Console.WriteLine(GetType().Name + ": the server closed the connection");
+					Quit();
+					if (m_kOnLost != null)
+					{
+						m_kOnLost();
+					}
+					return 0;
+				}
 				while (m_kClient != null && m_kClient.Available > 0)
 				{
 					if (m_nRecvLength == m_btRecv.Length)

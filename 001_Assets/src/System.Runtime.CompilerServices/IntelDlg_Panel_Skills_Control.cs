@@ -165,7 +165,7 @@ public class IntelDlg_Panel_Skills_Control : MonoBehaviour
                 || skillUnique == enhanceCurrent.nPositionalID)
             {
                 // basic attack
-                SetupBasicOrPositionalSkill(skillUnique, 1, false, true, charKindInfo);
+                SetupBasicOrPositionalSkill(skillUnique, 1, false, skillUnique == enhanceCurrent.nAbility1ID, charKindInfo);
             }
             else if (skillUnique == enhanceCurrent.nAbility2ID
                 || skillUnique == enhanceCurrent.nAbility3ID)

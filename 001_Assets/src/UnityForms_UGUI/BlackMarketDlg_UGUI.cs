@@ -1645,10 +1645,10 @@ public class BlackMarketDlg_UGUI : Form_UGUI
             switch( info.i32CurrencyItemUnique )
             {
                 case REAL_CASH_ITEM_UNIQUE:
-                    shopLowCurrency.SetMiniShopType( Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_HC, REAL_CASH_ITEM_UNIQUE, NkUserInventory.GetInstance().Get_First_ItemCnt( REAL_CASH_ITEM_UNIQUE ), curCash );
+                    shopLowCurrency.SetMiniShopType( Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_HC, REAL_CASH_ITEM_UNIQUE, NkUserInventory.GetInstance().Get_First_ItemCnt( REAL_CASH_ITEM_UNIQUE ), totalPrice );
                     break;
                 case INGAME_CASH_ITEM_UNIQUE:
-                    shopLowCurrency.SetMiniShopType( Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, INGAME_CASH_ITEM_UNIQUE, NkUserInventory.GetInstance().Get_First_ItemCnt( INGAME_CASH_ITEM_UNIQUE ), curCash );
+                    shopLowCurrency.SetMiniShopType( Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, INGAME_CASH_ITEM_UNIQUE, NkUserInventory.GetInstance().Get_First_ItemCnt( INGAME_CASH_ITEM_UNIQUE ), totalPrice );
                     break;
                 default:
                     shopLowCurrency.Close();

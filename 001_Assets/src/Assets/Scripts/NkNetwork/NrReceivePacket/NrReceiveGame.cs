@@ -534,6 +534,11 @@ namespace PROTOCOL
 			{
 				dlg.SetData(kPacket);
 			}
+			GachaAuction_SidePanel_UGUI side = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.GACHAAUCTION_SIDEPANEL_DLG) as GachaAuction_SidePanel_UGUI;
+			if (side != null)
+			{
+				side.SetData(kPacket);
+			}
 		}
 
 		public static void GS_MAILBOX_MAILINFO_REPORT_ACK( NkDeserializePacket kDeserializePacket )

@@ -55,7 +55,7 @@ public class GachaAuction_SidePanel_UGUI : Form_UGUI {
 		}
 		var packet = new PROTOCOL.GAME.GS_MAILBOX_MAILINFO_REQ();
 		packet.nMailBoxIdx = nMailID;
-		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_MAILBOX_READ_REQ, packet);
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_MAILBOX_MAILINFO_REQ, packet);
 	}
 
 	public void SetData(PROTOCOL.GAME.GS_MAILBOX_MAILINFO_ACK ACK) {

@@ -162,7 +162,9 @@ public class AddFriendDlg_UGUI : Form_UGUI
 	void AddFriendByID( object obj )
 	{
 		GenericSelectionInfo sel = obj as GenericSelectionInfo;
-		
+		GS_FRIEND_APPLY_REQ sendPacket = new GS_FRIEND_APPLY_REQ();
+		TKString.StringChar(sel.name, ref sendPacket.name);
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FRIEND_APPLY_REQ, sendPacket);
 	}
 
 	public void SetCharacterList(int charCount, ref CHAR_SEARCH_INFO[] charInfo)

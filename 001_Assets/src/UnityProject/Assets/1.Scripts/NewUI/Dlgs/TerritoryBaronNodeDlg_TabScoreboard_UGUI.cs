@@ -375,7 +375,7 @@ public class TerritoryBaronNodeDlg_TabScoreboard_UGUI : MonoBehaviour
 			m_infoItemsArray[index].btnGo.onClick.AddListener(() =>
 			{
 				GS_NEWGUILD_DETAILINFO_REQ req = new GS_NEWGUILD_DETAILINFO_REQ();
-				req.i64GuildID = m_infoItemsArray[index].m_clan.m_clan.i64GuildID;
+				req.i64GuildID = clanData.m_clan.i64GuildID;
 				SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GSI_NEWGUILD_DETAILINFO_REQ, req);
             });
 		}

@@ -51,7 +51,7 @@ namespace Dalvovio.Ftue.Actions
         void OnEnterName(int errorCode)
         {
             ExclusiveObjectManager.BlockAll = false;
-            InstantiatePrefab.RemoveInstantiatedPrefab(selectionOverlay, true);
+            InstantiatePrefab.RemoveInstantiatedPrefab(selectionOverlayPrefab, true);
 
             switch (errorCode)
             {

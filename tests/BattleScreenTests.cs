@@ -1,0 +1,428 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using GameMessage;
+using Player;
+using PROTOCOL;
+using PROTOCOL.GAME;
+using ServerStandIn;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	// The battle screens as the server's packets open them: the server stand-in answers the client's requests (or pushes a
+	// section) and the real NrReceiveGame handlers fill the screens; the player clicks through the console.
+	[Collection("Engine")]
+	public class BattleScreenTests : IDisposable
+	{
+		// a lost PvP defense (or raid log) a minute old: the player (77) was raided by Raider (300)
+		static string Replies()
+		{
+			long battleTime = PublicMethod.GetCurTime() - 60;
+			return REPLIES +
+				"on GS_BATTLE_LOGS_REQ\n" +
+				"GS_BATTLE_LOGS_ACK i32NumLogs=1 i64PersonID=77 szCharName=Rex\n" +
+				"+ BATTLE_LOG i64RecordID=5001 i64AttackerPersonID=300 i64DefencePersonID=77 szAttackerCharName=Raider szAttackerClanName=Wolves szDefenceCharName=Rex i16AttackerLevel=9 i16DefenceLevel=5 i64DefenceOldELO=1000 i64DefenceNewELO=980 ui8WinType=0 i64BatleTime=" + battleTime + "\n" +
+				"on GS_INFIBATTLE_RECORD_SUBDATA_REQ\n" +
+				"GS_INFIBATTLE_RECORD_SUBDATA_ACK i64RecordID=$i64InfinityBattleRecordID i64SubDataValue=0,120,30,5,2" + string.Concat(Enumerable.Repeat(",0", 23)) + ",1400,2,1000,1,2,0\n" +
+				"on GS_INFIBATTLE_RECORD_REQ\n" +
+				"GS_INFIBATTLE_RECORD_ACK i32RecordCount=1 i32CurrentRank=12 i32NumDefenseDefeats=1 i32NumAttackVictories=3 i32TotalKills=7 i64MostKillsSolID=999 i64MostDamageSolID=999\n" +
+				"+ INFIBATTLE_RECORDINFO i64InfinityBattleRecordID=7001 i64AttackPersonID=300 szAttackCharName=Raider szAttackGuildName=Wolves i16AttackCharLevel=9 i32AttackOldELORank=1400 ui8WinType=0 i32TauntCharKind=101 i8TauntSolGrade=1 i64BattleTime=" + battleTime + "\n";
+		}
+
+		const string OPEN_SQUAD = "GS_BATTLE_OPEN_ACK Result=0\n" +
+			"GS_BATTLE_CHAR_POS_NFY i16BUID=1 i8Ally=0 i8GridPos=4 i32SoldierIndex=-1 i64SolID=1001 i32CharKind=101 i16Level=5 i32HP=100 i32MaxHP=100\n";
+
+		const string REPLIES =
+			"on GS_BATTLE_SIMULATION_OPEN_REQ\n" +
+			"GS_BATTLE_FREESIM_NFY NumItems=1\n" +
+			"+ GS_BATTLE_REWARD_ITEM i16Type=0 i32UniqueID=70000 i32Amount=40\n" +
+			"on CONTRACT\n" +
+			"GS_CONTRACTMISSION_REWARD_NFY titleCode=1 i32RewardUnique=70000 i32RewardCount=500\n" +
+			"on UNEQUIPPED\n" +
+			"GS_INFIBATTLE_SOL_UNEQUIPPED_NFY i64SolID=4242\n" +
+			"on GS_BATTLE_AUTO_REQ\n" +
+			"GS_BATTLE_AUTO_ACK i8Mode=$i8Auto\n" +
+			"on OPEN_ACK\n" +
+			"GS_BATTLE_OPEN_ACK Result=0\n" +
+			"on SQUAD\n" +
+			"GS_BATTLE_CHAR_POS_NFY i16BUID=1 i8Ally=0 i8GridPos=4 i32SoldierIndex=0 i64SolID=1001 i32HP=100 i32MaxHP=100\n" +
+			"GS_BATTLE_CHAR_POS_NFY i16BUID=11 i8Ally=1 i8GridPos=1 i32SoldierIndex=-1 i32CharKind=102 i16Level=3 i32HP=30 i32MaxHP=30\n" +
+			"GS_BF_TURNINFO_NFY i8TurnAlly=0 i32TurnCount=1\n" +
+			"GS_BATTLE_ANGERLY_POINT_NFY i32AngerlyPoint=5\n" +
+			"on SKILL_USED\n" +
+			"GS_BF_ORDER_ACK i16FromBUID=1 i16TargetBUID=11 i32SkillUnique=601 i32TargetHP=10\n" +
+			"GS_BF_TURNINFO_NFY i8TurnAlly=0 i32TurnCount=2\n" +
+			"GS_BATTLE_ANGERLY_POINT_NFY i32AngerlyPoint=4\n" +
+			"on BOSS\n" + OPEN_SQUAD +
+			"GS_BATTLE_CHAR_POS_NFY i16BUID=11 i8Ally=1 i8GridPos=1 i32SoldierIndex=-1 i32CharKind=900 i16Level=9 i32HP=500 i32MaxHP=500\n" +
+			"GS_BF_TURNINFO_NFY i8TurnAlly=0 i32TurnCount=1\n" +
+			"on OPEN\n" + OPEN_SQUAD +
+			"GS_BATTLE_CHAR_POS_NFY i16BUID=11 i8Ally=1 i8GridPos=1 i32SoldierIndex=-1 i32CharKind=102 i16Level=3 i32HP=30 i32MaxHP=30\n" +
+			"GS_BF_TURNINFO_NFY i8TurnAlly=0 i32TurnCount=1\n" +
+			"on GS_BF_ORDER_REQ\n" +
+			"GS_BF_ORDER_ACK i16FromBUID=$i16FromBUID i16TargetBUID=$i16TargetBUID i32SkillUnique=$i32SkillUnique i32TargetHP=0\n" +
+			"GS_BATTLE_CLOSE_NFY\n" +
+			"GS_BATTLE_RESULT_NFY i8WinAlly=0 iNumTurns=1 NumSoldiers=1 NumItems=1\n" +
+			"+ GS_BATTLE_RESULT_SOLDIER SolID=1001 CharKind=101 SolGrade=1 i16Level=5 i32CurHp=100 i32MaxHp=100 i32Kills=1\n" +
+			"+ GS_BATTLE_REWARD_ITEM i16Type=0 i32UniqueID=70000 i32Amount=250\n";
+
+		readonly GameServerStandIn m_server;
+		readonly PlayerConsole m_console = new PlayerConsole(1, false);
+
+		static FormsManager_UGUI Forms
+		{
+			get { return NrTSingleton<FormsManager_UGUI>.Instance; }
+		}
+
+		public BattleScreenTests()
+		{
+			Forms.DeleteAll();
+			PlayerLoop.Reset();
+			PlayerConsole.BuildStartScene();
+			PlayerLoop.AddFrameHook(Forms.Update);
+			PlayerLoop.AddFrameHook(() => NetReceiver.Update());
+			MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+			MsgHandler.Register("PortraitFileName", new Func<int, int, string>(UIImageBundleManager.PortraitFileName));
+			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			chars.SetMyChar(new GS_LOAD_CHAR_NFY { PersonID = 77 });
+			chars.SetChar(new GAME.NEW_MAKECHAR_INFO { PersonID = 77, CharUnique = 5, szCharName = "Rex".ToCharArray() }, false, false);
+			chars.GetCharPersonInfo(1).SetSoldierInfo(0, new GAME.SOLDIER_INFO { SolID = 1001, CharKind = 101, Level = 5, Rank = 1 });
+			COMMON_CONSTANT_Manager.GetInstance().SetData(GAME.eCOMMON_CONSTANT.CC_PVPLOG_EXPIRE_TIME_HOUR, 24);
+			COMMON_CONSTANT_Manager.GetInstance().SetData(GAME.eCOMMON_CONSTANT.COMMON_CONSTANT_PVP_ELO_DEFENSE_VALID_TIME, 24);
+			NrReceiveGame.RegisterReceivePacketFunction();
+			NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
+			m_server = new GameServerStandIn(Replies(), null, TextWriter.Null);
+			m_server.Start(0, 0, 0);
+			BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", m_server.GamePort);
+			Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+		}
+
+		public void Dispose()
+		{
+			Battle.BATTLE = null;
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.SetAutoBattle(E_BF_AUTO_TYPE.MANUAL);
+			NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
+			Forms.DeleteAll();
+			NkUserInventory.GetInstance().Clear();
+			PlayerLoop.Reset();
+			NetReceiver.SetReceiveFunction(null);
+			BaseNet_Game.GetInstance().Quit();
+			m_server.Stop();
+		}
+
+		// frames run (and the server's packets are handled) until the condition holds
+		static void WaitFor(Func<bool> done)
+		{
+			Stopwatch watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.ElapsedMilliseconds < 5000, "timed out");
+				PlayerLoop.RunFrame(0.02f);
+				System.Threading.Thread.Sleep(2);
+			}
+		}
+
+		T Request<T>() where T : class
+		{
+			T packet = null;
+			WaitFor(() => (packet = m_server.GetRequests().Select(r => r.Packet as T).LastOrDefault(p => p != null)) != null);
+			return packet;
+		}
+
+		static T Form<T>(G_ID_UGUI id) where T : Form_UGUI
+		{
+			return Forms.GetForm(id) as T;
+		}
+
+		static T WaitForm<T>(G_ID_UGUI id) where T : Form_UGUI
+		{
+			WaitFor(() => Form<T>(id) != null);
+			return Form<T>(id);
+		}
+
+		static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		void Click(Transform t)
+		{
+			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(t)));
+		}
+
+		void Click(Form_UGUI form, string path)
+		{
+			Click(form.Panel.transform.Find(path));
+		}
+
+		static void Give(int itemUnique, int count)
+		{
+			NkUserInventory.GetInstance().SetInfo(new GAME.ITEM { m_nItemUnique = itemUnique, m_nItemNum = count, m_nPosType = 1, m_nItemPos = itemUnique % 100 }, -1);
+		}
+
+		static string TextAt(Transform root, string path)
+		{
+			return root.Find(path).GetComponent<Text>().text;
+		}
+
+		// the mission's attack records the battle request, the server opens the battle and gives the player the turn
+		Battle_Control_Dlg_UGUI OpenBattle(string section = "OPEN", Func<bool> opened = null)
+		{
+			NrTSingleton<StateTracker>.Instance.PushBattleRequest(eBattleType.eBattleType_CAMPAIGN, GAME.eSQUAD_TYPE.SQUAD_CAMPAIGN, 10, 0, new System.Collections.Generic.Dictionary<int, NkSoldierInfo>(), "0_0_0", -1, -1, -1);
+			m_server.SendToAll(section);
+			WaitFor(opened ?? (() => Battle.BATTLE != null && Battle.BATTLE.GetCurrentSelectChar() != null));
+			return Form<Battle_Control_Dlg_UGUI>(G_ID_UGUI.BATTLE_CONTROL_DLG);
+		}
+
+		// the server opens a battle (GS_BATTLE_OPEN_ACK), puts the squad and the enemy on the grid and gives the player the
+		// turn; the basic attack kills the enemy, the battle closes and GS_BATTLE_RESULT_NFY shows the victory with its spoils
+		[Fact]
+		public void BattleFromItsOpenToAVictoryWithSpoils()
+		{
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Assert.True(hud.Panel.transform.Find("your_turn").gameObject.activeSelf);
+
+			hud.OnClickBasicAttack();
+			// the chosen attack marks the enemy with a red arrow
+			Transform arrow = Forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform.Find("Battle_Indicator(Clone)/arrow");
+			Assert.Equal(new Color(0.7568627451f, 0.2235294118f, 0.1764705882f), arrow.GetComponent<Image>().color);
+			Assert.True(arrow.gameObject.activeInHierarchy);
+			NkBattleChar enemy = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(11);
+			Battle.BATTLE.OnClickCharacter(enemy);
+			GS_BF_ORDER_REQ order = Request<GS_BF_ORDER_REQ>();
+			Assert.Equal(new object[] { (short)1, (short)11 }, new object[] { order.i16FromBUID, order.i16TargetBUID });
+
+			WaitFor(() => Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) != null);
+			Assert.True(enemy.IsDead);
+			Assert.False(arrow.gameObject.activeInHierarchy);
+			Assert.Equal(eBATTLE_ROOM_STATE.Schedule_End, Battle.BATTLE.GetBattleRoomState());
+			// the victory camera runs 1.5 s before the results fill
+			PlayerLoop.RunFrame(1.6f);
+			PlayerLoop.RunFrame(0.1f);
+			Transform results = Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG).Panel.transform.Find("Battle_Results");
+			Assert.Equal(new[] { true, false }, new[] { "Victory", "stats_spoils/nospoils_lbl" }.Select(n => results.Find(n).gameObject.activeSelf).ToArray());
+			Assert.Equal("250", TextAt(results, "stats_spoils/spoils/item_template_1/text/amount_txt"));
+		}
+
+		// recon of a 3-star mission (MissionDlg's "sim" opens it so): the potential shard spoil can be refreshed for gold; a sim
+		// spends a ticket, and the server's GS_BATTLE_FREESIM_NFY shows the spoils it won
+		[Fact]
+		public void SimulationShowsThePotentialSpoilsRefreshesTheShardAndShowsTheSimsRewards()
+		{
+			CampaignTests.Ack(new object[] { 0, 0, 0, 3, (int)GAME.eLootType.CHARACTER, 5001 });
+			CampaignManager campaign = NrTSingleton<CampaignManager>.Instance;
+			campaign.GetPotentialSpoilsData(0)[0].i8LootState = (byte)RECONLOOT_TYPE.RECONLOOT_TYPE_REFRESH;
+			campaign.GetPotentialSpoilsData(0)[0].i32RefreshPrice = 5;
+			Give(NrMyCharInfo.PVE_ENERGY_ITEMUNIQUE, 20);
+			Give(70000, 10);
+			Give(8675309, 1);
+			Battle_SimulationDlg_UGUI sim = Forms.LoadForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
+			sim.SetPVEData(0, 0, 0, campaign.GetLootTableData(0), campaign.GetPotentialSpoilsData(0));
+			sim.ShowPotential();
+			Transform content = sim.Panel.transform.Find("popup/content");
+
+			Assert.True(content.Find("potential/spoils/item_template_1/soldier_shard").gameObject.activeSelf);
+			Assert.Equal("5", TextAt(content, "potential/refresh/btn_purchase/btn_txt"));
+			Assert.Equal("1", TextAt(content, "header/Right/bt/txt"));
+			Click(sim, "popup/content/potential/refresh/btn_purchase");
+			Assert.Equal(0, Request<GS_REFRESH_SHARD_REQ>().i32MissionID);
+
+			Click(sim, "popup/content/buttons/btn_sim");
+			Assert.Equal(0, Request<PROTOCOL.SERVER.GS_BATTLE_SIMULATION_OPEN_REQ>().nChapterID);
+			WaitFor(() => content.Find("rewards").gameObject.activeSelf);
+			Assert.Equal("40", TextAt(content, "rewards/rewards_received/spoils/item_template_1/text/amount_txt"));
+			Assert.False(content.Find("header/btn_close").GetComponent<Button>().interactable);
+		}
+
+		// the profile's battle logs (GS_BATTLE_LOGS_ACK): the first log is chosen and its details asked for; a lost defense
+		// within the log's hours offers revenge (GS_INFIBATTLE_MATCH_REQ mode 2)
+		[Fact]
+		public void BattleLogShowsTheRaidDetailsAndOffersRevenge()
+		{
+			Form_UGUI profile = Forms.LoadForm(G_ID_UGUI.PROFILE_YOURS_DLG);
+			Click(profile, "popup/profile/btn_battle_logs");
+			Transform panel = WaitForm<BattleLogDlg_UGUI>(G_ID_UGUI.BATTLE_LOG_DLG).Panel.transform;
+			Assert.Equal("Rex Battle Logs", TextAt(panel, "txt_header"));
+			Transform row = panel.Find("list").Cast<Transform>().Single(t => t.name == "log(Clone)");
+			Assert.Equal("Raider", TextAt(row, "base/info/name_txt"));
+			Assert.Equal("-20", TextAt(row, "base/base_raid/score/txt"));
+
+			WaitFor(() => TextAt(panel, "result/spoils_win/ammo_txt") == "120");
+			Assert.True(panel.Find("result/Defeat").gameObject.activeSelf);
+			Assert.Equal("Raider", TextAt(panel, "result/enemy/player/info/player_txt"));
+			Assert.Equal("1400", TextAt(panel, "result/enemy/gang_ovr/ovr_txt"));
+			Click(panel.Find("result/btn_revenge"));
+			GS_INFIBATTLE_MATCH_REQ revenge = Request<GS_INFIBATTLE_MATCH_REQ>();
+			Assert.Equal(new object[] { (byte)2, 5001L, 300L }, new object[] { revenge.i8Mode, revenge.i64InfinityBattleRecordID, revenge.i64DesiredTargetPersonID });
+		}
+
+		// "your base was attacked": the records (GS_INFIBATTLE_RECORD_ACK) show the lost defense; its raider taunts once
+		// (seen flag to the server); revenge asks for the retaliation info
+		[Fact]
+		public void AttackedNoticeOpensTheRecordsWithTheTauntAndRevenge()
+		{
+			PVP_Attacked_Notif_UGUI notice = new PVP_Attacked_Notif_UGUI();
+			notice.InitializeForm();
+			Click(notice, "btn_accept");
+			Assert.Equal(77L, Request<GS_INFIBATTLE_RECORD_REQ>().i64PersonID);
+
+			Transform records = WaitForm<PVP_BattleRecordsDlg_UGUI>(G_ID_UGUI.PVP_BATTLE_RECORDS_DLG).Panel.transform;
+			Assert.Equal("4", TextAt(records, "statistics/Total Battles/txt_total"));
+			Assert.Equal("3.0", TextAt(records, "statistics/Total Battles/txt_ratio"));
+			Transform row = records.Find("ScrollView/list/history_defeat(Clone)");
+			Assert.Equal("Raider", TextAt(row, "txt_player_name"));
+			Assert.Equal(TextHelper.Display(1400), TextAt(row, "Ranking/txt_rating"));
+			Assert.True(row.Find("btn_revenge").gameObject.activeSelf);
+
+			Transform taunt = Form<PVP_TauntDlg_UGUI>(G_ID_UGUI.PVP_TAUNT_DLG).Panel.transform;
+			Assert.Equal("Raider raided your base!", TextAt(taunt, "txt_desc"));
+			Assert.Equal(7001L, Request<GS_INFIBATTLE_RECORD_TAUNT_SET_REQ>().i64InfinityBattleRecordID);
+			Click(row.Find("btn_revenge"));
+			Assert.Equal(7001L, Request<GS_INFIBATTLE_RETALIATION_INFO_GET_REQ>().i64InfinityBattleRecordID);
+		}
+
+		// GS_CONTRACTMISSION_REWARD_NFY shows the contract's reward; a tap closes it after the effect
+		[Fact]
+		public void ContractRewardShowsTheRewardAndATapClosesIt()
+		{
+			m_server.SendToAll("CONTRACT");
+			ContractMissionRewardDlg_UGUI reward = WaitForm<ContractMissionRewardDlg_UGUI>(G_ID_UGUI.CONTRACT_MISSION_REWARD_DLG);
+			Assert.Equal("Contract", TextAt(reward.Panel.transform, "txt_horde_name"));
+			Assert.Equal(TextHelper.Display(500), reward.Panel.transform.Find("itemTemplate").GetComponentsInChildren<Text>(true).Single(t => t.name == "txt_amount").text);
+
+			Click(reward.Panel.transform);
+			PlayerLoop.RunFrame(1.3f);
+			PlayerLoop.RunFrame(0.1f);
+			Assert.Null(Form<ContractMissionRewardDlg_UGUI>(G_ID_UGUI.CONTRACT_MISSION_REWARD_DLG));
+		}
+
+		// GS_INFIBATTLE_SOL_UNEQUIPPED_NFY: a raid took the weapon of a raid-defense survivor and a spare weapon is in the
+		// inventory: the popup names both; "kick" takes the survivor out of its squads
+		[Fact]
+		public void UnequippedSurvivorPopupOffersTheSpareWeaponOrTheKick()
+		{
+			NkSoldierInfo survivor = new NkSoldierInfo();
+			survivor.Set(4242L, 101, 5);
+			survivor.SetBattlePos(-1);
+			survivor.SetSolSubData((int)GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE, 1);
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().AddSolInfo(survivor);
+			Give(8001, 1);
+			m_server.SendToAll("UNEQUIPPED");
+
+			Transform popup = WaitForm<PVP_UnequippedSurvivorDlg_UGUI>(G_ID_UGUI.PVP_UNEQUIPPED_SURVIVOR_DLG).Panel.transform;
+			Assert.Equal("Max", TextAt(popup, "survivor/lbl_survivor"));
+			Assert.Equal("Shotgun", TextAt(popup, "weapon/lbl_weapon"));
+			Assert.Equal("A survivor of your PvP Defense squad lost the weapon.", TextAt(popup, "txt_body"));
+			Click(popup.Find("BTN_kick"));
+			Assert.Equal(4242L, Request<GS_SOLDIER_KICK_FROM_SQUADS_REQ>().i64SolID);
+			Assert.Null(Form<PVP_UnequippedSurvivorDlg_UGUI>(G_ID_UGUI.PVP_UNEQUIPPED_SURVIVOR_DLG));
+		}
+
+		// the battle HUD's menu pauses on its panel; "end turn" (confirmed) asks the server to end the turn; the auto toggle
+		// asks for auto battle, which the server's GS_BATTLE_AUTO_ACK confirms
+		[Fact]
+		public void MenuEndsTheTurnAndAutoBattleGoesThroughTheServer()
+		{
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Form_UGUI menu = Forms.GetForm(G_ID_UGUI.BATTLE_MENU_DLG);
+			Assert.False(menu.Panel.activeSelf);
+			Click(hud, "options/btn_menu");
+			Assert.True(menu.Panel.activeSelf);
+			Click(menu, "btn_end");
+			Assert.False(menu.Panel.activeSelf);
+			Click(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG), "popup/btn_ok");
+			Request<GS_BF_HOPE_TO_ENDTURN_REQ>();
+			Assert.Equal(eEndTurnReason.eEndTurnReason_PLAYER, Battle.m_endTurnReason);
+
+			Click(hud, "options/tgl_auto");
+			Assert.Equal(1, Request<GS_BATTLE_AUTO_REQ>().i8Auto);
+			WaitFor(() => NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetAutoBattle() == E_BF_AUTO_TYPE.AUTO);
+		}
+
+		// a boss among the enemies: its HP bar shows its name and HP, the HUD's boss intro puts up its name plate; a hit
+		// (GS_BF_ORDER_ACK) brings the bar down
+		[Fact]
+		public void BossWaveShowsTheBossHpAndNamePlate()
+		{
+			OpenBattle("BOSS");
+			Transform bossHp = Form<Battle_BossInfo_DLG_UGUI>(G_ID_UGUI.BATTLE_BOSSINFO_DLG).Panel.transform;
+			Assert.True(bossHp.gameObject.activeSelf);
+			Assert.Equal("The King", TextAt(bossHp, "txt_name"));
+			Assert.Equal(new[] { "500", "/500" }, new[] { TextAt(bossHp, "txt_HP"), TextAt(bossHp, "txt_Total") });
+
+			WaitFor(() => Forms.GetLayerObj(FormLayer_UGUI.MAIN2).transform.Find("Boss_namePlate(Clone)") != null);
+			Assert.Equal("The King", TextAt(Forms.GetLayerObj(FormLayer_UGUI.MAIN2).transform, "Boss_namePlate(Clone)/boss_name"));
+
+			Battle.BATTLE.GS_BF_ORDER_ACK(new GS_BF_ORDER_ACK { i16FromBUID = 1, i16TargetBUID = 11, i32TargetHP = 200 });
+			Assert.Equal("200", TextAt(bossHp, "txt_HP"));
+			Assert.Equal(40f, bossHp.GetComponent<Slider>().value);
+		}
+
+		// the horde's party as GS_BATTLE_BABELTOWER_CHARINFO_ACK gives it, on the horde aftermath (nothing in the tree opens
+		// it; it is set up as the horde result would): kills, damage, the rewards; "Add Friend" asks, then sends the request
+		[Fact]
+		public void HordeAftermathShowsTheSquadsAndRewardsAndAddsAFriend()
+		{
+			OpenBattle();
+			GS_BATTLE_BABELTOWER_CHARINFO_ACK party = new GS_BATTLE_BABELTOWER_CHARINFO_ACK();
+			party.kCharInfo.Add(new BABELTOWER_CHARINFO { i16CharUnique = 5, szCharName = "Rex".ToCharArray(), i32Kills = 4, i32Damage = -120 });
+			party.kCharInfo.Add(new BABELTOWER_CHARINFO { i16CharUnique = 9, szCharName = "Alina".ToCharArray(), i32Kills = 2, i32Damage = -80 });
+			Battle.BATTLE.SetBabelCharInfo(party);
+			Battle_Aftermath_UGUI aftermath = new Battle_Aftermath_UGUI();
+			aftermath.InitializeForm();
+			aftermath.SetData(true, new System.Collections.Generic.List<GS_BATTLE_RESULT_ITEM> { new GS_BATTLE_RESULT_ITEM { m_sItem = 70000, ItemNum = 300 } }, 12, "1", 1, Time.realtimeSinceStartup);
+
+			Transform panel = aftermath.Panel.transform;
+			Assert.Equal("Horde hunt", TextAt(panel, "txt_horde_name"));
+			Assert.Equal("1 out of 1 Waves Completed", TextAt(panel, "Victory/txt_waves_victory"));
+			Assert.Equal(new[] { "Rex", "120", "Play Again" }, new[] { "txt_player_name", "txt_damage", "btn_addAccept/btn_txt" }.Select(p => TextAt(panel.Find("Squads/Squad 1"), p)).ToArray());
+			Assert.False(panel.Find("Squads/Squad 3").gameObject.activeSelf);
+			Transform reward = panel.Find("Rewards/Content Panel/ItemTemplate(Clone)");
+			Assert.Equal(TextHelper.Display(300), reward.GetComponentsInChildren<Text>(true).Single(t => t.name == "txt_amount").text);
+
+			Transform friend = panel.Find("Squads/Squad 2/btn_addAccept");
+			Assert.Equal("Add Friend", TextAt(friend, "btn_txt"));
+			Click(friend);
+			Assert.False(friend.GetComponent<Button>().interactable);
+			Click(Forms.GetForm(G_ID_UGUI.MSGBOX_MAIL_CONFIRMATION), "Delete Message/ConfirmButton");
+			Assert.Equal("Alina", new string(Request<GS_FRIEND_APPLY_REQ>().name).TrimEnd('\0'));
+		}
+
+		// the AP of the turn (GS_BATTLE_ANGERLY_POINT_NFY) builds the selected survivor's buttons: the basic attack (chosen) and
+		// its skill with the AP cost; the skill chosen, the server's result starts its cooldown, which the next turn shows
+		[Fact]
+		public void SkillButtonsShowTheApCostAndThenTheCooldown()
+		{
+			OpenBattle("OPEN_ACK", () => Battle.BATTLE != null);
+			BATTLE_SOLDIER_INFO soldier = new BATTLE_SOLDIER_INFO { CharKind = 101, Level = 5, HP = 100 };
+			soldier.BattleSkillData[0].BattleSkillUnique = 602;
+			soldier.BattleSkillData[1].BattleSkillUnique = 601;
+			soldier.BattleSkillData[0].BattleSkillLevel = soldier.BattleSkillData[1].BattleSkillLevel = 1;
+			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(new[] { soldier });
+			m_server.SendToAll("SQUAD");
+			Transform skills = Form<Battle_Control_Dlg_UGUI>(G_ID_UGUI.BATTLE_CONTROL_DLG).Panel.transform.Find("skills");
+			WaitFor(() => skills.Find("skill(Clone)") != null);
+			Assert.True(skills.Find("attack(Clone)").GetComponent<Toggle>().isOn);
+			Assert.Equal("3", TextAt(skills, "skill(Clone)/ap_txt"));
+
+			Click(skills.Find("skill(Clone)"));
+			Assert.Equal(601, Battle.BATTLE.GetCurrentSelectChar().GetSoldierInfo().GetBattleSkillUnique(Battle.BATTLE.m_iBattleSkillIndex));
+			// the skill's banner names it
+			Transform banner = Forms.GetLayerObj(FormLayer_UGUI.MAIN).transform.Find("Active(Clone)");
+			Assert.Equal("Piercing Shot", TextAt(banner, "active_txt"));
+			Assert.True(banner.gameObject.activeSelf);
+			m_server.SendToAll("SKILL_USED");
+			WaitFor(() => skills.Find("skill_cooldown(Clone)") != null);
+			Assert.Equal("2", TextAt(skills, "skill_cooldown(Clone)/cd_txt"));
+			Assert.False(banner.gameObject.activeSelf);
+		}
+	}
+}
