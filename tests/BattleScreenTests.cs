@@ -40,6 +40,9 @@ namespace Tests
 			"on GS_BATTLE_SIMULATION_OPEN_REQ\n" +
 			"GS_BATTLE_FREESIM_NFY NumItems=1\n" +
 			"+ GS_BATTLE_REWARD_ITEM i16Type=0 i32UniqueID=70000 i32Amount=40\n" +
+			"on ACCOLADES\n" +
+			"GS_INFIBATTLE_ACCOLADE_NFY i8AccoladeID=1\n" +
+			"GS_INFIBATTLE_ACCOLADE_NFY i8AccoladeID=2\n" +
 			"on CONTRACT\n" +
 			"GS_CONTRACTMISSION_REWARD_NFY titleCode=1 i32RewardUnique=70000 i32RewardCount=500\n" +
 			"on UNEQUIPPED\n" +
@@ -107,6 +110,7 @@ namespace Tests
 		public void Dispose()
 		{
 			Battle.BATTLE = null;
+			Battle.IsPVP = false;
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.SetAutoBattle(E_BF_AUTO_TYPE.MANUAL);
 			NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
@@ -326,12 +330,14 @@ namespace Tests
 			Assert.Null(Form<PVP_UnequippedSurvivorDlg_UGUI>(G_ID_UGUI.PVP_UNEQUIPPED_SURVIVOR_DLG));
 		}
 
-		// the battle HUD's menu pauses on its panel; "end turn" (confirmed) asks the server to end the turn; the auto toggle
-		// asks for auto battle, which the server's GS_BATTLE_AUTO_ACK confirms
+		// the battle HUD's menu pauses on its panel; "end turn" (confirmed) asks the server to end the turn; a battle opened
+		// with the player's auto battle on shows it on, and the toggle asks to turn it off, which GS_BATTLE_AUTO_ACK confirms
 		[Fact]
 		public void MenuEndsTheTurnAndAutoBattleGoesThroughTheServer()
 		{
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.SetAutoBattle(E_BF_AUTO_TYPE.AUTO);
 			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Assert.True(hud.Panel.transform.Find("options/tgl_auto").GetComponent<Toggle>().isOn);
 			Form_UGUI menu = Forms.GetForm(G_ID_UGUI.BATTLE_MENU_DLG);
 			Assert.False(menu.Panel.activeSelf);
 			Click(hud, "options/btn_menu");
@@ -343,8 +349,8 @@ namespace Tests
 			Assert.Equal(eEndTurnReason.eEndTurnReason_PLAYER, Battle.m_endTurnReason);
 
 			Click(hud, "options/tgl_auto");
-			Assert.Equal(1, Request<GS_BATTLE_AUTO_REQ>().i8Auto);
-			WaitFor(() => NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetAutoBattle() == E_BF_AUTO_TYPE.AUTO);
+			Assert.Equal(0, Request<GS_BATTLE_AUTO_REQ>().i8Auto);
+			WaitFor(() => NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetAutoBattle() == E_BF_AUTO_TYPE.MANUAL);
 		}
 
 		// a boss among the enemies: its HP bar shows its name and HP, the HUD's boss intro puts up its name plate; a hit
@@ -423,6 +429,20 @@ namespace Tests
 			WaitFor(() => skills.Find("skill_cooldown(Clone)") != null);
 			Assert.Equal("2", TextAt(skills, "skill_cooldown(Clone)/cd_txt"));
 			Assert.False(banner.gameObject.activeSelf);
+		}
+
+		// a PvP battle opens the accolade toast; the accolades the server gives (GS_INFIBATTLE_ACCOLADE_NFY) are shown in
+		// turn, each once the toast's animation has run out
+		[Fact]
+		public void PvpBattleToastsEachAccoladeInTurn()
+		{
+			Battle.IsPVP = true;
+			OpenBattle();
+			Transform toast = Form<PVP_AccoladeNotif_UGUI>(G_ID_UGUI.PVP_ACCOLADE_NOTIF).Panel.transform;
+			Assert.Equal("Accolade Earned!", TextAt(toast, "lbl_accolade"));
+			m_server.SendToAll("ACCOLADES");
+			WaitFor(() => TextAt(toast, "txt_accolade") == "Raider");
+			WaitFor(() => TextAt(toast, "txt_accolade") == "Defender");
 		}
 	}
 }

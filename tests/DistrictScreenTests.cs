@@ -477,12 +477,23 @@ namespace Tests
 		{
 			TerritoryViewDlg_UGUI view = OnTheMap();
 			view.InstantiateBaseCamp(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = 90, nPosIndex = 1, szName = "Rook".ToCharArray() });
+			// the cinematic pauses the tutorial: drop the listeners the tutorial FSMs of earlier tests left on the manager
+			NrTSingleton<FtueSystem.Manager>.Instance.m_onManagerPauseChange.RemoveAllListeners();
 			m_server.SendToAll("BASE_SWAP");
 			Until(() => view.GetBaseIndexFromPersonId(ME) == 1);
 
 			Assert.Equal(0, view.GetBaseIndexFromPersonId(90));
 			Assert.Equal("Rex", TextAt(view.GetBaseBuildingUI(1).transform, "name_txt"));
 			Assert.Equal("Rook", TextAt(view.GetBaseBuildingUI(0).transform, "name_txt"));
+
+			// the win cinematic plays out and ends on the base-changed popup
+			for (int i = 0; i < 600 && null == Forms.GetForm(G_ID_UGUI.BASE_CHANGED_DLG); i++)
+			{
+				PlayerLoop.RunFrame();
+			}
+			Transform popup = Forms.GetForm(G_ID_UGUI.BASE_CHANGED_DLG).Panel.transform;
+			Assert.Equal("BASE SWAPPED", TextAt(popup, "txt_header"));
+			Assert.True(popup.Find("base_swap").gameObject.activeSelf);
 		}
 
 		[Fact]

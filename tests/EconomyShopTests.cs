@@ -37,8 +37,8 @@ namespace Tests
 			"+ GACHA_REWARD_ITEM i32ItemUnique=40001 i32Amount=40\n" +
 			"GS_GACHA_DATA_ACK i32Result=0\n" +
 			"on GS_GACHA_POSSIBLE_DROPS_REQ\n" +
-			"GS_GACHA_POSSIBLE_DROPS_ACK i32Result=0 i16NumRewardItems=1\n" +
-			"+ GACHA_REWARD_ITEM i32ItemUnique=70000\n";
+			"GS_GACHA_POSSIBLE_DROPS_ACK i32Result=0 i16NumRewardItems=2\n" +
+			"+ GACHA_REWARD_ITEM i32ItemUnique=70000\n+ GACHA_REWARD_ITEM i32ItemUnique=8001\n";
 
 		PlayerConsole m_console;
 
@@ -91,9 +91,7 @@ namespace Tests
 			RunUntil(() => NrTSingleton<BlackMarketManager>.Instance.IsReady());
 			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
 			System.Collections.IEnumerator gachaScene = new Stage_Territory()._LoadGachaScene();
-			while (gachaScene.MoveNext())
-			{
-			}
+			RunUntil(() => !gachaScene.MoveNext());
 			Click(HudButton("BottomBar/btn_gacha"));
 			PlayerLoop.RunFrame();
 			return (BlackMarketDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BLACK_MARKET_DLG);
@@ -139,7 +137,8 @@ namespace Tests
 		}
 
 		// short of gold for 10 crates of 80: the greyed buy button opens the mini shop with the packs covering the price
-		// (the 2,500 gold pack only); the panel's "see drops" asks for the pool's drops, which fill the drops dialog
+		// (the 2,500 gold pack only); the panel's "see drops" asks for the pool's drops (gold, a gear), which fill the
+		// drops dialog
 		[Fact]
 		public void BlackMarket_ShortOfGold_OffersThePacksCoveringThePrice_AndSeeDropsShowsThePoolsDrops()
 		{
@@ -156,6 +155,7 @@ namespace Tests
 			Assert.Equal(12, Request<GS_GACHA_POSSIBLE_DROPS_REQ>("GS_GACHA_POSSIBLE_DROPS_REQ").i32PoolID);
 			Transform drops = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BLACK_MARKET_DROPS_DLG).Panel.transform;
 			RunUntil(() => drops.Find("drops/hc").gameObject.activeSelf);
+			Assert.True(drops.Find("drops/gear").gameObject.activeSelf);
 			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_GACHA_DATA_REQ");
 		}
 
@@ -246,6 +246,10 @@ namespace Tests
 			Assert.Equal(7, Request<GS_ITEMMALL_TRADE_REQ>("GS_ITEMMALL_TRADE_REQ").MallIndex);
 			RunUntil(() => bundle.Find("received").gameObject.activeSelf);
 			Assert.Equal(1, mall.GetBuyCount(7));
+			// the received loot: the bundle's two resources, 2 of each
+			string screen = PlayerConsole.Show();
+			Assert.Contains(PathOf(bundle) + "/received/spoils/item_template_1/text/amount_txt \"2\"", screen);
+			Assert.Contains(PathOf(bundle) + "/received/spoils/item_template_2/text/amount_txt \"2\"", screen);
 			Click(PathOf(bundle) + "/received");
 			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG));
 		}

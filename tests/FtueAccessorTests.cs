@@ -190,8 +190,8 @@ namespace Tests
 		}
 
 		// the territory steps on district 1 (tests/TerritoryData): find the rival's base in my zone and pan to it, find
-		// a resource node and pan to it, pan home, to a random enemy base, to a quest; the campaign tag's button opens
-		// the campaign
+		// a resource node and pan to it, pan home, to a random enemy base, to a quest; the rival's base tag is its button;
+		// the campaign tag's button opens the campaign
 		[Fact]
 		public void Territory_FindAndPanToBuildingsInMyZone_CampaignButtonOpensTheCampaign()
 		{
@@ -243,7 +243,9 @@ namespace Tests
 			Assert.InRange(Vector2.Distance(new Vector2(quest.x, quest.z), camera), 0f, 0.1f);
 			quests.m_activeQuests.Clear();
 
-			GameObject campaign = Run(new GetCampaignButton())[0];
+			GameObject[] buttons = Run(new GetCampaignButton(), new GetBaseButton { baseIndex = enemyBase });
+			Assert.Same(view.GetBaseBuildingUI(1).GetComponent<Button>().gameObject, buttons[1]);
+			GameObject campaign = buttons[0];
 			Assert.Same(view.PVETagGo.transform.Find("campaign").gameObject, campaign);
 			Click(PathOf(campaign.transform));
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.CAMPAIGN_DLG));
@@ -293,14 +295,20 @@ namespace Tests
 			Assert.Null(found[4]);
 		}
 
-		// the menus the tutorial points into: the loadout's first gear slot (its press opens the gear list), the first
-		// patch of the patch picker, the quests of the quest list, the claimable achievement of the achievement list
+		// the menus the tutorial points into: the loadout's first gear slot (its press opens the gear list), the owned
+		// gear of the gear list (its press equips it in the first gear slot), the first patch of the patch picker, the
+		// quests of the quest list, the claimable achievement of the achievement list
 		[Fact]
 		public void Menus_LoadoutGearSlotOpensTheGearList_PatchPickerQuestAndAchievementLists()
 		{
+			NkUserInventory.GetInstance().Clear();
+			NkUserInventory.GetInstance().SetInfo(new ITEM { m_nItemID = 555, m_nItemUnique = 8001, m_nItemNum = 1, m_nPosType = 1, m_nItemPos = 4 }, -1);
 			GameObject slot = Run(new StartBattle { openLoadout = true, missionName = "m_1_1" }, new GetLoadoutGearButton { gearIndex = 0 })[0];
 			Click(PathOf(slot.transform));
-			Assert.NotNull(Forms.GetForm(G_ID_UGUI.GEAR_ITEM_SELECTOR_DLG));
+			GameObject gear = Run(new GetGearListGearButton { gearID = 8001 })[0];
+			Assert.Equal("goItemTemplate_list", gear.transform.parent.name);
+			Click(PathOf(gear.transform));
+			Assert.Equal((int)eEQUIP_ITEM.eEQUIP_ITEM_3, Request<GS_ITEM_COMPOUND_EQUIP_REQ>().m_nDestItemPos);
 
 			// GS_PLAYER_PATCH_GET_ACK: the player owns patch 2
 			if (NrTSingleton<PatchManager>.Instance.GetPlayerPatchInfo(2) == null)
@@ -387,7 +395,8 @@ namespace Tests
 
 			Assert.Equal(2002L, Request<GS_CHARACTER_CAPTAIN_SET_REQ>().i64SoldierID);
 			GS_ITEM_COMPOUND_EQUIP_REQ equip = Request<GS_ITEM_COMPOUND_EQUIP_REQ>();
-			Assert.Equal(new object[] { 555L, 1001L }, new object[] { equip.m_nSrcItemID, equip.m_nSolID });
+			// in the first gear slot, which the battle HUD shows
+			Assert.Equal(new object[] { 555L, 1001L, (int)eEQUIP_ITEM.eEQUIP_ITEM_3 }, new object[] { equip.m_nSrcItemID, equip.m_nSolID, equip.m_nDestItemPos });
 			Assert.Equal(0, Request<GS_BATTLE_AUTO_REQ>().i8Auto);
 			Assert.True(Battle.BATTLE.PauseBattleAttackOrders);
 
@@ -397,8 +406,8 @@ namespace Tests
 			Receive("RECRUITED", () => fsm.ActiveStateName == "Recruited");
 		}
 
-		// the black market steps: wait for the market's pools (GS_GACHA_INFO_ACK), open the market, keep the kinds of
-		// the survivors the bought crate drops
+		// the black market steps: wait for the market's pools (GS_GACHA_INFO_ACK), open the market, wait for its crates,
+		// keep the kinds of the survivors the bought crate drops
 		[Fact]
 		public void BlackMarket_WaitsForThePools_ThenKeepsTheDroppedSurvivors()
 		{
@@ -407,20 +416,21 @@ namespace Tests
 			// the territory stage's touch camera and the gacha scene it loads beside the map
 			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
 			System.Collections.IEnumerator gachaScene = new Stage_Territory()._LoadGachaScene();
-			while (gachaScene.MoveNext())
-			{
-			}
+			RunUntil(() => !gachaScene.MoveNext());
 			FsmArray kinds = new FsmArray();
 			Fsm fsm = new Fsm();
 			fsm.AddState("Pools", new WaitBlackMarketReady { onBlackMarketReady = Ev("Ready") }).AddTransition("Ready", "Open");
-			fsm.AddState("Open", new LoadForm { form = G_ID_UGUI.BLACK_MARKET_DLG }).AddTransition("FINISHED", "Buy");
+			fsm.AddState("Open", new LoadForm { form = G_ID_UGUI.BLACK_MARKET_DLG }).AddTransition("FINISHED", "Crates");
+			fsm.AddState("Crates", new WaitBlackMarketInteractable { onWaitEvent = Ev("Interactable") }).AddTransition("Interactable", "Buy");
 			fsm.AddState("Buy", new WaitCrateDropEvent { onWaitEvent = Ev("Dropped"), outIds = kinds }).AddTransition("Dropped", "Done");
 			fsm.AddState("Done");
 			fsm.Start();
 			PlayerLoop.RunFrame();
 			Assert.Equal("Pools", fsm.ActiveStateName);
 
-			Receive("GACHA_INFO", () => fsm.ActiveStateName == "Buy");
+			// the crates' bundles come in on a later frame than the market opens
+			Receive("GACHA_INFO", () => fsm.ActiveStateName == "Crates");
+			RunUntil(() => fsm.ActiveStateName == "Buy");
 			string market = PathOf(Forms.GetForm(G_ID_UGUI.BLACK_MARKET_DLG).Panel.transform);
 			Click(market + "/options/common_goods");
 			Click(market + "/shop/buttons/sc/crate_1/btn_buy");

@@ -61,8 +61,8 @@ namespace Tests
 		{
 			GS_WORLDMAP_TERRITORY_INFO_ACK ack = new GS_WORLDMAP_TERRITORY_INFO_ACK();
 			view.OnTerritoryInfo(ack, new List<WORLDMAP_TERRITORY_PLAYER_INFO>(), new List<WORLDMAP_TERRITORY_RESOURCE_INFO>());
-			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, nResourceType = 40003, lPerson2ID = myPersonId });
-			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, nResourceType = 40001, lPerson1ID = 99 });
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, nResourceType = 40003, sSize = 2, lPerson2ID = myPersonId, szName = "Well".ToCharArray() });
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, nResourceType = 40001, sSize = 1, lPerson1ID = 99, szName = "Mine".ToCharArray() });
 			view.InstantiateBaseCamp(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = (int)myPersonId, nPosIndex = 0, nLevel = 7 });
 			view.InstantiateBaseCamp(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = 99, nPosIndex = 1, nLevel = 9, szName = "Rival".ToCharArray() });
 			view.InfoReceived();
@@ -89,6 +89,12 @@ namespace Tests
 			Assert.Equal(new List<int> { 0, 1 }, view.GetBuildingsInInfluence(TerritoryBuildingObject.Building.BASE));
 			Assert.Equal(new List<int> { 0, 2 }, view.GetBuildingsInInfluence(TerritoryBuildingObject.Building.RESOURCE));
 			Assert.True(view.CheckIfResourceBuildingIsInfluenced(view.GetResourceInfoByPositionIndex(2)));
+			// the reach is measured from the selected building: the enemy profile selects the enemy's base and asks for my home
+			InfluenceSelect influence = view.m_influenceSelect;
+			influence.Select(view.GetBuilding(TerritoryBuildingObject.Building.RESOURCE, 1));
+			Assert.False(influence.IsInfluenced(influence.GetHomeBase()));
+			influence.SelectPlayerIndex(1);
+			Assert.True(influence.IsInfluenced(influence.GetHomeBase()));
 
 			view.DeleteResourceNode(2, 1);
 			view.RemovePlayerFromMap(99);
@@ -118,6 +124,17 @@ namespace Tests
 			Assert.NotNull(dlg);
 			Assert.Equal("37/120", dlg.Panel.transform.Find("Content/Header/population/txt_population").GetComponent<UnityEngine.UI.Text>().text);
 			Assert.Equal("2/45", dlg.Panel.transform.Find("Content/Header/resource_nodes/txt_resource_nodes").GetComponent<UnityEngine.UI.Text>().text);
+
+			// the Nodes tab: a row per node with the seats of its size (mine beside an empty one is contested), and the totals
+			Transform nodes = dlg.Panel.transform.Find("Content/Nodes/ScrollView");
+			Transform well = nodes.Find("List/node_info 0");
+			Assert.Equal("Well", well.Find("txt_name").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(well.Find("Control/Medium/2").gameObject.activeSelf);
+			Assert.False(well.Find("Control/Medium/1").gameObject.activeSelf || well.Find("Control/Small").gameObject.activeSelf);
+			Assert.Equal("Contested", well.Find("Control/txt_last").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.True(nodes.Find("List/node_info 1/Control/Small/1").gameObject.activeSelf);
+			Assert.Equal("1/3", nodes.Find("Footer/txt_owned").GetComponent<UnityEngine.UI.Text>().text);
+			Assert.Equal("0/2", nodes.Find("Footer/txt_clan").GetComponent<UnityEngine.UI.Text>().text);
 
 			// the node's state answer fills the baron tab
 			view.OnRecvBossIdleAck(new GS_BARON_NODE_INFO_BOSS_IDLE_ACK { i32BossID = 1, i64BaronNodeID = 900 });

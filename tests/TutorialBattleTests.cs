@@ -11,7 +11,8 @@ using Xunit;
 namespace Tests
 {
 	// The tutorial's battle steps: a PlayMaker state that waits for a side to be hit moves on when the battle's
-	// GS_BF_ORDER_ACK (the server's result of an attack or a skill) hits that side.
+	// GS_BF_ORDER_ACK (the server's result of an attack or a skill) hits that side; one that waits for the wave wipe
+	// moves on when the HUD's wave banner ends.
 	[Collection("Engine")]
 	public class TutorialBattleTests : IDisposable
 	{
@@ -105,6 +106,28 @@ namespace Tests
 			Battle.BATTLE.GS_BF_ORDER_ACK(Hit(1, 11));
 			Assert.Equal("Done", fsm.ActiveStateName);
 			Assert.Equal(90, NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(11).GetHP());
+		}
+
+		// a step that waits for the wave to be wiped moves on when the HUD's wave banner ("Wave N") has played out
+		[Fact]
+		public void WaitBattleWaveWiped_MovesOnWhenTheWaveBannerEnds()
+		{
+			Battle.IsPVP = false;
+			NmMotionBlurLoading.GoToNormalBattle();
+			PlayerLoop.AddFrameHook(NrTSingleton<FormsManager_UGUI>.Instance.Update);
+			Fsm fsm = new Fsm();
+			fsm.AddState("Wait", new WaitBattleWaveWiped { onBattleWaveWiped = FsmEvent.GetFsmEvent("Wiped") }).AddTransition("Wiped", "Done");
+			fsm.AddState("Done");
+			fsm.Start();
+			PlayerLoop.RunFrame(0.1f);
+			Assert.Equal("Wait", fsm.ActiveStateName);
+
+			(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI).BeginWipe();
+			GameObject banner = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_WAVE_DLG).Panel;
+			Assert.Equal("Wave 2", banner.transform.Find("wave_txt").GetComponent<UnityEngine.UI.Text>().text);
+			PlayerLoop.RunFrame(0.1f);
+			Assert.False(banner.activeSelf);
+			Assert.Equal("Done", fsm.ActiveStateName);
 		}
 	}
 }

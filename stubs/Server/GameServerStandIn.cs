@@ -111,6 +111,18 @@ namespace ServerStandIn
 		// sends the packets of one "on" section of the reply file to every connected client
 		public void SendToAll(string section)
 		{
+			// a client whose connect has returned may not be accepted yet: wait a moment for one
+			for (int i = 0; i < 200 && m_bRunning; i++)
+			{
+				lock (m_kClients)
+				{
+					if (m_kClients.Count > 0)
+					{
+						break;
+					}
+				}
+				Thread.Sleep(10);
+			}
 			lock (m_kClients)
 			{
 				foreach (TcpClient client in m_kClients)

@@ -70,7 +70,8 @@ public partial class Battle
 	private NmBattleGridManager m_kGridManager = new NmBattleGridManager();
 	private BattleCamera m_kBattleCamera = new BattleCamera();
 	private List<BATTLE_SOLDIER_INFO> m_kSoldierList = new List<BATTLE_SOLDIER_INFO>();
-	private eBATTLE_ROOM_STATE m_eRoomState = eBATTLE_ROOM_STATE.Schedule_None;
+	// no orders until the server's first GS_BF_TURNINFO_NFY
+	private eBATTLE_ROOM_STATE m_eRoomState = eBATTLE_ROOM_STATE.Schedule_Turn;
 	private short m_nSelectBUID = -1;
 	private bool m_bAuto;
 	private Dictionary<short, Battle_IndicatorDlg_UGUI> m_kIndicators = new Dictionary<short, Battle_IndicatorDlg_UGUI>();
@@ -112,12 +113,13 @@ public partial class Battle
 		return skillUnique;
 	}
 
-	// a battle opened by the server (GS_BATTLE_OPEN_ACK): a new battle scene with its HUD
+	// a battle opened by the server (GS_BATTLE_OPEN_ACK): a new battle scene with its HUD; it starts in the player's auto mode
 	public static void Create(eBATTLE_ROOMTYPE roomType)
 	{
 		NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
 		BATTLE = new Battle();
 		BATTLE.BattleRoomtype = roomType;
+		BATTLE.m_bAuto = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetAutoBattle() == E_BF_AUTO_TYPE.AUTO;
 		if (Camera.main != null && Camera.main.GetComponent<maxCamera>() == null)
 		{
 			Camera.main.gameObject.AddComponent<maxCamera>();

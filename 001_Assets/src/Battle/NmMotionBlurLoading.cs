@@ -6,5 +6,10 @@ public static class NmMotionBlurLoading
 	{
 		Battle.Create(Battle.IsPVP ? eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVP : eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVE);
 		NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
+		// a PvP battle shows the accolades the server gives (GS_INFIBATTLE_ACCOLADE_NFY) as toasts
+		if (Battle.IsPVP)
+		{
+			NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_ACCOLADE_NOTIF);
+		}
 	}
 }

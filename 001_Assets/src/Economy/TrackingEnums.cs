@@ -112,12 +112,12 @@ namespace GAME
 		SQUAD_NONE = -1,
 	}
 
-	// The soldier's battle-item equip slots (NkSoldierInfo.GetEquipItem takes the slot number).
+	// The soldier's battle-item (gear) equip slots, eEQUIP_ITEM_3 to 5 (NkSoldierInfo.GetEquipItem takes the slot number).
 	public static class ePART
 	{
-		public const int ePART_BATTLE_ITEM_0 = 0;
-		public const int ePART_BATTLE_ITEM_1 = 1;
-		public const int ePART_BATTLE_ITEM_2 = 2;
+		public const int ePART_BATTLE_ITEM_0 = 3;
+		public const int ePART_BATTLE_ITEM_1 = 4;
+		public const int ePART_BATTLE_ITEM_2 = 5;
 	}
 
 	// The kinds of achievement (ACHIEVEMENT_DATA.i8AchievementType), under each name the code uses.

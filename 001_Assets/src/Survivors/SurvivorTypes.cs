@@ -18,9 +18,9 @@ public enum ActionToBit : long
 // The leader's gear slots (NkSoldierInfo.GetEquipItem), the battle-item parts 0..2.
 public enum SOLDIER_EQUIP_TYPE
 {
-	E_TYPE_HEAD = 0,
-	E_TYPE_LEFT = 1,
-	E_TYPE_RIGHT = 2,
+	E_TYPE_HEAD = 3,
+	E_TYPE_LEFT = 4,
+	E_TYPE_RIGHT = 5,
 }
 
 // One queued "shards obtained" popup (CharacterShardNotificationManager).

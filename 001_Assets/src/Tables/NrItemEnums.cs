@@ -16,10 +16,11 @@ namespace GAME
 		ITEM_PART_QUEST,
 		ITEM_PART_CASH,
 		ITEM_PART_COMPOUND,
-		COMPOUND,
-		EIP_ETC,
-		E_CONSUME_SKILL,
 		_PIECE,
+		// other names of the gear (compound) and etc parts in the code
+		COMPOUND = ITEM_PART_COMPOUND,
+		E_CONSUME_SKILL = ITEM_PART_COMPOUND,
+		EIP_ETC = ITEM_PART_ETC,
 	}
 
 	// Item type codes of the item tables (ItemManager.GetItemType).
@@ -36,10 +37,10 @@ namespace GAME
 		ITEM_VP = 9,
 	}
 
-	// Kinds of gear counted by the FTUE checks.
+	// Item type codes (ItemManager.SetItemDataCode): COUNTABLE is the RESOURCE type, the stacked currencies of a loot.
 	public enum ITEM_TYPE
 	{
-		COUNTABLE = 0,
+		COUNTABLE = 7,
 		WEAPON = 10,
 		ARMOR = 11,
 	}
@@ -102,16 +103,16 @@ namespace GAME
 		ITEM_RANK_Y,
 	}
 
-	// Equip positions of a soldier.
+	// Equip positions of a soldier: gear (compound) goes in 3 to 5, the slots the battle HUD and the loadout show.
 	public enum eEQUIP_ITEM
 	{
-		EQUIP_ITEM_WEAPON = 0,
-		EQUIP = 0,
-		EQUIP_ITEM_SHIELD = 1,
-		EQUIP_ITEM_PATCH = 2,
 		eEQUIP_ITEM_3 = 3,
+		EQUIP_ITEM_WEAPON = 3,
+		EQUIP = 3,
 		eEQUIP_ITEM_4 = 4,
+		EQUIP_ITEM_SHIELD = 4,
 		eEQUIP_ITEM_5 = 5,
+		EQUIP_ITEM_PATCH = 5,
 		MAX_EQUIP_ITEM = 6,
 	}
 

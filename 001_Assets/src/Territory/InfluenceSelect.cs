@@ -48,14 +48,16 @@ public class InfluenceSelect
 		return null != m_territoryView.GetPlayerInfoByPositionIndex(baseIndex) && null != m_territoryView.GetBaseBuilding(baseIndex);
 	}
 
+	// the building is in the sphere around the selected base (the home base when none is): the enemy profile selects
+	// the enemy's base and asks for my home base
 	public bool IsInfluenced(TerritoryBuildingObject building)
 	{
-		TerritoryBuildingObject home = GetHomeBase();
-		if (null == building || null == home)
+		TerritoryBuildingObject centre = (null != m_selected) ? m_selected : GetHomeBase();
+		if (null == building || null == centre)
 		{
 			return false;
 		}
-		Vector3 d = building.m_pos - home.m_pos;
+		Vector3 d = building.m_pos - centre.m_pos;
 		d.y = 0.0f;
 		return d.magnitude <= m_radius;
 	}

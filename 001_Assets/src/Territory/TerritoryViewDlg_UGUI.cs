@@ -288,7 +288,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CAMPAIGN_DLG);
 	}
 
-	// keeps the name tags over their buildings
+	// keeps the campaign tag and the quest nodes over their buildings (the name tags stand in the world over theirs)
 	public void CameraUpdate(Vector3 cameraPos, float xRatio, float yRatio, bool dragging)
 	{
 		Camera camera = Camera.main;
@@ -300,14 +300,6 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		if (null != m_pveTag && null != campaign)
 		{
 			m_pveTag.transform.position = camera.WorldToScreenPoint(campaign.m_pos * 0.01f);
-		}
-		foreach (KeyValuePair<TerritoryBuildingObject, GameObject> tag in m_tags)
-		{
-			if (null != tag.Value)
-			{
-				Vector3 top = tag.Key.m_pos * 0.01f + new Vector3(0.0f, tag.Key.m_dim.y * 0.01f, 0.0f);
-				tag.Value.transform.position = camera.WorldToScreenPoint(top);
-			}
 		}
 		PlaceQuestNodes(camera);
 	}
@@ -564,6 +556,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		{
 			tag = Object.Instantiate(Resources.Load(BASE_TAG_PATH)) as GameObject;
 			tag.transform.SetParent(Panel.transform, false);
+			PositionObject(tag, building);
 			m_tags[building] = tag;
 		}
 		string name = (baseIndex == m_playerBaseCampIndex) ? NrTSingleton<NkCharManager>.Instance.GetCharName() : TKString.NEWString(info.szName);

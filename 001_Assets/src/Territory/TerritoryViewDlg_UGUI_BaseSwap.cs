@@ -88,13 +88,12 @@ public partial class TerritoryViewDlg_UGUI
 		return GetBaseBuildingUI(baseIndex);
 	}
 
-	// puts a name tag over a building
+	// puts a name tag on top of a building (scene units: the tags stand in the world, turned to the camera by UpdateTags)
 	public void PositionObject(GameObject tag, TerritoryBuildingObject building)
 	{
-		Camera camera = Camera.main;
-		if (null != tag && null != building && null != camera)
+		if (null != tag && null != building)
 		{
-			tag.transform.position = camera.WorldToScreenPoint(building.m_pos * 0.01f + new Vector3(0.0f, building.m_dim.y * 0.01f, 0.0f));
+			tag.transform.position = building.m_pos * 0.01f + new Vector3(0.0f, building.m_dim.y * 0.01f, 0.0f);
 		}
 	}
 
@@ -112,9 +111,10 @@ public partial class TerritoryViewDlg_UGUI
 		}
 	}
 
-	// after a swap: the tags show the players of their new bases again
+	// after a swap: the tags show the players of their new bases again, the sphere stands around the home base
 	public void ValidateStartupPanels()
 	{
+		m_influenceSelect.Select(m_influenceSelect.GetHomeBase());
 		foreach (int baseIndex in new List<int>(m_players.Keys))
 		{
 			UpdatePlayerTag(baseIndex);

@@ -1,6 +1,6 @@
 // Stand-in for the game's asset-bundle downloader (TsBundle.Holder, WWWItem, TsImmortal.bundleService): a requested
-// bundle is served at once from the resource folders (its path without the bundle extension); bundle art is not
-// shipped, so the asset is the blank placeholder Resources.Load gives, and the item's callback runs with it. The game's
+// bundle is served on the next frame from the resource folders (its path without the bundle extension); bundle art is
+// not shipped, so the asset is the blank placeholder Resources.Load gives, and the item's callback runs with it. The game's
 // data files (quests, tables) are served from the streaming assets folder whatever protocol asks for them.
 using System;
 using System.Collections;
@@ -203,16 +203,17 @@ namespace TsBundle
 
 public class TsBundleService : MonoBehaviour
 {
+	// the download runs on the service's coroutine: the item is there (and its callback called) on a later frame
 	public void RequestDownloadCoroutine(TsBundle.WWWItem wItem, TsBundle.DownGroup group)
 	{
-		wItem.Download();
+		StartCoroutine(_DownloadPerItem(wItem, (int)group, false, false));
 	}
 
 	// the download of one item, for a coroutine to yield: the item is there when it ends
 	public static IEnumerator _DownloadPerItem(TsBundle.WWWItem wItem, int group, bool bUnloadAfter, bool bKeep)
 	{
+		yield return null;
 		wItem.Download();
-		yield break;
 	}
 }
 

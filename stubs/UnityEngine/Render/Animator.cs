@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Animator and its controller types): parameters and the current state are kept; clips have no frames, so a state is at its end as soon as it is entered.
+// Stand-in for the Unity engine (UnityEngine.Animator and its controller types): parameters and the current state are kept; clips have no frames, so a state is at its end as soon as it is entered; as a non-looping state's, its normalizedTime then keeps growing past 1 with the time played (a blank clip counts one second).
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -115,6 +115,7 @@ namespace UnityEngine
         {
             public int m_shortNameHash;
             public int m_fullPathHash;
+            public float m_enterTime = Time.time;
         }
 
         private readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
@@ -204,7 +205,7 @@ namespace UnityEngine
             AnimatorStateInfo info = new AnimatorStateInfo();
             info.m_shortNameHash = state.m_shortNameHash;
             info.m_fullPathHash = state.m_fullPathHash;
-            info.m_normalizedTime = 1f;
+            info.m_normalizedTime = 1f + Mathf.Max(0f, Time.time - state.m_enterTime) * speed;
             return info;
         }
 
@@ -223,6 +224,7 @@ namespace UnityEngine
             LayerState state = Layer(layer < 0 ? 0 : layer);
             state.m_shortNameHash = shortNameHash;
             state.m_fullPathHash = fullPathHash;
+            state.m_enterTime = Time.time;
             m_playedStates.Add(shortNameHash);
             m_playedStates.Add(fullPathHash);
         }

@@ -746,7 +746,7 @@ namespace PROTOCOL.GAME
 	public class GS_INFIBATTLE_RECORD_SUBDATA_ACK
 	{
 		public long i64RecordID;
-		public long[] i64SubDataValue = new long[6];
+		public long[] i64SubDataValue = new long[34];
 	}
 
 	[Serializable]

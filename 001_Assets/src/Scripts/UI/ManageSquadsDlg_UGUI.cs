@@ -95,6 +95,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 	{
 		m_bIgnoreMainHud = ignoreMainHud;
 		m_bShowHideWallet = showHideWallet;
+		m_squadManager.SetCheckValidDefenseSquad(checkValidDefenseSquad);
 		if (m_bShowHideWallet)
 		{
 			PlayerWalletDlg_UGUI.HideWallet();

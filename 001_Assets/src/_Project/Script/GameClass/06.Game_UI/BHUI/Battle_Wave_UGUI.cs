@@ -27,6 +27,7 @@ public class Battle_Wave_UGUI : Form_UGUI
 	{
 		if (Panel.activeSelf && IsAnimFinished() == true) {
 			Panel.SetActive(false);
+			Battle.BATTLE.m_waveWipeFinishedEvent.Invoke();
 		}
 
 		base.Update();
