@@ -96,12 +96,10 @@ public static class TextHelper
 		return sb.ToString();
 	}
 
-	public static string MinutesToTimeLeft(int minutes)
+	// its callers pass seconds (time limits, end time - now); shown in days/hours or hours/minutes
+	public static string MinutesToTimeLeft(int seconds)
 	{
-		if (minutes < 0)
-		{
-			minutes = 0;
-		}
+		int minutes = Math.Max(0, seconds) / 60;
 		int days = minutes / 1440;
 		int hours = (minutes % 1440) / 60;
 		int mins = minutes % 60;
