@@ -22,7 +22,6 @@ namespace NxServer
 
 		private readonly HttpListener m_listener = new HttpListener();
 		private readonly List<Request> m_requests = new List<Request>();
-		private readonly HashSet<string> m_signatures = new HashSet<string>();
 		private readonly string m_configFile;
 		private Thread m_thread;
 
@@ -116,11 +115,7 @@ namespace NxServer
 						answer = "{\"success\":false}";
 						return 200;
 					}
-					string sig = Guid.NewGuid().ToString("N");
-					lock (m_signatures)
-					{
-						m_signatures.Add(sig);
-					}
+					string sig = SignatureOf((string)body["cyletix_device_id"]);
 					answer = new JObject(new JProperty("success", true), new JProperty("sig", sig)).ToString(Newtonsoft.Json.Formatting.None);
 					return 200;
 				}
@@ -129,12 +124,9 @@ namespace NxServer
 					JArray events = (JArray)JObject.Parse(request.Body)["e"];
 					foreach (JToken e in events)
 					{
-						lock (m_signatures)
+						if ((string)e["sig"] != SignatureOf((string)e["cdi"]))
 						{
-							if (!m_signatures.Contains((string)e["sig"]))
-							{
-								return 403;
-							}
+							return 403;
 						}
 					}
 					answer = "{}";
@@ -145,6 +137,16 @@ namespace NxServer
 			catch (Exception)
 			{
 				return 400;
+			}
+		}
+
+		// a device's signature: the same for every start of the service, as a server that keeps what it issued
+		private static string SignatureOf(string deviceId)
+		{
+			using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+			{
+				byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes("nx-signature/" + deviceId));
+				return BitConverter.ToString(hash).Replace("-", string.Empty).ToLowerInvariant();
 			}
 		}
 	}
