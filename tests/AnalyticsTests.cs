@@ -81,7 +81,10 @@ namespace Tests
 		public void ValidEventIsSavedAndUploadedInABatchWithItsSignature()
 		{
 			string step = "eLoginFunnelStep_" + Guid.NewGuid().ToString("N");
+			// the next event within the session's idle time keeps its session id (the first one starts a session)
+			PlayerPrefs.DeleteKey(NxAnalytics.Instance.PLAYER_PREF_LASET_EVENT_SENT);
 			NxSignal.reportCustomEvent("funnel_f", new Dictionary<string, object> { { "funnel_step", step }, { "instance_id", -1L } });
+			NxSignal.reportCustomEvent("funnel_f", new Dictionary<string, object> { { "funnel_step", step + "_next" }, { "instance_id", -1L } });
 
 			JObject uploaded = Uploaded("fs", step);
 			Assert.NotNull(uploaded);
@@ -91,6 +94,7 @@ namespace Tests
 			Assert.Equal(NxAnalytics.sig, (string)uploaded["sig"]);
 			Assert.Equal("funnel_f", (string)uploaded["et"]);
 			Assert.Equal(-1L, (long)uploaded["ii"]);
+			Assert.Equal((long)uploaded["si"], (long)Uploaded("fs", step + "_next")["si"]);
 
 			// once the server took the batch, the event's file is deleted
 			Func<bool> stored = () => Directory.GetFiles(NxAnalytics.Instance.ANALYTICS_PATH).Any(f => File.ReadAllText(f).Contains(step));

@@ -29,7 +29,7 @@ namespace Tests
 				"on GS_INFIBATTLE_RECORD_SUBDATA_REQ\n" +
 				"GS_INFIBATTLE_RECORD_SUBDATA_ACK i64RecordID=$i64InfinityBattleRecordID i64SubDataValue=0,120,30,5,2" + string.Concat(Enumerable.Repeat(",0", 23)) + ",1400,2,1000,1,2,0\n" +
 				"on GS_INFIBATTLE_RECORD_REQ\n" +
-				"GS_INFIBATTLE_RECORD_ACK i32RecordCount=1 i32CurrentRank=12 i32NumDefenseDefeats=1 i32NumAttackVictories=3 i32TotalKills=7 i64MostKillsSolID=999 i64MostDamageSolID=999\n" +
+				"GS_INFIBATTLE_RECORD_ACK i32RecordCount=1 i32CurrentRank=12 i32NumDefenseDefeats=1 i32NumAttackVictories=3 i32TotalKills=7 i64MostKillsSolID=1001 i64MostDamageSolID=999\n" +
 				"+ INFIBATTLE_RECORDINFO i64InfinityBattleRecordID=7001 i64AttackPersonID=300 szAttackCharName=Raider szAttackGuildName=Wolves i16AttackCharLevel=9 i32AttackOldELORank=1400 ui8WinType=0 i32TauntCharKind=101 i8TauntSolGrade=1 i64BattleTime=" + battleTime + "\n";
 		}
 
@@ -281,6 +281,8 @@ namespace Tests
 			Transform records = WaitForm<PVP_BattleRecordsDlg_UGUI>(G_ID_UGUI.PVP_BATTLE_RECORDS_DLG).Panel.transform;
 			Assert.Equal("4", TextAt(records, "statistics/Total Battles/txt_total"));
 			Assert.Equal("3.0", TextAt(records, "statistics/Total Battles/txt_ratio"));
+			// the most-kills survivor (rank 1) shows one star
+			Assert.Equal(new[] { "img_rank1" }, records.Find("statistics/Most Kills/survivor_kills").Cast<Transform>().Where(t => t.name.StartsWith("img_rank") && t.gameObject.activeSelf).Select(t => t.name));
 			Transform row = records.Find("ScrollView/list/history_defeat(Clone)");
 			Assert.Equal("Raider", TextAt(row, "txt_player_name"));
 			Assert.Equal(TextHelper.Display(1400), TextAt(row, "Ranking/txt_rating"));

@@ -183,11 +183,14 @@ namespace Tests
 			Assert.Contains("Hard mode is locked.", GameObject.Find("SystemMessage").GetComponentsInChildren<Text>().Select(t => t.text));
 
 			// a category-1 (hard) win unlocks hard mode, which shows the hard energy costs
-			Ack(Form<TerritoryViewDlg_UGUI>(G_ID_UGUI.TERRITORY_VIEW_DLG), new object[] { 0, 0, 0, 2 }, new object[] { 1, 0, 0, 1 });
+			Ack(Form<TerritoryViewDlg_UGUI>(G_ID_UGUI.TERRITORY_VIEW_DLG), new object[] { 0, 0, 0, 2 }, new object[] { 1, 0, 0, 1 }, new object[] { 0, 1, 0, 1 });
 			Assert.True(body.Find("tog_hard").gameObject.activeSelf);
 			Click(dlg, "body/tog_hard");
 			Assert.Equal(1, dlg.GetCategory());
 			Assert.Equal("12", TextAt(Slots(dlg)[0], "energy/pve_energy_txt"));
+			// a normal win in chapter 2 does not open hard chapter 2
+			Click(Form<ChapterSelectDlg_UGUI>(G_ID_UGUI.CHAPTER_SELECT_DLG), "btn_next");
+			Assert.True(dlg.Panel.transform.Find("intro_locked").gameObject.activeSelf);
 		}
 
 		[Fact]

@@ -199,9 +199,12 @@ namespace Tests
 			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 0, sSize = 1, lPerson1ID = ME, nHarvestRate = 100, nTimeLimit = 3600, szName = "Well".ToCharArray() });
 			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, sSize = 1, lPerson1ID = 90, nHarvestRate = 50, szName = "Mine".ToCharArray() });
 			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, sSize = 1, lPerson1ID = 90, nHarvestRate = 50, szName = "Quarry".ToCharArray() });
+			// five more clans of 16 residents, met after Wolves and Bears; the last of them (ranked third) holds a node
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 3, sSize = 1, lPerson1ID = 1079, nHarvestRate = 10, szName = "Pit".ToCharArray() });
 			view.InstantiateBaronNode();
 			view.OnResourceNodePlayerLookup(new GS_CHAR_PROFILE_ACK { i64PlayerID = ME, i64GuildID = 500, szCharName = "Rex".ToCharArray(), szClanName = "Wolves".ToCharArray() });
 			view.OnResourceNodePlayerLookup(new GS_CHAR_PROFILE_ACK { i64PlayerID = 90, i64GuildID = 600, szCharName = "Rook".ToCharArray(), szClanName = "Bears".ToCharArray() });
+			for (int i = 0; i < 80; i++) view.OnResourceNodePlayerLookup(new GS_CHAR_PROFILE_ACK { i64PlayerID = 1000 + i, i64GuildID = 700 + i / 16, szCharName = "P".ToCharArray(), szClanName = ("Clan" + i / 16).ToCharArray() });
 			view.TryToOpenBaronNodeDialog();
 			Transform content = Forms.GetForm(G_ID_UGUI.TERRITORY_BARON_NODE_DLG).Panel.transform.Find("Content");
 
@@ -209,7 +212,8 @@ namespace Tests
 			Assert.Equal("Rex", TextAt(content, "Header/top_clan_player/txt_player"));
 
 			Transform clans = content.Find("Scoreboard/ScrollView/Content_Panel");
-			Assert.Equal(new[] { "Bears", "Wolves" }, clans.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => TextAt(t, "txt_name")));
+			Assert.Equal(new[] { "Bears", "Wolves", "Clan4" }, clans.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => TextAt(t, "txt_name")).Take(3));
+			Assert.True(Copy(clans, "txt_name", "Clan4").Find("img_yes").gameObject.activeSelf);
 			Transform bears = Copy(clans, "txt_name", "Bears");
 			Assert.Equal("1", TextAt(bears, "txt_rank"));
 			Assert.Equal("100/hr", TextAt(bears, "txt_collected"));
@@ -373,6 +377,7 @@ namespace Tests
 			Assert.True(harbor.Find("content/home").gameObject.activeSelf);
 			Assert.True(harbor.Find("content/img_population_low").gameObject.activeSelf);
 			Assert.True(Copy(map, "content/district_txt", "Mill").Find("content/img_population_max").gameObject.activeSelf);
+			Assert.Equal(new[] { "Players", "Clan", "Friends" }, new[] { "search/lbl_players", "search/tgl_clan/lbl", "search/tgl_friends/lbl" }.Select(p => TextAt(panel, p)));
 
 			// the page's centre district opens selected; a full one takes no move
 			Assert.Equal("Mill", TextAt(panel, "territory/txt_name"));
@@ -423,6 +428,15 @@ namespace Tests
 			Assert.True(panel.Find("options/unable").gameObject.activeSelf);
 			Assert.True(panel.Find("options/able/btn_free_move_disabled").gameObject.activeSelf);
 			Assert.False(panel.Find("options/able/btn_free_move").gameObject.activeSelf);
+
+			// within the levels, the free move spent: the paid move is asked for as paid
+			MyInfo.PlayerLevel = 6;
+			MyInfo.SetCharDetail((int)CHARACTERDETAIL_INDEX.LAST_DISTRICTMOVE_TIME, NOW);
+			m_server.SendToAll("CONDENSED");
+			Until(() => panel.Find("options/able").gameObject.activeSelf);
+			PlayerLoop.RunFrame();
+			Click(panel.Find("options/able/btn_paid_move"));
+			Assert.Equal(1, Request<GS_WORLDMAP_TERRITORY_MOVE_REQ>().nPurchaseType);
 		}
 
 		// a held node in reach is engaged, an empty one occupied, both through the loadout; one out of reach is not

@@ -606,7 +606,8 @@ namespace Tests
 			me.SetCharSubData(eCHAR_SUBDATA.DAILY_LOGIN_REWARD_DAY, 2);
 			Assert.True(Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin());
 			Assert.False(Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin());
-			WaitForRequests("GS_DAILY_LOGIN_REWARDS_REQ", 1);
+			// sent under GS_DAILY_LOGIN_REWARDS_REQ: today and the next six days
+			Assert.Equal(7, ((GS_GET_DAILY_REWARDS_REQ)WaitForRequests("GS_GET_DAILY_REWARDS_REQ", 1)[0].Packet).i32DayCount);
 
 			List<GS_BATTLE_REWARD_ITEM> rewards = Enumerable.Range(0, 7).Select(d => Reward(70000, 100 * (d + 1))).ToList();
 			Daily_Login_Reward_Dlg_UGUI.LoadDailyLogin(rewards, 2);

@@ -49,6 +49,8 @@ namespace Tests
 			"+ GS_MAILBOX_INFO i64MailID=51 i32MailType=20006 ui8IsNew=1\n" +
 			"on GS_BASE_ENTITY_UPGRADE_REQ\n" +
 			"GS_BASE_ENTITY_UPGRADE_ACK m_nResult=0 nEntityType=$nEntityType\n" +
+			"on GS_WAREHOUSE_UPGRADE_REQ\n" +
+			"GS_WAREHOUSE_UPGRADE_ACK m_nResult=1\n" +
 			"on GS_ACHIEVEMENT_HISTORY_GET_REQ\n" +
 			"GS_ACHIEVEMENT_HISTORY_GET_ACK CompletedAchievementCount=2 InitReq=$InitReq\n" +
 			"+ ACHIEVEMENT_STATUS i64AchievementID=100 ui8IsCompleted=1 ui8IsCollected=1\n" +
@@ -262,9 +264,10 @@ namespace Tests
 		{
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			// the server's slots of the warehouse stock: oil 52 and 75
 			me.SetCharSubData(56, 100);
-			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_OIL, 40);
-			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_OIL, 10);
+			me.SetCharSubData(52, 40);
+			me.SetCharSubData(75, 10);
 			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL, 2);
 			Give(40001, 200);
 			Give(78007, 1000);
@@ -286,6 +289,8 @@ namespace Tests
 			panel.Find("exchange/slider").GetComponent<Slider>().value = 100;
 			// the table's 10% exchange tax
 			Assert.Equal("90", TextAt(panel, "exchange/dest/amount_txt"));
+			// its fee: 25 soft currency per 100 supplies
+			Assert.Equal("25", TextAt(panel, "exchange/btn_exchange/btn_txt"));
 			Click(panel, "exchange/btn_exchange");
 			GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ exchange = Request<GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ>("GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ");
 			Assert.Equal(new[] { 40001, 40002, 100 }, new[] { exchange.i32ItemUniqueSrc, exchange.i32ItemUniqueDest, exchange.i32ExchangeAmount });
@@ -311,6 +316,8 @@ namespace Tests
 			PlayerLoop.RunFrame();
 			Click(upgrade, "btn_upgrade");
 			Request<GS_WAREHOUSE_UPGRADE_REQ>("GS_WAREHOUSE_UPGRADE_REQ");
+			// refused: the player is told
+			WaitFor(() => SystemMessages().Contains("The warehouse could not be upgraded."), "the refused upgrade");
 		}
 
 		// the vault shows what is stored against its capacity; its upgrade needs every cost owned, GS_BASE_ENTITY_UPGRADE_ACK

@@ -159,6 +159,9 @@ namespace Tests
 
             Quests.m_activeQuests.Clear();
             Add(4, 1, 0);
+            NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetBaseEntityList().AddEntityInfo(new GAME.BASE_ENTITY_INFO { nEntityCode = 2, nLevel = 1 });
+            Transform progress = ((Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIN_HUD_DLG)).GetQuestProgress().transform;
             for (int i = 0; i < 5; i++)
             {
                 MovingQuest.IncKills(AttachPointType.Automobile);
@@ -168,6 +171,11 @@ namespace Tests
             Assert.Equal(ME, score.i64PersonID);
             Assert.Equal(5, score.i32ScoreAdd);
             Assert.Equal((byte)TransitionEventType.Victory, Requests<GS_QUESTSYS_TRANSITION_REQ>("GS_QUESTSYS_TRANSITION_REQ", 2)[1].ui8TransitionEvent);
+
+            // GS_QUESTSYS_DELETE_NFY: the quest's scoring panel leaves the HUD
+            Assert.Equal("5", progress.GetComponentsInChildren<Text>().First(t => t.name == "current_txt").text);
+            Quests.DeleteQuest(4);
+            Assert.False(progress.Find("header").gameObject.activeSelf);
         }
 
         [Fact]

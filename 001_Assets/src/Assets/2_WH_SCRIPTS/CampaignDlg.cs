@@ -141,7 +141,7 @@ public class CampaignDlg_UGUI : Form_UGUI
    {
       for( int i = 0; i < m_vMissionInfo.Count; ++i )
       {
-         if( m_vMissionInfo[i].i32State < 1 || m_vMissionInfo[i].i32ChapterID != chapterID )
+         if( m_vMissionInfo[i].i32State < 1 || m_vMissionInfo[i].i32ChapterID != chapterID || m_vMissionInfo[i].i32CategoryID != categoryID )
             continue;
 
          return true;

@@ -128,8 +128,8 @@ public class TerritorySearchDlg_UGUI : Form_UGUI
 		m_controls.m_lblSearchPopulation.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32601");
 		m_controls.m_lblSearchResourcePreference.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32618");
 		m_controls.m_lblSearchPlayers.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32619");
-		m_controls.m_lblSearchPlayers.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32620");
-		m_controls.m_lblSearchPlayers.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32621");
+		m_controls.m_lblSearchPlayersClan.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32620");
+		m_controls.m_lblSearchPlayersFriends.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32621");
 		m_controls.m_lblSearchBaronStatus.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32622");
 
 		InputField.SubmitEvent onSubmit = new InputField.SubmitEvent();

@@ -129,7 +129,7 @@ public class TerritoryInfoDlg_UGUI : Form_UGUI
 
 	private void OnClickPaidMove()
 	{
-		RequestDistrictMove ();
+		RequestDistrictMove (1); // premium flat fee, not free (as TerritorySearchDlg_UGUI's paid move)
 		m_controls.m_btnPaidMove.enabled = false;
 	}
 
@@ -147,11 +147,11 @@ public class TerritoryInfoDlg_UGUI : Form_UGUI
 		}
 	}
 
-	private void RequestDistrictMove()
+	private void RequestDistrictMove(byte purchaseType = (byte)eDISTRICT_CHANGE_PURCHASE_TYPE.UPDATE_LAST_FREEMOVE_TIME)
 	{
 		GS_WORLDMAP_TERRITORY_MOVE_REQ kPacket = new GS_WORLDMAP_TERRITORY_MOVE_REQ ();
 		kPacket.nNewTerritoryID = m_territoryID;
-		kPacket.nPurchaseType = (byte)eDISTRICT_CHANGE_PURCHASE_TYPE.UPDATE_LAST_FREEMOVE_TIME;
+		kPacket.nPurchaseType = purchaseType;
 		PROTOCOL.SendPacket.GetInstance().SendObject ((PROTOCOL.GAME.ID.eGAME_PACKET_ID)PACKETID.ePACKET_ID.GS_WORLDMAP_TERRITORY_MOVE_REQ, kPacket);
 	}
 

@@ -755,7 +755,7 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		byte rank = solInfo.GetRank();
 		if (0 < rank && rank < 6)
 		{
-			imgRanks[(int)rank].gameObject.SetActive(true);
+			imgRanks[(int)rank - 1].gameObject.SetActive(true);
 		}
 	}
 

@@ -274,6 +274,7 @@ namespace Cyletix.UnityNxSignal
                 sessionId++;
                 PlayerPrefs.SetInt(PLAYER_PREF_SESSION_ID, sessionId);
             }
+            PlayerPrefs.SetFloat(PLAYER_PREF_LASET_EVENT_SENT, nowLong);
 
             messageWithDefaultValues.Add(JsonKeys.COMMON_PARAMETER_BATCH_OFFLINE, Application.internetReachability == NetworkReachability.NotReachable);
             messageWithDefaultValues.Add(JsonKeys.COMMON_PARAMETER_EVENT_TYPE, eventType);

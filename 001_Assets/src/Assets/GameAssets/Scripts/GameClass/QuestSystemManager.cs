@@ -301,6 +301,7 @@ namespace QuestSystem
 					mainDlg.RemoveQuestNode (questObj);
 				}
 				m_activeQuests.Remove (questObj);
+				questObj.m_curState = -46;
 				InitScoring (questObj);
 				QuestListDlg_UGUI.ReloadQuestList (questObj.m_questDefinition.m_id);
 			}

@@ -386,10 +386,6 @@ public class TerritoryBaronNodeDlg_TabScoreboard_UGUI : MonoBehaviour
 		m_infoItemsArray[index].imgFrame.sprite = NrTSingleton<SpriteSheetManager>.Instance.GetSprite((int)clanData.m_clan.ui8FrameID, SpriteSheetManager.SourceFile.GZ_Texture_512_Flags);
 		m_infoItemsArray[index].imgDesign.sprite = NrTSingleton<SpriteSheetManager>.Instance.GetSprite((int)clanData.m_clan.ui8DecalID, SpriteSheetManager.SourceFile.GZ_Texture_512_Flags);
 		m_infoItemsArray[index].imgDesign.color = NrTSingleton<NewGuildManager>.Instance.GetEmblemColorByIndex(clanData.m_clan.ui8DecalColorID);
-
-		bool positive = clanData.m_residents > 15 && index < 5 && clanData.m_nodes > 0;
-		m_infoItemsArray[index].img_positive.SetActive(positive);
-		m_infoItemsArray[index].img_negative.SetActive(!positive);
 	}
 
 	static int CompareRank (InfoItemComponents a, InfoItemComponents b)
@@ -416,6 +412,9 @@ public class TerritoryBaronNodeDlg_TabScoreboard_UGUI : MonoBehaviour
 		{
 			m_infoItemsArray [i].mainObj.transform.SetSiblingIndex (i);
 			m_infoItemsArray [i].txtRank.text = (i + 1).ToString();
+			bool positive = m_infoItemsArray [i].m_clan.m_residents > 15 && i < 5 && m_infoItemsArray [i].m_clan.m_nodes > 0;
+			m_infoItemsArray [i].img_positive.SetActive(positive);
+			m_infoItemsArray [i].img_negative.SetActive(!positive);
 		}
 
 		VerticalLayoutGroup layout = m_infoItemsArray [0].mainObj.transform.parent.GetComponent <VerticalLayoutGroup>();
