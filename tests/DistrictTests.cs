@@ -193,36 +193,20 @@ namespace Tests
 				Click(popup.Panel.transform.Find("btnSquad"));
 				SupplyDepotAbandonDlg_UGUI abandon = (SupplyDepotAbandonDlg_UGUI)Forms.GetForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG);
 				Click(abandon.Panel.transform.Find("btn_abandon"));
+				Assert.DoesNotContain(m_server.GetRequests(), r => r.Packet is GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ);
 				Click(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG).Panel.transform.Find("popup/btn_ok"));
 
 				GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = Requests<GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ>(1).Single();
 				Assert.Equal(11L, req.lTerritoryID);
 				Assert.Equal(3, req.nPositionID);
 				Assert.True(popup.WaitingOnAbandon);
+				Assert.Null(Forms.GetForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG));
 			}
 			finally
 			{
 				myInfo.m_PersonID = saved;
 				myInfo.m_nTerritoryExtInfo = savedDistrict;
 			}
-		}
-
-		[Fact]
-		public void SupplyDepotAbandon_SendsOnlyWhenConfirmed()
-		{
-			SupplyDepotAbandonDlg_UGUI abandon = (SupplyDepotAbandonDlg_UGUI)Forms.LoadForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG);
-			abandon.SetInfo(11, 4, 6, 80, 3, 0);
-			Assert.Equal("/6", abandon.Panel.transform.Find("txt_slots").GetComponent<Text>().text);
-
-			Click(abandon.Panel.transform.Find("btn_abandon"));
-			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_DLG);
-			Assert.DoesNotContain(m_server.GetRequests(), r => r.Packet is GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ);
-			Click(box.Panel.transform.Find("popup/btn_ok"));
-
-			GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = Requests<GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ>(1).Single();
-			Assert.Equal(11L, req.lTerritoryID);
-			Assert.Equal(4, req.nPositionID);
-			Assert.Null(Forms.GetForm(G_ID_UGUI.SUPPLY_DEPOT_ABANDON_DLG));
 		}
 
 		[Fact]

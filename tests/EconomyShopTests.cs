@@ -27,7 +27,7 @@ namespace Tests
 			"+ GACHA_POOL_INFO i32Price=90 i32CurrencyItemUnique=70000 i32TimingIntervalHours=24\n" +
 			"+ GACHA_POOL_INFO i32Price=120 i32CurrencyItemUnique=3141592\n" +
 			"+ GACHA_POOL_EXTENDED_DATA i32PoolID=10\n" +
-			"+ GACHA_POOL_EXTENDED_DATA i32PoolID=11 i32TextKeyFeaturing=33111\n" +
+			"+ GACHA_POOL_EXTENDED_DATA i32PoolID=11 i32TextKeyFeaturing=33111 szPanelImageBundle=panel_contraband\n" +
 			"+ GACHA_POOL_EXTENDED_DATA i32PoolID=12\n" +
 			"+ GACHA_POOL_EXTENDED_DATA i32PoolID=13\n" +
 			"+ GACHA_POOL_EXTENDED_DATA i32PoolID=14 i32VIPCharKind1=101\n" +
@@ -37,8 +37,9 @@ namespace Tests
 			"+ GACHA_REWARD_ITEM i32ItemUnique=40001 i32Amount=40\n" +
 			"GS_GACHA_DATA_ACK i32Result=0\n" +
 			"on GS_GACHA_POSSIBLE_DROPS_REQ\n" +
-			"GS_GACHA_POSSIBLE_DROPS_ACK i32Result=0 i16NumRewardItems=2\n" +
-			"+ GACHA_REWARD_ITEM i32ItemUnique=70000\n+ GACHA_REWARD_ITEM i32ItemUnique=8001\n";
+			"GS_GACHA_POSSIBLE_DROPS_ACK i32Result=0 i16NumRewardItems=2 i16NumRewardSoldiers=2\n" +
+			"+ GACHA_REWARD_ITEM i32ItemUnique=70000\n+ GACHA_REWARD_ITEM i32ItemUnique=8001\n" +
+			"+ GACHA_REWARD_SOLDIER i32CharKind=101 i32NumShards=5\n+ GACHA_REWARD_SOLDIER i32CharKind=101 i8IsFullSoldier=1\n";
 
 		PlayerConsole m_console;
 
@@ -107,6 +108,9 @@ namespace Tests
 			Assert.Contains(dlg + "/header_txt \"Black Market\"", screen);
 			Assert.Contains(dlg + "/options/common_goods/price_txt \"Free!\"", screen);
 			Assert.Contains(dlg + "/options/contraband/featuring/txt \"Featuring\"", screen);
+			// the panel art the server names: the contraband pool's only
+			Assert.NotNull(NrTSingleton<BlackMarketManager>.Instance.GetGachaPoolTexture(eGACHA_TYPE.eGACHA_TYPE_CONTRABAND));
+			Assert.Null(NrTSingleton<BlackMarketManager>.Instance.GetGachaPoolTexture(eGACHA_TYPE.eGACHA_TYPE_VIP));
 
 			Click(dlg + "/options/common_goods");
 			Click(dlg + "/shop/buttons/sc/crate_1/btn_buy");
@@ -137,8 +141,8 @@ namespace Tests
 		}
 
 		// short of gold for 10 crates of 80: the greyed buy button opens the mini shop with the packs covering the price
-		// (the 2,500 gold pack only); the panel's "see drops" asks for the pool's drops (gold, a gear), which fill the
-		// drops dialog
+		// (the 2,500 gold pack only), whose offer opens the purchase confirmation; the panel's "see drops" asks for the
+		// pool's drops (gold, a gear, one card for a survivor's shards and the full survivor), which fill the drops dialog
 		[Fact]
 		public void BlackMarket_ShortOfGold_OffersThePacksCoveringThePrice_AndSeeDropsShowsThePoolsDrops()
 		{
@@ -149,6 +153,12 @@ namespace Tests
 			Click(dlg + "/shop/buttons/hc/crate_10/btn_buy_disabled");
 			Transform options = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG).Panel.transform.Find("content/options");
 			Assert.Equal("x2,500", options.Find("item_1/amount_txt").GetComponent<Text>().text);
+			Assert.False(options.Find("item_3").gameObject.activeSelf);
+			Click(PathOf(options) + "/item_1");
+			PlayerLoop.RunFrame();
+			Transform confirm = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform;
+			Assert.Contains("19.99", confirm.Find("buttons/btn_cash/btn_txt").GetComponent<Text>().text);
+			NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG);
 			NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG);
 
 			Click(dlg + "/panels/specific_set/btn_drops");
@@ -156,6 +166,8 @@ namespace Tests
 			Transform drops = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BLACK_MARKET_DROPS_DLG).Panel.transform;
 			RunUntil(() => drops.Find("drops/hc").gameObject.activeSelf);
 			Assert.True(drops.Find("drops/gear").gameObject.activeSelf);
+			Assert.Equal(2, drops.Find("characters").childCount);
+			Assert.Equal("Max", drops.Find("characters").GetChild(1).Find("character_txt").GetComponent<Text>().text);
 			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_GACHA_DATA_REQ");
 		}
 
@@ -277,6 +289,11 @@ namespace Tests
 			Assert.Contains(complete + "/header_1 \"Purchase complete!\"", screen);
 			Assert.Contains(complete + "/dialogue/txt \"Thanks, boss! This will keep us going.\"", screen);
 			Assert.DoesNotContain(shop + "/received/", screen);
+
+			// the store's receipt goes with the trade
+			GS_ITEMMALL_TRADE_REQ paid = (GS_ITEMMALL_TRADE_REQ)m_server.GetRequests().Last(r => r.Name == "GS_ITEMMALL_TRADE_REQ").Packet;
+			Assert.Equal("receipt-7", TKString.NEWString(paid.strReceipt));
+			Assert.Equal("hc_500", PlayerPrefs.GetString(NrPrefsKey.SHOP_PRODUCT_ID));
 
 			Click(complete + "/btn_close");
 			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_PURCHASE_COMPLETE_DLG));

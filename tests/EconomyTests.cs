@@ -172,59 +172,6 @@ namespace Tests
 			Assert.False(mall.IsBuyCountLimit(mall.GetItem(3)));
 		}
 
-		// the confirm dialog's purchase: the client check, GS_ITEMMALL_CHECK_CAN_TRADE_REQ, and on its ACK TradeItem
-		[Fact]
-		public void InGameCurrencyPurchase_NeedsTheCurrency_ThenThePreCheckAndTheTradeReachTheServer()
-		{
-			ConnectServer();
-			ItemMallItemManager mall = FillCatalogue();
-			ITEM_MALL_ITEM item = mall.GetItem(3);
-			Give(70000, 40);
-
-			Assert.False(mall.CanBuyItemByHeartsOrGold_Notify(item));
-			Assert.Contains("You do not have enough currency.", SystemMessages());
-
-			Give(70000, 60);
-			Assert.True(mall.CanBuyItemByHeartsOrGold_Notify(item));
-			mall.SetTradeItem(item, ItemMallItemManager.eItemMall_SellType.ITEMMALL);
-			GS_ITEMMALL_CHECK_CAN_TRADE_REQ check = new GS_ITEMMALL_CHECK_CAN_TRADE_REQ();
-			check.MallIndex = item.m_Idx;
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_ITEMMALL_CHECK_CAN_TRADE_REQ, check);
-			Assert.Equal(3, ((GS_ITEMMALL_CHECK_CAN_TRADE_REQ)WaitForRequests("GS_ITEMMALL_CHECK_CAN_TRADE_REQ", 1)[0].Packet).MallIndex);
-
-			mall.TradeItem();
-			Assert.Equal(3, ((GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet).MallIndex);
-			// a second ACK has no pending item: nothing more is bought
-			mall.TradeItem();
-			System.Threading.Thread.Sleep(50);
-			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
-		}
-
-		[Fact]
-		public void RealMoneyPurchase_WithTheStoreUnpaid_IsNotGranted_AndAPaidOneSendsTheReceipt()
-		{
-			ConnectServer();
-			ItemMallItemManager mall = FillCatalogue();
-			ITEM_MALL_ITEM item = mall.GetItem(1);
-			Assert.True(mall.CanBuyItemByHeartsOrGold_Notify(item));
-
-			mall.SetTradeItem(item, ItemMallItemManager.eItemMall_SellType.ITEMMALL);
-			mall.TradeItem();
-			System.Threading.Thread.Sleep(50);
-			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
-			Assert.Equal(0, NkUserInventory.GetInstance().GetItemCnt(70000));
-			Assert.False(NrTSingleton<NrMainSystem>.Instance.m_bIsBilling);
-			Assert.Contains("The purchase could not be completed.", SystemMessages());
-
-			BillingManager.s_nextReceipt = "receipt-42";
-			mall.SetTradeItem(item, ItemMallItemManager.eItemMall_SellType.ITEMMALL);
-			mall.TradeItem();
-			GS_ITEMMALL_TRADE_REQ trade = (GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet;
-			Assert.Equal(1, trade.MallIndex);
-			Assert.Equal("receipt-42", TKString.NEWString(trade.strReceipt));
-			Assert.Equal("hc_500", PlayerPrefs.GetString(NrPrefsKey.SHOP_PRODUCT_ID));
-		}
-
 		// the HUD asks for the value packs and the missing contents; the shop asks for the next pawn cycle once it ran out
 		[Fact]
 		public void CatalogueRequests_ValuePacks_MissingContents_AndTheNextPawnCycle_ReachTheServer()
@@ -246,84 +193,6 @@ namespace Tests
 			System.Threading.Thread.Sleep(50);
 			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_PAWN_RESET_REQ");
 			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_AMOUNT_REQ");
-		}
-
-		[Fact]
-		public void BlackMarketPools_FromGachaInfo_ByCrateType_AndTheReadyEvent()
-		{
-			BlackMarketManager market = NrTSingleton<BlackMarketManager>.Instance;
-			int ready = 0;
-			UnityEngine.Events.UnityAction onReady = () => ready++;
-			market.onBlackMarketReady.AddListener(onReady);
-
-			// GS_GACHA_INFO_ACK: one pool per crate type, in order
-			market.Reset();
-			Assert.False(market.IsReady());
-			for (int i = 0; i < 5; i++)
-			{
-				GACHA_POOL_INFO info = new GACHA_POOL_INFO();
-				info.i32Price = 100 * (i + 1);
-				info.i32CurrencyItemUnique = i == 0 ? 78007 : 70000;
-				market.AddPoolInfo(info);
-				GACHA_POOL_EXTENDED_DATA data = new GACHA_POOL_EXTENDED_DATA();
-				data.i32PoolID = 10 + i;
-				TKString.StringChar(i == 1 ? "panel_contraband" : "", ref data.szPanelImageBundle);
-				market.AddPoolExtendedData(data);
-			}
-			market.RefreshPanelImages();
-			market.SetReady();
-			market.onBlackMarketReady.RemoveListener(onReady);
-
-			Assert.True(market.IsReady());
-			Assert.Equal(1, ready);
-			Assert.Equal(78007, market.GetGachaPoolInfo(eGACHA_TYPE.eGACHA_TYPE_COMMON_GOODS).i32CurrencyItemUnique);
-			Assert.Equal(300, market.GetGachaPoolInfo(eGACHA_TYPE.eGACHA_TYPE_SPECIFIC_SET).i32Price);
-			Assert.Equal(14, market.GetGachaPoolExtendedData(eGACHA_TYPE.eGACHA_TYPE_SPOILS_OF_WAR).i32PoolID);
-			Assert.Null(market.GetGachaPoolInfo(eGACHA_TYPE.eGACHA_TYPE_NONE));
-			Assert.NotNull(market.GetGachaPoolTexture(eGACHA_TYPE.eGACHA_TYPE_CONTRABAND));
-			Assert.Null(market.GetGachaPoolTexture(eGACHA_TYPE.eGACHA_TYPE_VIP));
-		}
-
-		static ACHIEVEMENT_STATUS Status(long id, bool completed, bool collected)
-		{
-			ACHIEVEMENT_STATUS status = new ACHIEVEMENT_STATUS();
-			status.i64AchievementID = id;
-			status.ui8IsCompleted = (byte)(completed ? 1 : 0);
-			status.ui8IsCollected = (byte)(collected ? 1 : 0);
-			return status;
-		}
-
-		[Fact]
-		public void Achievements_FromTheHistory_ClaimReachesTheServer_AndTheAckCollectsIt()
-		{
-			ConnectServer();
-			AchievementManager achievements = NrTSingleton<AchievementManager>.Instance;
-			// GS_ACHIEVEMENT_HISTORY_GET_ACK, then GS_DAILY_ACHIEVEMENTS_ACK
-			achievements.ClearCompletedList();
-			achievements.AddCompletedAchievement(Status(100, true, true));
-			achievements.AddCompletedAchievement(Status(101, true, false));
-			achievements.SetDailyAchievementInfo(new List<long> { 101 }, 1000, 2000);
-			Assert.Equal(101, achievements.GetClaimableAchievementId());
-			Assert.True(achievements.IsDailyAchievement(101));
-			// the achievement table: the daily one, and the campaign one that follows achievement 100
-			Assert.Equal((sbyte)eAchievementType.GAT_DAILY, achievements.GetAchievementByID(101).i8AchievementType);
-			Assert.Equal(100, achievements.GetAchievementByID(102).i64PrevAchievementId);
-
-			achievements.CollectAchievement(100);
-			achievements.CollectAchievement(101);
-			List<ReceivedRequest> claims = WaitForRequests("GS_ACHIEVEMENT_CLAIM_REWARD_REQ", 1);
-			System.Threading.Thread.Sleep(50);
-			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ACHIEVEMENT_CLAIM_REWARD_REQ");
-			Assert.Equal(101, ((GS_ACHIEVEMENT_CLAIM_REWARD_REQ)claims[0].Packet).i64AchievementID);
-
-			// GS_ACHIEVEMENT_CLAIM_REWARD_ACK
-			achievements.AchievementCollected(101);
-			Assert.False(achievements.IsClaimableAchievement(101));
-			Assert.Equal(-1, achievements.GetClaimableAchievementId());
-
-			// the HUD's achievements button asks for the history, which opens the list when it arrives
-			achievements.RequestHistoryUpdate();
-			Assert.Equal(0, ((GS_ACHIEVEMENT_HISTORY_GET_REQ)WaitForRequests("GS_ACHIEVEMENT_HISTORY_GET_REQ", 1)[0].Packet).InitReq);
 		}
 
 		[Fact]
@@ -428,32 +297,12 @@ namespace Tests
 			Assert.Equal(70000, request.m_currencyItemUnique);
 			Assert.Equal(50, request.m_currencyRequiredForPurchase);
 
-			// GS_ITEMMALL_CHECK_CAN_TRADE_ACK with result 0
+			// GS_ITEMMALL_CHECK_CAN_TRADE_ACK with result 0; a second ACK has no pending item: nothing more is bought
 			mall.TradeItem();
 			Assert.Equal(3, ((GS_ITEMMALL_TRADE_REQ)WaitForRequests("GS_ITEMMALL_TRADE_REQ", 1)[0].Packet).MallIndex);
-		}
-
-		// short of hard currency (the shop's greyed pawn refresh, the black market's crates): the mini shop offers the
-		// packs covering the shortfall; tapping one opens the purchase confirmation with that pack
-		[Fact]
-		public void LowCurrency_OpensTheMiniShop_WithThePacksCoveringTheShortfall_AndAnOfferOpensTheConfirmation()
-		{
-			FillCatalogue();
-			PlayerConsole console = new PlayerConsole(1, false);
-			Give(70000, 200);
-			Shop_LowCurrency_UGUI miniShop = (Shop_LowCurrency_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG);
-			miniShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_HC, 70000, NkUserInventory.GetInstance().Get_First_ItemCnt(70000), 1000);
-			PlayerLoop.RunFrame();
-
-			Transform options = miniShop.Panel.transform.Find("content/options");
-			Assert.Equal("x2,500", options.Find("item_1/amount_txt").GetComponent<Text>().text);
-			Assert.False(options.Find("item_3").gameObject.activeSelf);
-
-			Assert.StartsWith("clicked", console.Execute("click " + PathOf(options) + "/item_1"));
-			PlayerLoop.RunFrame();
-			Transform confirm = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform;
-			Assert.True(confirm.Find("buttons/btn_cash").gameObject.activeSelf);
-			Assert.Contains("19.99", confirm.Find("buttons/btn_cash/btn_txt").GetComponent<Text>().text);
+			mall.TradeItem();
+			System.Threading.Thread.Sleep(50);
+			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
 		}
 
 		[Fact]
@@ -476,6 +325,7 @@ namespace Tests
 			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_ITEMMALL_TRADE_REQ");
 			Assert.Contains("The purchase could not be completed.", SystemMessages());
 			Assert.Equal(0, NkUserInventory.GetInstance().GetItemCnt(70000));
+			Assert.False(NrTSingleton<NrMainSystem>.Instance.m_bIsBilling);
 		}
 
 		// the wallet shows the resources owned; its warehouse tooltip shows what waits there (mined + stolen) and collects it
@@ -531,38 +381,6 @@ namespace Tests
 
 			Assert.StartsWith("clicked", console.Execute("click " + PathOf(received.Panel.transform) + "/Close"));
 			Assert.DoesNotContain("\"+100\"", PlayerConsole.Show());
-		}
-
-		// BlackMarketDlg's "drops" button opens the list; GS_GACHA_POSSIBLE_DROPS_ACK fills it
-		[Fact]
-		public void BlackMarketDrops_ShowOneCardPerSoldier_AndTheDroppedKindsOfItem()
-		{
-			BlackMarketDropsDlg_UGUI drops = (BlackMarketDropsDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BLACK_MARKET_DROPS_DLG);
-			drops.Init();
-			foreach (int unique in new[] { 78007, 40001, 78007 })
-			{
-				GACHA_REWARD_ITEM item = new GACHA_REWARD_ITEM();
-				item.i32ItemUnique = unique;
-				drops.AddItemDrop(item);
-			}
-			GACHA_REWARD_SOLDIER shards = new GACHA_REWARD_SOLDIER();
-			shards.i32CharKind = 101;
-			shards.i32NumShards = 5;
-			GACHA_REWARD_SOLDIER full = new GACHA_REWARD_SOLDIER();
-			full.i32CharKind = 101;
-			full.i8IsFullSoldier = 1;
-			drops.AddSoldierDrop(shards);
-			drops.AddSoldierDrop(full);
-			drops.Refresh();
-			PlayerLoop.RunFrame();
-
-			Transform panel = drops.Panel.transform;
-			Assert.Equal(2, panel.Find("characters").childCount);
-			Transform card = panel.Find("characters").GetChild(1);
-			Assert.Equal("Max", card.Find("character_txt").GetComponent<Text>().text);
-			Assert.True(panel.Find("drops/sc").gameObject.activeSelf);
-			Assert.True(panel.Find("drops/ammo").gameObject.activeSelf);
-			Assert.False(panel.Find("drops/hc").gameObject.activeSelf);
 		}
 
 		// GS_ACHIEVEMENT_COMPLETED_ACK: one toast per completed achievement, the next once the shown one ends

@@ -386,6 +386,10 @@ namespace Tests
 			Click(panel, "btn_claim");
 			Assert.Equal(102, Request<GS_ACHIEVEMENT_CLAIM_REWARD_REQ>("GS_ACHIEVEMENT_CLAIM_REWARD_REQ").i64AchievementID);
 			WaitFor(() => achievements.IsCollected(102), "the claim ack");
+			// collected: a second claim is not sent
+			achievements.CollectAchievement(102);
+			System.Threading.Thread.Sleep(50);
+			Assert.Single(m_server.GetRequests(), r => r.Name == "GS_ACHIEVEMENT_CLAIM_REWARD_REQ");
 
 			Click(panel, "tabs/tab_daily");
 			Assert.Equal("Daily Raider", TextAt(rows.GetChild(0), "achievement_header"));

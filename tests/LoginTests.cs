@@ -156,31 +156,6 @@ namespace Tests
             Assert.Contains("\"Connecting...\"", PlayerConsole.Show());
         }
 
-        // the login server is the one of version.txt; the messages of the handlers send the login requests in turn
-        [Fact]
-        public void UUID_ConnectsTheServerOfVersionTxt_AndTheLoginMessagesReachTheServer()
-        {
-            Start(string.Empty, true);
-            Login("player-1");
-            RunUntil(() => BaseNet_Login.GetInstance().IsConnected());
-
-            MsgHandler.Handle("Req_CLIENT_VERIFY_REQ");
-            Assert.True(MsgHandler.Handle("RequestWorldLogin", "127.0.0.1", (ushort)4001));
-            RunUntil(() => HasRequest("WS_USER_LOGIN_REQ"));
-            Assert.Equal(10000, Request<WS_CLIENT_VERIFY_REQ>("WS_CLIENT_VERIFY_REQ").nVersion);
-            Assert.Equal("player-1", TKString.NEWString(Request<WS_USER_LOGIN_REQ>("WS_USER_LOGIN_REQ").szUUID));
-
-            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_UID = 7;
-            NrTSingleton<NkCharManager>.Instance.m_kCharAccountInfo.m_siAuthSessionKey = 99;
-            MsgHandler.Handle("Req_CONNECT_GAMESERVER_REQ", 1001L);
-            MsgHandler.Handle("Rcv_WS_CONNECT_GAMESERVER_ACK");
-            RunUntil(() => HasRequest("GS_AUTH_SESSION_REQ"));
-            Assert.Equal(1001L, Request<WS_CONNECT_GAMESERVER_REQ>("WS_CONNECT_GAMESERVER_REQ").PersonID);
-            GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
-            Assert.Equal(new long[] { 7, 99, 1001 }, new long[] { auth.UID, auth.SessionKey, auth.PersonID });
-            Assert.Equal(100, auth.nMode);
-        }
-
         // GS_AUTH_SESSION_ACK's message: the initializing page shows "Loading Character" until the character is in
         // (GS_LOAD_CHAR_NFY), then the Main HUD opens and the game goes to the territory (the page loads it)
         [Fact]
@@ -269,7 +244,8 @@ namespace Tests
             Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.RECONNECTING_DLG));
         }
 
-        // the whole login from the UUID: the Main HUD shows the name, level, currencies and energy of the game server's packets
+        // the whole login from the UUID: the Main HUD shows the name, level, currencies and energy of the game server's packets;
+        // the version check, the UUID, the character and the session reached the server
         [Fact]
         public void UUID_LogsInToTheMainHUD_WithThePlayersDataFromThePackets()
         {
@@ -283,6 +259,12 @@ namespace Tests
             Assert.Contains("btn_hc/txt_owned \"25\"", screen);
             Assert.Contains("btn_sc/txt_owned \"1,200\"", screen);
             Assert.Contains("btn_energy/txt_energy \"40\"", screen);
+            // the login requests the server decoded on the way
+            Assert.Equal(10000, Request<WS_CLIENT_VERIFY_REQ>("WS_CLIENT_VERIFY_REQ").nVersion);
+            Assert.Equal("player-1", TKString.NEWString(Request<WS_USER_LOGIN_REQ>("WS_USER_LOGIN_REQ").szUUID));
+            Assert.Equal(1001L, Request<WS_CONNECT_GAMESERVER_REQ>("WS_CONNECT_GAMESERVER_REQ").PersonID);
+            GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
+            Assert.Equal(new long[] { 7, 99, 1001, 100 }, new long[] { auth.UID, auth.SessionKey, auth.PersonID, auth.nMode });
         }
 
         // the Main HUD's buttons (the sub-menu ones after their menu button) each open their form

@@ -265,7 +265,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Letter_ReplyOpensTheComposeScreenForTheSender()
+		public void Letter_ReplyOpensTheComposeScreenForTheSender_AndSendsAfterTheConfirmBox()
 		{
 			MailDlg_UGUI inbox = OpenInbox();
 			Click(inbox, ROWS + "/mail_message_item(Clone)#2");
@@ -280,6 +280,19 @@ namespace Tests
 			Click(message, "popup/buttons/btn_reply");
 			MailSendDlg_UGUI send = (MailSendDlg_UGUI)Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG);
 			Assert.Equal("Mara", TextAt(send, "popup/recipient/txt_player_name"));
+			Assert.Equal("NEW MESSAGE", TextAt(send, "popup/txt_title"));
+
+			// sent after the confirm box, to the sender alone
+			Assert.StartsWith("typed", m_console.Execute("type " + PathOf(send.Panel.transform) + "/popup/message See you at the depot"));
+			Click(send, "popup/btn_send");
+			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_DLG);
+			Assert.Equal("Send this message?", TextAt(box, "popup/txt_body"));
+			Click(box, "popup/btn_ok");
+			GS_MAILBOX_SEND_REQ req = Requests<GS_MAILBOX_SEND_REQ>(1).Single();
+			Assert.Equal(new[] { "mara", "See you at the depot" }, new[] { TKString.NEWString(req.szRecvCharName), TKString.NEWString(req.szComment) });
+			Assert.Equal(new[] { (int)EmMAIL_RECV_TYPE.EMMAIL_REV_SINGLE, -1 }, new[] { req.nRecvType, (int)req.sPosItem });
+			m_console.RunFrames(3);
+			Assert.Null(Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG));
 		}
 
 		[Fact]

@@ -261,23 +261,5 @@ namespace Tests
 			Assert.Equal(1, match.i64TargetTerritoryID);
 			Assert.Equal(2, match.ui8PvPEnergyCost);
 		}
-
-		[Fact]
-		public void AddFriend_APlayerPickedFromTheSearch_GetsAFriendRequest()
-		{
-			StartServer("on GS_MULTIPLE_CHAR_SEARCH_REQ\nGS_MULTIPLE_CHAR_SEARCH_ACK i32TotalCharNum=1\n+ CHAR_SEARCH_INFO i64CharPersonID=8 i32CharLevel=30 szCharName=Alina\n");
-			// FriendDlg_UGUI's add button
-			AddFriendDlg_UGUI add = (AddFriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_ADD_DLG);
-			Click(add, "popup/btn_search");
-			GenericSearchDlg_UGUI search = (GenericSearchDlg_UGUI)Forms.GetForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
-			Type(search, "popup/input", "Alina");
-			Click(search, "popup/btn_confirm");
-
-			Form_UGUI list = null;
-			WaitFor(() => (list = Forms.GetForm(G_ID_UGUI.GENERIC_PLAYER_LIST_DLG)) != null);
-			Click(list, "popup/ScrollView/Content Panel/player_info(Clone)/content");
-			Assert.Equal("Alina", TKString.NEWString(Request<GS_FRIEND_APPLY_REQ>().name));
-			Assert.NotNull(Forms.GetForm(G_ID_UGUI.GENERIC_PLAYER_LIST_DLG));
-		}
 	}
 }

@@ -225,30 +225,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ComposeReply_AfterTheConfirmBox_SendsTheLetterToTheServer()
-		{
-			// MailMessageDlg_UGUI.Reply opens the compose screen this way
-			MailSendDlg_UGUI send = (MailSendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
-			send.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.REPLY);
-			send.SetRecipient("Bob");
-			Assert.Equal("NEW MESSAGE", TextAt(send, "popup/txt_title"));
-			Type(send, "popup/message", "See you at the depot");
-
-			Click(send, "popup/btn_send");
-			MsgBoxDlg_UGUI box = (MsgBoxDlg_UGUI)Forms.GetForm(G_ID_UGUI.MSGBOX_DLG);
-			Assert.Equal("Send this message?", TextAt(box, "popup/txt_body"));
-			Click(box, "popup/btn_ok");
-
-			GS_MAILBOX_SEND_REQ req = Request<GS_MAILBOX_SEND_REQ>();
-			Assert.Equal("bob", TKString.NEWString(req.szRecvCharName));
-			Assert.Equal("See you at the depot", TKString.NEWString(req.szComment));
-			Assert.Equal((int)EmMAIL_RECV_TYPE.EMMAIL_REV_SINGLE, req.nRecvType);
-			Assert.Equal(-1, req.sPosItem);
-			m_console.RunFrames(3);
-			Assert.Null(Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG));
-		}
-
-		[Fact]
 		public void RecipientList_ListsFriends_AndATapOpensAComposeScreenForThem()
 		{
 			RecipientListDlg_UGUI empty = (RecipientListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RECIPIENT_LIST_DLG);
@@ -324,7 +300,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AddFriend_SearchesByName_AndListsThePlayersFoundWhoAreNotFriends()
+		public void AddFriend_SearchesByName_ListsThePlayersFoundWhoAreNotFriends_AndAPickedOneGetsARequest()
 		{
 			Friends.AddFriend(Friend(7, "Zed", 12, true));
 			FriendDlg_UGUI friends = (FriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_DLG);
@@ -355,6 +331,9 @@ namespace Tests
 			Assert.Equal(new[] { "LEADER" }, RowTexts(list, LIST, "txt_clan_title"));
 			Assert.Equal(new[] { "30" }, RowTexts(list, LIST, "txt_lvl"));
 			Assert.Null(Forms.GetForm(G_ID_UGUI.GENERIC_SEARCH_DLG));
+			// a player picked from the list gets a friend request
+			Click(list, LIST + "/player_info(Clone)/content");
+			Assert.Equal("Alina", TKString.NEWString(Request<GS_FRIEND_APPLY_REQ>().name));
 		}
 
 		[Fact]

@@ -444,39 +444,5 @@ namespace Tests
 			Assert.Equal(2, Sol(1002).GetPatchSkillData(1).PatchID);
 			Assert.Equal(1002L, NrTSingleton<PatchManager>.Instance.GetEquippedSoldier(2));
 		}
-
-		static PLAYER_PATCH_INFO Owned(int patchID)
-		{
-			PLAYER_PATCH_INFO info = new PLAYER_PATCH_INFO();
-			info.i32PatchID = patchID;
-			info.i64Timestamp = 1700000000L;
-			return info;
-		}
-
-		[Fact]
-		public void PatchCollectionThenEquipSwapAndUnequip()
-		{
-			PatchManager patches = NrTSingleton<PatchManager>.Instance;
-			// GS_PLAYER_PATCH_GET_ACK: the player owns patch 2 of the two in the table
-			patches.AddPlayerPatchInfo(Owned(2));
-			Assert.Equal(new List<int> { 1, 2 }, patches.GetPatchList().Select(p => p.PATCH_ID).ToList());
-			Assert.Null(patches.GetPlayerPatchInfo(1));
-			Assert.Equal(1700000000L, patches.GetPlayerPatchInfo(2).i64Timestamp);
-			Assert.Equal("SoC_patch_02", patches.GetPatchInfo(2).ASSET_PATH);
-
-			// GS_SOLDIER_PATCH_SET_ACK: soldier 1001 wears patch 2
-			patches.SetPatchEquipped(1001L, 2);
-			Assert.True(patches.PatchEquipped(2));
-			Assert.Equal(1001L, patches.GetEquippedSoldier(2));
-
-			// GS_SOLDIER_PATCH_UNEQUIP_SET_ACK: the patch moves from 1001 to 1002
-			patches.SetPatchEquipped(1002L, 2);
-			Assert.Equal(1002L, patches.GetEquippedSoldier(2));
-
-			// a new patch over it in the same slot: the old one comes off
-			patches.UnequipPatch(2);
-			Assert.False(patches.PatchEquipped(2));
-			Assert.Equal(0L, patches.GetEquippedSoldier(2));
-		}
 	}
 }
