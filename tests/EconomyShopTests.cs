@@ -123,8 +123,7 @@ namespace Tests
 			Assert.True(crate.activeSelf);
 			m_console.Execute("tap " + Screen.width / 2 + " " + Screen.height / 2);
 			Assert.True(crate.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("open"));
-			crate.GetComponent<Animator>().Play("idle");
-			PlayerLoop.RunFrame();
+			RunUntil(() => PlayerConsole.Show().Contains(dlg + "/items_received/spoils"));
 			screen = PlayerConsole.Show();
 			Assert.Contains(dlg + "/items_received/spoils/item_1/text/amount_txt \"500\"", screen);
 			Assert.Contains(dlg + "/items_received/spoils/item_2/text/amount_txt \"40\"", screen);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Animator and its controller types): parameters and the current state are kept; clips have no frames, so a state is at its end as soon as it is entered; as a non-looping state's, its normalizedTime then keeps growing past 1 with the time played (a blank clip counts one second).
+// Stand-in for the Unity engine (UnityEngine.Animator and its controller types): parameters and the current state are kept; clips have no frames, so a state is at its end as soon as it is entered; as a non-looping state's, its normalizedTime then keeps growing past 1 with the time played (a blank clip counts one second); a view may name exit-time transitions.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -199,9 +199,23 @@ namespace UnityEngine
             return false;
         }
 
+        // The controller's exit-time transitions, as a view names them ("open>idle"): a state at its end leaves by them
+        // once a frame has gone by.
+        public string[] m_exitTransitions = new string[0];
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             LayerState state = Layer(layerIndex);
+            foreach (string transition in m_exitTransitions)
+            {
+                string[] ends = transition.Split('>');
+                if (Time.time > state.m_enterTime && StringToHash(ends[0].Trim()) == state.m_shortNameHash)
+                {
+                    Play(ends[1].Trim(), layerIndex, 0f);
+                    state = Layer(layerIndex);
+                    break;
+                }
+            }
             AnimatorStateInfo info = new AnimatorStateInfo();
             info.m_shortNameHash = state.m_shortNameHash;
             info.m_fullPathHash = state.m_fullPathHash;
