@@ -176,7 +176,9 @@ namespace Tests
 			"GS_ITEMMALL_PAWN_RESET_ACK i16CurrGroup=1 i64ResetTimer=1700003600\n" +
 			"on GS_ITEMMALL_NEXT_PAWN_CYCLE_REQ\n" +
 			"GS_ITEMMALL_PAWN_RESET_ACK i16CurrGroup=2 i64ResetTimer=1700007200\n" +
-			"GS_ITEMMALL_NEXT_PAWN_CYCLE_ACK i32Result=0\n";
+			"GS_ITEMMALL_NEXT_PAWN_CYCLE_ACK i32Result=0\n" +
+			"on VAULT\n" +
+			"GS_CHARACTER_SUBDATA_ACK nDataCount=1\n+ CHARACTER_SUBDATA nSubDataType=63 nSubDataValue=1\n";
 
 		[Fact]
 		public void Shop_FromTheHUD_ShowsTheTabs_AndThePawnShopRefreshBringsTheNextCycle()
@@ -215,6 +217,9 @@ namespace Tests
 			Request<GS_ITEMMALL_NEXT_PAWN_CYCLE_REQ>("GS_ITEMMALL_NEXT_PAWN_CYCLE_REQ");
 			RunUntil(() => PlayerConsole.Show().Contains("\"Battle Pack\""));
 			Assert.DoesNotContain("\"Supply Crate\"", PlayerConsole.Show());
+			// the vault's level (sub data 63) is the refresh price's index
+			m_server.SendToAll("VAULT");
+			RunUntil(() => PlayerConsole.Show().Contains(shop + "/pawn_shop/btn_refresh_disabled/btn_txt \"100\""));
 		}
 
 		// the purchase: the server allows it, then grants it

@@ -337,6 +337,7 @@ namespace Tests
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			me.SetCharSubData(eCHAR_SUBDATA.RESOURCE_MINED_AMMO, 30);
 			me.SetCharSubData(eCHAR_SUBDATA.RESOURCE_STOLEN_AMMO, 20);
+			me.SetCharSubData(53, 7);	// the armor's warehouse slot, as GS_CHARACTER_SUBDATA_ACK numbers it
 			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, PublicMethod.GetCurTime() + 3600);
 			Give(40001, 1500);
 			Form_UGUI wallet = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PLAYER_WALLET_DLG);
@@ -345,6 +346,7 @@ namespace Tests
 			Transform panel = wallet.Panel.transform;
 			Assert.Equal("1,500", panel.Find("owned/ammo/amount_txt").GetComponent<Text>().text);
 			Assert.Equal("50", panel.Find("warehouse_tooltip/ammo/amount_txt").GetComponent<Text>().text);
+			Assert.Equal("7", panel.Find("warehouse_tooltip/armor/amount_txt").GetComponent<Text>().text);
 			// collected within the hour: locked until the cooldown ends
 			Assert.True(panel.Find("warehouse_tooltip/locked").gameObject.activeSelf);
 			Assert.False(panel.Find("warehouse_tooltip/btn_collect").gameObject.activeSelf);

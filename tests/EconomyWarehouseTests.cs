@@ -36,7 +36,7 @@ namespace Tests
 			"GS_GACHA_AUCTION_PLACE_BID_ACK i32NewBidAmount=$i32Amount i64PersonID=77\n" +
 			"on GS_MAILBOX_MINE_REQ\n" +
 			"GS_MAILBOX_MINE_ACK i32MailBoxNum=1 i32TotalMailNum=1\n" +
-			"+ GS_MAILBOX_INFO i64MailID=44 i32MailType=12 ui8IsNew=1\n" +
+			"+ GS_MAILBOX_INFO i64MailID=44 i32MailType=159 ui8IsNew=1\n" +
 			"on GS_MAILBOX_MAILINFO_REQ\n" +
 			"GS_MAILBOX_MAILINFO_ACK i32MailType=159\n" +
 			"on GS_WAREHOUSE_SUPPLY_REPORT_REQ\n" +
@@ -237,7 +237,7 @@ namespace Tests
 			Assert.Equal(3, Request<GS_GACHA_AUCTION_LEAVE_NFY>("GS_GACHA_AUCTION_LEAVE_NFY").i32AuctionRoomIdx);
 		}
 
-		// the dashboard's mail item asks for the mail; an auction mail opens the result panel, which reads the mail: won,
+		// the dashboard's mail item asks for the mail; a gacha auction mail (159) opens the result panel, which reads the mail: won,
 		// its claim takes the player to the mailbox
 		[Fact]
 		public void AuctionMail_OpensTheResultPanel_AndTheWonClaimOpensTheMailbox()

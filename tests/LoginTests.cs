@@ -259,6 +259,7 @@ namespace Tests
             Assert.Contains("btn_hc/txt_owned \"25\"", screen);
             Assert.Contains("btn_sc/txt_owned \"1,200\"", screen);
             Assert.Contains("btn_energy/txt_energy \"40\"", screen);
+            Assert.Contains("btn_shield/txt_time \"1d 1h\"", screen);
             // the login requests the server decoded on the way
             Assert.Equal(10000, Request<WS_CLIENT_VERIFY_REQ>("WS_CLIENT_VERIFY_REQ").nVersion);
             Assert.Equal("player-1", TKString.NEWString(Request<WS_USER_LOGIN_REQ>("WS_USER_LOGIN_REQ").szUUID));

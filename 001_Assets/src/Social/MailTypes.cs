@@ -1,5 +1,5 @@
 // Mail kinds: the inbox (eMAIL_TYPE) and the message screen (GAME.eMAIL_TYPE) read the same i32MailType and name
-// the same numbers two ways.
+// the same numbers two ways. The gacha auction's mails open its side panel, which reads 158 as a lost bid, 159 as won.
 public enum eMAIL_TYPE
 {
 	eMAIL_NONE = 0,
@@ -10,8 +10,8 @@ public enum eMAIL_TYPE
 	MAIL_GM_ANNOUNCE = 5,
 	MAIL_ACHIEVEMENT = 6,
 	MAIL_QUEST = 9,
-	eMAIL_GACHA = 11,
-	eMAIL_AUCTION = 12,
+	eMAIL_GACHA = 159,
+	eMAIL_AUCTION = 158,
 	eMAIL_GUILDEMBLEM_GIFT = 13,
 }
 
