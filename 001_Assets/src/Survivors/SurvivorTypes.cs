@@ -15,7 +15,7 @@ public enum ActionToBit : long
 	DEFENSIVESTRUCTURETYPE = 1L << 59,
 }
 
-// The leader's gear slots (NkSoldierInfo.GetEquipItem), the battle-item parts 0..2.
+// The leader's gear slots (NkSoldierInfo.GetEquipItem), the equip slots the battle HUD reads (3..5).
 public enum SOLDIER_EQUIP_TYPE
 {
 	E_TYPE_HEAD = 3,
