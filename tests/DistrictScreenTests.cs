@@ -63,6 +63,8 @@ namespace Tests
 			"GS_WORLDMAP_TERRITORY_MOVE_BASE_ACK ui8NewPositionIndex=$ui8NewPositionIndex\n" +
 			"on BASE_SWAP\n" +
 			"GS_WORLDMAP_TERRITORY_PLAYER_BASE_SWAP_NFY i64Person1ID=77 i32Person1Index=0 i64Person2ID=90 i32Person2Index=1\n" +
+			"on GS_CHAR_PROFILE_REQ\n" +
+			"GS_CHAR_PROFILE_ACK i64PlayerID=$i64PersonID i16CharLevel=14 szCharName=Rook\n" +
 			"on SEARCH\n" +
 			"GS_WORLDMAP_TERRITORY_SEARCH_ACK nTerritoryCount=1\n" +
 			"+ WORLDMAP_TERRITORY_INFO nTerritoryID=11 szName=Harbor nAverageLevel=5 nPopulation=37\n";
@@ -520,17 +522,23 @@ namespace Tests
 			Assert.Equal("7", TextAt(panel, "content/explosives/txt_amount"));
 		}
 
-		// another player's node: info scouts the holder's profile
+		// a tap on another player's node out of reach opens its popup once the holder's profile is in: info scouts the holder
 		[Fact]
 		public void ResourceNodePopup_EnemyNode_InfoScoutsTheHolder()
 		{
-			PopupResourceNodeDlg_UGUI popup = (PopupResourceNodeDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG);
-			WORLDMAP_TERRITORY_RESOURCE_INFO node = new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 3, nSlots = 4, lPerson1ID = 90, nTimeLimit = 3600, nHarvestRate = 120, szName = "Quarry".ToCharArray() };
-			popup.SetInfo(0, null, 11, node, new[] { new GS_CHAR_PROFILE_ACK { i64PlayerID = 90, i16CharLevel = 14, szCharName = "Rook".ToCharArray(), szClanName = new char[0] } }, 0f, 0f);
+			TerritoryViewDlg_UGUI view = OnTheMap();
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, nSlots = 4, lPerson1ID = 90, nTimeLimit = 3600, nHarvestRate = 120, szName = "Quarry".ToCharArray() });
+			Vector3 node = view.GetResourceBuildingPosition(view.GetResourceInfoByPositionIndex(1));
+			Vector3 at = Camera.main.WorldToScreenPoint(node);
+			Assert.StartsWith("tapped", m_console.Execute(FormattableString.Invariant($"tap {at.x} {at.y}")));
+			Until(() => Forms.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) != null);
+			Transform popup = Forms.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG).Panel.transform;
+			Assert.Equal("Rook", TextAt(popup, "txtOccupantName"));
+			Assert.Equal("14", TextAt(popup, "txtOccupantLevel"));
 
-			Assert.True(popup.Panel.transform.Find("btnAttackDisabled").gameObject.activeSelf);
-			Click(popup.Panel.transform.Find("btnInfo"));
-			Assert.Equal(90L, Request<GS_CHAR_PROFILE_REQ>().i64PersonID);
+			Assert.True(popup.Find("btnAttackDisabled").gameObject.activeSelf);
+			Click(popup.Find("btnInfo"));
+			Until(() => m_server.GetRequests().Count(r => r.Packet is GS_CHAR_PROFILE_REQ && ((GS_CHAR_PROFILE_REQ)r.Packet).i64PersonID == 90) == 2);
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG));
 		}
 	}

@@ -122,6 +122,8 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 			}
 		}
 		m_influenceSelect.Reselect();
+		PerspTouchCamera.PokeEvent.RemoveListener(OnMapPoke);
+		PerspTouchCamera.PokeEvent.AddListener(OnMapPoke);
 		if (null == m_pveTag && null != GetCampaignBuilding(1))
 		{
 			m_pveTag = Object.Instantiate(Resources.Load(PVE_TAG_PATH)) as GameObject;

@@ -113,8 +113,13 @@ public partial class TerritoryViewDlg_UGUI
 		}
 	}
 
+	// the profile of a node holder: for the baron node dialog, and for the popup of a tapped node (..._NodePopup.cs)
 	public void OnResourceNodePlayerLookup(GS_CHAR_PROFILE_ACK profile)
 	{
+		if (null != m_tappedNode && m_tappedNode.lPerson1ID == profile.i64PlayerID)
+		{
+			ShowResourceNodePopup(profile);
+		}
 		if (null != m_baronNodeInfo)
 		{
 			m_baronNodeInfo.m_profile_map[profile.i64PlayerID] = profile;
