@@ -45,6 +45,12 @@ namespace Tests
 			"GS_INFIBATTLE_ACCOLADE_NFY i8AccoladeID=2\n" +
 			"on CONTRACT\n" +
 			"GS_CONTRACTMISSION_REWARD_NFY titleCode=1 i32RewardUnique=70000 i32RewardCount=500\n" +
+			"on GEAR_USED\n" +
+			"GS_ITEM_SOL_SET_ACK nSolID=1001 kItem.m_nItemPos=3\n" +
+			"GS_ITEM_SUPPLY_USE_ACK m_nDestSolID=1001 m_nItemUnique=8001\n" +
+			"on WAVES\n" +
+			"GS_INFIBATTLE_ATTACK_WAVE_NFY nDeadAlly=0 nOldStartPosIndex=1\n" +
+			"GS_INFIBATTLE_ATTACK_WAVE_NFY nDeadAlly=1 nOldStartPosIndex=1 nNewStartPosIndex=2 fNewCameraZ=6\n" +
 			"on UNEQUIPPED\n" +
 			"GS_INFIBATTLE_SOL_UNEQUIPPED_NFY i64SolID=4242\n" +
 			"on GS_BATTLE_AUTO_REQ\n" +
@@ -445,6 +451,46 @@ namespace Tests
 			m_server.SendToAll("ACCOLADES");
 			WaitFor(() => TextAt(toast, "txt_accolade") == "Raider");
 			WaitFor(() => TextAt(toast, "txt_accolade") == "Defender");
+		}
+
+		// the leader's gear (equip slot 3) on the HUD: the gear button opens the list, the shotgun is used on the enemy (the
+		// gear order with its item and slot); the server takes it off the leader (GS_ITEM_SOL_SET_ACK) and reports it used
+		// (GS_ITEM_SUPPLY_USE_ACK): its button goes and the list shows itself empty
+		[Fact]
+		public void GearUsedOnTheEnemyReachesTheServerAndIsGoneOnceUsed()
+		{
+			GAME.ITEM shotgun = new GAME.ITEM { m_nItemID = 555, m_nItemUnique = 8001, m_nItemNum = 1, m_nDurability = 1, m_nItemPos = 3 };
+			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1).GetSoldierInfoFromSolID(1001).GetEquipItemInfo().m_kItem[3].SetItem(shotgun);
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Transform gear = hud.Panel.transform.Find("gear/contents");
+			Click(hud, "gear");
+			Assert.True(gear.gameObject.activeSelf);
+			Assert.False(gear.Find("empty").gameObject.activeSelf);
+			Click(gear.Find("template(Clone)"));
+			Assert.False(gear.gameObject.activeSelf);
+
+			Battle.BATTLE.OnClickCharacter(NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(11));
+			GS_BF_ORDER_REQ order = Request<GS_BF_ORDER_REQ>();
+			Assert.Equal(new object[] { (byte)eBATTLE_ORDER.eORDER_GEAR, 8001, 3 }, new object[] { order.i8Order, order.i32CompoundItemUnique, order.i32CompoundEquipSlot });
+			m_server.SendToAll("GEAR_USED");
+			WaitFor(() => !gear.Find("template(Clone)").gameObject.activeSelf);
+			Assert.True(gear.Find("empty").gameObject.activeSelf);
+		}
+
+		// GS_INFIBATTLE_ATTACK_WAVE_NFY: the attackers' next wave (dead ally 0) and the defenders' (dead ally 1) count up and
+		// show the living characters' HP bars; the defense wave moves the squad line to the first cells of its new line
+		[Fact]
+		public void AttackAndDefenseWavesCountUpShowTheHpBarsAndMoveTheSquad()
+		{
+			OpenBattle();
+			Battle.BATTLE.HideAllHpBars();
+			Transform enemyBar = Battle.BATTLE.GetHpBar(11).Panel.transform;
+			Assert.False(enemyBar.gameObject.activeSelf);
+			m_server.SendToAll("WAVES");
+			WaitFor(() => Battle.BATTLE.CurrentDefenseWave == 1);
+			Assert.Equal(1, Battle.BATTLE.CurrentAttackWave);
+			Assert.True(enemyBar.gameObject.activeSelf);
+			Assert.Equal(6, NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(1).GridIndex);
 		}
 	}
 }

@@ -688,6 +688,13 @@ public partial class Battle
 		return m_kBattleInput;
 	}
 
+	public Battle_HpDlg_UGUI GetHpBar(short buid)
+	{
+		Battle_HpDlg_UGUI hpBar;
+		m_kHpBars.TryGetValue(buid, out hpBar);
+		return hpBar;
+	}
+
 	// the living characters of the wave get their HP bar over their heads
 	public void SetHeadPosHpBars()
 	{

@@ -37,7 +37,6 @@ public class NkBattleChar
 	private bool m_bSkillReady;
 	private bool m_bCanBeginAttack;
 	private int m_nStartPosIndex = -1;
-	private bool m_bShowHPBar = true;
 	private int m_nHPBarSaved;
 	private List<eBATTLESKILL_DETAIL_CODE> m_kBuffs = new List<eBATTLESKILL_DETAIL_CODE>();
 	private Dictionary<eBATTLESKILL_DETAIL_CODE, eBATTLESKILL_POLARITY> m_kBuffPolarity = new Dictionary<eBATTLESKILL_DETAIL_CODE, eBATTLESKILL_POLARITY>();
@@ -133,9 +132,18 @@ public class NkBattleChar
 		}
 	}
 
+	// the HP bar over the character's head, once the battle has given it one
 	public void ShowHideHPBar(bool show)
 	{
-		m_bShowHPBar = show;
+		Battle_HpDlg_UGUI hpBar = Battle.BATTLE == null ? null : Battle.BATTLE.GetHpBar(m_nBUID);
+		if (hpBar != null && show)
+		{
+			hpBar.Show();
+		}
+		else if (hpBar != null)
+		{
+			hpBar.Hide();
+		}
 	}
 
 	// the hit points the HP bar shows until the next hit
