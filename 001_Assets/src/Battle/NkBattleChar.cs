@@ -136,11 +136,15 @@ public class NkBattleChar
 	public void ShowHideHPBar(bool show)
 	{
 		Battle_HpDlg_UGUI hpBar = Battle.BATTLE == null ? null : Battle.BATTLE.GetHpBar(m_nBUID);
-		if (hpBar != null && show)
+		if (hpBar == null)
+		{
+			return;
+		}
+		if (show)
 		{
 			hpBar.Show();
 		}
-		else if (hpBar != null)
+		else
 		{
 			hpBar.Hide();
 		}

@@ -115,9 +115,9 @@ namespace GAME
 	// The soldier's battle-item (gear) equip slots, eEQUIP_ITEM_3 to 5 (NkSoldierInfo.GetEquipItem takes the slot number).
 	public static class ePART
 	{
-		public const int ePART_BATTLE_ITEM_0 = 3;
-		public const int ePART_BATTLE_ITEM_1 = 4;
-		public const int ePART_BATTLE_ITEM_2 = 5;
+		public const int ePART_BATTLE_ITEM_0 = (int)eEQUIP_ITEM.eEQUIP_ITEM_3;
+		public const int ePART_BATTLE_ITEM_1 = (int)eEQUIP_ITEM.eEQUIP_ITEM_4;
+		public const int ePART_BATTLE_ITEM_2 = (int)eEQUIP_ITEM.eEQUIP_ITEM_5;
 	}
 
 	// The kinds of achievement (ACHIEVEMENT_DATA.i8AchievementType), under each name the code uses.

@@ -18,9 +18,9 @@ public enum ActionToBit : long
 // The leader's gear slots (NkSoldierInfo.GetEquipItem), the equip slots the battle HUD reads (3..5).
 public enum SOLDIER_EQUIP_TYPE
 {
-	E_TYPE_HEAD = 3,
-	E_TYPE_LEFT = 4,
-	E_TYPE_RIGHT = 5,
+	E_TYPE_HEAD = (int)GAME.eEQUIP_ITEM.eEQUIP_ITEM_3,
+	E_TYPE_LEFT = (int)GAME.eEQUIP_ITEM.eEQUIP_ITEM_4,
+	E_TYPE_RIGHT = (int)GAME.eEQUIP_ITEM.eEQUIP_ITEM_5,
 }
 
 // One queued "shards obtained" popup (CharacterShardNotificationManager).
