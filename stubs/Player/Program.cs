@@ -37,6 +37,7 @@ namespace Player
 			UnityEngine.Application.quitting += () => quit = true;
 			PlayerConsole console = new PlayerConsole(framesPerCommand, true);
 			PlayerConsole.BuildStartScene();
+			TutorialExample.AddToScene();
 			Console.WriteLine(PlayerConsole.AddBootstrap());
 			console.RunFrames(Math.Max(1, framesPerCommand));
 
