@@ -17,25 +17,16 @@ using Xunit;
 
 namespace Tests
 {
-    // The tutorial (FTUE): FSMs built from the project's real PlayMaker actions, as the FSM assets would hold them,
-    // run by the player loop on forms of the real FormsManager_UGUI.
+    // The tutorial (FTUE): the example tutorial FSM of the start scene (stubs/Player/TutorialExample.cs) on the real
+    // Main HUD from the login, the module states and checkpoints through the server stand-in; FSMs built from the
+    // project's real PlayMaker actions, as the FSM assets would hold them, run by the player loop on real forms.
     [Collection("Engine")]
-    public class FtueTests
+    public class FtueTests : ProgramRun
     {
-        class FtueTestForm : Form_UGUI
-        {
-            public string m_view;
-
-            public override void InitializeComponent()
-            {
-                InstantiatePanel(m_view);
-            }
-        }
-
         const string Canvas = PlayerConsole.CanvasName;
-        const string MailButton = Canvas + "/MAIN/HUD(Clone)/BtnMail";
+        const string HudButton = TutorialExample.HudButton;
+        const string HomeButton = Canvas + "/MAIN/HUD_Main(Clone)/BottomBar/btn_home";
 
-        readonly PlayerConsole m_console = new PlayerConsole(1, false);
         readonly NxAnalyticsServer m_analyticsServer;
 
         static FormsManager_UGUI Forms
@@ -51,28 +42,21 @@ namespace Tests
         public FtueTests(NxServerFixture fixture)
         {
             m_analyticsServer = fixture.Server;
-            string views = Path.Combine(AppContext.BaseDirectory, "Views");
-            if (!ResourceFiles.Folders.Contains(views))
-            {
-                ResourceFiles.Folders.Add(views);
-            }
+            Directory.CreateDirectory(m_httpFolder);
             Forms.DeleteAll();
             Forms.ClearBlockedForms();
             PlayerLoop.Reset();
             PlayerConsole.BuildStartScene();
+            m_console = new PlayerConsole(1, false);
             MsgHandler.Register("IsNPCTalkState", new Func<bool>(() => false));
-            MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(CreateForm));
+            MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+            NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
             NrTSingleton<NrTextMgr>.Instance.LoadTexts();
             Ftue.Reset();
+            Ftue.m_onModulesLoaded.RemoveAllListeners();
+            Ftue.m_onManagerPauseChange.RemoveAllListeners();
+            Ftue.m_onModuleCompletedEvent.RemoveAllListeners();
             ExclusiveObjectManager.ClearObjects();
-            Forms.LoadForm(G_ID_UGUI.MAIN_HUD_DLG);
-        }
-
-        static Form_UGUI CreateForm(G_ID_UGUI id)
-        {
-            FtueTestForm form = new FtueTestForm();
-            form.m_view = id == G_ID_UGUI.MAIN_HUD_DLG ? "Ftue/HUD" : "TestForms/PLAIN_DLG";
-            return form;
         }
 
         static FsmEvent Ev(string name)
@@ -95,164 +79,107 @@ namespace Tests
             return reference;
         }
 
-        // The root FSM: waits for the module states of the server, then the cycler tries each module in turn.
-        static PlayMakerFSM BuildRoot(GameObject root, params PlayMakerFSM[] modules)
+        // the program started as Player does it, the start scene holding the example tutorial, logged in; the game
+        // server answers GS_FTUE_GET_MODULES_REQ with these module states (name, state, ...)
+        void StartWithModules(params string[] moduleStates)
         {
-            Fsm fsm = root.AddComponent<PlayMakerFSM>().Fsm;
-            fsm.AddState("Wait Loaded", new WaitFtueLoaded { onFtueLoaded = Ev("Init") }).AddTransition("Init", "Cycler");
-            FsmState cycler = fsm.AddState("Cycler", new ModuleCycler { transitionSuccess = Ev("Success"), transitionFailure = Ev("Failure"), initEvent = Ev("Init") });
-            foreach (PlayMakerFSM module in modules)
-            {
-                string name = module.gameObject.name;
-                cycler.AddTransition("Go " + name, name);
-                fsm.AddState(name, new StartModule { moduleToStart = module })
-                    .AddTransition("Success", "Cycler").AddTransition("Failure", "Cycler").AddTransition("Module Failure", "Cycler");
-            }
-            return root.GetComponent<PlayMakerFSM>();
-        }
-
-        static PlayMakerFSM AddModule(GameObject root, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(root.transform, false);
-            Fsm fsm = go.AddComponent<PlayMakerFSM>().Fsm;
-            fsm.AddState("Idle");
-            fsm.AddState("Entry", new ModuleEntry { transitionSuccess = Ev("Success"), transitionFailure = Ev("Failure"), continueEvent = Ev("Continue"), beginEvent = Ev("Begin Module") });
-            fsm.AddGlobalTransition("Begin Module", "Entry");
-            fsm.AddGlobalTransition("Success", "Entry");
-            fsm.AddGlobalTransition("Failure", "Entry");
-            return go.GetComponent<PlayMakerFSM>();
-        }
-
-        // The "Welcome" module: narrator popup, checkpoint, arrow to the mail button with the input locked to it,
-        // wait for its press, open the mail form, finish.
-        static PlayMakerFSM AddWelcomeModule(GameObject root)
-        {
-            PlayMakerFSM module = AddModule(root, "Welcome");
-            Fsm fsm = module.Fsm;
-            GameObject refs = new GameObject("Refs");
-            refs.transform.SetParent(module.transform, false);
-            GameObject canvas = GameObject.Find(Canvas);
-
-            ExternalGameObject popup = Ref(refs.transform, "Popup", Canvas + "/NarratorPopup(Clone)");
-            foreach (string part in new[] { "NAME", "BODY", "ACTION" })
-            {
-                Ref(popup.transform, part, Canvas + "/NarratorPopup(Clone)/" + part);
-            }
-            NarratorPopup narrator = new NarratorPopup { pressedEvent = Ev("Continue"), rootExternalGameObject = popup, bodyTextStr = "1", consumesInput = true };
-            narrator.rootPrefab.prefabToCreate = Var(Resources.Load<GameObject>("Ftue/NarratorPopup"));
-            narrator.rootPrefab.newPrefabParent = Var(canvas);
-            narrator.shouldAnchor = true;
-            narrator.anchor.anchorTo = Var(PlayerConsole.FindByPath(MailButton));
-            narrator.overlay.prefabToCreate = Var(Resources.Load<GameObject>("Ftue/Overlay"));
-            narrator.overlayPress.externalGameObject = Ref(refs.transform, "Overlay", Canvas + "/Overlay(Clone)");
-            fsm.GetState("Entry").AddTransition("Continue", "Narrator");
-            fsm.AddState("Narrator", narrator).AddTransition("Continue", "Checkpoint");
-
-            fsm.AddState("Checkpoint", new FtueCheckpoint { previousContinueEvent = Ev("Continue"), fromContinueEvent = Ev("Next"), fromCheckpointEvent = Ev("Next") })
-                .AddTransition("Next", "Press Mail");
-
-            ExternalGameObject mail = Ref(refs.transform, "Mail", MailButton);
-            fsm.AddState("Press Mail",
-                new LockInput { exclusiveGameObjects = new[] { mail } },
-                new PointToExternalGameObject { arrowPrefab = Var(Resources.Load<GameObject>("Ftue/Arrow")), newPrefabParent = Var(canvas), toPointTo = mail },
-                new UiButtonPressed { externalGameObject = mail, pressedEvent = Ev("Pressed") })
-                .AddTransition("Pressed", "Open Mail");
-
-            fsm.AddState("Open Mail", new WaitFormEvent { form = G_ID_UGUI.MAIL_DLG, onWaitFormEvent = Ev("Loaded") }, new LoadForm { form = G_ID_UGUI.MAIL_DLG })
-                .AddTransition("Loaded", "Finish");
-            fsm.AddState("Finish", new DelayNextAction { sendEvent = Ev("Success"), timeInSeconds = 0.5f });
-            return module;
-        }
-
-        // what GS_FTUE_GET_MODULES_ACK does with the server's module states
-        static void ModulesLoaded(params string[] moduleStates)
-        {
-            Ftue.ClearModuleProgress();
+            string replies = LoginReplies() + "\non GS_FTUE_GET_MODULES_REQ\nGS_FTUE_GET_MODULES_ACK i16ModuleCount=" + moduleStates.Length / 2 + "\n";
             for (int i = 0; i + 1 < moduleStates.Length; i += 2)
             {
-                Ftue.SetModuleState(moduleStates[i], moduleStates[i + 1]);
+                replies += "+ GS_FTUE_MODULE_STATE szModuleName=" + moduleStates[i] + " szStateName=" + moduleStates[i + 1] + "\n";
             }
-            Ftue.m_onModulesLoaded.Invoke();
+            Start(string.Empty, true, replies);
+            TutorialExample.AddToScene();
+            Login("player-1");
+            RunUntil(() => Forms.GetForm(G_ID_UGUI.MAIN_HUD_DLG) != null && HasRequest("GS_FTUE_GET_MODULES_REQ"));
         }
 
-        [Fact]
-        public void Example_WelcomeModule_NarratorThenArrowToAButtonThenItsFormThenCompleted()
+        List<string> Saved()
         {
-            GameObject root = new GameObject("Ftue");
-            PlayMakerFSM welcome = AddWelcomeModule(root);
-            PlayMakerFSM rootFsm = BuildRoot(root, welcome);
-            List<string> completed = new List<string>();
-            Ftue.m_onModuleCompletedEvent.AddListener(completed.Add);
-            m_console.Execute("frames 1");
-            ModulesLoaded();
+            return m_server.GetRequests().Where(r => r.Name == "GS_FTUE_SAVE_MODULE_REQ").Select(r => (GS_FTUE_SAVE_MODULE_REQ)r.Packet)
+                .Select(r => TKString.NEWString(r.szModuleName) + "/" + TKString.NEWString(r.szStateName)).ToList();
+        }
 
-            Assert.Equal("Narrator", welcome.Fsm.ActiveStateName);
-            Assert.Contains(Canvas + "/NarratorPopup(Clone)/BODY \"Welcome, survivor.\"", m_console.Execute("show"));
-            Assert.True(ExclusiveObjectManager.IsBlocked(PlayerConsole.FindByPath(MailButton)));
-            Assert.Equal(PlayerConsole.FindByPath(MailButton).transform.position, PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)").transform.position);
+        // nothing saved: once the Main HUD is there the narrator speaks; on, the input is locked to the HUD's SOCIAL
+        // button with the arrow at it; its press saves the checkpoint on the server, the mail form loads, the module ends
+        [Fact]
+        public void Example_WelcomeModule_NarratorThenLockAndArrowOnTheHudButton_ThePressSavesTheCheckpoint_ThenTheMailForm()
+        {
+            StartWithModules();
+            RunUntil(() => PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)") != null);
+            Assert.Contains(Canvas + "/NarratorPopup(Clone)/BODY \"Welcome, survivor.\"", PlayerConsole.Show());
+            Assert.True(ExclusiveObjectManager.IsBlocked(PlayerConsole.FindByPath(HudButton)));
 
             m_console.Execute("click " + Canvas + "/Overlay(Clone)");
-            Assert.Equal("Press Mail", welcome.Fsm.ActiveStateName);
-            Assert.Equal("Checkpoint", Ftue.GetCurrentModuleState());
             Assert.Null(PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)"));
-            GameObject button = PlayerConsole.FindByPath(MailButton);
+            GameObject button = PlayerConsole.FindByPath(HudButton);
             Vector3[] corners = new Vector3[4];
             ((RectTransform)button.transform).GetWorldCorners(corners);
             Vector3 arrow = PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)").transform.position;
             Assert.Equal(corners[0].x, arrow.x, 3);
             Assert.Equal((corners[0].y + corners[1].y) * 0.5f, arrow.y, 3);
             Assert.False(ExclusiveObjectManager.IsBlocked(button));
-            Assert.True(ExclusiveObjectManager.IsBlocked(GameObject.Find("Main Camera")));
+            Assert.True(ExclusiveObjectManager.IsBlocked(PlayerConsole.FindByPath(Canvas + "/MAIN/HUD_Main(Clone)/BottomBar/btn_shop")));
+            Assert.Empty(Saved());
 
-            m_console.Execute("click " + MailButton);
+            Assert.StartsWith("clicked", m_console.Execute("click " + HudButton));
+            RunUntil(() => Saved().Count == 2);
+            Assert.Equal(new[] { "Welcome/Checkpoint", "Welcome/Finish" }, Saved());
+            Assert.True(HasRequest("GS_MAILBOX_MINE_REQ"));
             Assert.NotNull(Forms.GetForm(G_ID_UGUI.MAIL_DLG));
-            Assert.Equal("Finish", welcome.Fsm.ActiveStateName);
             Assert.False(ExclusiveObjectManager.HasBlockedObject());
             Assert.Null(PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)"));
-            m_console.Execute("frames 20");
-
-            Assert.False(welcome.gameObject.activeSelf);
-            Assert.Equal("Cycler", rootFsm.Fsm.ActiveStateName);
-            Ftue.m_onModuleCompletedEvent.RemoveListener(completed.Add);
-            Assert.Equal(new[] { "Welcome" }, completed.ToArray());
-            Assert.False(Ftue.InModule());
-            Ftue.SetCurrentModule("Welcome");
-            Assert.Equal("Finish", Ftue.GetCurrentModuleState());
         }
 
+        // the server's module states: saved at the checkpoint, a second start goes on after it (the mail form, no narrator,
+        // no arrow); saved at its end, the module is done and does not play
         [Fact]
-        public void Modules_CycledAgainWhenAFormLoads_ResumeAtTheSavedCheckpoint_PauseStopsAndResumes()
+        public void Example_SavedModule_ResumesAfterTheCheckpoint_AndDoesNotPlayOnceDone()
         {
-            GameObject root = new GameObject("Ftue");
-            PlayMakerFSM broken = AddModule(root, "Broken");
-            broken.gameObject.SetActive(false);
-            PlayMakerFSM welcome = AddWelcomeModule(root);
+            StartWithModules("Welcome", "Checkpoint");
+            RunUntil(() => Saved().Count == 1);
+            Assert.Equal("Welcome/Finish", Saved()[0]);
+            Assert.NotNull(Forms.GetForm(G_ID_UGUI.MAIL_DLG));
+            Assert.Null(PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)"));
+            Assert.Null(PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)"));
+
+            Dispose();
+            StartWithModules("Welcome", "Finish");
+            RunUntil(() => !GameObject.Find("Ftue").transform.Find("Welcome").gameObject.activeSelf);
+            m_console.RunFrames(30);
+            Assert.Null(Forms.GetForm(G_ID_UGUI.MAIL_DLG));
+            Assert.Null(PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)"));
+            Assert.Empty(Saved());
+        }
+
+        // the example's module, inactive, fails and the cycler tries again when a form loads; pausing the tutorial stops
+        // the module, resuming starts it again
+        [Fact]
+        public void Modules_CycledAgainWhenAFormLoads_PauseStopsAndResumes()
+        {
+            PlayMakerFSM rootFsm = TutorialExample.AddToScene();
+            PlayMakerFSM welcome = rootFsm.transform.Find("Welcome").GetComponent<PlayMakerFSM>();
             welcome.gameObject.SetActive(false);
-            PlayMakerFSM rootFsm = BuildRoot(root, broken, welcome);
             m_console.Execute("frames 1");
-            ModulesLoaded("Welcome", "Checkpoint");
+            Ftue.m_onModulesLoaded.Invoke();
             m_console.Execute("frames 20");
             welcome.gameObject.SetActive(true);
             m_console.Execute("frames 1");
             Assert.Equal("Cycler", rootFsm.Fsm.ActiveStateName);
 
-            Forms.LoadForm(G_ID_UGUI.MAIL_DLG);
-            Assert.Equal("Press Mail", welcome.Fsm.ActiveStateName);
-            Assert.Null(PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)"));
-            Assert.Equal("Welcome", Ftue.GetCurrentModuleName());
+            Forms.LoadForm(G_ID_UGUI.TIPS_TRICKS_DLG);
+            Assert.Equal("Welcome", rootFsm.Fsm.ActiveStateName);
+            Assert.Equal("Wait HUD", welcome.Fsm.ActiveStateName);
             Assert.True(Ftue.InModule());
 
             Ftue.SetPaused(true);
             Assert.Equal("Cycler", rootFsm.Fsm.ActiveStateName);
             Assert.Equal("Entry", welcome.Fsm.ActiveStateName);
             Assert.False(Ftue.InModule());
-            Assert.Null(PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)"));
 
             Ftue.SetPaused(false);
             Assert.Equal("Welcome", rootFsm.Fsm.ActiveStateName);
-            Assert.Equal("Press Mail", welcome.Fsm.ActiveStateName);
-            Assert.NotNull(PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)"));
+            Assert.Equal("Wait HUD", welcome.Fsm.ActiveStateName);
         }
 
         [Fact]
@@ -292,10 +219,11 @@ namespace Tests
         [Fact]
         public void ButtonActions_TextAlphaInteractableThenForcePressIsWaitedFor()
         {
+            Forms.LoadForm(G_ID_UGUI.MAIN_HUD_DLG);
             GameObject refs = new GameObject("Refs");
-            ExternalGameObject mail = Ref(refs.transform, "Mail", MailButton);
-            ExternalGameObject label = Ref(refs.transform, "Label", MailButton + "/Label");
-            Button button = PlayerConsole.FindByPath(MailButton).GetComponent<Button>();
+            ExternalGameObject mail = Ref(refs.transform, "Button", HomeButton);
+            ExternalGameObject label = Ref(refs.transform, "Label", HomeButton + "/btn_txt");
+            Button button = PlayerConsole.FindByPath(HomeButton).GetComponent<Button>();
             button.interactable = false;
             Fsm fsm = new GameObject("Ftue").AddComponent<PlayMakerFSM>().Fsm;
             fsm.AddState("Check", new ExternalGameObjectExists { externalGameObject = mail, existsEvent = Ev("Exists") }).AddTransition("Exists", "Press");
@@ -310,7 +238,7 @@ namespace Tests
             m_console.Execute("frames 1");
 
             Assert.Equal("Done", fsm.ActiveStateName);
-            Assert.Equal("Welcome, survivor.", PlayerConsole.FindByPath(MailButton + "/Label").GetComponent<Text>().text);
+            Assert.Equal("Welcome, survivor.", PlayerConsole.FindByPath(HomeButton + "/btn_txt").GetComponent<Text>().text);
             Assert.Equal(0.5f, button.GetComponent<Image>().color.a, 3);
             Assert.True(button.interactable);
         }
