@@ -42,6 +42,7 @@ namespace Tests
         public FtueTests(NxServerFixture fixture)
         {
             m_analyticsServer = fixture.Server;
+            // the login's HTTP folder, deleted after each test (the example's tests start the program in it)
             Directory.CreateDirectory(m_httpFolder);
             Forms.DeleteAll();
             Forms.ClearBlockedForms();
@@ -53,6 +54,7 @@ namespace Tests
             NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
             NrTSingleton<NrTextMgr>.Instance.LoadTexts();
             Ftue.Reset();
+            // the FSMs of the tests before no longer listen
             Ftue.m_onModulesLoaded.RemoveAllListeners();
             Ftue.m_onManagerPauseChange.RemoveAllListeners();
             Ftue.m_onModuleCompletedEvent.RemoveAllListeners();

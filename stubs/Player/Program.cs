@@ -37,6 +37,7 @@ namespace Player
 			UnityEngine.Application.quitting += () => quit = true;
 			PlayerConsole console = new PlayerConsole(framesPerCommand, true);
 			PlayerConsole.BuildStartScene();
+			// the tutorial FSM the start scene holds as a PlayMaker asset
 			TutorialExample.AddToScene();
 			Console.WriteLine(PlayerConsole.AddBootstrap());
 			console.RunFrames(Math.Max(1, framesPerCommand));

@@ -1,8 +1,8 @@
 // Stand-in for PlayMaker's part (the host's part): the tutorial FSM that the start scene holds as a PlayMaker asset,
 // written as one short example built from the project's own FTUE actions. The root FSM waits for the module states of
-// the server (GS_FTUE_GET_MODULES_ACK), then its module cycler starts each module in turn; one module, "Welcome":
-// the narrator's text (Resources/Text/FTUE_INFO), the input locked to the Main HUD's SOCIAL button with an arrow on it
-// once the HUD is there, its press, a checkpoint saved on the server (GS_FTUE_SAVE_MODULE_REQ), the mail form loaded.
+// the server (GS_FTUE_GET_MODULES_ACK), then its module cycler starts each module in turn. One module, "Welcome": once
+// the Main HUD is there, the narrator's text (Resources/Text/FTUE_INFO), then the input locked to the HUD's SOCIAL
+// button with an arrow on it, its press, a checkpoint saved on the server (GS_FTUE_SAVE_MODULE_REQ), the mail form.
 using Dalvovio.Ftue.Actions;
 using DalvovioUtility;
 using HutongGames.PlayMaker;
