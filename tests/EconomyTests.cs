@@ -215,8 +215,10 @@ namespace Tests
 			Assert.False(form.Panel.transform.Find("pve").gameObject.activeSelf);
 		}
 
+		// the Main HUD's dashboard: the warehouse-claims item shows once 100 supplies wait and the cooldown is over, sorted
+		// by priority among the HUD's items
 		[Fact]
-		public void Dashboard_WarehouseClaims_ShowsWhenEnoughWaits_ItemsSortedByPriority_AndTheBadgeFollows()
+		public void Dashboard_WarehouseClaims_ShowsWhenEnoughWaits_ItemsSortedByPriority()
 		{
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
@@ -224,29 +226,25 @@ namespace Tests
 			{
 				me.SetCharSubData(i, 10);
 			}
-			GameObject dashboard = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Economy/Dashboard"));
+			Form_UGUI hud = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIN_HUD_DLG);
 			PlayerLoop.RunFrame();
+			Transform dashboard = hud.Panel.transform.Find("Dashboard");
 
-			GameObject claims = dashboard.transform.Find("claims").gameObject;
-			GameObject dot = dashboard.transform.Find("badge/dot").gameObject;
+			GameObject claims = dashboard.Find("claims").gameObject;
 			Assert.False(claims.activeSelf);
-			Assert.False(dot.activeSelf);
-			Assert.False(dashboard.transform.Find("template").gameObject.activeSelf);
-			Assert.False(dashboard.transform.Find("node").gameObject.activeSelf);
+			Assert.False(dashboard.Find("node").gameObject.activeSelf);
 
 			// 100 supplies wait in the warehouse
 			me.SetCharSubData(56, 60);
 			NrTSingleton<DashboardSystem>.Instance.UpdateManagers();
 			Assert.True(claims.activeSelf);
-			Assert.True(dot.activeSelf);
 			Assert.True(NrTSingleton<DashboardSystem>.Instance.IsItemEnabled(typeof(DashItemWarehouseClaims)));
-			Assert.Equal(new[] { "node", "claims", "template" }, dashboard.GetComponent<DashboardManager>().Items.Select(i => i.name));
+			Assert.Equal(new[] { "raid", "node", "claims" }, dashboard.GetComponent<DashboardManager>().Items.Take(3).Select(i => i.name));
 
 			// collected: the cooldown runs until later
 			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, PublicMethod.GetCurTime() + 3600);
 			NrTSingleton<DashboardSystem>.Instance.UpdateManagers();
 			Assert.False(claims.activeSelf);
-			Assert.False(dot.activeSelf);
 		}
 
 		static string PathOf(Transform t)

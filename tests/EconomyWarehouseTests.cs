@@ -91,6 +91,10 @@ namespace Tests
 			make.szCharName = "Rex".ToCharArray();
 			chars.SetChar(make, false, false);
 			chars.m_kMyCharInfo.UpdatePlayerLevelAndXP(10, 0);
+			BASE_ENTITY_INFO vault = new BASE_ENTITY_INFO();
+			vault.nEntityCode = 2;
+			vault.nLevel = 1;
+			chars.m_kMyCharInfo.GetBaseEntityList().AddEntityInfo(vault);
 
 			NrReceiveGame.RegisterReceivePacketFunction();
 			NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
@@ -175,13 +179,12 @@ namespace Tests
 			NkUserInventory.GetInstance().SetInfo(item, -1);
 		}
 
-		// the HUD's dashboard, on the UI canvas
-		static GameObject Dashboard(string view)
+		// the Main HUD's dashboard
+		static Transform Dashboard()
 		{
-			GameObject dashboard = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(view));
-			dashboard.transform.SetParent(GameObject.Find(PlayerConsole.CanvasName).transform, false);
+			Form_UGUI hud = Forms.LoadForm(G_ID_UGUI.MAIN_HUD_DLG);
 			PlayerLoop.RunFrame();
-			return dashboard;
+			return hud.Panel.transform.Find("Dashboard");
 		}
 
 		static List<string> SystemMessages()
@@ -242,13 +245,13 @@ namespace Tests
 		[Fact]
 		public void AuctionMail_OpensTheResultPanel_AndTheWonClaimOpensTheMailbox()
 		{
-			GameObject dashboard = Dashboard("EconomyWarehouse/Dashboard");
+			Transform dashboard = Dashboard();
 
 			Transform panel = WaitForPanel(G_ID_UGUI.GACHAAUCTION_SIDEPANEL_DLG);
 			Assert.Equal(44, Request<GS_MAILBOX_MAILINFO_REQ>("GS_MAILBOX_MAILINFO_REQ").nMailBoxIdx);
 			WaitFor(() => Active(panel, "Won"), "the won panel");
 			Assert.False(Active(panel, "Lost"));
-			Assert.True(dashboard.transform.Find("mail").gameObject.activeSelf);
+			Assert.True(dashboard.Find("mail").gameObject.activeSelf);
 
 			Click(panel, "Won/btn_won_again");
 			Assert.Null(Forms.GetForm(G_ID_UGUI.GACHAAUCTION_SIDEPANEL_DLG));
@@ -271,8 +274,8 @@ namespace Tests
 			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL, 2);
 			Give(40001, 200);
 			Give(78007, 1000);
-			GameObject dashboard = Dashboard("Economy/Dashboard");
-			Click(dashboard.transform, "claims");
+			Transform dashboard = Dashboard();
+			Click(dashboard, "claims");
 
 			Transform panel = WaitForPanel(G_ID_UGUI.WAREHOUSE_DLG);
 			Assert.Equal("50", TextAt(panel, "warehouse/ammo/amount_txt"));
@@ -366,10 +369,10 @@ namespace Tests
 			done.ui8IsCompleted = 1;
 			achievements.AddCompletedAchievement(done);
 			achievements.SetDailyAchievementInfo(new List<long> { 101 }, PublicMethod.GetCurTime() - 60, PublicMethod.GetCurTime() + 3600);
-			GameObject dashboard = Dashboard("EconomyWarehouse/Dashboard");
-			Assert.True(dashboard.transform.Find("achievement").gameObject.activeSelf);
+			Transform dashboard = Dashboard();
+			Assert.True(dashboard.Find("achievement").gameObject.activeSelf);
 
-			Click(dashboard.transform, "achievement");
+			Click(dashboard, "achievement");
 			Assert.Equal(0, Request<GS_ACHIEVEMENT_HISTORY_GET_REQ>("GS_ACHIEVEMENT_HISTORY_GET_REQ").InitReq);
 			Transform panel = WaitForPanel(G_ID_UGUI.ACHIEVEMENT_DLG);
 			Transform rows = panel.Find("list/content");
@@ -397,7 +400,7 @@ namespace Tests
 		}
 
 		// the dashboard asks for raids on the base and for the supply report: a new raid and a depot ready to claim show
-		// their items, as does the free crate once its cooldown is over; the node-attacked item stays off. The raid item asks
+		// their items and the badge, as does the free crate once its cooldown is over; the node-attacked item stays off. The raid item asks
 		// for the battle logs, the report item opens the warehouse on its supply report
 		[Fact]
 		public void Dashboard_RaidReportAndFreeCrate_AppearFromTheServersAnswers_AndTakeThePlayerToTheAction()
@@ -407,18 +410,20 @@ namespace Tests
 			market.Reset();
 			market.AddPoolInfo(new GACHA_POOL_INFO());
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.SetCharSubData(eCHAR_SUBDATA.DATA_LAST_GACHA_ENERGY, PublicMethod.GetCurTime() - 10);
-			GameObject dashboard = Dashboard("EconomyWarehouse/Dashboard_Alerts");
+			Transform dashboard = Dashboard();
 
 			Assert.Equal(77, Request<GS_INFIBATTLE_NOTIFS_GET_REQ>("GS_INFIBATTLE_NOTIFS_GET_REQ").i64PersonID);
 			Assert.False(Request<GS_WAREHOUSE_SUPPLY_REPORT_REQ>("GS_WAREHOUSE_SUPPLY_REPORT_REQ").bShouldDeleteLostOrDepleted);
-			WaitFor(() => dashboard.transform.Find("raid").gameObject.activeSelf, "the raid item");
-			WaitFor(() => dashboard.transform.Find("report").gameObject.activeSelf, "the report item");
-			Assert.True(dashboard.transform.Find("gacha").gameObject.activeSelf);
-			Assert.False(dashboard.transform.Find("node").gameObject.activeSelf);
+			WaitFor(() => dashboard.Find("raid").gameObject.activeSelf, "the raid item");
+			WaitFor(() => dashboard.Find("report").gameObject.activeSelf, "the report item");
+			WaitFor(() => dashboard.Find("mail").gameObject.activeSelf, "the mail item");
+			Assert.True(dashboard.Find("gacha").gameObject.activeSelf);
+			Assert.False(dashboard.Find("node").gameObject.activeSelf);
+			Assert.True(dashboard.Find("badge/dot").gameObject.activeSelf);
 
-			Click(dashboard.transform, "raid");
+			Click(dashboard, "raid");
 			Assert.Equal(77, Request<GS_BATTLE_LOGS_REQ>("GS_BATTLE_LOGS_REQ").i64PlayerID);
-			Click(dashboard.transform, "report");
+			Click(dashboard, "report");
 			Transform warehouse = WaitForPanel(G_ID_UGUI.WAREHOUSE_DLG);
 			Assert.True(Active(warehouse, "report"));
 			Assert.True(Request<GS_WAREHOUSE_SUPPLY_REPORT_REQ>("GS_WAREHOUSE_SUPPLY_REPORT_REQ", 2).bShouldDeleteLostOrDepleted);

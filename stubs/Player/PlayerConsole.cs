@@ -117,8 +117,10 @@ namespace Player
 					return AfterInput(Type(args));
 				case "tap":
 					return Tap(args);
+				case "slide":
+					return AfterInput(Slide(args));
 				default:
-					return "commands: click <path> | type <path> <text> | tap <x> <y> | frames <n> | show | quit";
+					return "commands: click <path> | type <path> <text> | slide <path> <value> | tap <x> <y> | frames <n> | show | quit";
 			}
 		}
 
@@ -179,6 +181,25 @@ namespace Player
 				return "typed into " + PathOf(go) + ": \"" + field.text + "\"";
 			}
 			return "no active input field in '" + args + "'";
+		}
+
+		// Drags a slider to a value (the path may hold spaces: the value is the last word).
+		string Slide(string args)
+		{
+			int space = args.LastIndexOf(' ');
+			float value;
+			if (space < 0 || !float.TryParse(args.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+			{
+				return "usage: slide <path> <value>";
+			}
+			GameObject go = FindByPath(args.Substring(0, space));
+			Slider slider = go != null ? go.GetComponent<Slider>() : null;
+			if (slider == null || !slider.IsActive() || !slider.IsInteractable())
+			{
+				return "no active slider at '" + args.Substring(0, space) + "'";
+			}
+			slider.value = value;
+			return "slid " + PathOf(go) + " to " + slider.value.ToString(CultureInfo.InvariantCulture);
 		}
 
 		string Tap(string args)
