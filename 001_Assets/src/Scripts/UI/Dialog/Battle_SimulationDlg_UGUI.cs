@@ -34,6 +34,7 @@ public class Battle_SimulationDlg_UGUI : Form_UGUI
 		m_btnTicket = Panel.transform.Find("popup/content/header/Right/bt").GetComponent<Button>() as Button;
 
 		m_btnTicket.onClick.AddListener( () => {OnBtnTicket();});
+		Panel.transform.Find("popup/content/requirement").GetComponent<Button>().onClick.AddListener( () => {OnBtnEnergy();});
 		
 		Transform popupContent = Panel.transform.FindChild("popup/content");
 		m_potential = popupContent.FindChild("potential").gameObject;

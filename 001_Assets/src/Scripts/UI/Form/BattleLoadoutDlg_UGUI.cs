@@ -753,6 +753,7 @@ public class BattleLoadoutDlg_UGUI : Form_UGUI
             packet.m_nDestSolID = curSoldier.GetSolID();
 
             SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_ITEM_MOVE_REQ, packet);
+            NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CLICK_BLOCKER_DLG);
 
             // Close item select dialog, and when server magically receives the change then the item will show up in inventory
             GearItemSelectorDlg_UGUI form = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.GEAR_ITEM_SELECTOR_DLG) as GearItemSelectorDlg_UGUI;

@@ -52,6 +52,8 @@ public class ClanDlg_Controls : MonoBehaviour
 	public Text m_txtPendingInstructionLabel;
 	// settings
 	public Button m_btnSettings;
+	public Button m_btnAdmin;
+	public Button m_btnEmblem;
 	private void Start()
 	{
 	}

@@ -154,6 +154,8 @@ public class IntelGangsDlg_UGUI : Form_UGUI
                 itTex = goBossHead.gameObject.AddComponent<ItemTexture_UGUI>();
             }
             itTex.SetSolImageTexture(eCharImageType.SMALL, bossCharKindInfo.GetCharKind(), 1, false, null);
+            m_controls.m_goBossPortrait.GetComponent<Button>().onClick.RemoveAllListeners();
+            m_controls.m_goBossPortrait.GetComponent<Button>().onClick.AddListener(() => { OnClickBoss(bossCharKindInfo); });
         }
 
         string turfImgName = gangInfo.GetTurfImageName();

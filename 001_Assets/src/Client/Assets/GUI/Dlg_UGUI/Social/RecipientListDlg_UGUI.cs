@@ -57,6 +57,7 @@ public class RecipientListDlg_UGUI : Form_UGUI
         m_controls.m_goMembersDivider.SetActive(false);
         m_controls.m_goMemberWidget.SetActive(false);
         m_controls.m_btnClose.onClick.AddListener(OnClose);
+        m_controls.m_btnAddFriends.onClick.AddListener(() => { NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.FRIEND_DLG); Close(); });
 
         foreach(GAME.USER_FRIEND_INFO cInfo in NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.GetFriendInfoValues())
         {

@@ -43,7 +43,7 @@ public class MsgBoxDlg_UGUI : Form_UGUI
         m_YesDelegate = null;
         m_oYesObject = null;
 
-        m_YesDelegate = null;
+        m_NoDelegate = null;
         m_oNoObject = null;
 
 	    InstantiatePanel("Mobile/GUI/Popup", FormLayer_UGUI.MESSAGEBOX);
@@ -114,7 +114,7 @@ public class MsgBoxDlg_UGUI : Form_UGUI
     {
         if (b_deNo != null)
         {
-            m_NoDelegate += b_deNo;
+            m_NoDelegate = b_deNo;
         }
 
         if (b_oObject != null)
@@ -134,7 +134,7 @@ public class MsgBoxDlg_UGUI : Form_UGUI
     {
         if (a_deYes != null)
         {
-            m_YesDelegate += a_deYes;
+            m_YesDelegate = a_deYes;
         }
 
         if (a_oObject != null)

@@ -222,6 +222,9 @@ public class ClanDlg_UGUI : Form_UGUI
 			this.m_control.m_btnSettings.gameObject.SetActive(true);
 			this.m_control.m_btnSettings.onClick.RemoveAllListeners();
 			this.m_control.m_btnSettings.onClick.AddListener(new UnityAction(this.OnClickSettings));
+			this.m_control.m_btnEmblem.gameObject.SetActive(true);
+			this.m_control.m_btnEmblem.onClick.RemoveAllListeners();
+			this.m_control.m_btnEmblem.onClick.AddListener(new UnityAction(this.OnClickEmblem));
 		}
 		else
 		{
@@ -230,6 +233,7 @@ public class ClanDlg_UGUI : Form_UGUI
 			this.m_control.m_btnLeave.onClick.RemoveAllListeners();
 			this.m_control.m_btnLeave.onClick.AddListener(new UnityAction(this.OnClickLeave));
 			this.m_control.m_btnSettings.gameObject.SetActive(false);
+			this.m_control.m_btnEmblem.gameObject.SetActive(false);
 		}
 		if (NrTSingleton<NewGuildManager>.Instance.GetGuildID() > 0L)
 		{
@@ -246,10 +250,12 @@ public class ClanDlg_UGUI : Form_UGUI
 		if (this.m_bIsMaster || this.m_bIsSubMaster || this.m_bIsOfficer)
 		{
 			this.m_control.m_btnSendMail.gameObject.SetActive(true);
+			this.m_control.m_btnAdmin.gameObject.SetActive(true);
 		}
 		else
 		{
 			this.m_control.m_btnSendMail.gameObject.SetActive(false);
+			this.m_control.m_btnAdmin.gameObject.SetActive(false);
 		}
 		this.SetupTabDelegates(true);
 		this.CreateMyDistrictBreakdown();
@@ -267,6 +273,8 @@ public class ClanDlg_UGUI : Form_UGUI
 		{
 			this.m_control.m_btnSendMail.onClick.RemoveAllListeners();
 			this.m_control.m_btnSendMail.onClick.AddListener(new UnityAction(this.OnClickSendMail));
+			this.m_control.m_btnAdmin.onClick.RemoveAllListeners();
+			this.m_control.m_btnAdmin.onClick.AddListener(new UnityAction(this.OnClickAdmin));
 			this.m_control.m_togPending.onValueChanged.RemoveListener(new UnityAction<bool>(this.OnClickPending));
 			if (bIncludePending)
 			{
@@ -727,7 +735,9 @@ public class ClanDlg_UGUI : Form_UGUI
 		this.m_control.m_togDistricts.gameObject.SetActive(true);
 		this.SetupTabDelegates(false);
 		this.m_control.m_btnSendMail.gameObject.SetActive(false);
+		this.m_control.m_btnAdmin.gameObject.SetActive(false);
 		this.m_control.m_btnDisband.gameObject.SetActive(false);
+		this.m_control.m_btnEmblem.gameObject.SetActive(false);
 		this.m_control.m_togPending.gameObject.SetActive(false);
 		this.m_control.m_togPending.isOn = false;
 		this.CreateOtherDistrictBreakdown();

@@ -116,6 +116,7 @@ public class ProfileEnemyDlg_UGUI : Form_UGUI
         m_control.m_btnAttackDisabled.onClick.AddListener(() => { OnBtnAttackDisabled(); });
 
         m_control.m_btnMoveDistrict.onClick.AddListener(() => { OnMoveToDistrict(); });
+        m_control.m_btnEnergy.onClick.AddListener(() => { OnBtnEnergy(); });
 
         m_control.m_btnInfo.onValueChanged.AddListener(value => OnInfoClicked(value));
         m_control.m_btnRecords.onValueChanged.AddListener(value => OnLogsClicked(value));
