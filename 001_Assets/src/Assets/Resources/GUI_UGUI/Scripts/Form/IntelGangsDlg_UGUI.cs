@@ -147,6 +147,7 @@ public class IntelGangsDlg_UGUI : Form_UGUI
             m_controls.m_txtBossName.text = bossCharKindInfo.GetName();
 		
 		m_controls.m_txtBossTurf.text = gangInfo.GetTurf();
+        m_controls.m_goBossPortrait.GetComponent<Button>().onClick.RemoveAllListeners();
         if (bossCharKindInfo != null) {
             GameObject goBossHead = m_controls.m_goBossPortrait.transform.FindChild("profile").gameObject;
             ItemTexture_UGUI itTex = goBossHead.GetComponent<ItemTexture_UGUI>();
@@ -154,7 +155,6 @@ public class IntelGangsDlg_UGUI : Form_UGUI
                 itTex = goBossHead.gameObject.AddComponent<ItemTexture_UGUI>();
             }
             itTex.SetSolImageTexture(eCharImageType.SMALL, bossCharKindInfo.GetCharKind(), 1, false, null);
-            m_controls.m_goBossPortrait.GetComponent<Button>().onClick.RemoveAllListeners();
             m_controls.m_goBossPortrait.GetComponent<Button>().onClick.AddListener(() => { OnClickBoss(bossCharKindInfo); });
         }
 
