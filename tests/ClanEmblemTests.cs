@@ -20,9 +20,13 @@ namespace Tests
 			PlayerPrefs.DeleteKey("EmblemFrameSeenKey");
 			PlayerPrefs.DeleteKey("EmblemBackgroundSeenKey");
 			PlayerPrefs.DeleteKey("EmblemDecalSeenKey");
-			// GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK: keys 0 and 1 of the designs, key 0 of frames and backgrounds
-			Guild.SetEmblemUnlocksKeys(1, 1, 3);
-			Form_UGUI editor = Forms.LoadForm(G_ID_UGUI.CLAN_EMBLEM_DLG);
+			// the master's dashboard button asks for the unlocked parts; GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK (keys 0 and 1 of the
+			// designs, key 0 of frames and backgrounds) opens the editor
+			ClanDlg_UGUI clan = (ClanDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_DLG);
+			clan.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+			Click(clan, "buttons/btn_emblem");
+			WaitForReplies(1);
+			Form_UGUI editor = Forms.GetForm(G_ID_UGUI.CLAN_EMBLEM_DLG);
 			const string DESIGNS = "popup/Scroll_Design/ScrollView/Content Design";
 
 			// designs 1-3 (key 0, seen), 4 (key 1, new), 5 (key 2, locked): new first, locked last

@@ -321,10 +321,13 @@ namespace Tests
 			MailSendDlg_UGUI mail = (MailSendDlg_UGUI)Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG);
 			Assert.Equal("Wolves", TextAt(mail, "popup/recipient/txt_player_name"));
 			Type(mail, "popup/message", "Raid at dawn");
+			// Send pressed twice asks the same box twice: its one OK sends one mail
+			Click(mail, "popup/btn_send");
 			Click(mail, "popup/btn_send");
 			Click(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG), "popup/btn_ok");
 
 			GS_MAILBOX_SEND_REQ req = Request<GS_MAILBOX_SEND_REQ>((int)eGAME_PACKET_ID.GS_MAILBOX_SEND_REQ);
+			Assert.Single(Requests("GS_MAILBOX_SEND_REQ", 1));
 			Assert.Equal((int)EmMAIL_RECV_TYPE.EMMAIL_REV_GUILD, req.nRecvType);
 			Assert.Equal("wolves", TKString.NEWString(req.szRecvCharName));
 			Assert.Equal("Raid at dawn", TKString.NEWString(req.szComment));
@@ -335,6 +338,7 @@ namespace Tests
 		{
 			ClanListDlg_UGUI list = (ClanListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_LIST_DLG);
 			Click(list, "footer/btn_benefits");
+			Assert.Equal("CLAN BENEFITS", TextAt(Forms.GetForm(G_ID_UGUI.CLAN_BENEFITS_DLG), "popup/txt_header"));
 			Click(Forms.GetForm(G_ID_UGUI.CLAN_BENEFITS_DLG), "popup/btn_ok");
 			Assert.Null(Forms.GetForm(G_ID_UGUI.CLAN_BENEFITS_DLG));
 		}
@@ -343,7 +347,11 @@ namespace Tests
 		public void AdminPanel_CountsApplications_TheRequestsListDeclines_AndLeaveAsks()
 		{
 			LoadMyClan();
-			Form_UGUI admin = Forms.LoadForm(G_ID_UGUI.CLAN_ADMIN_DLG);
+			// an officer's dashboard has the admin button
+			ClanDlg_UGUI clan = (ClanDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_DLG);
+			clan.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+			Click(clan, "buttons/btn_admin");
+			Form_UGUI admin = Forms.GetForm(G_ID_UGUI.CLAN_ADMIN_DLG);
 			Assert.Equal("1", TextAt(admin, "popup/btn_request/notif/notif_#"));
 			Assert.Equal("OFFICER", TextAt(admin, "popup/txt_clan_name 1"));
 
@@ -374,6 +382,7 @@ namespace Tests
 			LeaderboardsDlg_UGUI board = (LeaderboardsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.LEADERBOARDS_DLG);
 			Assert.Single(Requests("GS_LEADERBOARD_TIME_LEFT_REQ", 1));
 			Assert.Single(Requests("GS_LEADERBOARD_DISTRICT_BASE_RAIDS_REQ", 1));
+			Assert.True(board.Panel.transform.Find("range/tgl_district").GetComponent<Toggle>().isOn);
 
 			Click(board, "range/tgl_clan");
 			Assert.Single(Requests("GS_LEADERBOARD_CLAN_BASE_RAIDS_REQ", 1));
@@ -470,6 +479,13 @@ namespace Tests
 
 			Click(codex, PathIn(codex, controls.m_btnNext.transform));
 			Assert.Equal("MEDICS", controls.m_txtName.text);
+			// a click on a gang's toggle shows it; on the shown one it stays shown
+			Click(codex, "gangs/gang(Clone)#1");
+			Click(codex, "gangs/gang(Clone)#1");
+			Assert.Equal("KINGS", controls.m_txtName.text);
+			Assert.True(Rows(codex, "gangs", "gang(Clone)")[0].GetComponent<Toggle>().isOn);
+			Click(codex, PathIn(codex, controls.m_btnNext.transform));
+			Assert.Equal("MEDICS", controls.m_txtName.text);
 			List<Transform> members = Rows(codex, PathIn(codex, controls.m_goMembers.transform), "member(Clone)");
 			Assert.Single(members);
 			Assert.False(members[0].Find("owned").gameObject.activeSelf);
@@ -512,8 +528,9 @@ namespace Tests
 			Assert.True(skills.m_goActiveSkill.activeSelf);
 			Assert.Equal(new[] { "Field Patch", "4", "3 turns", "Unlocks at the 2nd enhancement." },
 				new[] { skills.m_txtActiveSkillName, skills.m_txtActiveSkillRage, skills.m_txtActiveSkillCooldown, skills.m_txtEnhanceUnlock }.Select(t => t.text));
-			// the positional skill shows no weapon
+			// the positional skill shows no weapon; the active one is no longer picked
 			Click(intel, "Details/skills/list/skill(Clone)#4/skill_img");
+			Assert.False(Rows(intel, "Details/skills/list", "skill(Clone)")[2].Find("skill_img").GetComponent<Toggle>().isOn);
 			Assert.True(skills.m_goBasicAttack.activeSelf);
 			Assert.False(skills.m_txtBasicAttackWeaponName.gameObject.activeSelf);
 
@@ -524,9 +541,10 @@ namespace Tests
 		[Fact]
 		public void IntelBoss_ADragOnTheViewerTurnsTheBoss()
 		{
-			// IntelGangsDlg_UGUI.OnClickBoss opens it this way (no button calls it)
-			IntelBossesDlg_UGUI viewer = (IntelBossesDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_BOSSES_DLG);
-			viewer.SetBossInfo(NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(900));
+			// the codex's first gang, the Kings: a tap on their boss's portrait
+			IntelGangsDlg_UGUI codex = (IntelGangsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_GANGS_DLG);
+			Click(codex, "boss/portrait");
+			IntelBossesDlg_UGUI viewer = (IntelBossesDlg_UGUI)Forms.GetForm(G_ID_UGUI.INTEL_BOSSES_DLG);
 			Assert.Equal("The King", TextAt(viewer, "details/txt_name"));
 			PlayerLoop.RunFrame();
 			Transform king = viewer.GetSelectedTransform();

@@ -31,7 +31,9 @@ namespace Tests
 			"on GS_LEADERBOARD_REWARD_INFO_REQ\n" +
 			"GS_LEADERBOARD_REWARD_INFO_ACK i64LootTableUnique=$i64LootTableUnique i32NumItems=2\n" +
 			"+ LOOT_TABLE_AMOUNT_INFO i8ItemType=1 i64ItemId=70000 i32Amount=50\n" +
-			"+ LOOT_TABLE_AMOUNT_INFO i8ItemType=4 i64ItemId=1001 i32Amount=1\n";
+			"+ LOOT_TABLE_AMOUNT_INFO i8ItemType=4 i64ItemId=1001 i32Amount=1\n" +
+			"on GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ\n" +
+			"GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK i64GuildID=$i64GuildID i64FrameKey=1 i64BackgroundKey=1 i64DecalKey=3\n";
 
 		readonly GameServerStandIn m_server;
 		readonly PlayerConsole m_console;
@@ -80,7 +82,11 @@ namespace Tests
 		int Receive(byte[] buffer, int index, PacketHeader header)
 		{
 			NkDeserializePacket reader = new NkDeserializePacket(buffer, index);
-			if (header.type == (int)eGAME_PACKET_ID.GS_LEADERBOARD_REWARD_INFO_ACK)
+			if (header.type == (int)eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK)
+			{
+				NrReceiveGame.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK(reader);
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_LEADERBOARD_REWARD_INFO_ACK)
 			{
 				GS_LEADERBOARD_REWARD_INFO_ACK ack = reader.GetPacket<GS_LEADERBOARD_REWARD_INFO_ACK>();
 				for (int i = 0; i < ack.i32NumItems; i++)

@@ -14,8 +14,8 @@ using Xunit;
 
 namespace Tests
 {
-	// The energy refill box through its real form: with no fuel it says so; with fuel the refill request reaches the
-	// server stand-in.
+	// The energy refill box through its real form, opened from the simulation popup: with no fuel it says so; with fuel the
+	// refill request reaches the server stand-in.
 	[Collection("Engine")]
 	public class SocialEnergyTests : IDisposable
 	{
@@ -67,7 +67,10 @@ namespace Tests
 		[Fact]
 		public void RefillWithFuel_NeedsFuel_AndThenAsksTheServer()
 		{
-			Form_UGUI box = Forms.LoadForm(G_ID_UGUI.MSGBOX_ENERGY_PURCHASE);
+			// the simulation popup (campaign mission, Sim): a tap on its energy cost opens the refill box
+			Form_UGUI sim = Forms.LoadForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG);
+			Click(sim, "popup/content/requirement");
+			Form_UGUI box = Forms.GetForm(G_ID_UGUI.MSGBOX_ENERGY_PURCHASE);
 			Click(box, "Content/Mission/BTN_Fuel");
 			Assert.Equal("No fuel left.", GameObject.Find("SystemMessage").GetComponentInChildren<Text>().text);
 

@@ -206,8 +206,18 @@ namespace Tests
 		[Fact]
 		public void ClickBlocker_ClosesOnTheItemMoveAnswer_AndCallsBackOnlyOnSuccess()
 		{
+			// the loadout's gear selector, Remove: the leader's gear goes back to the inventory behind the blocker
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			chars.SetMyChar(new GS_LOAD_CHAR_NFY { PersonID = 77 });
+			chars.SetChar(new NEW_MAKECHAR_INFO { PersonID = 77, CharUnique = 5 }, false, false);
+			chars.GetCharPersonInfo(1).SetSoldierInfo(0, new SOLDIER_INFO { SolID = 1001, CharKind = 101, Level = 5, Rank = 1 });
+			chars.GetCharPersonInfo(1).GetSoldierInfoFromSolID(1001).SetItem(new ITEM { m_nItemID = 55, m_nItemUnique = 40001, m_nItemNum = 1 });
+			BattleLoadoutDlg_UGUI loadout = (BattleLoadoutDlg_UGUI)Forms.LoadForm(G_ID_UGUI.BATTLE_LOADOUT_DLG);
+			loadout.OnGearItemRemoved();
+			Assert.Equal(55, Request<GS_ITEM_MOVE_REQ>().m_nSrcItemID);
 			List<long> moved = new List<long>();
-			ClickBlockerDlg_UGUI blocker = (ClickBlockerDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLICK_BLOCKER_DLG);
+			ClickBlockerDlg_UGUI blocker = (ClickBlockerDlg_UGUI)Forms.GetForm(G_ID_UGUI.CLICK_BLOCKER_DLG);
 			blocker.SetItemMoveCallback(55, id => moved.Add(id));
 			GS_ITEM_MOVE_ACK failed = new GS_ITEM_MOVE_ACK();
 			failed.m_nResult = 3;
@@ -292,7 +302,10 @@ namespace Tests
 		[Fact]
 		public void FriendsList_WithNoFriends_SaysSo()
 		{
-			FriendDlg_UGUI dlg = (FriendDlg_UGUI)Forms.LoadForm(G_ID_UGUI.FRIEND_DLG);
+			// the mail's recipient list (MailDlg_UGUI.OnClickSend) with no friends offers to add some
+			RecipientListDlg_UGUI recipients = (RecipientListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RECIPIENT_LIST_DLG);
+			Click(recipients, "popup/no_recipient/btn_add_friends");
+			FriendDlg_UGUI dlg = (FriendDlg_UGUI)Forms.GetForm(G_ID_UGUI.FRIEND_DLG);
 
 			Assert.True(dlg.Panel.transform.Find("popup/label_noFriends").gameObject.activeSelf);
 			Assert.Equal("You have no friends yet.", TextAt(dlg, "popup/label_noFriends"));

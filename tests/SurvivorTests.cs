@@ -340,6 +340,8 @@ namespace Tests
 			// pick Max: his card, then the serum tab and its upgrade
 			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "10");
 			Click(max);
+			Click(max);
+			Assert.True(max.GetComponent<Toggle>().isOn);
 			Click(manage, "tglSerum");
 			Click(manage, "msdSerum/btnUpgrade");
 			Assert.Equal(1001L, Request<GS_SOLDIERS_LEVELUP_REQ>().i64BaseSolID);
@@ -397,6 +399,24 @@ namespace Tests
 			List<string> order = m_server.GetRequests().Select(r => r.Name).ToList();
 			Assert.True(order.LastIndexOf("GS_SOLDIER_CHANGE_POSTYPE_REQ") < order.IndexOf("GS_SOLDIER_CHANGE_BATTLEPOS_REQ"));
 			Assert.Equal(new[] { 3, 4 }, m_server.GetRequests().Select(r => r.Packet).OfType<GS_INFIBATTLE_SET_SOLMAKEUP_REQ>().Select(p => p.m_nMode).ToArray());
+		}
+
+		[Fact]
+		public void SquadGridAnEmptySquarePicksASurvivor_AndOneSquadTabStaysOn()
+		{
+			// the HUD's set squads button
+			ManageSquadsDlg_UGUI squads = Forms.LoadForm(G_ID_UGUI.MANAGE_SQUADS_DLG) as ManageSquadsDlg_UGUI;
+			squads.ManageSquadsSetup(false, false);
+			Click(squads, "goGrid/goGridSquares_0/empty");
+			Form_UGUI picker = Forms.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG);
+			Click(picker.Panel.transform.Find("goCharacterTemplate_list").Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "10"));
+			Assert.Null(Forms.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG));
+			Assert.True(squads.Panel.transform.Find("goGrid/goGridSquares_0/soldier").GetComponent<Toggle>().isOn);
+
+			Click(squads, "tglRaidAttackSquad");
+			Click(squads, "tglRaidAttackSquad");
+			Assert.True(squads.Panel.transform.Find("tglRaidAttackSquad").GetComponent<Toggle>().isOn);
+			Assert.False(squads.Panel.transform.Find("tglCampaignSquad").GetComponent<Toggle>().isOn);
 		}
 
 		[Fact]
