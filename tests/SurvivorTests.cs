@@ -337,9 +337,8 @@ namespace Tests
 			Assert.Equal(6, list.childCount);
 			m_console.RunFrames(1);
 
-			// pick Max: his card, then the serum tab and its upgrade
+			// pick Max: his card (shown first, a tap keeps him picked), then the serum tab and its upgrade
 			Transform max = list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "10");
-			Click(max);
 			Click(max);
 			Assert.True(max.GetComponent<Toggle>().isOn);
 			Click(manage, "tglSerum");
