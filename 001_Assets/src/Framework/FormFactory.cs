@@ -96,6 +96,7 @@ public static class FormFactory
         { G_ID_UGUI.MISSION_FIND_DLG, "MissionFindDlg_UGUI" },
         { G_ID_UGUI.MOBILE_LOGIN_DLG, "MobileLoginDlg_UGUI" },
         { G_ID_UGUI.MOTD_MAIN_DLG, "MOTDMainDlg_UGUI" },
+        { G_ID_UGUI.MOVE_BASE_DLG, "MoveBaseDlg_UGUI" },
         { G_ID_UGUI.MSGBOX_DLG, "MsgBoxDlg_UGUI" },
         { G_ID_UGUI.MSGBOX_ENERGY_PURCHASE, "MsgBox_EnergyPurchaseDlg_UGUI" },
         { G_ID_UGUI.MSGBOX_MAIL_CONFIRMATION, "MsgBox_MailConfirmationDlg_UGUI" },

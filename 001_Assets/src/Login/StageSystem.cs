@@ -15,7 +15,7 @@ namespace Teldetec.Framework.Stage
             WORLD_SELECT,
             PREPARE_GAME,
             TERRITORY,
-            TERRITORY_VIEW,
+            TERRITORY_VIEW = TERRITORY,
             BASE,
             BARRACK,
             MYROOM,

@@ -99,11 +99,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		}
 		m_tileCatalog.TerritoryGUI = this;
 		m_tileCatalog.Init(territoryID, OnMapLoaded);
-		SendTerritoryInfoRequest(territoryID);
 	}
-
-	// asks the server for the district's players and resource nodes (TerritoryViewDlg_UGUI_Requests.cs)
-	partial void SendTerritoryInfoRequest(long territoryID);
 
 	private void OnMapLoaded(TerritoryMap map)
 	{
@@ -134,6 +130,12 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		{
 			PanToPlayer(m_playerBaseCampIndex, true, 0.0f, 0.0f);
 		}
+		NrTSingleton<QuestSystem.QuestSystemManager>.Instance.InitialSetupQuestNodes(this);
+		// no request of the district's players and nodes is named: the server pushes GS_WORLDMAP_TERRITORY_INFO_ACK
+		// when the player is in the district, which the map can take only now that it stands
+		PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ loaded = new PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ();
+		loaded.Status = 2;
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_LOAD_COMPLETED_REQ, loaded);
 	}
 
 	public long GetTerritoryID()
@@ -329,6 +331,12 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 
 	public void OnTerritoryInfo(GS_WORLDMAP_TERRITORY_INFO_ACK ack, List<WORLDMAP_TERRITORY_PLAYER_INFO> players, List<WORLDMAP_TERRITORY_RESOURCE_INFO> resources)
 	{
+		// the first info of the district: its intro flies out
+		Notify_District_Intro_UGUI intro = (null == m_territoryInfo) ? NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.TERRITORY_INTRO_DLG) as Notify_District_Intro_UGUI : null;
+		if (null != intro)
+		{
+			intro.BeginFlyout(TKString.NEWString(ack.extendedInfo.szName), ack.extendedInfo.nAverageLevel, ack.extendedInfo.nPopulation, ack.extendedInfo.nClanMemberCount, TKString.NEWString(ack.extendedInfo.szBaronNodeOwnerClanName));
+		}
 		m_territoryInfo = ack;
 		foreach (GameObject tag in m_tags.Values)
 		{
@@ -388,11 +396,13 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		}
 	}
 
-	public void DeleteResourceNode(int positionIndex, long territoryID)
+	// the node that ran dry, null if the map did not hold it
+	public WORLDMAP_TERRITORY_RESOURCE_INFO DeleteResourceNode(int positionIndex, long territoryID)
 	{
+		WORLDMAP_TERRITORY_RESOURCE_INFO info = GetResourceInfoByPositionIndex(positionIndex);
 		if (territoryID != m_territoryID)
 		{
-			return;
+			return null;
 		}
 		m_resources.Remove(positionIndex);
 		int index = m_resourcePositionIndex.IndexOf(positionIndex);
@@ -401,6 +411,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 			m_resourcePositionIndex.RemoveAt(index);
 			m_resourcePositionType.RemoveAt(index);
 		}
+		return info;
 	}
 
 	public WORLDMAP_TERRITORY_RESOURCE_INFO GetResourceNodeInfo(int positionIndex)
@@ -560,6 +571,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 			tag.transform.SetParent(Panel.transform, false);
 			PositionObject(tag, building);
 			m_tags[building] = tag;
+			tag.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => OnClickBase(baseIndex));
 		}
 		string name = (baseIndex == m_playerBaseCampIndex) ? NrTSingleton<NkCharManager>.Instance.GetCharName() : TKString.NEWString(info.szName);
 		tag.name = "tag_" + baseIndex;

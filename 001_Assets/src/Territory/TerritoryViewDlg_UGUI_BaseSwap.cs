@@ -20,6 +20,10 @@ public partial class TerritoryViewDlg_UGUI
 		m_players.Remove(nfy.i32Person2Index);
 		m_enemyBaseCampIndices.Remove(nfy.i32Person1Index);
 		m_enemyBaseCampIndices.Remove(nfy.i32Person2Index);
+		if (m_playerBaseCampIndex == nfy.i32Person1Index || m_playerBaseCampIndex == nfy.i32Person2Index)
+		{
+			m_playerBaseCampIndex = -1;
+		}
 		if (null != player1)
 		{
 			player1.nPosIndex = nfy.i32Person2Index;

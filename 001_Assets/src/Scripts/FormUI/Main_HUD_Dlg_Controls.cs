@@ -66,6 +66,11 @@ public class Main_HUD_Dlg_Controls : MonoBehaviour
 	public Button m_btnExit;
 	public Button m_btnTipsTricks;
 	
+	// -- District
+	public Button m_btnDistricts;
+	public Button m_btnPlayerList;
+	public Button m_btnDistrictSearch;
+	
 	public DashboardManager m_dashboardManager;
 	
 	public GameObject m_objConnecting;

@@ -292,13 +292,24 @@ namespace PROTOCOL
 			GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY nfy = kDeserializePacket.GetPacket<GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY>();
 
 			TerritoryViewDlg_UGUI territoryView = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			WORLDMAP_TERRITORY_RESOURCE_INFO resource = null;
 			if (territoryView != null)
 			{
-				territoryView.DeleteResourceNode(nfy.nPositionID, nfy.lTerrritoryID);
+				resource = territoryView.DeleteResourceNode(nfy.nPositionID, nfy.lTerrritoryID);
 			}
 
 			if (Teldetec.Framework.Stage.Scene.CurScene != Teldetec.Framework.Stage.Scene.Type.TERRITORY_VIEW)
 				return;
+
+			long myPersonID = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
+			if (resource != null && (resource.lPerson1ID == myPersonID || resource.lPerson2ID == myPersonID || resource.lPerson3ID == myPersonID))
+			{
+				Notif_ResourceNodeStolen_UGUI notif = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG) as Notif_ResourceNodeStolen_UGUI;
+				if (notif != null)
+				{
+					notif.InitializeDelete(nfy);
+				}
+			}
 		}
 
 		public static void GS_WORLDMAP_TERRITORY_RESOURCE_ADD_NFY(NkDeserializePacket kDeserializePacket)
@@ -329,6 +340,17 @@ namespace PROTOCOL
 
 			if (Teldetec.Framework.Stage.Scene.CurScene != Teldetec.Framework.Stage.Scene.Type.TERRITORY_VIEW)
 				return;
+
+			long myPersonID = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
+			if ((nfy.i64PrevOwner1 == myPersonID || nfy.i64PrevOwner2 == myPersonID || nfy.i64PrevOwner3 == myPersonID) &&
+				resource.lPerson1ID != myPersonID && resource.lPerson2ID != myPersonID && resource.lPerson3ID != myPersonID)
+			{
+				Notif_ResourceNodeStolen_UGUI notif = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG) as Notif_ResourceNodeStolen_UGUI;
+				if (notif != null)
+				{
+					notif.InitializeUpdate(nfy, resource);
+				}
+			}
 		}
 
 		public static void GS_WORLDMAP_TERRITORY_PAGE_ACK(NkDeserializePacket kDeserializePacket)

@@ -64,6 +64,9 @@ public class Main_HUD_Dlg_UGUI : Form_UGUI
         m_controls.m_btnMultiplayer.onClick.AddListener(OnClickMultiplayer);
         m_controls.m_btnTipsTricks.onClick.AddListener(OnClickTipsAndTricks);
         m_controls.m_btnExit.onClick.AddListener(OnClickExitSubMenu);
+        m_controls.m_btnDistricts.onClick.AddListener(OnClickDistricts);
+        m_controls.m_btnPlayerList.onClick.AddListener(OnClickPlayerList);
+        m_controls.m_btnDistrictSearch.onClick.AddListener(OnClickDistrictSearch);
 
         m_controls.m_objChatNotif.SetActive(false);
         m_controls.m_objShopNotif.SetActive(false);

@@ -335,6 +335,16 @@ public class PopupResourceNodeDlg_UGUI : Form_UGUI
                         kForm.SetInfo(nTerritoryID, _nodeInfo.nPositionIndex, _nodeInfo.nSlots, m_squadPower, m_squadSize, m_squadRPS);
                     }
                 });
+                m_controls.m_btnAbandon.onClick.RemoveAllListeners();
+                m_controls.m_btnAbandon.onClick.AddListener(() =>
+                {
+                    ResourceNodeAbandonDlg_UGUI kAbandon = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.RESOURCE_NODE_ABANDON_DLG) as ResourceNodeAbandonDlg_UGUI;
+                    if (kAbandon != null)
+                    {
+                        kAbandon.SetInfo(GetSoldierOnNode(_nodeInfo.nPositionIndex), nTerritoryID, _nodeInfo, 0);
+                        kAbandon.Refresh();
+                    }
+                });
                 m_controls.m_goAttack.SetActive(false);
                 m_controls.m_goCooldown.SetActive(false);
                 m_controls.m_goOwned.SetActive(true);
@@ -478,6 +488,8 @@ public class PopupResourceNodeDlg_UGUI : Form_UGUI
             }
             m_controls.m_goOwned.SetActive(false);
         }
+
+        m_controls.m_btnAbandon.gameObject.SetActive(isEnemy);
 
         // 지우기
         m_controls.m_goPlayerOwned.SetActive(false);
@@ -688,6 +700,19 @@ public class PopupResourceNodeDlg_UGUI : Form_UGUI
         m_controls.m_txtWhatYoureGettingHarvestRate.text = string.Format("{0}/{1}", TextHelper.Display(lightedHarvestRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
         m_controls.m_txtWhatYoureGettingPawnCoinRate.text = string.Format("{0}/{1}", TextHelper.Display(lightedPawnCoinRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
         m_controls.m_imgWhatYoureGettingHarvestRate.sprite = SpriteSheetCommon.GetLootSpriteByResourceNodeType((GAME.eRESOURCE_NODE_TYPE)_nodeInfo.nResourceType);
+    }
+
+    // the first of my survivors on the node (the abandon dialog names it)
+    private NkSoldierInfo GetSoldierOnNode(int nodePosIndex)
+    {
+        foreach (NkSoldierInfo solInfo in NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().GetList().Values)
+        {
+            if (solInfo.GetSolPosType() == (byte)ITEM.eGET_TYPE.RESOURCE_NODE && solInfo.GetResourceNodePosIndex() == nodePosIndex)
+            {
+                return solInfo;
+            }
+        }
+        return null;
     }
 
     private string GetStatusText(PROTOCOL.GAME.GS_CHAR_PROFILE_ACK[] _charProfiles, short sSize)
