@@ -9,6 +9,7 @@ using Player;
 using PROTOCOL;
 using PROTOCOL.GAME;
 using ServerStandIn;
+using Teldetec.Framework.Stage;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -52,7 +53,7 @@ namespace Tests
 			"+ BARON_NODE_ROSTER_INFO i64PersonID=78 szPlayerName=Ada i08Contributed=1 i64DamageDealt=300\n" +
 			"+ BARON_NODE_ROSTER_INFO i64PersonID=77 szPlayerName=Rex\n" +
 			"+ BARON_NODE_ROSTER_INFO i64PersonID=79 szPlayerName=Bo i08Contributed=1 i64DamageDealt=500\n" +
-			"on PAGE\n" +
+			"on GS_WORLDMAP_TERRITORY_PAGE_REQ\n" +
 			"GS_WORLDMAP_TERRITORY_PAGE_ACK i32Page=1 i32NumTerritories=3 i64TerritoryID=12\n" +
 			"+ WORLDMAP_TERRITORY_EXTENDED_INFO nTerritoryID=11 szName=Harbor nAverageLevel=5 nPopulation=37\n" +
 			"+ WORLDMAP_TERRITORY_EXTENDED_INFO nTerritoryID=12 szName=Mill nAverageLevel=5 nPopulation=120\n" +
@@ -65,6 +66,18 @@ namespace Tests
 			"GS_WORLDMAP_TERRITORY_PLAYER_BASE_SWAP_NFY i64Person1ID=77 i32Person1Index=0 i64Person2ID=90 i32Person2Index=1\n" +
 			"on GS_CHAR_PROFILE_REQ\n" +
 			"GS_CHAR_PROFILE_ACK i64PlayerID=$i64PersonID i16CharLevel=14 szCharName=Rook\n" +
+			"on BASE_SWAP_LOST\n" +
+			"GS_WORLDMAP_TERRITORY_PLAYER_BASE_SWAP_NFY i64Person1ID=90 i32Person1Index=1 i64Person2ID=77 i32Person2Index=0\n" +
+			"on PROMOTION\n" +
+			"GS_WORLDMAP_TERRITORY_LEVEL_UP_MOVE_NFY nNewTerritoryID=42\n" +
+			"on STOLEN\n" +
+			"GS_WORLDMAP_TERRITORY_RESOURCE_UPDATE_NFY i64PrevOwner1=77 lTerrritoryID=1\n" +
+			"+ WORLDMAP_TERRITORY_RESOURCE_INFO nPositionIndex=0 lPerson1ID=90 szName=Well\n" +
+			"on DRY\n" +
+			"GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY lTerrritoryID=1 nPositionID=2\n" +
+			"on VAULT\n" +
+			"GS_BASE_ENTITY_NFY nEntityCount=1\n" +
+			"+ BASE_ENTITY_INFO nEntityCode=2 nLevel=1\n" +
 			"on SEARCH\n" +
 			"GS_WORLDMAP_TERRITORY_SEARCH_ACK nTerritoryCount=1\n" +
 			"+ WORLDMAP_TERRITORY_INFO nTerritoryID=11 szName=Harbor nAverageLevel=5 nPopulation=37\n";
@@ -154,6 +167,15 @@ namespace Tests
 		void Click(Transform target)
 		{
 			Assert.StartsWith("clicked", m_console.Execute("click " + DistrictTests.PathOf(target)));
+		}
+
+		// a tap on the map over a point of the scene (the console's tap)
+		void Tap(Vector3 world)
+		{
+			Vector3 at = Camera.main.WorldToScreenPoint(world);
+			Assert.StartsWith("tapped", m_console.Execute(FormattableString.Invariant($"tap {at.x} {at.y}")));
+			PlayerLoop.RunFrame();
+			PlayerLoop.RunFrame();
 		}
 
 		static string TextAt(Transform root, string path)
@@ -372,7 +394,12 @@ namespace Tests
 		{
 			MyInfo.m_nTerritoryID = 11;
 			MyInfo.SetCharDetail((int)eCHAR_DETAIL_INDEX.TERRITORY_LAST_MOVE_DATE, NOW - 90000);
-			TerritorySearchDlg_UGUI search = Opened<TerritorySearchDlg_UGUI>("PAGE", G_ID_UGUI.TERRITORY_SEARCH_DLG);
+			// the HUD (it shows the vault the login's packets bring) and its district search button
+			m_server.SendToAll("VAULT");
+			Until(() => null != MyInfo.GetBaseEntityList().GetEntityInfo(2));
+			Click(Forms.LoadForm(G_ID_UGUI.MAIN_HUD_DLG).Panel.transform.Find("District/btn_search"));
+			Until(() => Forms.GetForm(G_ID_UGUI.TERRITORY_SEARCH_DLG) != null);
+			TerritorySearchDlg_UGUI search = (TerritorySearchDlg_UGUI)Forms.GetForm(G_ID_UGUI.TERRITORY_SEARCH_DLG);
 			Transform panel = search.Panel.transform;
 			Transform map = panel.Find("ScrollView/Map");
 			Transform harbor = Copy(map, "content/district_txt", "Harbor");
@@ -471,15 +498,14 @@ namespace Tests
 		{
 			TerritoryViewDlg_UGUI view = OnTheMap();
 			MyInfo.SetCharSubData(eCHAR_SUBDATA.BASE_MOVEMENT, NOW - 3600);
-			MoveBaseDlg_UGUI move = new MoveBaseDlg_UGUI();
-			move.InitializeForm();
+			Tap(view.GetBaseBuildingPosition(1));
+			MoveBaseDlg_UGUI move = (MoveBaseDlg_UGUI)Forms.GetForm(G_ID_UGUI.MOVE_BASE_DLG);
 			Transform panel = move.Panel.transform;
 			Assert.False(panel.Find("btn_ok").gameObject.activeSelf);
 			Assert.Equal("23h 00m", TextAt(panel, "next_free/txt_time"));
 
 			MyInfo.SetCharSubData(eCHAR_SUBDATA.BASE_MOVEMENT, NOW - 90000);
 			move.Update();
-			move.SetNewPositionIndex(1);
 			Click(panel.Find("btn_ok"));
 			Assert.Equal(1, Request<GS_WORLDMAP_TERRITORY_MOVE_BASE_REQ>().ui8NewPositionIndex);
 
@@ -512,14 +538,86 @@ namespace Tests
 			Assert.True(popup.Find("base_swap").gameObject.activeSelf);
 		}
 
+		// a tap on another player's base tag: its popup, and what a raid would take
 		[Fact]
-		public void AbundantResourcesTooltip_ShowsWhatARaidWouldTake()
+		public void PlayerBaseTap_OpensItsPopup_AndTheTooltipShowsWhatARaidWouldTake()
 		{
-			NrTSingleton<TooltipManager>.Instance.DisplayStealableResourcesTooltip(new WORLDMAP_TERRITORY_PLAYER_INFO { i32StealableResource0 = 1200, i32StealableResource3 = 7 });
+			TerritoryViewDlg_UGUI view = OnTheMap();
+			view.InstantiateBaseCamp(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = 90, nPosIndex = 1, szName = "Rook".ToCharArray(), i32StealableResource0 = 1200, i32StealableResource3 = 7 });
+			Click(view.GetBaseBuildingUI(1).transform);
+
+			Transform popup = Forms.GetForm(G_ID_UGUI.POPUP_PLAYER_BASE_DLG).Panel.transform;
+			Assert.Equal("ROOK BASE", TextAt(popup, "popup/txt_header"));
+			Assert.True(popup.Find("popup/btn_battle").gameObject.activeSelf);
 			Transform panel = Forms.GetForm(G_ID_UGUI.ABUNDANT_RESOURCES_TOOLTIP_DLG).Panel.transform;
 			Assert.Equal("1,200", TextAt(panel, "content/ammo/txt_amount"));
 			Assert.Equal("0", TextAt(panel, "content/armor/txt_amount"));
 			Assert.Equal("7", TextAt(panel, "content/explosives/txt_amount"));
+		}
+
+		// a tap on my base reports the nodes I hold
+		[Fact]
+		public void MyBaseTap_ReportsTheNodesIHold()
+		{
+			TerritoryViewDlg_UGUI view = OnTheMap();
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, sSize = 1, lPerson1ID = ME, nTimeLimit = 3600, szName = "Quarry".ToCharArray() });
+			Tap(view.GetBaseBuildingPosition(0));
+			Transform report = Forms.GetForm(G_ID_UGUI.RESOURCE_REPORT_DLG).Panel.transform;
+			Assert.Equal("Quarry", TextAt(report, "Content/ScrollView/List/node_info 0/txt_name"));
+		}
+
+		// Rook won my base: the bases trade places, the tag of my old base shows Rook
+		[Fact]
+		public void BaseSwap_Lost_MyOldBaseShowsTheWinner()
+		{
+			TerritoryViewDlg_UGUI view = OnTheMap();
+			view.InstantiateBaseCamp(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = 90, nPosIndex = 1, szName = "Rook".ToCharArray() });
+			NrTSingleton<FtueSystem.Manager>.Instance.m_onManagerPauseChange.RemoveAllListeners();
+			m_server.SendToAll("BASE_SWAP_LOST");
+			Until(() => view.GetBaseIndexFromPersonId(ME) == 1);
+
+			Assert.Equal("Rook", TextAt(view.GetBaseBuildingUI(0).transform, "name_txt"));
+			Assert.Equal("Rex", TextAt(view.GetBaseBuildingUI(1).transform, "name_txt"));
+		}
+
+		// promoted on the map: the tap moves me to the new district
+		[Fact]
+		public void Promotion_OnTheMap_TapMovesMeToTheNewDistrict()
+		{
+			Scene.ChangeSceneType(Scene.Type.TERRITORY);
+			try
+			{
+				TerritoryPromotionDlg_UGUI dlg = Opened<TerritoryPromotionDlg_UGUI>("PROMOTION", G_ID_UGUI.TERRITORY_PROMOTION_DLG);
+				Assert.Equal(42L, MyInfo.m_nTerritoryID);
+				Click(dlg.Panel.transform.Find("btn_tap"));
+				Assert.Equal(42L, StageHelper.CommonTasks.TakeTerritoryToView());
+			}
+			finally
+			{
+				StageSystem.SetStage(Scene.Type.LOGIN);
+			}
+		}
+
+		// on the map, the server tells that my node was taken, then that one of mine ran dry
+		[Fact]
+		public void NodeNotification_TellsStolenAndGone()
+		{
+			TerritoryViewDlg_UGUI view = OnTheMap();
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 0, lPerson1ID = ME });
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, lPerson1ID = ME });
+			Scene.ChangeSceneType(Scene.Type.TERRITORY);
+			try
+			{
+				Transform body = Opened<Notif_ResourceNodeStolen_UGUI>("STOLEN", G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG).Panel.transform.Find("panel/txt_body");
+				Assert.Equal("Another player took your resource node.", body.GetComponent<Text>().text);
+				m_server.SendToAll("DRY");
+				Until(() => null == view.GetResourceInfoByPositionIndex(2));
+				Assert.Equal("Your resource node ran dry.", body.GetComponent<Text>().text);
+			}
+			finally
+			{
+				Scene.ChangeSceneType(Scene.Type.LOGIN);
+			}
 		}
 
 		// a tap on another player's node out of reach opens its popup once the holder's profile is in: info scouts the holder

@@ -154,21 +154,41 @@ namespace Tests
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG));
 		}
 
+		// the node popup's abandon shows on my node only, and asks before it sends the node once
 		[Fact]
-		public void ResourceNodeAbandon_SendsTheNodeOnce()
+		public void ResourceNodeAbandon_FromMyNodesPopup_SendsTheNodeOnce()
 		{
-			ResourceNodeAbandonDlg_UGUI abandon = (ResourceNodeAbandonDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RESOURCE_NODE_ABANDON_DLG);
-			WORLDMAP_TERRITORY_RESOURCE_INFO node = new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 4, nHarvestRate = 120, nTimeLimit = 3600, nTimeUsed = 600, szName = "Quarry".ToCharArray() };
-			abandon.SetInfo(null, 11, node, 2);
+			NrMyCharInfo myInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			long saved = myInfo.m_PersonID;
+			myInfo.m_PersonID = 5001;
+			WORLDMAP_TERRITORY_EXTENDED_INFO savedDistrict = myInfo.m_nTerritoryExtInfo;
+			myInfo.m_nTerritoryExtInfo = new WORLDMAP_TERRITORY_EXTENDED_INFO { nAverageLevel = 1 };
+			try
+			{
+				PopupResourceNodeDlg_UGUI popup = (PopupResourceNodeDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG);
+				Transform btnAbandon = popup.Panel.transform.Find("btnAbandon");
+				popup.SetInfo(4, null, 11, new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 4, lPerson1ID = 5002 }, new[] { new GS_CHAR_PROFILE_ACK { szCharName = new char[0] } }, 0f, 0f);
+				Assert.False(btnAbandon.gameObject.activeSelf);
+				WORLDMAP_TERRITORY_RESOURCE_INFO node = new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 4, lPerson1ID = myInfo.m_PersonID, nHarvestRate = 120, nTimeLimit = 3600, nTimeUsed = 600, szName = "Quarry".ToCharArray() };
+				popup.SetInfo(4, null, 11, node, new[] { new GS_CHAR_PROFILE_ACK { szCharName = "Me".ToCharArray() } }, 0f, 0f);
+				Click(btnAbandon);
 
-			Click(abandon.Panel.transform.Find("btn_abandon"));
-			Click(abandon.Panel.transform.Find("btn_abandon"));
+				ResourceNodeAbandonDlg_UGUI abandon = (ResourceNodeAbandonDlg_UGUI)Forms.GetForm(G_ID_UGUI.RESOURCE_NODE_ABANDON_DLG);
+				Assert.DoesNotContain(m_server.GetRequests(), r => r.Packet is GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ);
+				Click(abandon.Panel.transform.Find("btn_abandon"));
+				Click(abandon.Panel.transform.Find("btn_abandon"));
 
-			System.Threading.Thread.Sleep(100);
-			GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = Requests<GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ>(1).Single();
-			Assert.Equal(11L, req.lTerritoryID);
-			Assert.Equal(4, req.nPositionID);
-			Assert.Equal(2, req.sNodeIndex);
+				System.Threading.Thread.Sleep(100);
+				GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = Requests<GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ>(1).Single();
+				Assert.Equal(11L, req.lTerritoryID);
+				Assert.Equal(4, req.nPositionID);
+				Assert.Equal(0, req.sNodeIndex);
+			}
+			finally
+			{
+				myInfo.m_PersonID = saved;
+				myInfo.m_nTerritoryExtInfo = savedDistrict;
+			}
 		}
 
 		[Fact]
@@ -292,32 +312,16 @@ namespace Tests
 			Assert.True(popup.Panel.transform.Find("popup/btn_battle_disabled").gameObject.activeSelf);
 		}
 
+		// the first info of a district entered (GS_WORLDMAP_TERRITORY_INFO_ACK, through the map) flies its intro out
 		[Fact]
-		public void NodeNotification_TellsStolenFromLeftAndGone()
+		public void DistrictIntro_FliesOutOnEnteringTheDistrict()
 		{
-			long me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID;
-			Notif_ResourceNodeStolen_UGUI notif = (Notif_ResourceNodeStolen_UGUI)Forms.LoadForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG);
-			Text body = notif.Panel.transform.Find("panel/txt_body").GetComponent<Text>();
-			Assert.False(body.enabled);
+			TerritoryViewDlg_UGUI view = (TerritoryViewDlg_UGUI)Forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+			GS_WORLDMAP_TERRITORY_INFO_ACK ack = new GS_WORLDMAP_TERRITORY_INFO_ACK();
+			ack.extendedInfo = new WORLDMAP_TERRITORY_EXTENDED_INFO { szName = "Harbor".ToCharArray(), nAverageLevel = 5, nPopulation = 37, szBaronNodeOwnerClanName = "Wolves".ToCharArray() };
+			view.OnTerritoryInfo(ack, new List<WORLDMAP_TERRITORY_PLAYER_INFO>(), new List<WORLDMAP_TERRITORY_RESOURCE_INFO>());
 
-			notif.InitializeUpdate(new GS_WORLDMAP_TERRITORY_RESOURCE_UPDATE_NFY { i64PrevOwner2 = me }, new WORLDMAP_TERRITORY_RESOURCE_INFO { lPerson2ID = me + 5 });
-			Assert.Equal("Another player took your resource node.", body.text);
-			notif.InitializeUpdate(new GS_WORLDMAP_TERRITORY_RESOURCE_UPDATE_NFY { i64PrevOwner2 = me, i8Abandon = 1 }, new WORLDMAP_TERRITORY_RESOURCE_INFO());
-			Assert.Equal("Your squad left the resource node.", body.text);
-			notif.InitializeDelete(new GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY());
-			Assert.Equal("Your resource node ran dry.", body.text);
-
-			Click(notif.Panel.transform.Find("panel/BTN_auto"));
-			Assert.Null(Forms.GetForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG));
-		}
-
-		[Fact]
-		public void DistrictIntro_FliesOutOnce()
-		{
-			Notify_District_Intro_UGUI intro = (Notify_District_Intro_UGUI)Forms.LoadForm(G_ID_UGUI.TERRITORY_INTRO_DLG);
-			Assert.False(intro.Panel.activeSelf);
-			intro.BeginFlyout("Harbor", 5, 37, 0, "Wolves");
-
+			Notify_District_Intro_UGUI intro = (Notify_District_Intro_UGUI)Forms.GetForm(G_ID_UGUI.TERRITORY_INTRO_DLG);
 			Assert.True(intro.Panel.activeSelf);
 			Assert.Equal("HARBOR", intro.Panel.transform.Find("banner/territory_name_txt").GetComponent<Text>().text);
 			Assert.Equal("Level 5-9", intro.Panel.transform.Find("banner/txt_level").GetComponent<Text>().text);

@@ -96,6 +96,34 @@ namespace Tests
             return s_server.GetRequests().Skip(m_firstRequest).Where(r => r.Name == name).Select(r => (T)r.Packet).ToList();
         }
 
+        // a quest added before the map of the district stands gets its map node once it does
+        [Fact]
+        public void QuestAddedBeforeTheMap_GetsItsMapNode()
+        {
+            Add(4, -49, 0);
+            new GameObject("GameMain").AddComponent<NmMainFrameWork>();
+            PlayerLoop.AddFrameHook(NrTSingleton<FormsManager_UGUI>.Instance.Update);
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID = 1;
+            TsSceneSwitcher.Instance.Switch(TsSceneSwitcher.ESceneType.TerritoryScene);
+            try
+            {
+                PlayerLoop.RunFrame();
+                TerritoryViewDlg_UGUI view = (TerritoryViewDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+                for (int i = 0; i < 10 && !view.IsLoadingDone; i++)
+                {
+                    PlayerLoop.RunFrame();
+                }
+                Assert.True(view.IsLoadingDone);
+                Assert.NotNull(view.GetQuestInfoObjectById(4));
+            }
+            finally
+            {
+                NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+                TsSceneSwitcher.Instance.ClearAllScene();
+                PlayerLoop.Reset();
+            }
+        }
+
         [Fact]
         public void AddNfy_ThenTransitionAck_PutsTheQuestInProgress_AndItsDialogCountsDown()
         {

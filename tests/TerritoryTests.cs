@@ -8,6 +8,7 @@ using PROTOCOL.GAME;
 using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
+using ServerStandIn;
 using Teldetec.Framework.Stage;
 
 namespace Tests
@@ -114,8 +115,10 @@ namespace Tests
 			ack.extendedInfo.nPopulation = 37;
 			ack.extendedInfo.szName = "Harbor".ToCharArray();
 
-			// asked for before the district's info and the node holders' profiles are in: it opens once they are
-			view.TryToOpenBaronNodeDialog();
+			// a tap on the baron building before the district's info and the node holders' profiles are in: it opens once they are
+			Input.TapAt(Camera.main.WorldToScreenPoint(view.GetMap().GetBuildingsByType(TerritoryBuildingObject.Building.BARON)[0].m_pos * 0.01f));
+			PlayerLoop.RunFrame();
+			PlayerLoop.RunFrame();
 			view.InstantiateBaronNode();
 			view.OnResourceNodePlayerLookup(new GS_CHAR_PROFILE_ACK { i64PlayerID = 99, szCharName = "Rival".ToCharArray(), szClanName = "Wolves".ToCharArray() });
 			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_BARON_NODE_DLG));
@@ -140,6 +143,40 @@ namespace Tests
 			view.OnRecvBossIdleAck(new GS_BARON_NODE_INFO_BOSS_IDLE_ACK { i32BossID = 1, i64BaronNodeID = 900 });
 			Assert.True(dlg.Panel.transform.Find("Content/Baron Control/Boss Idle").gameObject.activeSelf);
 			Assert.Equal((byte)BaronNodeDefine.eBARON_NODE_STATE.BOSS_IDLE, view.GetTerritoryInfo().extendedInfo.nBaronNodeState);
+		}
+
+		// once the map stands, the example reply file's district info comes through the receive path: the bases with
+		// their name tags, the nodes
+		[Fact]
+		public void TheMapStanding_TheDistrictsBasesTagsAndNodesComeFromTheExampleReplies()
+		{
+			GameServerStandIn server = new GameServerStandIn(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "example", "replies.txt")), null, TextWriter.Null);
+			server.Start(0, 0, 0);
+			PROTOCOL.BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", server.GamePort);
+			Assert.True(PROTOCOL.BaseNet_Game.GetInstance().ConnectServer());
+			PROTOCOL.NrReceiveGame.RegisterReceivePacketFunction();
+			PROTOCOL.NetReceiver.SetReceiveFunction(PROTOCOL.NrReceiveGame.Receive_GamePacket);
+			try
+			{
+				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = 5001;
+				TerritoryViewDlg_UGUI view = EnterTerritory(1);
+				System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+				while (null == view.GetBaseBuildingUI(1) && watch.ElapsedMilliseconds < 5000)
+				{
+					PlayerLoop.RunFrame();
+					System.Threading.Thread.Sleep(5);
+				}
+
+				Assert.Equal(0, view.m_playerBaseCampIndex);
+				Assert.Equal("Rook", view.GetBaseBuildingUI(1).transform.Find("name_txt").GetComponent<UnityEngine.UI.Text>().text);
+				Assert.Equal(new List<int> { 0, 1, 2 }, view.m_resourcePositionIndex);
+			}
+			finally
+			{
+				PROTOCOL.NetReceiver.SetReceiveFunction(null);
+				PROTOCOL.BaseNet_Game.GetInstance().Quit();
+				server.Stop();
+			}
 		}
 
 		[Fact]
