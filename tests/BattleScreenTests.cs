@@ -72,6 +72,21 @@ namespace Tests
 			"on OPEN\n" + OPEN_SQUAD +
 			"GS_BATTLE_CHAR_POS_NFY i16BUID=11 i8Ally=1 i8GridPos=1 i32SoldierIndex=-1 i32CharKind=102 i16Level=3 i32HP=30 i32MaxHP=30\n" +
 			"GS_BF_TURNINFO_NFY i8TurnAlly=0 i32TurnCount=1\n" +
+			"on HIT\n" +
+			"GS_BF_ORDER_ACK i16FromBUID=1 i16TargetBUID=11 i32SkillUnique=1 i32TargetHP=10\n" +
+			"on KILL\n" +
+			"GS_BF_ORDER_ACK i16FromBUID=1 i16TargetBUID=11 i32SkillUnique=1 i32TargetHP=0\n" +
+			"on MATCHMAKING\n" +
+			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
+			"on GS_CHAR_PROFILE_REQ\n" +
+			"GS_CHAR_PROFILE_ACK i64PlayerID=$i64PersonID szCharName=Raider i64TerritoryID=9001 i32StealableResource3=800 ui8PvPEnergyCost=1\n" +
+			"on GS_INFIBATTLE_MATCH_REQ\n" +
+			"GS_INFIBATTLE_MATCH_ACK i8Mode=$i8Mode i64DesiredTargetPersonID=$i64DesiredTargetPersonID ui8PvPEnergyCost=1 i32StealableResource1=100 i32WinELORank=16 i32LoseELORank=-12\n" +
+			"on GS_INFIBATTLE_RETALIATION_INFO_GET_REQ\n" +
+			"GS_INFIBATTLE_RETALIATION_INFO_GET_ACK i64InfinityBattleRecordID=$i64InfinityBattleRecordID strEnemyName=Raider\n" +
+			"on GS_INFIBATTLE_START_REQ\n" + OPEN_SQUAD +
+			"GS_BATTLE_CHAR_POS_NFY i16BUID=11 i8Ally=1 i8GridPos=1 i32SoldierIndex=-1 i32CharKind=102 i16Level=3 i32HP=30 i32MaxHP=30\n" +
+			"GS_BF_TURNINFO_NFY i8TurnAlly=0 i32TurnCount=1\n" +
 			"on GS_BF_ORDER_REQ\n" +
 			"GS_BF_ORDER_ACK i16FromBUID=$i16FromBUID i16TargetBUID=$i16TargetBUID i32SkillUnique=$i32SkillUnique i32TargetHP=0\n" +
 			"GS_BATTLE_CLOSE_NFY\n" +
@@ -103,8 +118,6 @@ namespace Tests
 			chars.SetMyChar(new GS_LOAD_CHAR_NFY { PersonID = 77 });
 			chars.SetChar(new GAME.NEW_MAKECHAR_INFO { PersonID = 77, CharUnique = 5, szCharName = "Rex".ToCharArray() }, false, false);
 			chars.GetCharPersonInfo(1).SetSoldierInfo(0, new GAME.SOLDIER_INFO { SolID = 1001, CharKind = 101, Level = 5, Rank = 1 });
-			COMMON_CONSTANT_Manager.GetInstance().SetData(GAME.eCOMMON_CONSTANT.CC_PVPLOG_EXPIRE_TIME_HOUR, 24);
-			COMMON_CONSTANT_Manager.GetInstance().SetData(GAME.eCOMMON_CONSTANT.COMMON_CONSTANT_PVP_ELO_DEFENSE_VALID_TIME, 24);
 			NrReceiveGame.RegisterReceivePacketFunction();
 			NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
 			m_server = new GameServerStandIn(Replies(), null, TextWriter.Null);
@@ -253,7 +266,7 @@ namespace Tests
 		}
 
 		// the profile's battle logs (GS_BATTLE_LOGS_ACK): the first log is chosen and its details asked for; a lost defense
-		// within the log's hours offers revenge (GS_INFIBATTLE_MATCH_REQ mode 2)
+		// within the log's hours offers revenge (GS_INFIBATTLE_MATCH_REQ mode 2), whose answer opens the raid loadout
 		[Fact]
 		public void BattleLogShowsTheRaidDetailsAndOffersRevenge()
 		{
@@ -265,23 +278,22 @@ namespace Tests
 			Assert.Equal("Raider", TextAt(row, "base/info/name_txt"));
 			Assert.Equal("-20", TextAt(row, "base/base_raid/score/txt"));
 
-			WaitFor(() => TextAt(panel, "result/spoils_win/ammo_txt") == "120");
+			WaitFor(() => TextAt(panel, "result/spoils/ammo_txt") == "120");
 			Assert.True(panel.Find("result/Defeat").gameObject.activeSelf);
 			Assert.Equal("Raider", TextAt(panel, "result/enemy/player/info/player_txt"));
 			Assert.Equal("1400", TextAt(panel, "result/enemy/gang_ovr/ovr_txt"));
 			Click(panel.Find("result/btn_revenge"));
 			GS_INFIBATTLE_MATCH_REQ revenge = Request<GS_INFIBATTLE_MATCH_REQ>();
 			Assert.Equal(new object[] { (byte)2, 5001L, 300L }, new object[] { revenge.i8Mode, revenge.i64InfinityBattleRecordID, revenge.i64DesiredTargetPersonID });
+			Assert.Equal("+16", TextAt(WaitForm<BattleLoadoutDlg_UGUI>(G_ID_UGUI.BATTLE_LOADOUT_DLG).Panel.transform, "footer_raid/win_txt"));
 		}
 
 		// "your base was attacked": the records (GS_INFIBATTLE_RECORD_ACK) show the lost defense; its raider taunts once
-		// (seen flag to the server); revenge asks for the retaliation info
+		// (seen flag to the server); revenge asks for the retaliation info, whose battle opens the raid loadout
 		[Fact]
 		public void AttackedNoticeOpensTheRecordsWithTheTauntAndRevenge()
 		{
-			PVP_Attacked_Notif_UGUI notice = new PVP_Attacked_Notif_UGUI();
-			notice.InitializeForm();
-			Click(notice, "btn_accept");
+			Click(Forms.LoadForm(G_ID_UGUI.PVP_ATTACKED_NOTIF), "btn_accept");
 			Assert.Equal(77L, Request<GS_INFIBATTLE_RECORD_REQ>().i64PersonID);
 
 			Transform records = WaitForm<PVP_BattleRecordsDlg_UGUI>(G_ID_UGUI.PVP_BATTLE_RECORDS_DLG).Panel.transform;
@@ -299,6 +311,8 @@ namespace Tests
 			Assert.Equal(7001L, Request<GS_INFIBATTLE_RECORD_TAUNT_SET_REQ>().i64InfinityBattleRecordID);
 			Click(row.Find("btn_revenge"));
 			Assert.Equal(7001L, Request<GS_INFIBATTLE_RETALIATION_INFO_GET_REQ>().i64InfinityBattleRecordID);
+			Click(WaitForm<PVP_RetaliationDlg_UGUI>(G_ID_UGUI.PVP_RETALIATION_DLG), "btn_battle");
+			Assert.Equal("+16", TextAt(WaitForm<BattleLoadoutDlg_UGUI>(G_ID_UGUI.BATTLE_LOADOUT_DLG).Panel.transform, "footer_raid/win_txt"));
 		}
 
 		// GS_CONTRACTMISSION_REWARD_NFY shows the contract's reward; a tap closes it after the effect
@@ -453,7 +467,7 @@ namespace Tests
 			WaitFor(() => TextAt(toast, "txt_accolade") == "Defender");
 		}
 
-		// the leader's gear (equip slot 3) on the HUD: the gear button opens the list, the shotgun is used on the enemy (the
+		// the leader's gear (equip slot 3) on the HUD: the gear button opens the list (every gear toggle off), the shotgun is used on the enemy (the
 		// gear order with its item and slot); the server takes it off the leader (GS_ITEM_SOL_SET_ACK) and reports it used
 		// (GS_ITEM_SUPPLY_USE_ACK): its button goes and the list shows itself empty
 		[Fact]
@@ -463,7 +477,10 @@ namespace Tests
 			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1).GetSoldierInfoFromSolID(1001).GetEquipItemInfo().m_kItem[3].SetItem(shotgun);
 			Battle_Control_Dlg_UGUI hud = OpenBattle();
 			Transform gear = hud.Panel.transform.Find("gear/contents");
+			Toggle shotgunToggle = gear.Find("template(Clone)").GetComponent<Toggle>();
+			shotgunToggle.isOn = true;
 			Click(hud, "gear");
+			Assert.False(shotgunToggle.isOn);
 			Assert.True(gear.gameObject.activeSelf);
 			Assert.False(gear.Find("empty").gameObject.activeSelf);
 			Click(gear.Find("template(Clone)"));
@@ -491,6 +508,67 @@ namespace Tests
 			Assert.Equal(1, Battle.BATTLE.CurrentAttackWave);
 			Assert.True(enemyBar.gameObject.activeSelf);
 			Assert.Equal(6, NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(1).GridIndex);
+		}
+
+		// HUD Multiplayer (GS_INFIBATTLE_MATCHMAKING_GET_ACK): the three opponents' profiles fill their cards; an opponent's
+		// attack opens the raid loadout with what the raid would take, its attack saves the raid squad and starts the raid:
+		// the server opens a PvP battle
+		[Fact]
+		public void MatchmakingAttackReachesTheRaidLoadoutAndAPvpBattle()
+		{
+			Give(NrMyCharInfo.PVP_ENERGY_ITEMUNIQUE, 5);
+			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1).GetSoldierInfoFromSolID(1001).SetSolSubData((int)GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE, 1);
+			m_server.SendToAll("MATCHMAKING");
+			Transform opponents = WaitForm<MatchmakingDlg_UGUI>(G_ID_UGUI.MATCHMAKING_DLG).Panel.transform.Find("opponents");
+			WaitFor(() => opponents.Cast<Transform>().Count(t => t.name == "opponent" && t.gameObject.activeSelf) == 3);
+			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(opponents) + "/opponent#2/buttons/btn_attack"));
+			Assert.Equal(302L, Request<GS_INFIBATTLE_MATCH_REQ>().i64DesiredTargetPersonID);
+
+			BattleLoadoutDlg_UGUI loadout = WaitForm<BattleLoadoutDlg_UGUI>(G_ID_UGUI.BATTLE_LOADOUT_DLG);
+			Assert.Equal(new[] { "100", "+16", "-12" }, new[] { "resource_1/txt", "win_txt", "lose_txt" }.Select(p => TextAt(loadout.Panel.transform, "footer_raid/" + p)).ToArray());
+			Click(loadout, "btn_autoset");
+			Click(loadout, "btn_attack");
+			Request<GS_INFIBATTLE_START_REQ>();
+			WaitFor(() => Battle.BATTLE != null && Battle.BATTLE.GetCurrentSelectChar() != null);
+			Assert.Equal(eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVP, Battle.BATTLE.BattleRoomtype);
+		}
+
+		// a hit (GS_BF_ORDER_ACK) slides the target's HP bar down to its hit points; a dead character's bar goes
+		[Fact]
+		public void HpBarsDropOnAHitAndADeadCharactersBarGoes()
+		{
+			OpenBattle();
+			Transform enemyBar = Battle.BATTLE.GetHpBar(11).Panel.transform;
+			Slider hp = enemyBar.Find("hp/bar").GetComponent<Slider>();
+			Assert.Equal(100f, hp.value);
+			m_server.SendToAll("HIT");
+			WaitFor(() => Math.Abs(hp.value - 100f / 3f) < 0.5f);
+			m_server.SendToAll("KILL");
+			WaitFor(() => !enemyBar.gameObject.activeSelf);
+			Assert.Equal(0f, hp.value);
+		}
+
+		// the battle's scene shows its own forms: the map's main forms hide for the battle and come back after it, its
+		// popups close; a retried battle leaves neither the results nor the last battle's HP bars under it
+		[Fact]
+		public void BattleHidesTheScenesFormsAndARetryLeavesNothingUnderIt()
+		{
+			Form_UGUI matchmaking = Forms.LoadForm(G_ID_UGUI.MATCHMAKING_DLG);
+			Forms.LoadForm(G_ID_UGUI.TIPS_TRICKS_DLG);
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Assert.False(matchmaking.Panel.activeSelf);
+			Assert.Null(Form<Form_UGUI>(G_ID_UGUI.TIPS_TRICKS_DLG));
+			hud.OnClickBasicAttack();
+			Battle.BATTLE.OnClickCharacter(NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(11));
+			WaitForm<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG);
+
+			OpenBattle();
+			Assert.Null(Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG));
+			Assert.Equal(2, Forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform.Cast<Transform>().Count(t => t.name.StartsWith("Battle_health_bar")));
+			Assert.False(matchmaking.Panel.activeSelf);
+			NrTSingleton<NkClientLogic>.Instance.SetClearMiddleStage();
+			Assert.True(matchmaking.Panel.activeSelf);
+			Assert.Null(Form<Form_UGUI>(G_ID_UGUI.BATTLE_CONTROL_DLG));
 		}
 	}
 }

@@ -221,34 +221,6 @@ namespace Tests
 			Assert.Equal(7001L, req.i64InfinityBattleRecordID);
 		}
 
-		// PvP matchmaking: the GS_INFIBATTLE_MATCHMAKING_GET_ACK handler opens the screen with the opponents; their profiles are
-		// asked for, the answer shows the opponent, "attack" asks for the match
-		[Fact]
-		public void MatchmakingShowsTheOpponentAndAttackAsksForTheMatch()
-		{
-			// the refresh's pricing table, as the server's constants give it
-			COMMON_CONSTANT_Manager.GetInstance().SetData(GAME.eCOMMON_CONSTANT.MATCHMAKING_REFRESH_PRICING_TABLE_INDEX, 2);
-			MatchmakingDlg_UGUI dlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
-			dlg.SetOpponentInfo(555L, 0, 0);
-			Assert.Equal(555L, Request<GS_CHAR_PROFILE_REQ>().i64PersonID);
-			GS_CHAR_PROFILE_ACK profile = new GS_CHAR_PROFILE_ACK();
-			profile.szCharName = "Raider".ToCharArray();
-			profile.i64TerritoryID = 9001;
-			profile.i32StealableResource3 = 800;
-			dlg.OnRecv_GS_CHAR_PROFILE_ACK(profile);
-			PlayerLoop.RunFrame(0.6f);
-			PlayerLoop.RunFrame(0.1f);
-
-			Transform opponent = dlg.Panel.transform.Find("opponents/opponent");
-			Assert.True(opponent.gameObject.activeSelf);
-			Assert.Equal("Raider", opponent.Find("player/info/player_txt").GetComponent<Text>().text);
-			Assert.Equal(TextHelper.Display(800), opponent.Find("rsrc_icon/win_txt").GetComponent<Text>().text);
-			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(opponent) + "/buttons/btn_attack"));
-			GS_INFIBATTLE_MATCH_REQ req = Request<GS_INFIBATTLE_MATCH_REQ>();
-			Assert.Equal(555L, req.i64DesiredTargetPersonID);
-			Assert.Equal(9001L, req.i64TargetTerritoryID);
-		}
-
 		// PvP hunt: the free cards are asked for at once; the server's answers (GS_INFIBATTLE_FLIP_MATCH_CARD_ACK → DoFlipCard)
 		// turn them over; "attack" starts the infinity battle
 		[Fact]

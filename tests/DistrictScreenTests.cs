@@ -447,6 +447,7 @@ namespace Tests
 		{
 			OnTheMap();
 			MyInfo.SetCharSubData(eCHAR_SUBDATA.DAILY_PVP, 3);
+			MyInfo.PlayerLevel = 5;
 			GS_CHAR_PROFILE_ACK[] rook = { new GS_CHAR_PROFILE_ACK { i64PlayerID = 90, szCharName = "Rook".ToCharArray(), szClanName = new char[0] } };
 			PopupResourceNodeDlg_UGUI popup = (PopupResourceNodeDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG);
 			Transform attack = popup.Panel.transform.Find("btnAttack");

@@ -220,6 +220,7 @@ namespace Tests
 		{
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			me.PlayerLevel = 5;
 			for (int i = 52; i <= 56; i++)
 			{
 				me.SetCharSubData(i, 10);

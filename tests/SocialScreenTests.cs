@@ -242,6 +242,7 @@ namespace Tests
 			energy.m_nItemNum = 5;
 			energy.m_nPosType = 1;
 			NkUserInventory.GetInstance().SetInfo(energy, 0);
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.PlayerLevel = 8;
 
 			// LeaderboardsDlg_UGUI.OnPlayerSelected; the scout pans the map to Zed's base, the profile then attacks
 			ProfileEnemyDlg_UGUI profile = (ProfileEnemyDlg_UGUI)Forms.LoadForm(G_ID_UGUI.PROFILE_ENEMY_DLG);

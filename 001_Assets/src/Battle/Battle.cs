@@ -278,6 +278,11 @@ public partial class Battle
 		int oldHP = target.GetHP();
 		target.SetHP(packet.i32TargetHP);
 		UpdateBossHP();
+		Battle_HpDlg_UGUI hpBar = GetHpBar(target.GetBUID());
+		if (hpBar != null)
+		{
+			hpBar.UpdateHP();
+		}
 		m_kHitText.AddHit(packet.i32SkillUnique, caster, target, target.GetHP() - oldHP, 0, target.GetHP() - oldHP, packet.i8IsCrit != 0);
 		if (skillInfo != null && skillInfo.m_nSkillType == ABILITY_INFO.eSKILLTYPE.ST_ACTIVE)
 		{
@@ -291,6 +296,7 @@ public partial class Battle
 		{
 			target.m_SkillHandler.ProcessDeath();
 			m_kGridManager.RemoveChar(target);
+			m_kHpBars.Remove(target.GetBUID());
 		}
 		if (CurrentTurnAlly == MyAlly)
 		{

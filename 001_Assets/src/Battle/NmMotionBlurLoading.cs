@@ -2,8 +2,12 @@
 // the server's GS_BATTLE_SOLDIER_LIST_NFY / GS_BATTLE_CHAR_POS_NFY that follow; the battle HUD opens over it.
 public static class NmMotionBlurLoading
 {
+	// the forms of the scene under the battle, hidden while it lasts
+	static System.Collections.Generic.List<Form_UGUI> s_hiddenForms = new System.Collections.Generic.List<Form_UGUI>();
+
 	public static void GoToNormalBattle()
 	{
+		HideSceneForms();
 		Battle.Create(Battle.IsPVP ? eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVP : eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVE);
 		NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
 		// a PvP battle shows the accolades the server gives (GS_INFIBATTLE_ACCOLADE_NFY) as toasts
@@ -11,5 +15,54 @@ public static class NmMotionBlurLoading
 		{
 			NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_ACCOLADE_NOTIF);
 		}
+	}
+
+	// the battle's scene shows its own forms only: of the scene's forms (messages and loading pages aside) those kept
+	// over a scene change stay, the main forms hide until the battle is over, the others (popups, a battle before it
+	// with its HUD, results and HP bars) close
+	static void HideSceneForms()
+	{
+		FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
+		forms.CloseForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
+		FormLayer_UGUI[] layers = { FormLayer_UGUI.BACKGROUND, FormLayer_UGUI.MAIN, FormLayer_UGUI.MAIN2, FormLayer_UGUI.MAIN3 };
+		foreach (FormLayer_UGUI layer in layers)
+		{
+			UnityEngine.Transform layerObj = forms.GetLayerObj(layer).transform;
+			for (int i = layerObj.childCount - 1; i >= 0; i--)
+			{
+				UnityEngine.GameObject panel = layerObj.GetChild(i).gameObject;
+				Form_UGUI form = forms.GetFormGUIFromPanel(panel);
+				if (form == null || !form.ChangeSceneDestroy)
+				{
+					continue;
+				}
+				if (form.ShowSceneType == UnityForms.FormsManager.FORM_TYPE_MAIN)
+				{
+					if (panel.activeSelf)
+					{
+						form.Hide();
+						s_hiddenForms.Add(form);
+					}
+				}
+				else
+				{
+					forms.CloseForm(form.WindowID);
+				}
+			}
+		}
+	}
+
+	// the battle is over (NkClientLogic.SetClearMiddleStage): its HUD goes, the scene's forms it hid show again
+	public static void LeaveBattle()
+	{
+		NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
+		foreach (Form_UGUI form in s_hiddenForms)
+		{
+			if (form.Panel != null)
+			{
+				form.Show();
+			}
+		}
+		s_hiddenForms.Clear();
 	}
 }

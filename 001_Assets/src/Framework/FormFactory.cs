@@ -125,6 +125,7 @@ public static class FormFactory
         { G_ID_UGUI.PVE_SCAVENGE_REGION_DLG, "PVE_Scavenge_RegionDlg_UGUI" },
         { G_ID_UGUI.PVP_ACCOLADES_DLG, "PVP_AccoladesDlg_UGUI" },
         { G_ID_UGUI.PVP_ACCOLADE_NOTIF, "PVP_AccoladeNotif_UGUI" },
+        { G_ID_UGUI.PVP_ATTACKED_NOTIF, "PVP_Attacked_Notif_UGUI" },
         { G_ID_UGUI.PVP_BATTLE_RECORDS_DLG, "PVP_BattleRecordsDlg_UGUI" },
         { G_ID_UGUI.PVP_HUNT_MINIGAME_DLG, "PVP_Hunt_MinigameDlg_UGUI" },
         { G_ID_UGUI.PVP_RETALIATION_DLG, "PVP_RetaliationDlg_UGUI" },

@@ -55,6 +55,7 @@ public class NkClientLogic
 	{
 		m_bClearMiddleStage = true;
 		m_kPickChar = null;
+		NmMotionBlurLoading.LeaveBattle();
 	}
 
 	public void SetServerTickCount(int nTickCount)
