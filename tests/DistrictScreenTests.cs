@@ -448,6 +448,7 @@ namespace Tests
 			OnTheMap();
 			MyInfo.SetCharSubData(eCHAR_SUBDATA.DAILY_PVP, 3);
 			MyInfo.PlayerLevel = 5;
+			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1).SetSoldierInfo(0, new SOLDIER_INFO { SolID = 1001, CharKind = 101, Level = 5, Rank = 1 });
 			GS_CHAR_PROFILE_ACK[] rook = { new GS_CHAR_PROFILE_ACK { i64PlayerID = 90, szCharName = "Rook".ToCharArray(), szClanName = new char[0] } };
 			PopupResourceNodeDlg_UGUI popup = (PopupResourceNodeDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG);
 			Transform attack = popup.Panel.transform.Find("btnAttack");
@@ -458,7 +459,7 @@ namespace Tests
 
 			popup.SetInfo(2, null, 1, new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 2, nSlots = 2, lPerson1ID = 90, szName = "Quarry".ToCharArray() }, rook, 0f, 0f);
 			Click(attack);
-			Assert.NotNull(Forms.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG));
+			Assert.Equal("0", Forms.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG).Panel.transform.Find("depot_attacks/txt").GetComponent<Text>().text);
 			Forms.CloseForm(G_ID_UGUI.BATTLE_LOADOUT_DLG);
 
 			popup.SetInfo(0, null, 1, new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 0, nSlots = 2, szName = "Well".ToCharArray() }, new GS_CHAR_PROFILE_ACK[1], 0f, 0f);
