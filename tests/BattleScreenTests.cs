@@ -266,7 +266,8 @@ namespace Tests
 		}
 
 		// the profile's battle logs (GS_BATTLE_LOGS_ACK): the first log is chosen and its details asked for; a lost defense
-		// within the log's hours offers revenge (GS_INFIBATTLE_MATCH_REQ mode 2), whose answer opens the raid loadout
+		// shows the resources lost under its plaque and, within the log's hours, offers revenge (GS_INFIBATTLE_MATCH_REQ
+		// mode 2), whose answer opens the raid loadout
 		[Fact]
 		public void BattleLogShowsTheRaidDetailsAndOffersRevenge()
 		{
@@ -280,6 +281,7 @@ namespace Tests
 
 			WaitFor(() => TextAt(panel, "result/spoils/ammo_txt") == "120");
 			Assert.True(panel.Find("result/Defeat").gameObject.activeSelf);
+			Assert.True(panel.Find("result/spoils/ammo_txt").gameObject.activeInHierarchy);
 			Assert.Equal("Raider", TextAt(panel, "result/enemy/player/info/player_txt"));
 			Assert.Equal("1400", TextAt(panel, "result/enemy/gang_ovr/ovr_txt"));
 			Click(panel.Find("result/btn_revenge"));
