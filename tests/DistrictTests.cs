@@ -335,7 +335,10 @@ namespace Tests
 			Assert.True(changed.Panel.transform.Find("base_lost").gameObject.activeSelf);
 			Assert.False(changed.Panel.transform.Find("empty_base").gameObject.activeSelf);
 			Assert.Equal("BASE LOST", changed.Panel.transform.Find("txt_header").GetComponent<Text>().text);
-			PlayerLoop.RunFrame();
+			for (int i = 0; i * PlayerLoop.DefaultDeltaTime < changed.GetAnimTime() + 0.1f; i++)
+			{
+				PlayerLoop.RunFrame();
+			}
 			Assert.Null(Forms.GetForm(G_ID_UGUI.BASE_CHANGED_DLG));
 		}
 

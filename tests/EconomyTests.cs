@@ -401,9 +401,10 @@ namespace Tests
 
 			// the toast's animation ends (its event)
 			toast.Panel.GetComponent<AchievementNotificationPopUpDlg_Controls>().EndNotification();
-			Assert.Equal("Veteran", name.text);
+			toast = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_NOTIFICATION_DLG);
+			Assert.Equal("Veteran", toast.Panel.transform.Find("achievement_name_txt").GetComponent<Text>().text);
 			toast.Panel.GetComponent<AchievementNotificationPopUpDlg_Controls>().EndNotification();
-			Assert.Equal("Veteran", name.text);
+			Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_NOTIFICATION_DLG));
 		}
 
 		static GS_BATTLE_REWARD_ITEM Reward(int unique, int amount)

@@ -117,8 +117,10 @@ namespace Player
 					return AfterInput(Type(args));
 				case "tap":
 					return Tap(args);
+				case "hold":
+					return Hold(args);
 				default:
-					return "commands: click <path> | type <path> <text> | tap <x> <y> | frames <n> | show | quit";
+					return "commands: click <path> | hold <path> <frames> | type <path> <text> | tap <x> <y> | frames <n> | show | quit";
 			}
 		}
 
@@ -155,6 +157,38 @@ namespace Player
 				return "clicked " + PathOf(handler) + " (not interactable)";
 			}
 			return "clicked " + PathOf(handler);
+		}
+
+		// A long press: the pointer is kept down on the object for n frames, in real time (the game times a held press by
+		// the real clock); prints the screen as it is while held, then releases (up, and a click, as Unity does).
+		string Hold(string args)
+		{
+			int space = args.LastIndexOf(' ');
+			int n;
+			if (space < 0 || !int.TryParse(args.Substring(space + 1), out n) || n < 0)
+			{
+				return "usage: hold <path> <frames>";
+			}
+			string path = args.Substring(0, space).Trim();
+			GameObject go = FindByPath(path);
+			if (go == null)
+			{
+				return "no active object at '" + path + "'";
+			}
+			PointerEventData pointer = new PointerEventData(EventSystem.current);
+			pointer.button = PointerEventData.InputButton.Left;
+			pointer.position = ScreenCenter(go);
+			GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerDownHandler);
+			for (int i = 0; i < n; i++)
+			{
+				System.Threading.Thread.Sleep((int)(PlayerLoop.DefaultDeltaTime * 1000f));
+				PlayerLoop.RunFrame();
+			}
+			string screen = Show();
+			pointer.pointerPress = pressed != null ? pressed : go;
+			ExecuteEvents.Execute(pointer.pointerPress, pointer, ExecuteEvents.pointerUpHandler);
+			ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerClickHandler);
+			return AfterInput("held " + PathOf(go) + " for " + n + " frames; the screen while held:\n" + screen);
 		}
 
 		string Type(string args)

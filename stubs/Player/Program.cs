@@ -2,7 +2,7 @@
 //
 //   Player [--script <file>] [--frames-per-command N]
 //
-// Commands: click <path> | type <path> <text> | tap <x> <y> | frames <n> | show | quit
+// Commands: click <path> | hold <path> <frames> | type <path> <text> | tap <x> <y> | frames <n> | show | quit
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -108,7 +108,9 @@ namespace ServerStandIn
 			}
 		}
 
-		// sends the packets of one "on" section of the reply file to every connected client
+		// sends the packets of one "on" section of the reply file to every connected client, each packet once: on the
+		// connection the client gets it from (a world packet on the login connection, any other on the game connection;
+		// the other one while that is not connected)
 		public void SendToAll(string section)
 		{
 			// a client whose connect has returned may not be accepted yet: wait a moment for one
@@ -125,9 +127,15 @@ namespace ServerStandIn
 			}
 			lock (m_kClients)
 			{
-				foreach (TcpClient client in m_kClients)
+				foreach (ReplyPacket reply in m_kReplies.GetReplies(section))
 				{
-					SendReplies(client.GetStream(), section, null);
+					int id;
+					int port = Enum.IsDefined(typeof(PROTOCOL.WORLD.ID.eWORLD_PACKET_ID), reply.Name) || int.TryParse(reply.Name, out id) && id >= SendPacket.WORLD_PACKET_ID_BASE ? LoginPort : GamePort;
+					List<TcpClient> clients = m_kClients.FindAll(c => ((IPEndPoint)c.Client.LocalEndPoint).Port == port);
+					foreach (TcpClient client in clients.Count > 0 ? clients : m_kClients)
+					{
+						SendReply(client.GetStream(), reply, null);
+					}
 				}
 			}
 		}
@@ -265,26 +273,33 @@ namespace ServerStandIn
 		{
 			foreach (ReplyPacket reply in m_kReplies.GetReplies(section))
 			{
-				try
+				SendReply(stream, reply, request);
+			}
+		}
+
+		private void SendReply(NetworkStream stream, ReplyPacket reply, ReceivedRequest request)
+		{
+			try
+			{
+				int id = PacketCatalog.GetId(reply.Name);
+				MemoryStream body = new MemoryStream();
+				// an id with no class of its name (its handler reads no body, or a class named otherwise, as GS_CLOSE_SESSION_ACK's
+				// reads CLOSE_SESSION_ACK) goes with no fields of its own: its body is what follows it
+				string text = PacketCatalog.GetType(reply.Name) == null && reply.Fields.Count == 0 ? reply.Name : Build(reply, request, body);
+				foreach (ReplyPacket follower in reply.Followers)
 				{
-					int id = PacketCatalog.GetId(reply.Name);
-					MemoryStream body = new MemoryStream();
-					string text = Build(reply, request, body);
-					foreach (ReplyPacket follower in reply.Followers)
-					{
-						text += " + " + Build(follower, request, body);
-					}
-					byte[] data = NkPacketSerializer.MakePacket(id, 0, body.ToArray());
-					lock (stream)
-					{
-						stream.Write(data, 0, data.Length);
-					}
-					Log("-> " + text);
+					text += " + " + Build(follower, request, body);
 				}
-				catch (Exception ex)
+				byte[] data = NkPacketSerializer.MakePacket(id, 0, body.ToArray());
+				lock (stream)
 				{
-					Log("cannot send " + reply.Name + ": " + (ex.InnerException ?? ex).Message);
+					stream.Write(data, 0, data.Length);
 				}
+				Log("-> " + text);
+			}
+			catch (Exception ex)
+			{
+				Log("cannot send " + reply.Name + ": " + (ex.InnerException ?? ex).Message);
 			}
 		}
 

@@ -144,32 +144,40 @@ namespace ServerStandIn
 			return text.IndexOf(' ') >= 0 || text.Length == 0 ? "\"" + text + "\"" : text;
 		}
 
-		// sets a field (or a.b.c path) of a packet from its text
+		// sets a field (or a.b.c path; a number in it is an element of an array or list, from 0) of a packet from its text
 		public static void SetField(object packet, string path, string text)
 		{
 			object target = packet;
 			string[] parts = path.Split('.');
 			for (int i = 0; i < parts.Length; i++)
 			{
-				FieldInfo field = target.GetType().GetField(parts[i], BindingFlags.Public | BindingFlags.Instance);
-				if (field == null)
+				IList list = target as IList;
+				int index = -1;
+				FieldInfo field = null;
+				Type type;
+				if (list != null && int.TryParse(parts[i], out index))
 				{
-					throw new ArgumentException(target.GetType().Name + " has no field " + parts[i]);
-				}
-				if (i < parts.Length - 1)
-				{
-					object inner = field.GetValue(target);
-					if (inner == null)
-					{
-						inner = Activator.CreateInstance(field.FieldType);
-						field.SetValue(target, inner);
-					}
-					target = inner;
+					type = list.GetType().IsArray ? list.GetType().GetElementType() : list.GetType().GetGenericArguments()[0];
 				}
 				else
 				{
-					field.SetValue(target, Parse(field.FieldType, text));
+					field = target.GetType().GetField(parts[i], BindingFlags.Public | BindingFlags.Instance);
+					if (field == null)
+					{
+						throw new ArgumentException(target.GetType().Name + " has no field " + parts[i]);
+					}
+					type = field.FieldType;
 				}
+				object value = i == parts.Length - 1 ? Parse(type, text) : (field != null ? field.GetValue(target) : list[index]) ?? Activator.CreateInstance(type);
+				if (field != null)
+				{
+					field.SetValue(target, value);
+				}
+				else
+				{
+					list[index] = value;
+				}
+				target = value;
 			}
 		}
 

@@ -23,6 +23,7 @@ namespace ServerStandIn
 	//   on GS_FRIEND_APPLY_REQ          packets sent when this request arrives
 	//   GS_FRIEND_APPLY_ACK i32Result=0 szName="two words" kInfo.i32Level=3 i64Ids=1,2,3 i64SequenceID=$seq
 	//   + USER_FRIEND_INFO nPersonID=5  a struct written after the packet above, in the same packet
+	//   + BATTLE_SOLDIER_INFO BattleSkillData.1.BattleSkillUnique=601   a number in a field path: an array's element (from 0)
 	// "$seq" is the request's sequence number, "$name" the value of the request's field "name".
 	public class ReplyBook
 	{

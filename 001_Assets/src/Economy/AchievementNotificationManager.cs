@@ -22,6 +22,7 @@ public class AchievementNotificationManager
 	public void FinishDisplayingAchievements()
 	{
 		m_bDisplaying = false;
+		NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.ACHIEVEMENT_NOTIFICATION_DLG);
 		ShowNext();
 	}
 

@@ -361,7 +361,7 @@ namespace UnityEngine
 				return null;
 			}
 			bool fromRoot = name.StartsWith("/");
-			string path = fromRoot ? name.Substring(1) : name;
+			string path = (fromRoot ? name.Substring(1) : name) + "/";
 			int slash = path.IndexOf('/');
 			string first = path.Substring(0, slash);
 			string rest = path.Substring(slash + 1);

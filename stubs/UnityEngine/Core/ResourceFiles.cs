@@ -25,6 +25,9 @@
 //         GameObject           <path> of an object in this view ("/" = root)
 //         Transform/Component  <path>[:<Component>] (the component of the member's type if none is named)
 //         other Object (art)   a resource path, loaded with Resources.Load
+//         AnimationClip        (no "/") the clip itself: "name [length] [Function@time ...]", e.g. "pop_in 1.5 EndPop@1.5":
+//                              its length in seconds and the events sent to the object's components when played past
+//         RuntimeAnimatorController  (no "/") its clips, as above, separated by commas; the first is the default state
 //         array / List<T>      values separated by commas, as for T
 //   Example (Resources/UI/MyDlg.view):
 //       / : RectTransform MyDlg_Controls
@@ -351,6 +354,19 @@ namespace UnityEngine
 					throw new FormatException("no " + ct.Name + " on '" + path + "'");
 				}
 				return c;
+			}
+			if (type == typeof(AnimationClip) && value.IndexOf('/') < 0)
+			{
+				return AnimationClip.Parse(value);
+			}
+			if (type == typeof(RuntimeAnimatorController) && value.IndexOf('/') < 0)
+			{
+				RuntimeAnimatorController controller = new RuntimeAnimatorController();
+				foreach (string clip in value.Split(','))
+				{
+					controller.m_clips.Add(AnimationClip.Parse(clip));
+				}
+				return controller;
 			}
 			if (typeof(Object).IsAssignableFrom(type))
 			{

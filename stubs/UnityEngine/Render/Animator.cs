@@ -1,4 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.Animator and its controller types): parameters and the current state are kept; clips have no frames, so a state is at its end as soon as it is entered; as a non-looping state's, its normalizedTime then keeps growing past 1 with the time played (a blank clip counts one second); a view may name exit-time transitions.
+// A view may give the controller's clips with a length and events (see ResourceFiles): a state plays the clip of its name, the
+// first clip is the default state (entered when the animator is enabled), normalizedTime counts the clip's length, and each
+// event is sent (as SendMessage) to the object's components once the state has played past its time. Here the Animator is
+// a MonoBehaviour, so that the player loop runs it.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -90,15 +94,69 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         private AnimationEvent[] m_events = new AnimationEvent[0];
+        internal float m_length;
 
-        // Clips are blank placeholders: no frames, no length.
-        public float length { get { return 0f; } }
+        // Clips are blank placeholders: no frames; a length only where a view gives it.
+        public float length { get { return m_length; } }
         public bool legacy { get; set; }
 
         public AnimationEvent[] events
         {
             get { return (AnimationEvent[])m_events.Clone(); }
             set { m_events = value != null ? (AnimationEvent[])value.Clone() : new AnimationEvent[0]; }
+        }
+
+        // "name [length] [Function@time ...]", as a view gives a clip
+        internal static AnimationClip Parse(string text)
+        {
+            string[] words = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            AnimationClip clip = new AnimationClip();
+            clip.name = words[0];
+            List<AnimationEvent> events = new List<AnimationEvent>();
+            for (int i = 1; i < words.Length; i++)
+            {
+                string[] call = words[i].Split('@');
+                float time = float.Parse(call[call.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
+                if (call.Length == 1)
+                {
+                    clip.m_length = time;
+                    continue;
+                }
+                AnimationEvent e = new AnimationEvent();
+                e.functionName = call[0];
+                e.time = time;
+                events.Add(e);
+            }
+            clip.m_events = events.ToArray();
+            return clip;
+        }
+
+        // Sends the events from after `from` up to `to` (seconds played) to the components of the object, as Unity does.
+        internal void SendEvents(GameObject go, float from, float to)
+        {
+            foreach (AnimationEvent e in m_events)
+            {
+                if (e.time <= from || e.time > to)
+                {
+                    continue;
+                }
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                {
+                    System.Reflection.MethodInfo m = mb.GetType().GetMethod(e.functionName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                    if (m == null || m.GetParameters().Length > 1)
+                    {
+                        continue;
+                    }
+                    try
+                    {
+                        m.Invoke(mb, m.GetParameters().Length == 0 ? null : new object[] { e });
+                    }
+                    catch (System.Reflection.TargetInvocationException ex)
+                    {
+                        Debug.LogException(ex.InnerException ?? ex);
+                    }
+                }
+            }
         }
     }
 
@@ -109,13 +167,15 @@ namespace UnityEngine
         public Object objectReferenceParameter;
     }
 
-    public class Animator : Behaviour
+    public class Animator : MonoBehaviour
     {
         private class LayerState
         {
             public int m_shortNameHash;
             public int m_fullPathHash;
             public float m_enterTime = Time.time;
+            public AnimationClip m_clip;
+            public float m_played = -1f;
         }
 
         private readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
@@ -219,8 +279,31 @@ namespace UnityEngine
             AnimatorStateInfo info = new AnimatorStateInfo();
             info.m_shortNameHash = state.m_shortNameHash;
             info.m_fullPathHash = state.m_fullPathHash;
-            info.m_normalizedTime = 1f + Mathf.Max(0f, Time.time - state.m_enterTime) * speed;
+            info.m_normalizedTime = state.m_clip != null && state.m_clip.length > 0f ? Mathf.Max(0f, state.m_played) / state.m_clip.length : 1f + Mathf.Max(0f, Time.time - state.m_enterTime) * speed;
             return info;
+        }
+
+        // Unity enters the default state when the animator is enabled.
+        private void OnEnable()
+        {
+            if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips.Length > 0)
+            {
+                Play(runtimeAnimatorController.animationClips[0].name, 0, 0f);
+            }
+        }
+
+        // The states play their clips: the events they pass are sent.
+        private void Update()
+        {
+            foreach (LayerState state in new List<LayerState>(m_layers.Values))
+            {
+                float from = state.m_played;
+                state.m_played = Mathf.Max(0f, from) + Time.deltaTime * speed;
+                if (state.m_clip != null)
+                {
+                    state.m_clip.SendEvents(gameObject, from, state.m_played);
+                }
+            }
         }
 
         public int GetLayerIndex(string layerName)
@@ -239,6 +322,15 @@ namespace UnityEngine
             state.m_shortNameHash = shortNameHash;
             state.m_fullPathHash = fullPathHash;
             state.m_enterTime = Time.time;
+            state.m_played = -1f;
+            state.m_clip = null;
+            foreach (AnimationClip clip in runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : new AnimationClip[0])
+            {
+                if (StringToHash(clip.name) == shortNameHash)
+                {
+                    state.m_clip = clip;
+                }
+            }
             m_playedStates.Add(shortNameHash);
             m_playedStates.Add(fullPathHash);
         }
