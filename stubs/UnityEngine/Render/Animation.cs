@@ -1,4 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.Animation, AnimationState): the legacy animation component; the clips are art we lack, so it holds none.
+// Stand-in for the Unity engine (UnityEngine.Animation, AnimationState): the legacy animation component; the clips are art we lack, so it holds none
+// but the clip a view gives (with its length and events, see ResourceFiles), which plays when enabled or asked by name: its events
+// are sent to the object's components as it plays past them. Here a MonoBehaviour, so that the player loop runs it.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,9 +15,11 @@ namespace UnityEngine
         public string name { get { return m_name; } }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : MonoBehaviour, IEnumerable
     {
         private readonly List<AnimationState> m_states = new List<AnimationState>();
+        private AnimationClip m_playing;
+        private float m_played;
 
         public AnimationClip clip;
 
@@ -32,7 +36,29 @@ namespace UnityEngine
 
         public bool Play(string animation)
         {
-            return Find(animation) != null;
+            AnimationState state = Find(animation);
+            AnimationClip played = state != null ? state.clip : clip != null && clip.name == animation ? clip : null;
+            if (played != null)
+            {
+                m_playing = played;
+                m_played = -1f;
+            }
+            return played != null;
+        }
+
+        private void OnEnable()
+        {
+            Play();
+        }
+
+        private void Update()
+        {
+            if (m_playing != null)
+            {
+                float from = m_played;
+                m_played = Mathf.Max(0f, from) + Time.deltaTime;
+                m_playing.SendEvents(gameObject, from, m_played);
+            }
         }
 
         // Clips have no frames, so the queue is empty at once: a queued clip starts now.
