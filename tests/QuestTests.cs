@@ -1,11 +1,18 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using GameMessage;
+using Player;
+using PROTOCOL;
 using QuestSystem;
+using ServerStandIn;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
     // The quest system's jobs through its real classes, on the shipped quest definitions.
+    [Collection("Engine")]
     public class QuestTests
     {
         static readonly string s_questsXml = Path.Combine(AppContext.BaseDirectory, "StreamingAssets", "data", "gamedata", "xml", "all_quests.xml");
@@ -69,6 +76,65 @@ namespace Tests
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        // short of energy (none, the hideout costs 5), the hideout's battle that the server offers on the map shows the energy
+        // line and the disabled Fight, which opens the energy mini shop (its refills from the server's catalogue)
+        [Fact]
+        public void QuestBattle_ShortOfEnergy_TheDisabledFightOpensTheEnergyShop()
+        {
+            FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
+            forms.DeleteAll();
+            PlayerLoop.Reset();
+            PlayerConsole.BuildStartScene();
+            MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+            NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+            QuestSystemManager quests = NrTSingleton<QuestSystemManager>.Instance;
+            if (!quests.IsInitialized())
+            {
+                Assert.True(quests.InitQuestSystemInfo(new WWW(s_questsXml)));
+            }
+            quests.m_activeQuests.Clear();
+            NkUserInventory.GetInstance().Clear();
+            NrReceiveGame.RegisterReceivePacketFunction();
+            NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
+            forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+            GameServerStandIn server = new GameServerStandIn("on QUEST\n" +
+                "GS_ITEMMALL_INFO_ACK i16Count=3 i8Login=1\n" +
+                "+ ITEMMALL_DATA i32Idx=3 i32Group=6 i32MoneyType=2 i32Price=10 i32LootTableUnique=16204 i32ItemAmount=10 i8IsActive=1\n" +
+                "+ ITEMMALL_DATA i32Idx=4 i32Group=6 i32MoneyType=2 i32Price=25 i32LootTableUnique=16205 i32ItemAmount=30 i8IsActive=1\n" +
+                "+ ITEMMALL_DATA i32Idx=5 i32Group=6 i32MoneyType=2 i32Price=60 i32LootTableUnique=16206 i32ItemAmount=80 i8IsActive=1\n" +
+                "GS_QUESTSYS_ADD_NFY i64QuestID=101 i64CurrentStateID=-49 i8AutoPopupBegin=1\n", null, TextWriter.Null);
+            server.Start(0, 0, 0);
+            try
+            {
+                BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", server.GamePort);
+                Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+                server.SendToAll("QUEST");
+                Stopwatch watch = Stopwatch.StartNew();
+                while (GameObject.Find("Quest_Battle(Clone)") == null && watch.ElapsedMilliseconds < 5000)
+                {
+                    NetReceiver.Update();
+                    PlayerLoop.RunFrame();
+                }
+                string footer = "UGUI Canvas/MAIN/Quest_Battle(Clone)/popup/content/footer";
+                string screen = PlayerConsole.Show();
+                Assert.Contains(footer + "/requirement/alignment/energy_txt \"5\"", screen);
+                Assert.DoesNotContain("/btn_fight ", screen);
+
+                Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + footer + "/buttons/btn_fight_disabled"));
+                Assert.Equal("x10", forms.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG).Panel.transform.Find("content/options/item_1/amount_txt").GetComponent<UnityEngine.UI.Text>().text);
+            }
+            finally
+            {
+                NrTSingleton<ItemMallItemManager>.Instance.ClearItemMallData();
+                quests.m_activeQuests.Clear();
+                forms.DeleteAll();
+                PlayerLoop.Reset();
+                NetReceiver.SetReceiveFunction(null);
+                BaseNet_Game.GetInstance().Quit();
+                server.Stop();
             }
         }
     }

@@ -126,32 +126,32 @@ namespace UnityEngine
 			return new List<Transform>(m_children).GetEnumerator();
 		}
 
-		// A child name, or a path "A/B/C" of child names; inactive children are found too.
+		// A child name, or a path "A/B/C" of child names; inactive children are found too. As Unity's, the path
+		// tries each child of a matching name in turn, going on to the next when the rest of the path is not under it.
 		public Transform Find(string name)
 		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
+			return Find(name.Split('/'), 0);
+		}
+
+		Transform Find(string[] parts, int i)
+		{
+			if (i == parts.Length)
 			{
-				if (part.Length == 0)
-				{
-					continue;
-				}
-				Transform next = null;
-				foreach (Transform c in t.m_children)
-				{
-					if (c.name == part)
-					{
-						next = c;
-						break;
-					}
-				}
-				if (next == null)
-				{
-					return null;
-				}
-				t = next;
+				return this;
 			}
-			return t;
+			if (parts[i].Length == 0)
+			{
+				return Find(parts, i + 1);
+			}
+			foreach (Transform c in m_children)
+			{
+				Transform found = c.name == parts[i] ? c.Find(parts, i + 1) : null;
+				if (found != null)
+				{
+					return found;
+				}
+			}
+			return null;
 		}
 
 		public Transform FindChild(string name)
