@@ -159,6 +159,7 @@ namespace Tests
 			try
 			{
 				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = 5001;
+				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.PlayerLevel = 3;
 				TerritoryViewDlg_UGUI view = EnterTerritory(1);
 				System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
 				while (null == view.GetBaseBuildingUI(1) && watch.ElapsedMilliseconds < 5000)
