@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GAME;
 using GameMessage;
 using Player;
@@ -424,6 +425,8 @@ namespace Tests
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			me.SetCharSubData(eCHAR_SUBDATA.DAILY_LOGIN_REWARD_NEXT_TIME, PublicMethod.GetCurTime() - 1);
 			me.SetCharSubData(eCHAR_SUBDATA.DAILY_LOGIN_REWARD_DAY, 2);
+			// once a run: a login before this test has asked already
+			typeof(Daily_Login_Reward_Dlg_UGUI).GetField("s_validated", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 			Assert.True(Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin());
 			Assert.False(Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin());
 			// sent under GS_DAILY_LOGIN_REWARDS_REQ: today and the next six days

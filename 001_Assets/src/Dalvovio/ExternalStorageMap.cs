@@ -37,9 +37,9 @@ namespace Dalvovio
             return false;
         }
 
-        // A data file of the game, downloaded to the device or shipped in the streaming assets: false when it is neither.
-        // When downloaded the path becomes its full file:// URL, otherwise it stays relative, to be read from the
-        // protocol root; storageRoot gets the device's storage folder.
+        // A data file of the game, downloaded to the device, shipped in the streaming assets or still to download: false
+        // when the device cannot keep downloads and it is not shipped. When downloaded the path becomes its full file://
+        // URL, otherwise it stays relative, to be read from the protocol root; storageRoot gets the device's storage folder.
         public static bool GetExternalStoragePath(ref string relativePath, ref string storageRoot)
         {
             storageRoot = StorageRoot;
@@ -48,7 +48,7 @@ namespace Dalvovio
                 relativePath = new Uri(Path.Combine(StorageRoot, relativePath)).AbsoluteUri;
                 return true;
             }
-            return File.Exists(Path.Combine(Application.streamingAssetsPath, relativePath));
+            return !IsBlacklisted() || File.Exists(Path.Combine(Application.streamingAssetsPath, relativePath));
         }
 
         public static bool FileIsDownloaded(string fileName)

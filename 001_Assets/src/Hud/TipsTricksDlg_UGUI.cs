@@ -38,6 +38,17 @@ public class TipsTricksDlg_UGUI : Form_UGUI
         ShowTip(0);
     }
 
+    public override void OnClose()
+    {
+        base.OnClose();
+
+        Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+        if (mainHudDlg != null)
+        {
+            mainHudDlg.ReturnFromDlg();
+        }
+    }
+
     // the tips go round: after the last comes the first
     void ShowTip(int index)
     {

@@ -28,7 +28,8 @@ public class StageWorldSelect : AStage
 }
 
 /////////////////////////////////////////////////////////////////////////// class : StagePrepareGame
-// The game session is open: waits for the player's character (GS_LOAD_CHAR_NFY), opens the Main HUD and goes to the territory.
+// The game session is open: waits for the player's character (GS_LOAD_CHAR_NFY), opens the Main HUD with its wallet
+// (hidden until a screen shows it), asks for the daily login reward and goes to the territory.
 public class StagePrepareGame : AStage
 {
     public override Scene.Type SceneType()
@@ -66,6 +67,9 @@ public class StagePrepareGame : AStage
     IEnumerator OpenMainHUD()
     {
         NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIN_HUD_DLG);
+        NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PLAYER_WALLET_DLG);
+        PlayerWalletDlg_UGUI.HideWallet();
+        Daily_Login_Reward_Dlg_UGUI.ValidateDailyLogin();
         NrLoadPageScreen.IncreaseProgress(1.0f);
         FacadeHandler.MoveStage(Scene.Type.TERRITORY);
         yield break;

@@ -9,8 +9,8 @@ using UnityEngine;
 using Teldetec.Framework.Stage;
 
 /////////////////////////////////////////////////////////////////////////// class : NmMainFrameWork
-// The frame of the running game: pumps the network, the stages and the session upkeep each frame, downloads the
-// login's files and shows the network popups.
+// The frame of the running game: pumps the network, the stages, the session upkeep, the quest timers and the tooltips
+// each frame, downloads the login's files and shows the network popups.
 public class NmMainFrameWork : MonoBehaviour
 {
     public delegate void CallBack(byte[] bytes);
@@ -94,6 +94,9 @@ public class NmMainFrameWork : MonoBehaviour
         PROTOCOL.NetReceiver.Update();
         NrTSingleton<NkAutoRelogin>.Instance.Update();
         StageSystem.Update();
+        NrTSingleton<QuestSystem.QuestSystemManager>.Instance.UpdateQuests();
+        QuestSystem.Quest.UpdateAllTimerTexts();
+        NrTSingleton<TooltipManager>.Instance.Update();
     }
 
     void RunOnMainThread<T>(Task<T> task, Action<T> callback, T failed)

@@ -44,7 +44,7 @@ public class NrMainSystem
         NrTSingleton<NkAutoRelogin>.Instance.SetActivity(false);
         BaseNet_Game.GetInstance().Quit();
         BaseNet_Login.GetInstance().Quit();
-        NrTSingleton<NkCharManager>.Instance.Init(false);
+        NrTSingleton<NkCharManager>.Instance.Init(true);
 
         NrTSingleton<FormsManager_UGUI>.Instance.CloseAll(true);
         StageSystem.SetStage(Scene.Type.LOGIN);

@@ -97,8 +97,9 @@ public class NkCharManager
 	{
 	}
 
-	// a new game session: every character and the player's data start over
-	public void Init(bool bKeepAccount)
+	// a new game session: every character and the player's data start over; the account (UID, session and auth keys,
+	// which the relogin and the server moves use) only with bInitAccount
+	public void Init(bool bInitAccount)
 	{
 		foreach (NrCharBase charBase in m_kChars.Values)
 		{
@@ -109,7 +110,7 @@ public class NkCharManager
 		m_nNextCharID = FIRST_WORLD_CHAR_ID;
 		CharacterListSetComplete = false;
 		m_kMyCharInfo.Init();
-		if (!bKeepAccount)
+		if (bInitAccount)
 		{
 			m_kCharAccountInfo = new NkCharAccountInfo();
 		}

@@ -127,6 +127,8 @@ namespace PROTOCOL
 			}
 			int count = 0;
 			int pos = 0;
+			// a handler may close or connect this connection again: the bytes left are then no longer its own
+			TcpClient client = m_kClient;
 			while (m_nRecvLength - pos >= PacketHeader.SIZE)
 			{
 				PacketHeader header = PacketHeader.Read(m_btRecv, pos);
@@ -145,7 +147,7 @@ namespace PROTOCOL
 				pos += header.size;
 				NetReceiver.Dispatch(header, body);
 				count++;
-				if (m_kClient == null)
+				if (m_kClient != client)
 				{
 					return count;
 				}

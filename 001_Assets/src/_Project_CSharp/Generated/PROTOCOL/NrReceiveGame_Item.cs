@@ -66,7 +66,10 @@ namespace PROTOCOL
 					}
 				}
 
+				int prevNum = (prevItem != null) ? prevItem.m_nItemNum : 0;
 				NkUserInventory.GetInstance().SetInfo( pkGS_ITEM_SET_ACK.kItem, pkGS_ITEM_SET_ACK.m_SetType );
+				NrTSingleton<CurrencyAddedDlgManager>.Instance.CurrencyAdded( itemUnique, prevNum, pkGS_ITEM_SET_ACK.kItem.m_nItemNum, CurrencyAddedDlgManager.CurrencyAddType.STANDARD );
+				NrTSingleton<CurrencyAddedDlgManager>.Instance.OpenGUI();
 
 				if ( itemUnique == 1337979 || itemUnique == 1337973 ) 
 				{
