@@ -136,13 +136,25 @@ namespace Tests
             RunUntil(() => Forms.GetForm(G_ID_UGUI.RECONNECTING_DLG) == null);
         }
 
-        // GS_ACCOUNT_WORLD_MOVE_ACK (on both connections): the new world's session opens with the account's UID
+        // GS_ACCOUNT_WORLD_MOVE_ACK (on both connections; the login one's handler connects it again while its receive
+        // loop runs, which goes on without an error): the new world's session opens with the account's UID
         [Fact]
         public void WorldMove_OpensTheNewSessionWithTheAccountsUID()
         {
             LogIn(string.Empty);
-            m_server.SendToAll("WORLD_MOVE");
-            RunUntil(() => Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").nMode == CMovingServer.AUTH_MODE_MOVED);
+            StringWriter errors = new StringWriter();
+            TextWriter stderr = Console.Error;
+            Console.SetError(errors);
+            try
+            {
+                m_server.SendToAll("WORLD_MOVE");
+                RunUntil(() => Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ").nMode == CMovingServer.AUTH_MODE_MOVED);
+            }
+            finally
+            {
+                Console.SetError(stderr);
+            }
+            Assert.DoesNotContain("[Exception]", errors.ToString());
             GS_AUTH_SESSION_REQ auth = Request<GS_AUTH_SESSION_REQ>("GS_AUTH_SESSION_REQ");
             Assert.Equal(new long[] { 7, 5555, 1002 }, new long[] { auth.UID, auth.SessionKey, auth.PersonID });
         }
