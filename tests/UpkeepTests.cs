@@ -159,10 +159,13 @@ namespace Tests
             Assert.Equal(new long[] { 7, 5555, 1002 }, new long[] { auth.UID, auth.SessionKey, auth.PersonID });
         }
 
-        // a crate whose survivor's file is neither downloaded nor shipped: the download page opens and fetches it
+        // a crate whose survivor's file is neither downloaded nor shipped: the download page opens and fetches it; the
+        // next crate of that survivor finds it on the device
         [Fact]
-        public void CrateWithASurvivorsFileToDownload_OpensTheDownloadPage()
+        public void CrateWithASurvivorsFileToDownload_OpensTheDownloadPage_Once()
         {
+            string hud = LogIn("on GS_GACHA_DATA_REQ\nGS_GACHA_REWARD_NFY i16NumRewardSoldiers=1 i8RewardRarity=1\n" +
+                "+ GACHA_REWARD_SOLDIER i32CharKind=101 i8IsFullSoldier=1\nGS_GACHA_DATA_ACK i32Result=0\n", true);
             string file = "data/characters/" + NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(101).GetBundlePath() + ".assetbundle";
             if (Dalvovio.ExternalStorageMap.FileIsDownloaded(file))
             {
@@ -170,13 +173,22 @@ namespace Tests
             }
             Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(m_httpFolder, "dlc", file)));
             File.WriteAllText(Path.Combine(m_httpFolder, "dlc", file), "bundle");
-            string hud = LogIn("on GS_GACHA_DATA_REQ\nGS_GACHA_REWARD_NFY i16NumRewardSoldiers=1 i8RewardRarity=1\n" +
-                "+ GACHA_REWARD_SOLDIER i32CharKind=101 i8IsFullSoldier=1\nGS_GACHA_DATA_ACK i32Result=0\n", true);
-            Click(hud + "/BottomBar/btn_gacha");
-            string market = PathOf(Forms.GetForm(G_ID_UGUI.BLACK_MARKET_DLG).Panel.transform);
-            Click(market + "/options/common_goods");
-            Click(market + "/shop/buttons/sc/crate_1/btn_buy");
-            RunUntil(() => Dalvovio.ExternalStorageMap.FileIsDownloaded(file));
+            int pages = 0;
+            UnityEngine.Events.UnityAction counter = () => pages++;
+            Forms.AddFormLoadedEventListener(G_ID_UGUI.DLC_LOADING_DLG, counter);
+            for (int crate = 0; crate < 2; crate++)
+            {
+                Click(hud + "/BottomBar/btn_gacha");
+                string market = PathOf(Forms.GetForm(G_ID_UGUI.BLACK_MARKET_DLG).Panel.transform);
+                Click(market + "/options/common_goods");
+                Click(market + "/shop/buttons/sc/crate_1/btn_buy");
+                RunUntil(() => PlayerConsole.Show().Contains(market + "/tap_to_open"));
+                Forms.CloseForm(G_ID_UGUI.BLACK_MARKET_DLG);
+                m_console.RunFrames(2);
+            }
+            Forms.RemoveFormLoadedEventListener(G_ID_UGUI.DLC_LOADING_DLG, counter);
+            Assert.True(Dalvovio.ExternalStorageMap.FileIsDownloaded(file));
+            Assert.Equal(1, pages);
         }
 
         // after the tips (HUD: Gangs, Tips) the HUD's main buttons work again: SHOP opens the shop

@@ -51,8 +51,13 @@ namespace Dalvovio
             return !IsBlacklisted() || File.Exists(Path.Combine(Application.streamingAssetsPath, relativePath));
         }
 
+        // fileName: relative to the storage, or the file:// URL GetExternalStoragePath made of it
         public static bool FileIsDownloaded(string fileName)
         {
+            if (fileName.Contains("://"))
+            {
+                return File.Exists(new Uri(fileName).LocalPath);
+            }
             return File.Exists(Path.Combine(StorageRoot, fileName));
         }
 
