@@ -96,6 +96,9 @@ namespace Tests
             Transform popup = Forms.GetForm(G_ID_UGUI.CURRENCY_ADDED_DLG).Panel.transform;
             Assert.Equal("1200", popup.Find("sc/amount_txt").GetComponent<Text>().text);
             Assert.False(popup.Find("hc").gameObject.activeSelf);
+            // its clip counts up to the new amount, then the popup closes
+            RunUntil(() => popup.Find("sc/amount_txt").GetComponent<Text>().text == "1,700");
+            RunUntil(() => Forms.GetForm(G_ID_UGUI.CURRENCY_ADDED_DLG) == null);
         }
 
         [Fact]
