@@ -457,7 +457,7 @@ namespace Tests
 			LevelUpStorageManager levelUps = NrTSingleton<LevelUpStorageManager>.Instance;
 			List<bool> resumed = new List<bool>();
 			levelUps.PushLevelUp(3, 4, new List<GS_BATTLE_REWARD_ITEM>());
-			levelUps.PushLevelUp(4, 5, new List<GS_BATTLE_REWARD_ITEM>());
+			levelUps.PushLevelUp(4, 5, new List<GS_BATTLE_REWARD_ITEM> { new GS_BATTLE_REWARD_ITEM { i32UniqueID = CurrencyHUD_UGUI.ITEM_UNIQUE_SOFT_CURRENCY, i32Amount = 500 } });
 			Assert.True(levelUps.PlayerLeveledUp());
 
 			levelUps.ValidateLevelUp(b => resumed.Add(b));
@@ -468,6 +468,17 @@ namespace Tests
 			Assert.Equal("+4", panel.Find("energy/pve/energy_txt").GetComponent<Text>().text);
 			Assert.Equal("+1", panel.Find("energy/pvp/energy_txt").GetComponent<Text>().text);
 			Assert.Equal(new[] { false }, resumed);
+			// the level's rewards show in the currency-added popup
+			CurrencyAddedDlg_UGUI added = (CurrencyAddedDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CURRENCY_ADDED_DLG);
+			Assert.Equal(CurrencyAddedDlgManager.CurrencyAddType.LEVEL_UP, added.AddType);
+			Assert.True(added.Panel.transform.Find("sc").gameObject.activeSelf);
+			// the continue takes clicks once the reward's clip has played
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			while (!panel.Find("btn_continue").GetComponent<Button>().enabled && watch.ElapsedMilliseconds < 3000)
+			{
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+			}
 
 			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/btn_continue"));
 			Assert.Equal(new[] { false, true }, resumed);

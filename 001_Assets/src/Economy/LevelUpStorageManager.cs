@@ -45,5 +45,7 @@ public class LevelUpStorageManager
 		}
 		m_bLeveledUp = false;
 		dlg.OnLevelUpNotice(m_prevLevel, m_curLevel, new List<GS_BATTLE_REWARD_ITEM>(m_rewards), callback);
+		NrTSingleton<CurrencyAddedDlgManager>.Instance.AddCurrencyList(m_rewards, CurrencyAddedDlgManager.CurrencyAddType.LEVEL_UP);
+		NrTSingleton<CurrencyAddedDlgManager>.Instance.OpenGUI(CurrencyAddedDlgManager.CurrencyAddType.LEVEL_UP);
 	}
 }
