@@ -71,16 +71,6 @@ namespace Tests
             return new FsmGameObject { Value = value };
         }
 
-        // a reference the tutorial prefab keeps to a scene object, by path
-        static ExternalGameObject Ref(Transform owner, string name, string path)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.SetParent(owner, false);
-            ExternalGameObject reference = go.AddComponent<ExternalGameObject>();
-            reference.gameObjectPath = path;
-            return reference;
-        }
-
         // the program started as Player does it, the start scene holding the example tutorial, logged in; the game
         // server answers GS_FTUE_GET_MODULES_REQ with these module states (name, state, ...)
         void StartWithModules(params string[] moduleStates)
@@ -223,8 +213,8 @@ namespace Tests
         {
             Forms.LoadForm(G_ID_UGUI.MAIN_HUD_DLG);
             GameObject refs = new GameObject("Refs");
-            ExternalGameObject mail = Ref(refs.transform, "Button", HomeButton);
-            ExternalGameObject label = Ref(refs.transform, "Label", HomeButton + "/btn_txt");
+            ExternalGameObject mail = TutorialExample.Ref(refs.transform, "Button", HomeButton);
+            ExternalGameObject label = TutorialExample.Ref(refs.transform, "Label", HomeButton + "/btn_txt");
             Button button = PlayerConsole.FindByPath(HomeButton).GetComponent<Button>();
             button.interactable = false;
             Fsm fsm = new GameObject("Ftue").AddComponent<PlayMakerFSM>().Fsm;

@@ -77,7 +77,8 @@ namespace Player
 			return FsmEvent.GetFsmEvent(name);
 		}
 
-		static ExternalGameObject Ref(Transform owner, string name, string path)
+		// a reference the tutorial prefab keeps to a scene object, by path
+		public static ExternalGameObject Ref(Transform owner, string name, string path)
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(owner, false);
