@@ -76,6 +76,9 @@ namespace Tests
 			"GS_BF_ORDER_ACK i16FromBUID=1 i16TargetBUID=11 i32SkillUnique=1 i32TargetHP=10\n" +
 			"on KILL\n" +
 			"GS_BF_ORDER_ACK i16FromBUID=1 i16TargetBUID=11 i32SkillUnique=1 i32TargetHP=0\n" +
+			"on RAID_WON\n" +
+			"GS_INFIBATTLE_RESULT_ACK i8WinAlly=0 bNoBaseSwap=1 i32NumTurns=1 i8NumSoldiers=1 i32StolenResource1=100 strDefencerName=Raider\n" +
+			"+ GS_BATTLE_RESULT_SOLDIER SolID=1001 CharKind=101 SolGrade=1 i16Level=5 i32CurHp=100 i32MaxHp=100 i32Kills=1\n" +
 			"on MATCHMAKING\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
 			"on GS_CHAR_PROFILE_REQ\n" +
@@ -233,6 +236,30 @@ namespace Tests
 			Transform results = Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG).Panel.transform.Find("Battle_Results");
 			Assert.Equal(new[] { true, false }, new[] { "Victory", "stats_spoils/nospoils_lbl" }.Select(n => results.Find(n).gameObject.activeSelf).ToArray());
 			Assert.Equal("250", TextAt(results, "stats_spoils/spoils/item_template_1/text/amount_txt"));
+			// the spoil's reveal over, Exit takes the click
+			PlayerLoop.RunFrame(1.1f);
+			Click(results.Find("buttons/btn_exit"));
+			Assert.Null(Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG));
+		}
+
+		// a raid won (GS_INFIBATTLE_RESULT_ACK) shows the PvP results: the defender and what was stolen; Exit (no base swap)
+		// leaves the battle for the map it hid
+		[Fact]
+		public void PvpResultsShowTheRaidAndExitGoesBackToTheMap()
+		{
+			Form_UGUI map = Forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+			Battle.IsPVP = true;
+			OpenBattle();
+			Assert.False(map.Panel.activeSelf);
+			m_server.SendToAll("RAID_WON");
+			WaitForm<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG);
+			PlayerLoop.RunFrame(1.6f);
+			PlayerLoop.RunFrame(0.1f);
+			Transform results = Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG).Panel.transform.Find("Battle_Results");
+			Assert.Equal(new[] { "Raider", "100" }, new[] { "player/content/player_txt", "spoils/item_template_2/text/amount_txt" }.Select(p => TextAt(results, "stats_pvp/" + p)).ToArray());
+			Click(results.Find("buttons/btn_exit"));
+			Assert.Null(Form<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG));
+			Assert.True(Form<Form_UGUI>(G_ID_UGUI.TERRITORY_VIEW_DLG).Panel.activeSelf);
 		}
 
 		// recon of a 3-star mission (MissionDlg's "sim" opens it so): the potential shard spoil can be refreshed for gold; a sim

@@ -18,8 +18,8 @@ public static class NmMotionBlurLoading
 	}
 
 	// the battle's scene shows its own forms only: of the scene's forms (messages and loading pages aside) those kept
-	// over a scene change stay, the main forms hide until the battle is over, the others (popups, a battle before it
-	// with its HUD, results and HP bars) close
+	// over a scene change stay, the main forms and the map hide until the battle is over, the others (popups, a battle
+	// before it with its HUD, results and HP bars) close
 	static void HideSceneForms()
 	{
 		FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
@@ -36,7 +36,7 @@ public static class NmMotionBlurLoading
 				{
 					continue;
 				}
-				if (form.ShowSceneType == UnityForms.FormsManager.FORM_TYPE_MAIN)
+				if (form.ShowSceneType == UnityForms.FormsManager.FORM_TYPE_MAIN || form is TerritoryViewDlg_UGUI)
 				{
 					if (panel.activeSelf)
 					{

@@ -141,6 +141,7 @@ public class NrMyCharInfo
 	{
 		PlayerLevel = (short)level;
 		PlayerXP = xp;
+		UpdateEnergy();
 	}
 
 	public long GetCharSubData(eCHAR_SUBDATA eType)
