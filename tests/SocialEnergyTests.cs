@@ -37,7 +37,9 @@ namespace Tests
 			NrTSingleton<NrTextMgr>.Instance.LoadTexts();
 			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
 			NkUserInventory.GetInstance().Clear();
-			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nMaxPVEEnergy = 10;
+			// the energy caps come with the player's level (the login's level packet)
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nMaxPVEEnergy = 0;
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.UpdatePlayerLevelAndXP(3, 0);
 			m_console = new PlayerConsole(1, false);
 			m_server = new GameServerStandIn("", null, TextWriter.Null);
 			m_server.Start(0, 0, 0);
