@@ -273,6 +273,7 @@ namespace Tests
 			{
 				GameObject node = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Mobile/DLG_UGUI_NEW/Territory/Baron Node"));
 				node.AddComponent<Canvas>();
+				node.AddComponent<GraphicRaycaster>();
 				Transform control = node.transform.Find("Content/Baron Control");
 				TerritoryBaronNodeDlg_TabBaron_UGUI tab = control.gameObject.AddComponent<TerritoryBaronNodeDlg_TabBaron_UGUI>();
 				tab.Initialize();

@@ -26,6 +26,7 @@ namespace Tests
         const string Canvas = PlayerConsole.CanvasName;
         const string HudButton = TutorialExample.HudButton;
         const string HomeButton = Canvas + "/MAIN/HUD_Main(Clone)/BottomBar/btn_home";
+        const string ShopButton = Canvas + "/MAIN/HUD_Main(Clone)/BottomBar/btn_shop";
 
         readonly NxAnalyticsServer m_analyticsServer;
 
@@ -121,6 +122,25 @@ namespace Tests
             Assert.NotNull(Forms.GetForm(G_ID_UGUI.MAIL_DLG));
             Assert.False(ExclusiveObjectManager.HasBlockedObject());
             Assert.Null(PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)"));
+        }
+
+        // while the tutorial points at SOCIAL the HUD's SHOP takes no press; SOCIAL does, and once the module has unlocked
+        // (the inbox and the social menu closed) SHOP opens the shop
+        [Fact]
+        public void Example_WhileLockedToTheHudButton_ShopOpensNothing_UntilTheModuleUnlocks()
+        {
+            StartWithModules();
+            RunUntil(() => PlayerConsole.FindByPath(Canvas + "/NarratorPopup(Clone)") != null);
+            m_console.Execute("click " + Canvas + "/Overlay(Clone)");
+            Assert.DoesNotContain("clicked", m_console.Execute("click " + ShopButton));
+            Assert.False(Forms.IsShow(G_ID_UGUI.SHOP_MAIN_DLG));
+
+            Assert.StartsWith("clicked", m_console.Execute("click " + HudButton));
+            RunUntil(() => Saved().Count == 2);
+            m_console.Execute("click " + Canvas + "/MAIN/InboxPopup(Clone)/popup/btn_close");
+            m_console.Execute("click " + Canvas + "/MAIN/HUD_Main(Clone)/SubMenu/btn_exit");
+            Assert.StartsWith("clicked", m_console.Execute("click " + ShopButton));
+            Assert.True(Forms.IsShow(G_ID_UGUI.SHOP_MAIN_DLG));
         }
 
         // the server's module states: saved at the checkpoint, a second start goes on after it (the mail form, no narrator,

@@ -149,6 +149,10 @@ namespace Player
 			PointerEventData pointer = new PointerEventData(EventSystem.current);
 			pointer.button = PointerEventData.InputButton.Left;
 			pointer.position = ScreenCenter(go);
+			if (!RaycastReaches(go, pointer))
+			{
+				return "'" + path + "' is not reached by the pointer (no raycast hit on it)";
+			}
 			GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerDownHandler);
 			pointer.pointerPress = pressed != null ? pressed : handler;
 			ExecuteEvents.Execute(pointer.pointerPress, pointer, ExecuteEvents.pointerUpHandler);
@@ -180,6 +184,10 @@ namespace Player
 			PointerEventData pointer = new PointerEventData(EventSystem.current);
 			pointer.button = PointerEventData.InputButton.Left;
 			pointer.position = ScreenCenter(go);
+			if (!RaycastReaches(go, pointer))
+			{
+				return "'" + path + "' is not reached by the pointer (no raycast hit on it)";
+			}
 			GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerDownHandler);
 			for (int i = 0; i < n; i++)
 			{
@@ -247,6 +255,25 @@ namespace Player
 			Input.TapAt(new Vector2(x, y));
 			RunFrames(Math.Max(2, m_framesPerCommand));
 			return "tapped " + x.ToString(CultureInfo.InvariantCulture) + " " + y.ToString(CultureInfo.InvariantCulture);
+		}
+
+		// The event system's raycast at the pointer (the raycasters and their filters, as for the mouse): the console has no
+		// layout to aim by, the objects' rects overlap, so the press reaches the object if any hit is on it or under it.
+		static bool RaycastReaches(GameObject go, PointerEventData pointer)
+		{
+			List<RaycastResult> hits = new List<RaycastResult>();
+			EventSystem.current.RaycastAll(pointer, hits);
+			foreach (RaycastResult hit in hits)
+			{
+				for (Transform t = hit.gameObject.transform; t != null; t = t.parent)
+				{
+					if (t == go.transform)
+					{
+						return true;
+					}
+				}
+			}
+			return false;
 		}
 
 		static Vector2 ScreenCenter(GameObject go)

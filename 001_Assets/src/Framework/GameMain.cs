@@ -11,6 +11,8 @@ public class GameMain : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         // the analytics SDK's bridge: a component of the start scene in Unity
         gameObject.AddComponent<NativeSystemCallbackBehavior>();
+        // the UI's input goes through the tutorial's input lock: a component of the start scene's canvas in Unity
+        DalvovioUtility.ExclusiveGraphicRaycaster.AddTo(GameObject.Find("UGUI Canvas"));
 
         MsgHandler.Register("CreateForm_UGUI", new System.Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
         MsgHandler.Register("IsNPCTalkState", new System.Func<bool>(IsNPCTalkState));

@@ -68,12 +68,18 @@ namespace UnityEngine.UI
 			{
 				return false;
 			}
-			RectTransform rt = rectTransform;
+			return HitsRect(gameObject, sp, eventCamera);
+		}
+
+		// The object's rect contains the point and no CanvasGroup blocks raycasts.
+		internal static bool HitsRect(GameObject go, Vector2 sp, Camera eventCamera)
+		{
+			RectTransform rt = go.transform as RectTransform;
 			if (rt == null || !ContainsScreenPoint(rt, sp, eventCamera))
 			{
 				return false;
 			}
-			return CanvasGroup.AllGroupsAllow(gameObject, true);
+			return CanvasGroup.AllGroupsAllow(go, true);
 		}
 
 		// The rect's screen bounds: world corners as they are (overlay canvas) or seen through the canvas camera.

@@ -27,17 +27,21 @@ namespace UnityEngine.UI
 				return;
 			}
 			Camera cam = eventCamera;
-			Graphic[] graphics = GetComponentsInChildren<Graphic>();
-			// Later in the hierarchy is drawn on top: depth grows in draw order.
-			for (int i = 0; i < graphics.Length; i++)
+			UIBehaviour[] behaviours = GetComponentsInChildren<UIBehaviour>();
+			// Later in the hierarchy is drawn on top: depth grows in draw order. A control with no Graphic shown under it (its
+			// art left out of the view) is hit on its own rect, as its target graphic would be.
+			for (int i = 0; i < behaviours.Length; i++)
 			{
-				Graphic graphic = graphics[i];
-				if (graphic.canvas != canvas || !graphic.Raycast(eventData.position, cam))
+				Graphic graphic = behaviours[i] as Graphic;
+				Selectable control = behaviours[i] as Selectable;
+				bool hit = graphic != null ? graphic.Raycast(eventData.position, cam)
+					: control != null && control.IsActive() && control.GetComponentInChildren<Graphic>() == null && Graphic.HitsRect(control.gameObject, eventData.position, cam);
+				if (!hit || behaviours[i].GetComponentInParent<Canvas>() != canvas)
 				{
 					continue;
 				}
 				RaycastResult result = new RaycastResult();
-				result.gameObject = graphic.gameObject;
+				result.gameObject = behaviours[i].gameObject;
 				result.module = this;
 				result.depth = i;
 				result.sortingOrder = canvas.sortingOrder;
