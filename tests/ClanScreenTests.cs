@@ -539,6 +539,41 @@ namespace Tests
 		}
 
 		[Fact]
+		public void IntelSurvivor_AnnasProfile_ShowsTheTextsHerTableRowNames()
+		{
+			NrTSingleton<NkCharManager>.Instance.Init(false);
+			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
+			IntelGangsDlg_UGUI codex = (IntelGangsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_GANGS_DLG);
+			Click(codex, "header/btn_next");
+			Click(codex, "members/member(Clone)");
+			IntelSurvivorsDlg_Controls c = Forms.GetForm(G_ID_UGUI.INTEL_SURVIVORS_DLG).Panel.GetComponent<IntelSurvivorsDlg_Controls>();
+			Assert.Equal(new[] { "ANNA", "July 19", "1.68 m", "57 kg", "A-" },
+				new[] { c.m_txtCharacterName, c.m_txtProfileDateOfBirth, c.m_txtProfileHeight, c.m_txtProfileWeight, c.m_txtProfileBloodType }.Select(t => t.text));
+		}
+
+		[Fact]
+		public void Labels_OfTheDashboardCodexAndMotd_ShowTheirTexts()
+		{
+			LoadMyClan();
+			ClanDlg_UGUI clan = (ClanDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_DLG);
+			clan.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+			Assert.Equal(new[] { "LEADER", "REPUTATION", "POWER" }, new[] { "leader", "reputation", "power" }.Select(l => TextAt(clan, "clan/txt_" + l + "_label")));
+			Assert.StartsWith("Founded ", TextAt(clan, "clan/txt_founded"));
+			Click(clan, "tabs/tab_pending");
+			Assert.Equal("PLAYER", TextAt(clan, "pending/txt_player"));
+			Assert.NotEqual("", TextAt(clan, "pending/txt_instruction"));
+
+			IntelGangsDlg_UGUI codex = (IntelGangsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.INTEL_GANGS_DLG);
+			Assert.Equal(new[] { "Turf", "Vehicle" }, new[] { TextAt(codex, "labels/lbl_turf"), TextAt(codex, "labels/lbl_vehicle") });
+
+			// GS_MOTD_DATA_ACK with the auction on: its page before GS_GACHA_AUCTION_ENTER_ACK
+			MOTDMainDlg_UGUI.bDoShow = true;
+			MOTDMainDlg_UGUI motd = (MOTDMainDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MOTD_MAIN_DLG);
+			motd.SetMessages(new MOTD_DATA[0], true, false);
+			Assert.NotEqual("", FindDeep(motd, "Auction").Find("txt_info").GetComponent<Text>().text);
+		}
+
+		[Fact]
 		public void IntelBoss_ADragOnTheViewerTurnsTheBoss()
 		{
 			// the codex's first gang, the Kings: a tap on their boss's portrait

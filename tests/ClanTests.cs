@@ -33,7 +33,9 @@ namespace Tests
 			"+ LOOT_TABLE_AMOUNT_INFO i8ItemType=1 i64ItemId=70000 i32Amount=50\n" +
 			"+ LOOT_TABLE_AMOUNT_INFO i8ItemType=4 i64ItemId=1001 i32Amount=1\n" +
 			"on GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ\n" +
-			"GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK i64GuildID=$i64GuildID i64FrameKey=1 i64BackgroundKey=1 i64DecalKey=3\n";
+			"GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK i64GuildID=$i64GuildID i64FrameKey=1 i64BackgroundKey=1 i64DecalKey=3\n" +
+			"on GS_NEWGUILD_MEMBER_JOIN_REQ\n" +
+			"GS_NEWGUILD_MEMBER_JOIN_ACK bApprove=$bApprove i64PersonID=100 i64PersonID_NewMember=$i64PersonID_NewMember NewGuildMemberInfo.i64PersonID=$i64PersonID_NewMember NewGuildMemberInfo.strCharName=$strName_NewMember\n";
 
 		readonly GameServerStandIn m_server;
 		readonly PlayerConsole m_console;
@@ -85,6 +87,10 @@ namespace Tests
 			if (header.type == (int)eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK)
 			{
 				NrReceiveGame.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_ACK(reader);
+			}
+			else if (header.type == (int)eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_ACK)
+			{
+				NrReceiveGame.GS_NEWGUILD_MEMBER_JOIN_ACK(reader);
 			}
 			else if (header.type == (int)eGAME_PACKET_ID.GS_LEADERBOARD_REWARD_INFO_ACK)
 			{
@@ -254,6 +260,26 @@ namespace Tests
 			// names: 1-14 letters, digits and spaces
 			Assert.False(Guild.IsFilterSpecialCharacters("Iron Wolves 2"));
 			Assert.True(Guild.IsFilterSpecialCharacters("Wolves!"));
+		}
+
+		[Fact]
+		public void ClanRequests_TheServersAnswersToAnAcceptAndADecline_MarkTheRowsAndCountDown()
+		{
+			LoadMyClan(NewGuildDefine.eNEWGUILD_MEMBER_RANK.NEWGUILD_MEMBER_RANK_OFFICER, Applicant(400, "Cyra", 7), Applicant(500, "Dex", 9));
+			// the admin panel's requests button opens it
+			ClanRequestsDlg_UGUI requests = (ClanRequestsDlg_UGUI)Forms.LoadForm(G_ID_UGUI.CLAN_REQUESTS_DLG);
+			const string ROW = "popup/list/ScrollView/Content/player_request(Clone)";
+			Assert.Equal("2 requests", TextAt(requests, "popup/txt_footer_amount"));
+
+			// GS_NEWGUILD_MEMBER_JOIN_ACK answers each: the handled row shows its answer instead of its buttons
+			Click(requests, ROW + "#1/ConfirmButton");
+			WaitForReplies(1);
+			Assert.Equal("1 requests", TextAt(requests, "popup/txt_footer_amount"));
+			Click(requests, ROW + "#2/CancelButton");
+			WaitForReplies(2);
+			Assert.Equal("No requests", TextAt(requests, "popup/txt_footer_amount"));
+			Assert.Equal(new[] { "Accepted", "Declined" }, requests.Panel.GetComponentsInChildren<Text>().Where(t => t.name == "txt_request_msg").Select(t => t.text));
+			Assert.Empty(requests.Panel.GetComponentsInChildren<Button>().Where(b => b.name == "ConfirmButton"));
 		}
 
 		[Fact]

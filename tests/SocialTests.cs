@@ -257,6 +257,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RecipientList_WithFriends_AddFriendsOpensTheFriendsList()
+		{
+			Friends.AddFriend(Friend(5, "Mara", 14, true));
+			Friends.AddFriend(Friend(6, "Dax", 31, false));
+			RecipientListDlg_UGUI recipients = (RecipientListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RECIPIENT_LIST_DLG);
+			Click(recipients, "popup/btn_add_friends");
+			FriendDlg_UGUI dlg = (FriendDlg_UGUI)Forms.GetForm(G_ID_UGUI.FRIEND_DLG);
+			Assert.Equal(new[] { "Dax", "Mara" }, RowTexts(dlg, "popup/friend_list/ScrollView/Content Panel", "txt_player_name"));
+			Assert.Equal("TOTAL FRIENDS", TextAt(dlg, "popup/txt_total_friends"));
+		}
+
+		[Fact]
 		public void FriendsList_SortsFiltersOnline_AndFollowsTheServersFriendUpdates()
 		{
 			Friends.AddFriend(Friend(5, "Mara", 14, true));
@@ -304,7 +316,7 @@ namespace Tests
 		{
 			// the mail's recipient list (MailDlg_UGUI.OnClickSend) with no friends offers to add some
 			RecipientListDlg_UGUI recipients = (RecipientListDlg_UGUI)Forms.LoadForm(G_ID_UGUI.RECIPIENT_LIST_DLG);
-			Click(recipients, "popup/no_recipient/btn_add_friends");
+			Click(recipients, "popup/btn_add_friends");
 			FriendDlg_UGUI dlg = (FriendDlg_UGUI)Forms.GetForm(G_ID_UGUI.FRIEND_DLG);
 
 			Assert.True(dlg.Panel.transform.Find("popup/label_noFriends").gameObject.activeSelf);

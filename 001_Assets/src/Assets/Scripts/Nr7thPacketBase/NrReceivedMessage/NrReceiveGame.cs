@@ -447,6 +447,11 @@ namespace PROTOCOL
 				{
 					clanDlg_UGUI.RefreshPending();
 				}
+				ClanRequestsDlg_UGUI clanRequestsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_REQUESTS_DLG) as ClanRequestsDlg_UGUI;
+				if (clanRequestsDlg_UGUI != null)
+				{
+					clanRequestsDlg_UGUI.SetData(gs_NEWGUILD_MEMBER_JOIN_ACK.i64PersonID_NewMember, gs_NEWGUILD_MEMBER_JOIN_ACK.bApprove);
+				}
 			}
 			else
 			{
