@@ -78,7 +78,14 @@ namespace Tests
 			"GS_BF_ORDER_ACK i16FromBUID=1 i16TargetBUID=11 i32SkillUnique=1 i32TargetHP=0\n" +
 			"on RAID_WON\n" +
 			"GS_INFIBATTLE_RESULT_ACK i8WinAlly=0 bNoBaseSwap=1 i32NumTurns=1 i8NumSoldiers=1 i32StolenResource1=100 strDefencerName=Raider\n" +
-			"+ GS_BATTLE_RESULT_SOLDIER SolID=1001 CharKind=101 SolGrade=1 i16Level=5 i32CurHp=100 i32MaxHp=100 i32Kills=1\n" +
+			"+ GS_BATTLE_RESULT_SOLDIER SolID=1001 CharKind=101 SolGrade=1 i16Level=5 i32CurHp=60 i32MaxHp=100 i32Kills=1\n" +
+			"on LOST\n" +
+			"GS_BATTLE_CLOSE_NFY\n" +
+			"GS_BATTLE_RESULT_NFY i8WinAlly=1 iNumTurns=1 NumSoldiers=0 NumItems=0\n" +
+			"on TWO_LOGS\n" +
+			"GS_BATTLE_LOGS_ACK i32NumLogs=2 i64PersonID=77 szCharName=Rex\n" +
+			"+ BATTLE_LOG i64RecordID=5001 i64AttackerPersonID=300 i64DefencePersonID=77 szAttackerCharName=Raider\n" +
+			"+ BATTLE_LOG i64RecordID=5002 i64AttackerPersonID=301 i64DefencePersonID=77 szAttackerCharName=Looter\n" +
 			"on MATCHMAKING\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
 			"on GS_CHAR_PROFILE_REQ\n" +
@@ -598,6 +605,109 @@ namespace Tests
 			NrTSingleton<NkClientLogic>.Instance.SetClearMiddleStage();
 			Assert.True(matchmaking.Panel.activeSelf);
 			Assert.Null(Form<Form_UGUI>(G_ID_UGUI.BATTLE_CONTROL_DLG));
+		}
+
+		// an active skill (GS_BF_ORDER_ACK) plays behind the wipe banner: its damage number waits for the skill, which the
+		// banner's clip cuts to; the banner ends with its clip and the damage shows
+		[Fact]
+		public void SkillBannerEndsWithItsClipAndTheSkillsDamageShows()
+		{
+			OpenBattle();
+			m_server.SendToAll("SKILL_USED");
+			Transform wipe = Form<Battle_Wipe_UGUI>(G_ID_UGUI.BATTLE_WIPE_DLG).Panel.transform;
+			WaitFor(() => wipe.gameObject.activeSelf);
+			Assert.Equal("Piercing Shot", TextAt(wipe, "skillused_txt"));
+			Transform background = Forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform;
+			Assert.Null(background.Find("Battle_dmg(Clone)"));
+			WaitFor(() => !wipe.gameObject.activeSelf);
+			Assert.Equal("20", TextAt(background, "Battle_dmg(Clone)/dmg/dmg/txt"));
+		}
+
+		// the accolade toast is gone at the start of a PvP battle; an accolade shows it until its clip ends
+		[Fact]
+		public void AccoladeToastShowsOnlyWhileItsClipPlays()
+		{
+			Battle.IsPVP = true;
+			OpenBattle();
+			Transform toast = Form<PVP_AccoladeNotif_UGUI>(G_ID_UGUI.PVP_ACCOLADE_NOTIF).Panel.transform;
+			PlayerLoop.RunFrame();
+			Assert.False(toast.gameObject.activeSelf);
+			m_server.SendToAll("ACCOLADES");
+			WaitFor(() => TextAt(toast, "txt_accolade") == "Defender");
+			Assert.True(toast.gameObject.activeSelf);
+			WaitFor(() => !toast.gameObject.activeSelf);
+		}
+
+		// a raid from its loadout, with a boss, a damage number, the accolade toast, the skill banner and an unanswered "End
+		// your turn now?": the results' Exit leaves the map with none of the battle's forms, nor the loadout
+		[Fact]
+		public void ExitLeavesTheMapWithNoneOfTheBattlesForms()
+		{
+			Form_UGUI map = Forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+			Forms.LoadForm(G_ID_UGUI.BATTLE_LOADOUT_DLG);
+			Battle.IsPVP = true;
+			Battle_Control_Dlg_UGUI hud = OpenBattle("BOSS");
+			Assert.Null(Form<Form_UGUI>(G_ID_UGUI.BATTLE_LOADOUT_DLG));
+			m_server.SendToAll("SKILL_USED");
+			WaitFor(() => Forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform.Find("Battle_dmg(Clone)") != null);
+			Click(hud, "options/btn_endturn");
+			m_server.SendToAll("RAID_WON");
+			WaitForm<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG);
+			PlayerLoop.RunFrame(1.6f);
+			PlayerLoop.RunFrame(0.1f);
+			Click(Form<Form_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG), "Battle_Results/buttons/btn_exit");
+			Assert.True(map.Panel.activeSelf);
+			Assert.Equal(new[] { map.Panel.name }, Forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform.Cast<Transform>().Select(t => t.name).ToArray());
+			G_ID_UGUI[] battleForms = { G_ID_UGUI.BATTLE_CONTROL_DLG, G_ID_UGUI.BATTLE_WIPE_DLG, G_ID_UGUI.BATTLE_BOSSINFO_DLG, G_ID_UGUI.PVP_ACCOLADE_NOTIF, G_ID_UGUI.MSGBOX_DLG, G_ID_UGUI.BATTLE_LOADOUT_DLG };
+			Assert.All(battleForms, id => Assert.Null(Form<Form_UGUI>(id)));
+		}
+
+		// the raid's results: a survivor's HP bar shows the hit points it kept (60 of 100)
+		[Fact]
+		public void ResultsHpBarsShowTheSurvivorsPercent()
+		{
+			Battle.IsPVP = true;
+			OpenBattle();
+			m_server.SendToAll("RAID_WON");
+			WaitForm<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG);
+			PlayerLoop.RunFrame(1.6f);
+			PlayerLoop.RunFrame(0.1f);
+			Slider hp = Form<Form_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG).Panel.transform.Find("Battle_Results/stats_player/Soldiers/soldier_mvp(Clone)/HP_bar").GetComponent<Slider>();
+			Assert.Equal(0.6f, hp.normalizedValue, 3);
+		}
+
+		// a lost battle's results say there are no spoils
+		[Fact]
+		public void DefeatResultsSayThereAreNoSpoils()
+		{
+			OpenBattle();
+			m_server.SendToAll("LOST");
+			WaitForm<Battle_VictoryDefeatDlg_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG);
+			PlayerLoop.RunFrame(1.6f);
+			PlayerLoop.RunFrame(0.1f);
+			Transform label = Form<Form_UGUI>(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG).Panel.transform.Find("Battle_Results/stats_spoils/nospoils_lbl");
+			Assert.True(label.gameObject.activeInHierarchy);
+			Assert.Equal("No spoils", label.GetComponent<Text>().text);
+		}
+
+		// a battle's skill buttons: the cooldown template is not a button of its own
+		[Fact]
+		public void BattleHudShowsNoEmptyCooldownButton()
+		{
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Assert.False(hud.Panel.transform.Find("skills/skill_cooldown").gameObject.activeSelf);
+		}
+
+		// the battle logs (GS_BATTLE_LOGS_ACK): one row is chosen at a time
+		[Fact]
+		public void BattleLogRowsAreChosenOneAtATime()
+		{
+			m_server.SendToAll("TWO_LOGS");
+			Transform list = WaitForm<BattleLogDlg_UGUI>(G_ID_UGUI.BATTLE_LOG_DLG).Panel.transform.Find("list");
+			Toggle[] rows = list.Cast<Transform>().Where(t => t.name == "log(Clone)").Select(t => t.GetComponent<Toggle>()).ToArray();
+			Assert.True(rows[0].isOn);
+			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(list) + "/log(Clone)#2"));
+			Assert.Equal(new[] { false, true }, rows.Select(r => r.isOn).ToArray());
 		}
 	}
 }

@@ -174,6 +174,8 @@ namespace Tests
 			Transform hits = NrTSingleton<FormsManager_UGUI>.Instance.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform;
 			// only the HP bars the turn put over the three characters
 			Assert.Equal(3, hits.childCount);
+			// the characters' animators start on a frame, as before any skill in a battle
+			PlayerLoop.RunFrame();
 			wipe.CameraCut();
 			Assert.True(battle.IsPerformingSkill);
 			Assert.StartsWith("clicked", new PlayerConsole(1, false).Execute("click " + PathOf(wipe.Panel.transform) + "/btn_tapexit"));

@@ -198,13 +198,19 @@ public class VfxProjectile : MonoBehaviour
 	}
 }
 
-// The animator of a battle character's model (comes with CharacterAnimator).
+// The animator of a battle character's model (comes with CharacterAnimator): its clips and its skill camera's are art
+// we lack, so a skill plays as the attack.
 public partial class Nr3DCharBase
 {
 	partial void AttachAnimator(object owner)
 	{
-		m_goRoot.AddComponent<Animator>();
-		m_goRoot.AddComponent<CharacterAnimator>().SetBattleChar(owner);
+		m_goRoot.AddComponent<Animator>().runtimeAnimatorController = new AnimatorOverrideController();
+		GameObject camAnim = new GameObject("camera_anim");
+		camAnim.transform.SetParent(m_goRoot.transform, false);
+		camAnim.AddComponent<Animator>().runtimeAnimatorController = new AnimatorOverrideController();
+		CharacterAnimator animator = m_goRoot.AddComponent<CharacterAnimator>();
+		animator.Events = new List<CharacterAnimator.EventData>();
+		animator.SetBattleChar(owner);
 	}
 
 	public CharacterAnimator GetCharAnimator()

@@ -42,12 +42,14 @@ public class NkBattleChar
 	private Dictionary<eBATTLESKILL_DETAIL_CODE, eBATTLESKILL_POLARITY> m_kBuffPolarity = new Dictionary<eBATTLESKILL_DETAIL_CODE, eBATTLESKILL_POLARITY>();
 	private eBATTLE_TURN_STATE m_eTurnState = eBATTLE_TURN_STATE.eTURN_STATE_ACT;
 
-	// the skill's camera cut begins (the wipe banner is over): hits wait until the skill ends
+	// the skill's camera cut begins (the wipe banner is over): hits wait until the skill ends, which the character's
+	// animator tells (EndSkill)
 	public void BeginSkill()
 	{
 		Battle.BATTLE.WillUseSkillCam = false;
 		Battle.BATTLE.SkillCamActive = true;
 		Battle.BATTLE.IsPerformingSkill = true;
+		m_k3DChar.GetCharAnimator().StartSkill(SkillType.Skill1, true, null, 0);
 	}
 
 	public void EndSkill()

@@ -36,7 +36,8 @@ public static class NmMotionBlurLoading
 				{
 					continue;
 				}
-				if (form.ShowSceneType == UnityForms.FormsManager.FORM_TYPE_MAIN || form is TerritoryViewDlg_UGUI)
+				// the loadout, the step into the battle, closes with the screens it came from
+				if ((form.ShowSceneType == UnityForms.FormsManager.FORM_TYPE_MAIN && !(form is BattleLoadoutDlg_UGUI)) || form is TerritoryViewDlg_UGUI)
 				{
 					if (panel.activeSelf)
 					{
@@ -52,10 +53,29 @@ public static class NmMotionBlurLoading
 		}
 	}
 
-	// the battle is over (NkClientLogic.SetClearMiddleStage): its HUD goes, the scene's forms it hid show again
+	// the battle is over (NkClientLogic.SetClearMiddleStage): its forms go (the HUD, the skill banner, the boss HP, the
+	// accolade toast, an unanswered box, the HP bars) with its damage numbers, the scene's forms it hid show again
 	public static void LeaveBattle()
 	{
-		NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.BATTLE_CONTROL_DLG);
+		FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
+		G_ID_UGUI[] battleForms = { G_ID_UGUI.BATTLE_CONTROL_DLG, G_ID_UGUI.BATTLE_WIPE_DLG, G_ID_UGUI.BATTLE_BOSSINFO_DLG, G_ID_UGUI.PVP_ACCOLADE_NOTIF, G_ID_UGUI.MSGBOX_DLG };
+		foreach (G_ID_UGUI id in battleForms)
+		{
+			forms.CloseForm(id);
+		}
+		UnityEngine.Transform background = forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform;
+		for (int i = background.childCount - 1; i >= 0; i--)
+		{
+			Form_UGUI form = forms.GetFormGUIFromPanel(background.GetChild(i).gameObject);
+			if (form is Battle_HpDlg_UGUI)
+			{
+				forms.CloseForm(form.WindowID);
+			}
+		}
+		if (Battle.BATTLE != null)
+		{
+			Battle.BATTLE.HitText.Delete();
+		}
 		foreach (Form_UGUI form in s_hiddenForms)
 		{
 			if (form.Panel != null)

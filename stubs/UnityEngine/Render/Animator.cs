@@ -111,9 +111,15 @@ namespace UnityEngine
         {
             string[] words = text.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             AnimationClip clip = new AnimationClip();
-            clip.name = words[0];
+            // a name may hold spaces ("Accolade Notifcation"): it runs up to the length or the first event
+            int first = 1;
+            while (first < words.Length && words[first].IndexOf('@') < 0 && !char.IsDigit(words[first][0]))
+            {
+                first++;
+            }
+            clip.name = string.Join(" ", words, 0, first);
             List<AnimationEvent> events = new List<AnimationEvent>();
-            for (int i = 1; i < words.Length; i++)
+            for (int i = first; i < words.Length; i++)
             {
                 string[] call = words[i].Split('@');
                 float time = float.Parse(call[call.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
@@ -227,6 +233,12 @@ namespace UnityEngine
             string shortName = stateName.Substring(stateName.LastIndexOf('.') + 1);
             string fullPath = shortName.Length == stateName.Length ? "Base Layer." + stateName : stateName;
             Enter(layer, StringToHash(shortName), StringToHash(fullPath));
+            // a state played from a later time (1 = its end) starts there
+            LayerState state = Layer(layer < 0 ? 0 : layer);
+            if (normalizedTime > 0f && state.m_clip != null)
+            {
+                state.m_played = normalizedTime * state.m_clip.length;
+            }
         }
 
         public void Play(int stateNameHash, int layer, float normalizedTime)
