@@ -496,7 +496,7 @@ namespace Tests
 		{
 			Battle.IsPVP = true;
 			OpenBattle();
-			Transform toast = Form<PVP_AccoladeNotif_UGUI>(G_ID_UGUI.PVP_ACCOLADE_NOTIF).Panel.transform;
+			Transform toast = Form<PVP_AccoladeNotif_UGUI>(G_ID_UGUI.PVP_ACCOLADE_NOTIF).Panel.transform.Find("toast");
 			Assert.Equal("Accolade Earned!", TextAt(toast, "lbl_accolade"));
 			m_server.SendToAll("ACCOLADES");
 			WaitFor(() => TextAt(toast, "txt_accolade") == "Raider");
@@ -629,7 +629,7 @@ namespace Tests
 		{
 			Battle.IsPVP = true;
 			OpenBattle();
-			Transform toast = Form<PVP_AccoladeNotif_UGUI>(G_ID_UGUI.PVP_ACCOLADE_NOTIF).Panel.transform;
+			Transform toast = Form<PVP_AccoladeNotif_UGUI>(G_ID_UGUI.PVP_ACCOLADE_NOTIF).Panel.transform.Find("toast");
 			PlayerLoop.RunFrame();
 			Assert.False(toast.gameObject.activeSelf);
 			m_server.SendToAll("ACCOLADES");

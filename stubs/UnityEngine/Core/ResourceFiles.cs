@@ -26,7 +26,8 @@
 //         Transform/Component  <path>[:<Component>] (the component of the member's type if none is named)
 //         other Object (art)   a resource path, loaded with Resources.Load
 //         AnimationClip        (no "/") the clip itself: "name [length] [Function@time ...]", e.g. "pop_in 1.5 EndPop@1.5":
-//                              its length in seconds and the events sent to the object's components when played past
+//                              its length in seconds and the events sent to the object's components when played past;
+//                              "+<child path>@<from>-<to>" animates a child's active flag: on from..to seconds, else off
 //         RuntimeAnimatorController  (no "/") its clips, as above, separated by commas; the first is the default state
 //         array / List<T>      values separated by commas, as for T
 //   Example (Resources/UI/MyDlg.view):

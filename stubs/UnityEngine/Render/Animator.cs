@@ -95,6 +95,8 @@ namespace UnityEngine
     {
         private AnimationEvent[] m_events = new AnimationEvent[0];
         internal float m_length;
+        // curves on children's active flag: the child is on while the clip is between the two times
+        private readonly List<KeyValuePair<string, Vector2>> m_activeCurves = new List<KeyValuePair<string, Vector2>>();
 
         // Clips are blank placeholders: no frames; a length only where a view gives it.
         public float length { get { return m_length; } }
@@ -122,6 +124,12 @@ namespace UnityEngine
             for (int i = first; i < words.Length; i++)
             {
                 string[] call = words[i].Split('@');
+                if (call[0].StartsWith("+"))
+                {
+                    string[] times = call[1].Split('-');
+                    clip.m_activeCurves.Add(new KeyValuePair<string, Vector2>(call[0].Substring(1), new Vector2(float.Parse(times[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(times[1], System.Globalization.CultureInfo.InvariantCulture))));
+                    continue;
+                }
                 float time = float.Parse(call[call.Length - 1], System.Globalization.CultureInfo.InvariantCulture);
                 if (call.Length == 1)
                 {
@@ -135,6 +143,19 @@ namespace UnityEngine
             }
             clip.m_events = events.ToArray();
             return clip;
+        }
+
+        // Sets the children whose active flag the clip animates as they are at `time` (seconds played).
+        internal void SampleActiveCurves(GameObject go, float time)
+        {
+            foreach (KeyValuePair<string, Vector2> curve in m_activeCurves)
+            {
+                Transform child = go.transform.Find(curve.Key);
+                if (child != null)
+                {
+                    child.gameObject.SetActive(time >= curve.Value.x && time < curve.Value.y);
+                }
+            }
         }
 
         // Sends the events from after `from` up to `to` (seconds played) to the components of the object, as Unity does.
@@ -314,6 +335,7 @@ namespace UnityEngine
                 if (state.m_clip != null)
                 {
                     state.m_clip.SendEvents(gameObject, from, state.m_played);
+                    state.m_clip.SampleActiveCurves(gameObject, state.m_played);
                 }
             }
         }

@@ -75,11 +75,6 @@ public class PVP_AccoladeNotif_UGUI : Form_UGUI {
         m_animNotif.Play("Accolade Notifcation");
       }
     }
-    else if(m_animNotif.GetCurrentAnimatorStateInfo(0).normalizedTime > 1.0f)
-    {
-      // the clip has run out: the toast is gone until the next accolade
-      m_animNotif.gameObject.SetActive(false);
-    }
   }
   
   public void EnqueueAccolade(int accoladeID)
