@@ -349,7 +349,7 @@ namespace Tests
 
 			// his next enhancement: the recipe's cash and materials are there, the upgrade asks the server
 			Click(manage, "tglEnhance");
-			Click(manage, "msdEnhance/btnUpgrade");
+			Click(manage, "msdEnhance/goEnhanceControl/footer/btnUpgrade");
 			Assert.Equal(1001L, Request<GS_SOLDIER_ENHANCE_REQ>().i64SolID);
 			WaitFor(eGAME_PACKET_ID.GS_SOLDIER_ENHANCE_ACK);
 			Assert.Equal(2, Sol(1001).GetEnhanceLevel());
@@ -410,12 +410,65 @@ namespace Tests
 			Form_UGUI picker = Forms.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG);
 			Click(picker.Panel.transform.Find("goCharacterTemplate_list").Cast<Transform>().First(t => t.gameObject.activeSelf && t.Find("level_current").GetComponent<Text>().text == "10"));
 			Assert.Null(Forms.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG));
-			Assert.True(squads.Panel.transform.Find("goGrid/goGridSquares_0/soldier").GetComponent<Toggle>().isOn);
+			Toggle square = squads.Panel.transform.Find("goGrid/goGridSquares_0/soldier").GetComponent<Toggle>();
+			Assert.True(square.isOn);
+
+			// the squad's other survivor: her square is picked instead
+			Click(squads.Panel.transform.Find("goGrid").GetComponentsInChildren<Toggle>().First(t => t != square).transform);
+			Assert.False(square.isOn);
 
 			Click(squads, "tglRaidAttackSquad");
 			Click(squads, "tglRaidAttackSquad");
 			Assert.True(squads.Panel.transform.Find("tglRaidAttackSquad").GetComponent<Toggle>().isOn);
 			Assert.False(squads.Panel.transform.Find("tglCampaignSquad").GetComponent<Toggle>().isOn);
+		}
+
+		// the picker's sort label names the sort in use, round the four sorts; the squad's Anna (her two cards) is marked IN SQUAD, Max is not
+		[Fact]
+		public void SurvivorPicker_SortLabelNamesTheSortInUse()
+		{
+			ManageSquadsDlg_UGUI squads = Forms.LoadForm(G_ID_UGUI.MANAGE_SQUADS_DLG) as ManageSquadsDlg_UGUI;
+			squads.ManageSquadsSetup(false, false);
+			Click(squads, "goGrid/goGridSquares_0/empty");
+			Form_UGUI picker = Forms.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG);
+			List<string> labels = new List<string> { TextAt(picker, "txtSelectedSortType") };
+			for (int i = 0; i < 3; i++)
+			{
+				Click(picker, "btnCycleSortType");
+				labels.Add(TextAt(picker, "txtSelectedSortType"));
+			}
+			Assert.Equal(new[] { "Rank", "Class", "Level", "Name" }, labels);
+			Assert.Equal(2, PlayerConsole.Show().Split('\n').Count(line => line.EndsWith("/in_squad/txt \"IN SQUAD\"")));
+		}
+
+		// the serum tab names itself; "Max Level Reached" shows for Max at the player's level (10), not for Anna (1)
+		[Fact]
+		public void SerumTab_ShowsItsTitle_AndMaxLevelReachedOnlyAtThePlayersLevel()
+		{
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.PlayerLevel = 10;
+			ManageCharactersDlg_UGUI manage = Forms.LoadForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG) as ManageCharactersDlg_UGUI;
+			m_console.RunFrames(1);
+			Click(manage, "tglSerum");
+			Assert.Equal("Serum:", TextAt(manage, "msdSerum/txtTitle"));
+			Assert.Contains("\"Max Level Reached\"", PlayerConsole.Show());
+
+			Transform list = manage.Panel.transform.Find("goCharacterScrollView/content");
+			Click(list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponent<Toggle>() != null && t.Find("level_current").GetComponent<Text>().text == "1"));
+			Assert.DoesNotContain("\"Max Level Reached\"", PlayerConsole.Show());
+		}
+
+		// Max at his last enhancement: the enhance tab says so and offers no upgrade
+		[Fact]
+		public void EnhanceTab_AFullyEnhancedSurvivorHasNoUpgrade()
+		{
+			Sol(1001).SetEnhanceLevel(2);
+			ManageCharactersDlg_UGUI manage = Forms.LoadForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG) as ManageCharactersDlg_UGUI;
+			m_console.RunFrames(1);
+			Click(manage, "tglEnhance");
+			MSDlg_Panel_Enhance_Control enhance = manage.Panel.GetComponentInChildren<MSDlg_Panel_Enhance_Control>();
+			Assert.Equal("Final enhancement unlocked!", enhance.m_txtFinalEnhancementUnlocked.text);
+			Assert.False(enhance.m_btnUpgrade.gameObject.activeInHierarchy);
+			Assert.False(enhance.m_btnDisabled.gameObject.activeInHierarchy);
 		}
 
 		[Fact]
