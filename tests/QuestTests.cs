@@ -137,5 +137,74 @@ namespace Tests
                 server.Stop();
             }
         }
+
+        // the joyride's reward of two goods (500 cash, 30 gold) that the server offers on the map shows both spoils;
+        // COLLECT takes clicks once both spoils have played
+        [Fact]
+        public void QuestReward_OfTwoGoods_ShowsBoth_AndCollectTakesClicksOnceBothHavePlayed()
+        {
+            FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
+            forms.DeleteAll();
+            PlayerLoop.Reset();
+            PlayerConsole.BuildStartScene();
+            MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
+            NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+            QuestSystemManager quests = NrTSingleton<QuestSystemManager>.Instance;
+            if (!quests.IsInitialized())
+            {
+                Assert.True(quests.InitQuestSystemInfo(new WWW(s_questsXml)));
+            }
+            quests.m_activeQuests.Clear();
+            NrReceiveGame.RegisterReceivePacketFunction();
+            NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
+            new GameObject("GameMain").AddComponent<NmMainFrameWork>();
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID = 1;
+            TsSceneSwitcher.Instance.Switch(TsSceneSwitcher.ESceneType.TerritoryScene);
+            GameServerStandIn server = new GameServerStandIn("on QUEST\n" +
+                "GS_QUESTSYS_ADD_NFY i64QuestID=4 i64CurrentStateID=2 i8GoodsCount=2 i8AutoPopupBegin=1\n" +
+                "+ GS_QUESTSYS_GOODS_RECORD i64GoodsID=41 i8LootType=0 i32LootUniqueID=78007 i32LootParam1=500\n" +
+                "+ GS_QUESTSYS_GOODS_RECORD i64GoodsID=41 i8LootType=0 i32LootUniqueID=70000 i32LootParam1=30\n", null, TextWriter.Null);
+            server.Start(0, 0, 0);
+            try
+            {
+                PlayerLoop.RunFrame();
+                TerritoryViewDlg_UGUI view = (TerritoryViewDlg_UGUI)forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
+                for (int i = 0; i < 10 && !view.IsLoadingDone; i++)
+                {
+                    PlayerLoop.RunFrame();
+                }
+                BaseNet_Game.GetInstance().SetServerIPandPort("127.0.0.1", server.GamePort);
+                Assert.True(BaseNet_Game.GetInstance().ConnectServer());
+                server.SendToAll("QUEST");
+                Stopwatch watch = Stopwatch.StartNew();
+                while (GameObject.Find("Quest_Reward(Clone)") == null && watch.ElapsedMilliseconds < 5000)
+                {
+                    NetReceiver.Update();
+                    PlayerLoop.RunFrame();
+                }
+                string spoils = "UGUI Canvas/MAIN/Quest_Reward(Clone)/popup/content/reward/spoils/";
+                string collect = "UGUI Canvas/MAIN/Quest_Reward(Clone)/popup/content/footer/buttons/btn_collect";
+                string screen = PlayerConsole.Show();
+                Assert.Contains(spoils + "spoil_1/text/amount_txt \"500\"", screen);
+                Assert.Contains(spoils + "spoil_2/text/amount_txt \"30\"", screen);
+                Assert.DoesNotContain(collect + " [button]", screen);
+
+                while (!PlayerConsole.Show().Contains(collect + " [button]") && watch.ElapsedMilliseconds < 8000)
+                {
+                    PlayerLoop.RunFrame();
+                }
+                Assert.Contains(collect + " [button]", PlayerConsole.Show());
+            }
+            finally
+            {
+                quests.m_activeQuests.Clear();
+                forms.DeleteAll();
+                TsSceneSwitcher.Instance.ClearAllScene();
+                PlayerLoop.Reset();
+                NetReceiver.SetReceiveFunction(null);
+                BaseNet_Game.GetInstance().Quit();
+                server.Stop();
+            }
+        }
     }
 }
