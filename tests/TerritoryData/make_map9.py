@@ -1,5 +1,6 @@
-# Writes the small territory map shipped with the client (001_Assets/Resources/TerritoryMaps/1.map9),
-# version 3 of the format TerritoryMap.Load reads: little-endian chunks tag(4 ASCII) size(u32).
+# Writes the small territory maps shipped with the client (001_Assets/Resources/TerritoryMaps/<district>.map9:
+# make_map9.py OUT [district], district 1 by default), version 3 of the format TerritoryMap.Load reads: little-endian
+# chunks tag(4 ASCII) size(u32). Every district has the same spots; its number only changes the buildings' seeds.
 import struct, sys
 
 def chunk(tag, body):
@@ -18,6 +19,8 @@ buildings = [
     (13, 23, 2048, 1024, 200, 100), (11, 24, 2300, 1300, 120, 160),
     (10, 25, 0, 2048, 200, 120), (12, 26, 300, 2300, 140, 140),
 ]
+district = int(sys.argv[2]) if len(sys.argv) > 2 else 1
+buildings = [(t, seed + 100 * (district - 1), x, z, dx, dz) for t, seed, x, z, dx, dz in buildings]
 polys = [
     (0x8000 | 27, [(900, 1950), (1150, 1950), (1150, 2150), (900, 2150)]),
     (28, [(2000, 2000), (2200, 2000), (2100, 2200)]),
