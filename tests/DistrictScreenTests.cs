@@ -78,6 +78,8 @@ namespace Tests
 			"on VAULT\n" +
 			"GS_BASE_ENTITY_NFY nEntityCount=1\n" +
 			"+ BASE_ENTITY_INFO nEntityCode=2 nLevel=1\n" +
+			"on GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ\n" +
+			"GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_ACK nPositionIndex=$nPositionID\n" +
 			"on SEARCH\n" +
 			"GS_WORLDMAP_TERRITORY_SEARCH_ACK nTerritoryCount=1\n" +
 			"+ WORLDMAP_TERRITORY_INFO nTerritoryID=11 szName=Harbor nAverageLevel=5 nPopulation=37\n";
@@ -622,6 +624,25 @@ namespace Tests
 			}
 		}
 
+		// my node's Abandon asks in its dialog; the server's answer closes the dialog, and the popup shows the node free
+		[Fact]
+		public void ResourceNodeAbandon_TheAnswerClosesTheDialog_AndThePopupShowsTheNodeFree()
+		{
+			TerritoryViewDlg_UGUI view = OnTheMap();
+			view.InstantiateResourceNode(new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 0, nSlots = 1, lPerson1ID = ME, nTimeLimit = 3600, nHarvestRate = 120, szName = "Quarry".ToCharArray() });
+			Tap(view.GetResourceBuildingPosition(view.GetResourceInfoByPositionIndex(0)));
+			Until(() => Forms.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) != null);
+			Transform popup = Forms.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG).Panel.transform;
+			Assert.True(popup.Find("goPlayerOwned").gameObject.activeSelf);
+
+			Click(popup.Find("btnAbandon"));
+			Click(Forms.GetForm(G_ID_UGUI.RESOURCE_NODE_ABANDON_DLG).Panel.transform.Find("btn_abandon"));
+			Until(() => Forms.GetForm(G_ID_UGUI.RESOURCE_NODE_ABANDON_DLG) == null);
+			Assert.False(popup.Find("goPlayerOwned").gameObject.activeSelf);
+			Assert.False(popup.Find("btnAbandon").gameObject.activeSelf);
+			Assert.True(popup.Find("txtMercenary").gameObject.activeSelf);
+		}
+
 		// a tap on another player's node out of reach opens its popup once the holder's profile is in: info scouts the holder
 		[Fact]
 		public void ResourceNodePopup_EnemyNode_InfoScoutsTheHolder()
@@ -633,8 +654,8 @@ namespace Tests
 			Assert.StartsWith("tapped", m_console.Execute(FormattableString.Invariant($"tap {at.x} {at.y}")));
 			Until(() => Forms.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) != null);
 			Transform popup = Forms.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG).Panel.transform;
-			Assert.Equal("Rook", TextAt(popup, "txtOccupantName"));
-			Assert.Equal("14", TextAt(popup, "txtOccupantLevel"));
+			Assert.Equal("Rook", TextAt(popup, "goOccupantPlayer/txtOccupantName"));
+			Assert.Equal("14", TextAt(popup, "goOccupantPlayer/txtOccupantLevel"));
 
 			Assert.True(popup.Find("btnAttackDisabled").gameObject.activeSelf);
 			Click(popup.Find("btnInfo"));

@@ -229,6 +229,37 @@ namespace Tests
 			}
 		}
 
+		// the node popup's LOCKED texts show below the node level only
+		[Fact]
+		public void ResourceNodePopup_LockedTextsShowOnlyBelowTheNodeLevel()
+		{
+			NrMyCharInfo myInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			short saved = myInfo.PlayerLevel;
+			WORLDMAP_TERRITORY_EXTENDED_INFO savedDistrict = myInfo.m_nTerritoryExtInfo;
+			myInfo.m_nTerritoryExtInfo = new WORLDMAP_TERRITORY_EXTENDED_INFO { nAverageLevel = 1 };
+			try
+			{
+				PopupResourceNodeDlg_UGUI popup = (PopupResourceNodeDlg_UGUI)Forms.LoadForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG);
+				Transform header = popup.Panel.transform.Find("goLocked/txtLockedHeader");
+				WORLDMAP_TERRITORY_RESOURCE_INFO node = new WORLDMAP_TERRITORY_RESOURCE_INFO { nPositionIndex = 1, lPerson1ID = 99, szName = "Mine".ToCharArray() };
+				GS_CHAR_PROFILE_ACK[] holder = { new GS_CHAR_PROFILE_ACK { szCharName = "Rook".ToCharArray() } };
+				int lockLevel = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.RESOURCE_NODE_LOCK_PLAYER_LEVEL);
+
+				myInfo.PlayerLevel = (short)(lockLevel - 1);
+				popup.SetInfo(1, null, 11, node, holder, 0f, 0f);
+				Assert.Equal("LOCKED", header.GetComponent<Text>().text);
+				Assert.True(header.gameObject.activeInHierarchy);
+				myInfo.PlayerLevel = (short)lockLevel;
+				popup.SetInfo(1, null, 11, node, holder, 0f, 0f);
+				Assert.False(header.gameObject.activeInHierarchy);
+			}
+			finally
+			{
+				myInfo.PlayerLevel = saved;
+				myInfo.m_nTerritoryExtInfo = savedDistrict;
+			}
+		}
+
 		[Fact]
 		public void Promotion_ReceivedInBattle_TapKeepsTheDistrict()
 		{
@@ -312,7 +343,8 @@ namespace Tests
 			Assert.True(popup.Panel.transform.Find("popup/btn_battle_disabled").gameObject.activeSelf);
 		}
 
-		// the first info of a district entered (GS_WORLDMAP_TERRITORY_INFO_ACK, through the map) flies its intro out
+		// the first info of a district entered (GS_WORLDMAP_TERRITORY_INFO_ACK, through the map) flies its intro out for
+		// its clip
 		[Fact]
 		public void DistrictIntro_FliesOutOnEnteringTheDistrict()
 		{
@@ -327,6 +359,11 @@ namespace Tests
 			Assert.Equal("Level 5-9", intro.Panel.transform.Find("banner/txt_level").GetComponent<Text>().text);
 			Assert.False(intro.Panel.transform.Find("banner/clan").gameObject.activeSelf);
 			PlayerLoop.RunFrame();
+			Assert.True(intro.Panel.activeSelf);
+			for (int i = 0; i < 100; i++)
+			{
+				PlayerLoop.RunFrame();
+			}
 			Assert.False(intro.Panel.activeSelf);
 		}
 

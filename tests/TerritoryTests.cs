@@ -115,7 +115,12 @@ namespace Tests
 			ack.extendedInfo.nPopulation = 37;
 			ack.extendedInfo.szName = "Harbor".ToCharArray();
 
-			// a tap on the baron building before the district's info and the node holders' profiles are in: it opens once they are
+			// a tap on the baron building (once the district's intro has flown out over the map) before the district's info and
+			// the node holders' profiles are in: it opens once they are
+			for (int i = 0; i < 100; i++)
+			{
+				PlayerLoop.RunFrame();
+			}
 			Input.TapAt(Camera.main.WorldToScreenPoint(view.GetMap().GetBuildingsByType(TerritoryBuildingObject.Building.BARON)[0].m_pos * 0.01f));
 			PlayerLoop.RunFrame();
 			PlayerLoop.RunFrame();
@@ -145,10 +150,8 @@ namespace Tests
 			Assert.Equal((byte)BaronNodeDefine.eBARON_NODE_STATE.BOSS_IDLE, view.GetTerritoryInfo().extendedInfo.nBaronNodeState);
 		}
 
-		// once the map stands, the example reply file's district info comes through the receive path: the bases with
-		// their name tags, the nodes
-		[Fact]
-		public void TheMapStanding_TheDistrictsBasesTagsAndNodesComeFromTheExampleReplies()
+		// the example reply file's server on the game connection, its packets through the client's receive path
+		static GameServerStandIn ExampleServer()
 		{
 			GameServerStandIn server = new GameServerStandIn(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "example", "replies.txt")), null, TextWriter.Null);
 			server.Start(0, 0, 0);
@@ -156,27 +159,77 @@ namespace Tests
 			Assert.True(PROTOCOL.BaseNet_Game.GetInstance().ConnectServer());
 			PROTOCOL.NrReceiveGame.RegisterReceivePacketFunction();
 			PROTOCOL.NetReceiver.SetReceiveFunction(PROTOCOL.NrReceiveGame.Receive_GamePacket);
+			return server;
+		}
+
+		static void StopExampleServer(GameServerStandIn server)
+		{
+			StageSystem.SetStage(Scene.Type.LOGIN);
+			PROTOCOL.NetReceiver.SetReceiveFunction(null);
+			PROTOCOL.BaseNet_Game.GetInstance().Quit();
+			server.Stop();
+		}
+
+		// runs the frames (the stage, the receive loop) until the map form is as asked
+		static TerritoryViewDlg_UGUI RunUntilTheMap(Func<TerritoryViewDlg_UGUI, bool> done)
+		{
+			System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+			TerritoryViewDlg_UGUI view = null;
+			while ((null == view || !done(view)) && watch.ElapsedMilliseconds < 8000)
+			{
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(5);
+				view = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			}
+			Assert.True(null != view && done(view), "screen:\n" + PlayerConsole.Show());
+			return view;
+		}
+
+		// entering the map (the stage) tells the server once that it has loaded; the example reply file's district info
+		// that answers it reaches the map: the bases with their name tags, the nodes
+		[Fact]
+		public void TheMapStanding_TheDistrictsBasesTagsAndNodesComeFromTheExampleReplies()
+		{
+			GameServerStandIn server = ExampleServer();
 			try
 			{
 				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = 5001;
 				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.PlayerLevel = 3;
-				TerritoryViewDlg_UGUI view = EnterTerritory(1);
-				System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-				while (null == view.GetBaseBuildingUI(1) && watch.ElapsedMilliseconds < 5000)
-				{
-					PlayerLoop.RunFrame();
-					System.Threading.Thread.Sleep(5);
-				}
+				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID = 1;
+				StageSystem.MoveStage(Scene.Type.TERRITORY);
+				TerritoryViewDlg_UGUI view = RunUntilTheMap(v => v.IsLoadingDone && null != v.GetBaseBuildingUI(1));
 
 				Assert.Equal(0, view.m_playerBaseCampIndex);
 				Assert.Equal("Rook", view.GetBaseBuildingUI(1).transform.Find("name_txt").GetComponent<UnityEngine.UI.Text>().text);
 				Assert.Equal(new List<int> { 0, 1, 2 }, view.m_resourcePositionIndex);
+				Assert.Single(server.GetRequests(), r => r.Name == "GS_LOAD_COMPLETED_REQ");
 			}
 			finally
 			{
-				PROTOCOL.NetReceiver.SetReceiveFunction(null);
-				PROTOCOL.BaseNet_Game.GetInstance().Quit();
-				server.Stop();
+				StopExampleServer(server);
+			}
+		}
+
+		// an accepted move to another district of the example (GS_WORLDMAP_TERRITORY_MOVE_ACK) loads its shipped map
+		[Fact]
+		public void AMoveToDistrict3_LoadsItsMap()
+		{
+			GameServerStandIn server = ExampleServer();
+			File.Delete(Path.Combine(Application.persistentDataPath, "3.map9"));
+			try
+			{
+				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID = 1;
+				StageSystem.MoveStage(Scene.Type.TERRITORY);
+				RunUntilTheMap(v => v.IsLoadingDone);
+				PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_WORLDMAP_TERRITORY_MOVE_REQ, new GS_WORLDMAP_TERRITORY_MOVE_REQ { nNewTerritoryID = 3 });
+
+				TerritoryViewDlg_UGUI view = RunUntilTheMap(v => 3 == v.GetTerritoryID() && v.IsLoadingDone);
+				Assert.True(view.ValidMap());
+				Assert.Null(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MESSAGEBOX_NETWORK_DLG));
+			}
+			finally
+			{
+				StopExampleServer(server);
 			}
 		}
 

@@ -47,6 +47,9 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 	private bool m_loadingDone = false;
 	private bool m_wasPanning = false;
 
+	// the district's info that came before the map form was loaded, as it came (GS_WORLDMAP_TERRITORY_INFO_ACK's body)
+	private static byte[] s_infoBeforeTheForm;
+
 	private Dictionary<int, WORLDMAP_TERRITORY_PLAYER_INFO> m_players = new Dictionary<int, WORLDMAP_TERRITORY_PLAYER_INFO>();
 	private GS_WORLDMAP_TERRITORY_INFO_ACK m_territoryInfo;
 	private Dictionary<int, WORLDMAP_TERRITORY_RESOURCE_INFO> m_resources = new Dictionary<int, WORLDMAP_TERRITORY_RESOURCE_INFO>();
@@ -67,6 +70,27 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 		InstantiatePanel(PANEL_PATH, FormLayer_UGUI.BACKGROUND);
 		m_influenceSelect = new InfluenceSelect(this);
 		LoadMap(StageHelper.CommonTasks.TakeTerritoryToView());
+		if (null != s_infoBeforeTheForm)
+		{
+			byte[] info = s_infoBeforeTheForm;
+			s_infoBeforeTheForm = null;
+			PROTOCOL.NrReceiveGame.GS_WORLDMAP_TERRITORY_INFO_ACK(new PROTOCOL.NkDeserializePacket(info, 0));
+		}
+	}
+
+	// the handler keeps the district's info that comes with no map form; the form takes it through the handler
+	public static void KeepTerritoryInfo(GS_WORLDMAP_TERRITORY_INFO_ACK ack, List<WORLDMAP_TERRITORY_RESOURCE_INFO> resources, List<WORLDMAP_TERRITORY_PLAYER_INFO> players)
+	{
+		List<byte> body = new List<byte>(PROTOCOL.NkPacketSerializer.Serialize(ack));
+		foreach (WORLDMAP_TERRITORY_RESOURCE_INFO resource in resources)
+		{
+			body.AddRange(PROTOCOL.NkPacketSerializer.Serialize(resource));
+		}
+		foreach (WORLDMAP_TERRITORY_PLAYER_INFO player in players)
+		{
+			body.AddRange(PROTOCOL.NkPacketSerializer.Serialize(player));
+		}
+		s_infoBeforeTheForm = body.ToArray();
 	}
 
 	public override void Update()
@@ -117,7 +141,12 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 					+ mesh.triangles.Length / 3 + " tris, bounds " + mesh.bounds);
 			}
 		}
-		m_influenceSelect.Reselect();
+		// the district's info may have come before the map stood
+		foreach (int baseIndex in new List<int>(m_players.Keys))
+		{
+			UpdatePlayerTag(baseIndex);
+		}
+		InfoReceived();
 		PerspTouchCamera.PokeEvent.RemoveListener(OnMapPoke);
 		PerspTouchCamera.PokeEvent.AddListener(OnMapPoke);
 		if (null == m_pveTag && null != GetCampaignBuilding(1))
@@ -131,11 +160,6 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 			PanToPlayer(m_playerBaseCampIndex, true, 0.0f, 0.0f);
 		}
 		NrTSingleton<QuestSystem.QuestSystemManager>.Instance.InitialSetupQuestNodes(this);
-		// no request of the district's players and nodes is named: the server pushes GS_WORLDMAP_TERRITORY_INFO_ACK
-		// when the player is in the district, which the map can take only now that it stands
-		PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ loaded = new PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ();
-		loaded.Status = 2;
-		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_LOAD_COMPLETED_REQ, loaded);
 	}
 
 	public long GetTerritoryID()

@@ -54,7 +54,7 @@ public partial class TerritoryViewDlg_UGUI
 		return (null != building) ? building.m_pos * 0.01f : Vector3.zero;
 	}
 
-	// the player left a node: the seat is free
+	// the player left a node: the seat is free; the node's open popup shows it so
 	public void On_GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_ACK(GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_ACK ack)
 	{
 		WORLDMAP_TERRITORY_RESOURCE_INFO info = GetResourceInfoByPositionIndex(ack.nPositionIndex);
@@ -74,6 +74,10 @@ public partial class TerritoryViewDlg_UGUI
 		info.lPerson1ID = (seats.Count > 0) ? seats[0] : 0;
 		info.lPerson2ID = (seats.Count > 1) ? seats[1] : 0;
 		info.lPerson3ID = (seats.Count > 2) ? seats[2] : 0;
+		if (null != NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG))
+		{
+			OpenResourceNodePopup(info);
+		}
 	}
 
 	// GS_WORLDMAP_TERRITORY_MOVE_BASE_ACK: the player's base stands on another spot of the district

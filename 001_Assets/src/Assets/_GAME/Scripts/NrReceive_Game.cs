@@ -153,6 +153,11 @@ namespace PROTOCOL
 				territoryView.InfoReceived();
 
 			}
+			else if (territoryView == null)
+			{
+				// the stage asks for the info before it loads the map, which takes it then
+				TerritoryViewDlg_UGUI.KeepTerritoryInfo(ack, resourceInfoList, playerInfoList);
+			}
 
 
 		}
@@ -261,6 +266,12 @@ namespace PROTOCOL
 			if (supplyDepotAbandonDlg != null)
 			{
 				supplyDepotAbandonDlg.Close();
+			}
+
+			ResourceNodeAbandonDlg_UGUI resourceNodeAbandonDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.RESOURCE_NODE_ABANDON_DLG) as ResourceNodeAbandonDlg_UGUI;
+			if (resourceNodeAbandonDlg != null)
+			{
+				resourceNodeAbandonDlg.Close();
 			}
 		}
 
