@@ -471,6 +471,25 @@ namespace Tests
 			Assert.False(enhance.m_btnDisabled.gameObject.activeInHierarchy);
 		}
 
+		// Max's profile tab: his role, battle traits and stat grid; his skills tab: the basic attack, then a picked skill in its place
+		[Fact]
+		public void ProfileAndSkillsTabs_ShowTheSurvivorsTraitsAndSkills()
+		{
+			ManageCharactersDlg_UGUI manage = Forms.LoadForm(G_ID_UGUI.MANAGE_CHARACTERS_DLG) as ManageCharactersDlg_UGUI;
+			m_console.RunFrames(1);
+			Click(manage, "tglProfile");
+			m_console.RunFrames(1);
+			Assert.Equal("Front line", TextAt(manage, "msdProfile/txtProfileRoleDescText"));
+			Assert.Equal("Battle Traits", TextAt(manage, "msdProfile/txtBattleTraitsLabel"));
+			Assert.Equal(6, manage.Panel.transform.Find("msdProfile/attributes/growth/stat_grid").GetComponent<MeshFilter>().mesh.vertices.Length);
+
+			Click(manage, "tglSkills");
+			Assert.Equal("Piercing Shot", TextAt(manage, "msdSkills/goBasicAttack/txtBasicAttackName"));
+			Click(manage.Panel.transform.Find("msdSkills/skills").Cast<Transform>().Where(t => t.gameObject.activeSelf).ElementAt(2).Find("skill_img"));
+			Assert.Equal("Field Patch", TextAt(manage, "msdSkills/goActiveSkill/txtActiveSkillName"));
+			Assert.False(manage.Panel.transform.Find("msdSkills/goBasicAttack").gameObject.activeSelf);
+		}
+
 		[Fact]
 		public void PatchCollectionDetailEquipAndSwap()
 		{
