@@ -471,7 +471,8 @@ namespace Tests
 			Assert.False(enhance.m_btnDisabled.gameObject.activeInHierarchy);
 		}
 
-		// Max's profile tab: his role, battle traits and stat grid; his skills tab: the basic attack, then a picked skill in its place
+		// Max's profile tab: his role, battle traits and stat grid; his skills tab: the basic attack, then a picked skill in its place,
+		// and the locked positional skill with the enhancement that unlocks it
 		[Fact]
 		public void ProfileAndSkillsTabs_ShowTheSurvivorsTraitsAndSkills()
 		{
@@ -488,6 +489,8 @@ namespace Tests
 			Click(manage.Panel.transform.Find("msdSkills/skills").Cast<Transform>().Where(t => t.gameObject.activeSelf).ElementAt(2).Find("skill_img"));
 			Assert.Equal("Field Patch", TextAt(manage, "msdSkills/goActiveSkill/txtActiveSkillName"));
 			Assert.False(manage.Panel.transform.Find("msdSkills/goBasicAttack").gameObject.activeSelf);
+			Click(manage.Panel.transform.Find("msdSkills/skills").Cast<Transform>().Where(t => t.gameObject.activeSelf).ElementAt(3).Find("skill_img"));
+			Assert.Equal("Unlocks at enhancement 1st", TextAt(manage, "msdSkills/goLockedPositional/txtLockedPositionalUnlockEnhancement"));
 		}
 
 		[Fact]
