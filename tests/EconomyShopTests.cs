@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -168,6 +169,27 @@ namespace Tests
 			Assert.Equal(2, drops.Find("characters").childCount);
 			Assert.Equal("Max", drops.Find("characters").GetChild(1).Find("character_txt").GetComponent<Text>().text);
 			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_GACHA_DATA_REQ");
+		}
+
+		// the HUD's energy button: the mini shop of the example's energy packs (their contents come with the example's
+		// catalogue); each pack opens its confirmation, and a bought one reaches the server
+		[Fact]
+		public void MiniShop_FromTheHudsEnergyButton_EachPackOpensItsConfirm_AndBuys()
+		{
+			NrTSingleton<ItemMallItemManager>.Instance.ClearItemMallData();
+			NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.Clear();
+			Give(70000, 100);
+			ConnectServer(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "example", "replies.txt")));
+			string energy = HudButton("TopBar/energy_pve/btn_energy");
+			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.ContainsKey(16203));
+			foreach (string pack in new[] { "item_1", "item_2", "item_3" })
+			{
+				Click(energy);
+				Click(PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG).Panel.transform) + "/content/options/" + pack);
+				Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG));
+			}
+			Click(PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform) + "/buttons/btn_hc");
+			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.GetBuyCount(5) == 1);
 		}
 
 		// the shop asks for the pawn shop's cycle when it opens; a refresh asks for the next cycle, which comes with its ACK
