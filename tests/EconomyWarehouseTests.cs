@@ -399,6 +399,24 @@ namespace Tests
 			Assert.True(Active(panel, "refresh/time_txt"));
 		}
 
+		// the report item watching a depot that is in the supply report but not ready (depot 4) asks again at its
+		// interval (2 s), not on every answer: 150 frames (5 s) bring a few requests
+		[Fact]
+		public void Dashboard_ReportItemWatchingADepotNotReady_AsksAtItsInterval()
+		{
+			System.Reflection.FieldInfo watched = typeof(DashItemResourceReport).GetField("s_lastResourceReportIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			watched.SetValue(null, 4);
+			Dashboard();
+			for (int frame = 0; frame < 150; frame++)
+			{
+				NetReceiver.Update();
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(2);
+			}
+			Assert.InRange(m_server.GetRequests().Count(r => r.Name == "GS_WAREHOUSE_SUPPLY_REPORT_REQ"), 2, 5);
+			watched.SetValue(null, -1);
+		}
+
 		// the dashboard asks for raids on the base and for the supply report: a new raid and a depot ready to claim show
 		// their items and the badge, as does the free crate once its cooldown is over; the node-attacked item stays off. The raid item asks
 		// for the battle logs, the report item opens the warehouse on its supply report

@@ -17,7 +17,7 @@ public abstract class DashboardItem : MonoBehaviour
 
 	bool m_enabled = false;
 	bool m_visible = true;
-	float m_updateInterval = 0f;
+	public float m_updateInterval = 0f;
 	float m_nextUpdateTime = 0f;
 
 	public bool Persistent

@@ -50,7 +50,7 @@ public class DashboardSystem : NrTSingleton<DashboardSystem>
 		DashboardItem itemToUpdate = ValidateKey( itemType );
 		if( null != itemToUpdate )
 		{
-			itemToUpdate.ForceUpdateItem();
+			itemToUpdate.UpdateItem();
 		}
 	}
 
