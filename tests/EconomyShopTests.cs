@@ -87,9 +87,9 @@ namespace Tests
 		}
 
 		// the territory stage's scene: its touch camera and the gacha scene it loads beside the map
-		BlackMarketDlg_UGUI OpenBlackMarket()
+		BlackMarketDlg_UGUI OpenBlackMarket(string replies = GACHA_REPLIES)
 		{
-			ConnectServer(GACHA_REPLIES);
+			ConnectServer(replies);
 			RunUntil(() => NrTSingleton<BlackMarketManager>.Instance.IsReady());
 			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
 			System.Collections.IEnumerator gachaScene = new Stage_Territory()._LoadGachaScene();
@@ -138,6 +138,23 @@ namespace Tests
 			Click(dlg + "/items_received/btn_continue");
 			Assert.False(market.Panel.transform.Find("items_received").gameObject.activeSelf);
 			Assert.True(market.Panel.transform.Find("panels/common_goods").gameObject.activeSelf);
+		}
+
+		// a crate with a whole survivor: the new recruit shows its name, class and rank stars in the class's colour
+		[Fact]
+		public void BlackMarket_CrateWithAWholeSurvivor_ShowsTheNewRecruit()
+		{
+			Give(78007, 150);
+			string dlg = PathOf(OpenBlackMarket(GACHA_REPLIES.Replace("GS_GACHA_REWARD_NFY i16NumRewardItems=2 i8RewardRarity=1\n",
+				"GS_GACHA_REWARD_NFY i16NumRewardSoldiers=1 i8RewardRarity=1\n+ GACHA_REWARD_SOLDIER i32CharKind=101 i8IsFullSoldier=1\n")).Panel.transform);
+			Click(dlg + "/options/common_goods");
+			Click(dlg + "/shop/buttons/sc/crate_1/btn_buy");
+			RunUntil(() => PlayerConsole.Show().Contains(dlg + "/tap_to_open"));
+			m_console.Execute("tap " + Screen.width / 2 + " " + Screen.height / 2);
+			RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.CHARACTER_OBTAINED_DLG));
+			Transform recruit = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHARACTER_OBTAINED_DLG).Panel.transform;
+			Assert.Equal("Max", recruit.Find("txtCharacterName").GetComponent<Text>().text);
+			Assert.Equal(recruit.Find("txtCharacterClass").GetComponent<Text>().color, recruit.Find("goRank/star_1").GetComponent<Image>().color);
 		}
 
 		// short of gold for 10 crates of 80: the greyed buy button opens the mini shop with the packs covering the price
