@@ -357,6 +357,17 @@ namespace Tests
 			Assert.Equal("2", TextAt(Forms.GetForm(G_ID_UGUI.PLAYER_VAULT_DLG).Panel.transform, "level_txt"));
 		}
 
+		// HUD: DAILY opens the achievements with their tab labels and the claim button's text
+		[Fact]
+		public void Achievements_FromTheHudsDaily_ShowTheTabLabelsAndTheClaimText()
+		{
+			Click(Dashboard().parent, "BottomBar/btn_daily");
+			Transform panel = WaitForPanel(G_ID_UGUI.ACHIEVEMENT_DLG);
+			Assert.Equal("CAMPAIGN", TextAt(panel, "tabs/tab_campaign/label"));
+			Assert.Equal("DAILY", TextAt(panel, "tabs/tab_daily/label"));
+			Assert.Equal("CLAIM", TextAt(panel, "btn_claim/btn_txt"));
+		}
+
 		// the dashboard shows the achievement reward; its tap asks for the history, which opens the list on the claimable
 		// campaign achievement; choosing it asks for its loot, the claim reaches the server; the daily tab lists today's
 		[Fact]
