@@ -209,6 +209,30 @@ namespace Tests
 			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.GetBuyCount(5) == 1);
 		}
 
+		// the HUD's STARTER PACK button is the value pack's: hidden while none is on sale; GS_ITEM_DURATION_NFY puts one on
+		// sale, and the button shows its name and opens its bundle
+		[Fact]
+		public void ValuePack_ShowsOnTheHudOnlyWhileOnSale_AndOpensItsBundle()
+		{
+			FillCatalogue();
+			ConnectServer("on VALUE_PACK\nGS_ITEM_DURATION_NFY i64ItemIdx=3 i64EndTime=" + (PublicMethod.GetCurTime() + 7200) + "\n");
+			string pack = HudButton("BottomBar/btn_starterpack");
+			Assert.DoesNotContain(pack, PlayerConsole.Show());
+			m_server.SendToAll("VALUE_PACK");
+			RunUntil(() => PlayerConsole.Show().Contains(pack + "/name/txt \"Vault of Gold\""));
+			Click(pack);
+			Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG));
+		}
+
+		// no empty chat ticker when the HUD opens: the ticker shows when a message comes
+		[Fact]
+		public void ChatTicker_IsNotShownWhenTheHudOpens()
+		{
+			string ticker = HudButton("Chat/window");
+			PlayerLoop.RunFrame();
+			Assert.DoesNotContain(ticker, PlayerConsole.Show());
+		}
+
 		// the shop asks for the pawn shop's cycle when it opens; a refresh asks for the next cycle, which comes with its ACK
 		const string PAWN_REPLIES =
 			"on GS_ITEMMALL_PAWN_RESET_REQ\n" +
