@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -86,9 +87,9 @@ namespace Tests
 		}
 
 		// the territory stage's scene: its touch camera and the gacha scene it loads beside the map
-		BlackMarketDlg_UGUI OpenBlackMarket()
+		BlackMarketDlg_UGUI OpenBlackMarket(string replies = GACHA_REPLIES)
 		{
-			ConnectServer(GACHA_REPLIES);
+			ConnectServer(replies);
 			RunUntil(() => NrTSingleton<BlackMarketManager>.Instance.IsReady());
 			GameObject.Find("Main Camera").AddComponent<PerspTouchCamera>();
 			System.Collections.IEnumerator gachaScene = new Stage_Territory()._LoadGachaScene();
@@ -139,6 +140,23 @@ namespace Tests
 			Assert.True(market.Panel.transform.Find("panels/common_goods").gameObject.activeSelf);
 		}
 
+		// a crate with a whole survivor: the new recruit shows its name, class and rank stars in the class's colour
+		[Fact]
+		public void BlackMarket_CrateWithAWholeSurvivor_ShowsTheNewRecruit()
+		{
+			Give(78007, 150);
+			string dlg = PathOf(OpenBlackMarket(GACHA_REPLIES.Replace("GS_GACHA_REWARD_NFY i16NumRewardItems=2 i8RewardRarity=1\n",
+				"GS_GACHA_REWARD_NFY i16NumRewardSoldiers=1 i8RewardRarity=1\n+ GACHA_REWARD_SOLDIER i32CharKind=101 i8IsFullSoldier=1\n")).Panel.transform);
+			Click(dlg + "/options/common_goods");
+			Click(dlg + "/shop/buttons/sc/crate_1/btn_buy");
+			RunUntil(() => PlayerConsole.Show().Contains(dlg + "/tap_to_open"));
+			m_console.Execute("tap " + Screen.width / 2 + " " + Screen.height / 2);
+			RunUntil(() => NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.CHARACTER_OBTAINED_DLG));
+			Transform recruit = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHARACTER_OBTAINED_DLG).Panel.transform;
+			Assert.Equal("Max", recruit.Find("txtCharacterName").GetComponent<Text>().text);
+			Assert.Equal(recruit.Find("txtCharacterClass").GetComponent<Text>().color, recruit.Find("goRank/star_1").GetComponent<Image>().color);
+		}
+
 		// short of gold for 10 crates of 80: the greyed buy button opens the mini shop with the packs covering the price
 		// (the 2,500 gold pack only), whose offer opens the purchase confirmation; the panel's "see drops" asks for the
 		// pool's drops (gold, a gear, one card for a survivor's shards and the full survivor), which fill the drops dialog
@@ -168,6 +186,51 @@ namespace Tests
 			Assert.Equal(2, drops.Find("characters").childCount);
 			Assert.Equal("Max", drops.Find("characters").GetChild(1).Find("character_txt").GetComponent<Text>().text);
 			Assert.DoesNotContain(m_server.GetRequests(), r => r.Name == "GS_GACHA_DATA_REQ");
+		}
+
+		// the HUD's energy button: the mini shop of the example's energy packs (their contents come with the example's
+		// catalogue); each pack opens its confirmation, and a bought one reaches the server
+		[Fact]
+		public void MiniShop_FromTheHudsEnergyButton_EachPackOpensItsConfirm_AndBuys()
+		{
+			NrTSingleton<ItemMallItemManager>.Instance.ClearItemMallData();
+			NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.Clear();
+			Give(70000, 100);
+			ConnectServer(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "example", "replies.txt")));
+			string energy = HudButton("TopBar/energy_pve/btn_energy");
+			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.ContainsKey(16203));
+			foreach (string pack in new[] { "item_1", "item_2", "item_3" })
+			{
+				Click(energy);
+				Click(PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG).Panel.transform) + "/content/options/" + pack);
+				Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG));
+			}
+			Click(PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform) + "/buttons/btn_hc");
+			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.GetBuyCount(5) == 1);
+		}
+
+		// the HUD's STARTER PACK button is the value pack's: hidden while none is on sale; GS_ITEM_DURATION_NFY puts one on
+		// sale, and the button shows its name and opens its bundle
+		[Fact]
+		public void ValuePack_ShowsOnTheHudOnlyWhileOnSale_AndOpensItsBundle()
+		{
+			FillCatalogue();
+			ConnectServer("on VALUE_PACK\nGS_ITEM_DURATION_NFY i64ItemIdx=3 i64EndTime=" + (PublicMethod.GetCurTime() + 7200) + "\n");
+			string pack = HudButton("BottomBar/btn_starterpack");
+			Assert.DoesNotContain(pack, PlayerConsole.Show());
+			m_server.SendToAll("VALUE_PACK");
+			RunUntil(() => PlayerConsole.Show().Contains(pack + "/name/txt \"Vault of Gold\""));
+			Click(pack);
+			Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG));
+		}
+
+		// no empty chat ticker when the HUD opens: the ticker shows when a message comes
+		[Fact]
+		public void ChatTicker_IsNotShownWhenTheHudOpens()
+		{
+			string ticker = HudButton("Chat/window");
+			PlayerLoop.RunFrame();
+			Assert.DoesNotContain(ticker, PlayerConsole.Show());
 		}
 
 		// the shop asks for the pawn shop's cycle when it opens; a refresh asks for the next cycle, which comes with its ACK

@@ -357,6 +357,17 @@ namespace Tests
 			Assert.Equal("2", TextAt(Forms.GetForm(G_ID_UGUI.PLAYER_VAULT_DLG).Panel.transform, "level_txt"));
 		}
 
+		// HUD: DAILY opens the achievements with their tab labels and the claim button's text
+		[Fact]
+		public void Achievements_FromTheHudsDaily_ShowTheTabLabelsAndTheClaimText()
+		{
+			Click(Dashboard().parent, "BottomBar/btn_daily");
+			Transform panel = WaitForPanel(G_ID_UGUI.ACHIEVEMENT_DLG);
+			Assert.Equal("CAMPAIGN", TextAt(panel, "tabs/tab_campaign/label"));
+			Assert.Equal("DAILY", TextAt(panel, "tabs/tab_daily/label"));
+			Assert.Equal("CLAIM", TextAt(panel, "btn_claim/btn_txt"));
+		}
+
 		// the dashboard shows the achievement reward; its tap asks for the history, which opens the list on the claimable
 		// campaign achievement; choosing it asks for its loot, the claim reaches the server; the daily tab lists today's
 		[Fact]
@@ -397,6 +408,24 @@ namespace Tests
 			Click(panel, "tabs/tab_daily");
 			Assert.Equal("Daily Raider", TextAt(rows.GetChild(0), "achievement_header"));
 			Assert.True(Active(panel, "refresh/time_txt"));
+		}
+
+		// the report item watching a depot that is in the supply report but not ready (depot 4) asks again at its
+		// interval (2 s), not on every answer: 150 frames (5 s) bring a few requests
+		[Fact]
+		public void Dashboard_ReportItemWatchingADepotNotReady_AsksAtItsInterval()
+		{
+			System.Reflection.FieldInfo watched = typeof(DashItemResourceReport).GetField("s_lastResourceReportIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			watched.SetValue(null, 4);
+			Dashboard();
+			for (int frame = 0; frame < 150; frame++)
+			{
+				NetReceiver.Update();
+				PlayerLoop.RunFrame();
+				System.Threading.Thread.Sleep(2);
+			}
+			Assert.InRange(m_server.GetRequests().Count(r => r.Name == "GS_WAREHOUSE_SUPPLY_REPORT_REQ"), 2, 5);
+			watched.SetValue(null, -1);
 		}
 
 		// the dashboard asks for raids on the base and for the supply report: a new raid and a depot ready to claim show
