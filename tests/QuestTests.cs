@@ -79,13 +79,10 @@ namespace Tests
             }
         }
 
-        // short of energy (none, the hideout costs 5), the hideout's battle that the server offers on the map shows the energy
-        // line and the disabled Fight, which opens the energy mini shop (its refills from the server's catalogue)
-        [Fact]
-        public void QuestBattle_ShortOfEnergy_TheDisabledFightOpensTheEnergyShop()
+        // the start scene with the forms, tables and quest definitions, no active quest, the game's packets received
+        static QuestSystemManager StartSceneWithQuests()
         {
-            FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
-            forms.DeleteAll();
+            NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
             PlayerLoop.Reset();
             PlayerConsole.BuildStartScene();
             MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
@@ -96,9 +93,19 @@ namespace Tests
                 Assert.True(quests.InitQuestSystemInfo(new WWW(s_questsXml)));
             }
             quests.m_activeQuests.Clear();
-            NkUserInventory.GetInstance().Clear();
             NrReceiveGame.RegisterReceivePacketFunction();
             NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
+            return quests;
+        }
+
+        // short of energy (none, the hideout costs 5), the hideout's battle that the server offers on the map shows the energy
+        // line and the disabled Fight, which opens the energy mini shop (its refills from the server's catalogue)
+        [Fact]
+        public void QuestBattle_ShortOfEnergy_TheDisabledFightOpensTheEnergyShop()
+        {
+            FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
+            QuestSystemManager quests = StartSceneWithQuests();
+            NkUserInventory.GetInstance().Clear();
             forms.LoadForm(G_ID_UGUI.TERRITORY_VIEW_DLG);
             GameServerStandIn server = new GameServerStandIn("on QUEST\n" +
                 "GS_ITEMMALL_INFO_ACK i16Count=3 i8Login=1\n" +
@@ -144,19 +151,7 @@ namespace Tests
         public void QuestReward_OfTwoGoods_ShowsBoth_AndCollectTakesClicksOnceBothHavePlayed()
         {
             FormsManager_UGUI forms = NrTSingleton<FormsManager_UGUI>.Instance;
-            forms.DeleteAll();
-            PlayerLoop.Reset();
-            PlayerConsole.BuildStartScene();
-            MsgHandler.Register("CreateForm_UGUI", new Func<G_ID_UGUI, Form_UGUI>(FormFactory.CreateForm_UGUI));
-            NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
-            QuestSystemManager quests = NrTSingleton<QuestSystemManager>.Instance;
-            if (!quests.IsInitialized())
-            {
-                Assert.True(quests.InitQuestSystemInfo(new WWW(s_questsXml)));
-            }
-            quests.m_activeQuests.Clear();
-            NrReceiveGame.RegisterReceivePacketFunction();
-            NetReceiver.SetReceiveFunction(NrReceiveGame.Receive_GamePacket);
+            QuestSystemManager quests = StartSceneWithQuests();
             new GameObject("GameMain").AddComponent<NmMainFrameWork>();
             NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID = 1;
             TsSceneSwitcher.Instance.Switch(TsSceneSwitcher.ESceneType.TerritoryScene);

@@ -146,10 +146,8 @@ namespace Player
 			{
 				return "'" + path + "' does not take clicks";
 			}
-			PointerEventData pointer = new PointerEventData(EventSystem.current);
-			pointer.button = PointerEventData.InputButton.Left;
-			pointer.position = ScreenCenter(go);
-			if (!RaycastReaches(go, pointer))
+			PointerEventData pointer = PointerAt(go);
+			if (pointer == null)
 			{
 				return "'" + path + "' is not reached by the pointer (no raycast hit on it)";
 			}
@@ -163,6 +161,15 @@ namespace Player
 				return "clicked " + PathOf(handler) + " (not interactable)";
 			}
 			return "clicked " + PathOf(handler);
+		}
+
+		// A left-button pointer at the object's centre, or null where the event system's raycast does not reach the object.
+		PointerEventData PointerAt(GameObject go)
+		{
+			PointerEventData pointer = new PointerEventData(EventSystem.current);
+			pointer.button = PointerEventData.InputButton.Left;
+			pointer.position = ScreenCenter(go);
+			return RaycastReaches(go, pointer) ? pointer : null;
 		}
 
 		// A long press: the pointer is kept down on the object for n frames, in real time (the game times a held press by
@@ -181,10 +188,8 @@ namespace Player
 			{
 				return "no active object at '" + path + "'";
 			}
-			PointerEventData pointer = new PointerEventData(EventSystem.current);
-			pointer.button = PointerEventData.InputButton.Left;
-			pointer.position = ScreenCenter(go);
-			if (!RaycastReaches(go, pointer))
+			PointerEventData pointer = PointerAt(go);
+			if (pointer == null)
 			{
 				return "'" + path + "' is not reached by the pointer (no raycast hit on it)";
 			}
