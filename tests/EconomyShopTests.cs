@@ -193,12 +193,7 @@ namespace Tests
 		[Fact]
 		public void MiniShop_FromTheHudsEnergyButton_EachPackOpensItsConfirm_AndBuys()
 		{
-			NrTSingleton<ItemMallItemManager>.Instance.ClearItemMallData();
-			NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.Clear();
-			Give(70000, 100);
-			ConnectServer(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "example", "replies.txt")));
-			string energy = HudButton("TopBar/energy_pve/btn_energy");
-			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.ContainsKey(16203));
+			string energy = ConnectToTheExample("TopBar/energy_pve/btn_energy");
 			foreach (string pack in new[] { "item_1", "item_2", "item_3" })
 			{
 				Click(energy);
@@ -207,6 +202,33 @@ namespace Tests
 			}
 			Click(PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform) + "/buttons/btn_hc");
 			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.GetBuyCount(5) == 1);
+		}
+
+		// the example's catalogue, the player with 100 gold, and the path of a HUD button once the contents came
+		string ConnectToTheExample(string button)
+		{
+			NrTSingleton<ItemMallItemManager>.Instance.ClearItemMallData();
+			NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.Clear();
+			NrTSingleton<ItemMallItemManager>.Instance.m_enabledDurationItems.Clear();
+			Give(70000, 100);
+			ConnectServer(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "stubs", "Server", "example", "replies.txt")));
+			string path = HudButton(button);
+			RunUntil(() => NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.ContainsKey(9005));
+			return path;
+		}
+
+		// the HUD's supply cash button: a pack bought in its mini shop shows in "You obtained" with its amount
+		[Fact]
+		public void MiniShop_APurchase_ShowsWhatWasBoughtWithItsAmountInYouObtained()
+		{
+			Click(ConnectToTheExample("TopBar/btn_sc"));
+			Transform shop = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG).Panel.transform;
+			Click(PathOf(shop) + "/content/options/item_1");
+			Click(PathOf(NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_DLG).Panel.transform) + "/buttons/btn_hc");
+			RunUntil(() => shop.Find("received").gameObject.activeSelf);
+			Assert.True(shop.Find("received/spoils/item_template_1/img").gameObject.activeSelf);
+			Assert.Contains(PathOf(shop) + "/received/spoils/item_template_1/text/amount_txt \"1000\"", PlayerConsole.Show());
+			Assert.False(shop.Find("received/spoils/item_template_2").gameObject.activeSelf);
 		}
 
 		// the HUD's STARTER PACK button is the value pack's: hidden while none is on sale; GS_ITEM_DURATION_NFY puts one on
