@@ -88,6 +88,10 @@ namespace Tests
 			"+ BATTLE_LOG i64RecordID=5002 i64AttackerPersonID=301 i64DefencePersonID=77 szAttackerCharName=Looter\n" +
 			"on MATCHMAKING\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
+			"on NO_ONE\n" +
+			"GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK\n" +
+			"on REFRESHED\n" +
+			"GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK i64OpponentPersonID1=304 i64OpponentPersonID2=305 i64OpponentPersonID3=306\n" +
 			"on GS_CHAR_PROFILE_REQ\n" +
 			"GS_CHAR_PROFILE_ACK i64PlayerID=$i64PersonID szCharName=Raider i64TerritoryID=9001 i32StealableResource3=800 ui8PvPEnergyCost=1\n" +
 			"on GS_INFIBATTLE_MATCH_REQ\n" +
@@ -569,6 +573,25 @@ namespace Tests
 			Assert.Equal(eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVP, Battle.BATTLE.BattleRoomtype);
 		}
 
+		// a refresh that finds no one (GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK without opponents): its clip takes the cards away
+		// and the message says so; a later refresh's clip brings the new opponents' cards in
+		[Fact]
+		public void MatchmakingRefreshFindingNoOneClearsTheCards_ALaterOneShowsNewCards()
+		{
+			Give(NrMyCharInfo.PVP_ENERGY_ITEMUNIQUE, 5);
+			m_server.SendToAll("MATCHMAKING");
+			Transform panel = WaitForm<MatchmakingDlg_UGUI>(G_ID_UGUI.MATCHMAKING_DLG).Panel.transform;
+			WaitFor(() => panel.Find("opponents/opponent").gameObject.activeInHierarchy);
+			m_server.SendToAll("NO_ONE");
+			WaitFor(() => panel.Find("txt_noopponents").gameObject.activeSelf);
+			Assert.False(panel.Find("opponents/opponent").gameObject.activeInHierarchy);
+			Assert.Equal("No opponents found. Try again later.", TextAt(panel, "txt_noopponents"));
+			m_server.SendToAll("REFRESHED");
+			WaitFor(() => panel.Find("opponents/opponent").gameObject.activeInHierarchy);
+			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(panel) + "/opponents/opponent#2/buttons/btn_attack"));
+			Assert.Equal(305L, Request<GS_INFIBATTLE_MATCH_REQ>().i64DesiredTargetPersonID);
+		}
+
 		// a hit (GS_BF_ORDER_ACK) slides the target's HP bar down to its hit points; a dead character's bar goes
 		[Fact]
 		public void HpBarsDropOnAHitAndADeadCharactersBarGoes()
@@ -621,6 +644,18 @@ namespace Tests
 			Assert.Null(background.Find("Battle_dmg(Clone)"));
 			WaitFor(() => !wipe.gameObject.activeSelf);
 			Assert.Equal("20", TextAt(background, "Battle_dmg(Clone)/dmg/dmg/txt"));
+		}
+
+		// a hit's damage number (GS_BF_ORDER_ACK) shows while its clip plays and goes at the clip's end
+		[Fact]
+		public void DamageNumberGoesWhenItsClipEnds()
+		{
+			OpenBattle();
+			m_server.SendToAll("HIT");
+			Transform number = null;
+			WaitFor(() => (number = Forms.GetLayerObj(FormLayer_UGUI.BACKGROUND).transform.Find("Battle_dmg(Clone)/dmg/dmg")) != null);
+			Assert.True(number.gameObject.activeInHierarchy);
+			WaitFor(() => !number.gameObject.activeInHierarchy);
 		}
 
 		// the accolade toast is gone at the start of a PvP battle; an accolade shows it until its clip ends
