@@ -27,6 +27,7 @@ namespace Tests
         const string HudButton = TutorialExample.HudButton;
         const string HomeButton = Canvas + "/MAIN/HUD_Main(Clone)/BottomBar/btn_home";
         const string ShopButton = Canvas + "/MAIN/HUD_Main(Clone)/BottomBar/btn_shop";
+        const string SoftCurrencySlider = Canvas + "/MAIN/HUD_Main(Clone)/TopBar/btn_sc/sld_owned";
 
         readonly NxAnalyticsServer m_analyticsServer;
 
@@ -124,8 +125,8 @@ namespace Tests
             Assert.Null(PlayerConsole.FindByPath(Canvas + "/Arrow(Clone)"));
         }
 
-        // while the tutorial points at SOCIAL the HUD's SHOP takes no press; SOCIAL does, and once the module has unlocked
-        // (the inbox and the social menu closed) SHOP opens the shop
+        // while the tutorial points at SOCIAL the HUD's SHOP takes no press, nor its slider a drag; SOCIAL does, and once the
+        // module has unlocked (the inbox and the social menu closed) SHOP opens the shop and the slider moves
         [Fact]
         public void Example_WhileLockedToTheHudButton_ShopOpensNothing_UntilTheModuleUnlocks()
         {
@@ -134,6 +135,10 @@ namespace Tests
             m_console.Execute("click " + Canvas + "/Overlay(Clone)");
             Assert.DoesNotContain("clicked", m_console.Execute("click " + ShopButton));
             Assert.False(Forms.IsShow(G_ID_UGUI.SHOP_MAIN_DLG));
+            Slider slider = PlayerConsole.FindByPath(SoftCurrencySlider).GetComponent<Slider>();
+            float value = slider.value;
+            Assert.Equal("'" + SoftCurrencySlider + "' is not reached by the pointer (no raycast hit on it)", m_console.Execute("slide " + SoftCurrencySlider + " 0.5"));
+            Assert.Equal(value, slider.value);
 
             Assert.StartsWith("clicked", m_console.Execute("click " + HudButton));
             RunUntil(() => Saved().Count == 2);
@@ -141,6 +146,7 @@ namespace Tests
             m_console.Execute("click " + Canvas + "/MAIN/HUD_Main(Clone)/SubMenu/btn_exit");
             Assert.StartsWith("clicked", m_console.Execute("click " + ShopButton));
             Assert.True(Forms.IsShow(G_ID_UGUI.SHOP_MAIN_DLG));
+            Assert.StartsWith("slid", m_console.Execute("slide " + SoftCurrencySlider + " 0.5"));
         }
 
         // the server's module states: saved at the checkpoint, a second start goes on after it (the mail form, no narrator,

@@ -223,6 +223,10 @@ namespace Player
 				{
 					return "'" + path + "' is not interactable";
 				}
+				if (PointerAt(go) == null)
+				{
+					return "'" + path + "' is not reached by the pointer (no raycast hit on it)";
+				}
 				field.text = n < words.Length ? string.Join(" ", words, n, words.Length - n) : "";
 				field.onEndEdit.Invoke(field.text);
 				return "typed into " + PathOf(go) + ": \"" + field.text + "\"";
@@ -244,6 +248,10 @@ namespace Player
 			if (slider == null || !slider.IsActive() || !slider.IsInteractable())
 			{
 				return "no active slider at '" + args.Substring(0, space) + "'";
+			}
+			if (PointerAt(go) == null)
+			{
+				return "'" + args.Substring(0, space) + "' is not reached by the pointer (no raycast hit on it)";
 			}
 			slider.value = value;
 			return "slid " + PathOf(go) + " to " + slider.value.ToString(CultureInfo.InvariantCulture);
