@@ -151,12 +151,13 @@ namespace Player
 			{
 				return "'" + path + "' is not reached by the pointer (no raycast hit on it)";
 			}
+			Selectable selectable = handler.GetComponent<Selectable>();
+			bool interactable = selectable == null || selectable.IsInteractable();
 			GameObject pressed = ExecuteEvents.ExecuteHierarchy(go, pointer, ExecuteEvents.pointerDownHandler);
 			pointer.pointerPress = pressed != null ? pressed : handler;
 			ExecuteEvents.Execute(pointer.pointerPress, pointer, ExecuteEvents.pointerUpHandler);
 			ExecuteEvents.Execute(handler, pointer, ExecuteEvents.pointerClickHandler);
-			Selectable selectable = handler.GetComponent<Selectable>();
-			if (selectable != null && !selectable.IsInteractable())
+			if (!interactable)
 			{
 				return "clicked " + PathOf(handler) + " (not interactable)";
 			}
