@@ -557,6 +557,9 @@ namespace Tests
 			Assert.Equal("1,200", TextAt(panel, "content/ammo/txt_amount"));
 			Assert.Equal("0", TextAt(panel, "content/armor/txt_amount"));
 			Assert.Equal("7", TextAt(panel, "content/explosives/txt_amount"));
+			// the tooltip goes with its popup
+			Click(popup.Find("popup/close"));
+			Assert.False(Forms.IsShow(G_ID_UGUI.ABUNDANT_RESOURCES_TOOLTIP_DLG));
 		}
 
 		// a tap on my base reports the nodes I hold

@@ -43,7 +43,7 @@ public class PopupPlayerBaseDlg_UGUI : Form_UGUI
                     break;
             }
         }
-        m_btn_close.onClick.AddListener(() => { Close(); });
+        m_btn_close.onClick.AddListener(() => { Close(); NrTSingleton<TooltipManager>.Instance.CloseTooltip(); });
         Hide();
     }
 
