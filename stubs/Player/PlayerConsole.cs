@@ -117,12 +117,14 @@ namespace Player
 					return AfterInput(Type(args));
 				case "tap":
 					return Tap(args);
+				case "drag":
+					return Drag(args);
 				case "slide":
 					return AfterInput(Slide(args));
 				case "hold":
 					return Hold(args);
 				default:
-					return "commands: click <path> | hold <path> <frames> | type <path> <text> | slide <path> <value> | tap <x> <y> | frames <n> | show | quit";
+					return "commands: click <path> | hold <path> <frames> | type <path> <text> | slide <path> <value> | tap <x> <y> | drag <x1> <y1> <x2> <y2> | frames <n> | show | quit";
 			}
 		}
 
@@ -269,6 +271,36 @@ namespace Player
 			Input.TapAt(new Vector2(x, y));
 			RunFrames(Math.Max(2, m_framesPerCommand));
 			return "tapped " + x.ToString(CultureInfo.InvariantCulture) + " " + y.ToString(CultureInfo.InvariantCulture);
+		}
+
+		// A drag of the pointer: the left button goes down at the first point, the pointer moves to the second in steps, a
+		// frame each, rests there a frame (the map stops with it, no fling) and the button goes up (a moved press is no tap).
+		string Drag(string args)
+		{
+			string[] p = args.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			float[] v = new float[4];
+			for (int i = 0; i < 4; i++)
+			{
+				if (p.Length != 4 || !float.TryParse(p[i], NumberStyles.Float, CultureInfo.InvariantCulture, out v[i]))
+				{
+					return "usage: drag <x1> <y1> <x2> <y2>";
+				}
+			}
+			Vector3 from = new Vector3(v[0], v[1], 0f);
+			Vector3 to = new Vector3(v[2], v[3], 0f);
+			Input.SetMousePosition(from);
+			Input.SetMouseButton(0, true);
+			RunFrames(1);
+			const int steps = 5;
+			for (int i = 1; i <= steps; i++)
+			{
+				Input.SetMousePosition(Vector3.Lerp(from, to, (float)i / steps));
+				RunFrames(1);
+			}
+			RunFrames(1);
+			Input.SetMouseButton(0, false);
+			RunFrames(Math.Max(2, m_framesPerCommand));
+			return "dragged " + from.x.ToString(CultureInfo.InvariantCulture) + " " + from.y.ToString(CultureInfo.InvariantCulture) + " to " + to.x.ToString(CultureInfo.InvariantCulture) + " " + to.y.ToString(CultureInfo.InvariantCulture);
 		}
 
 		// The event system's raycast at the pointer (the raycasters and their filters, as for the mouse): the console has no
