@@ -210,6 +210,43 @@ namespace Tests
 			}
 		}
 
+		// the district's info that comes after the map stands opens the map on my base, once: a later info leaves the camera be
+		[Fact]
+		public void TheDistrictsInfoAfterTheMap_PansToMyBaseOnce()
+		{
+			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID = 5001;
+			TerritoryViewDlg_UGUI view = EnterTerritory(1);
+			Transform camera = Camera.main.transform;
+			view.PanToResource(2, true, 0.0f, 0.0f);
+			PlayerLoop.RunFrame();
+			GameServerStandIn server = ExampleServer();
+			// the stage's request that the server answers with the district's info
+			Action loadCompleted = () => PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_LOAD_COMPLETED_REQ, new PROTOCOL.GAME.Item.GS_LOAD_COMPLETED_REQ());
+			try
+			{
+				loadCompleted();
+				RunUntilTheMap(v => 0 == v.m_playerBaseCampIndex);
+				PlayerLoop.RunFrame();
+				Vector3 home = view.GetBaseBuilding(0).m_pos;
+				Assert.Equal(new Vector2(home.x - TerritoryViewDlg_UGUI.PAN_ORIGIN, home.z - TerritoryViewDlg_UGUI.PAN_ORIGIN), view.m_pan_point);
+				Assert.False(view.m_pan_enabled);
+				Assert.NotEqual(13.0f, camera.position.x, 2);
+
+				GS_WORLDMAP_TERRITORY_INFO_ACK first = view.GetTerritoryInfo();
+				view.PanToResource(2, true, 0.0f, 0.0f);
+				PlayerLoop.RunFrame();
+				loadCompleted();
+				RunUntilTheMap(v => first != v.GetTerritoryInfo());
+				PlayerLoop.RunFrame();
+				Assert.Equal(13.0f, camera.position.x, 2);
+				Assert.Equal(8.0f, camera.position.z, 2);
+			}
+			finally
+			{
+				StopExampleServer(server);
+			}
+		}
+
 		// an accepted move to another district of the example (GS_WORLDMAP_TERRITORY_MOVE_ACK) loads its shipped map
 		[Fact]
 		public void AMoveToDistrict3_LoadsItsMap()

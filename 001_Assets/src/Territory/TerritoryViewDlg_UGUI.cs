@@ -45,6 +45,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 	private PerspTouchCamera m_touchCamera;
 	private long m_territoryID = -1;
 	private bool m_loadingDone = false;
+	private bool m_pannedHome = false;
 	private bool m_wasPanning = false;
 
 	// the district's info that came before the map form was loaded, as it came (GS_WORLDMAP_TERRITORY_INFO_ACK's body)
@@ -108,6 +109,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 	{
 		m_territoryID = territoryID;
 		m_loadingDone = false;
+		m_pannedHome = false;
 		GameObject scripts = GameObject.Find("GlobalScripts");
 		m_tileCatalog = (null != scripts) ? scripts.GetComponent<TileCatalog>() : null;
 		GameObject mainCamera = GameObject.Find("Main Camera");
@@ -155,10 +157,7 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 			m_pveTag.transform.SetParent(Panel.transform, false);
 			m_pveTag.transform.Find("campaign").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(OnClickCampaign);
 		}
-		if (m_playerBaseCampIndex >= 0)
-		{
-			PanToPlayer(m_playerBaseCampIndex, true, 0.0f, 0.0f);
-		}
+		PanHomeOnEntry();
 		NrTSingleton<QuestSystem.QuestSystemManager>.Instance.InitialSetupQuestNodes(this);
 	}
 
@@ -284,6 +283,16 @@ public partial class TerritoryViewDlg_UGUI : Form_UGUI
 	public void PanToHome()
 	{
 		PanToPlayer(m_playerBaseCampIndex, false, 0.0f, 0.0f);
+	}
+
+	// the map opens on the home base once per entry, whether the district's info or the map came first
+	public void PanHomeOnEntry()
+	{
+		if (m_loadingDone && !m_pannedHome && m_playerBaseCampIndex >= 0)
+		{
+			m_pannedHome = true;
+			PanToPlayer(m_playerBaseCampIndex, true, 0.0f, 0.0f);
+		}
 	}
 
 	public void PanToPlayerByPersonId(long personId, bool now, float zoomOut, float offset)

@@ -151,6 +151,7 @@ namespace PROTOCOL
 				}
 
 				territoryView.InfoReceived();
+				territoryView.PanHomeOnEntry();
 
 			}
 			else if (territoryView == null)
