@@ -232,18 +232,29 @@ namespace Tests
 		}
 
 		// the HUD's STARTER PACK button is the value pack's: hidden while none is on sale; GS_ITEM_DURATION_NFY puts one on
-		// sale, and the button shows its name and opens its bundle
+		// sale, and the button shows its name and opens its bundle; bought, the received panel shows its 1,000 supply cash
 		[Fact]
 		public void ValuePack_ShowsOnTheHudOnlyWhileOnSale_AndOpensItsBundle()
 		{
 			FillCatalogue();
-			ConnectServer("on VALUE_PACK\nGS_ITEM_DURATION_NFY i64ItemIdx=3 i64EndTime=" + (PublicMethod.GetCurTime() + 7200) + "\n");
+			Give(70000, 100);
+			ConnectServer("on VALUE_PACK\nGS_ITEM_DURATION_NFY i64ItemIdx=3 i64EndTime=" + (PublicMethod.GetCurTime() + 7200) + "\n" + TRADE_REPLIES);
 			string pack = HudButton("BottomBar/btn_starterpack");
 			Assert.DoesNotContain(pack, PlayerConsole.Show());
 			m_server.SendToAll("VALUE_PACK");
 			RunUntil(() => PlayerConsole.Show().Contains(pack + "/name/txt \"Vault of Gold\""));
 			Click(pack);
 			Assert.True(NrTSingleton<FormsManager_UGUI>.Instance.IsShow(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG));
+
+			Transform bundle = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG).Panel.transform;
+			Click(PathOf(bundle) + "/buttons/btn_hc");
+			RunUntil(() => bundle.Find("received").gameObject.activeSelf);
+			// the pack's one entry: the supply cash's icon and its amount
+			Image icon = bundle.Find("received/spoils/item_template_1/img").GetComponent<Image>();
+			Assert.True(icon.gameObject.activeInHierarchy);
+			Assert.Equal("SoC_loot_sc", icon.sprite.name);
+			Assert.Contains(PathOf(bundle) + "/received/spoils/item_template_1/text/amount_txt \"1000\"", PlayerConsole.Show());
+			Assert.False(bundle.Find("received/spoils/item_template_2").gameObject.activeSelf);
 		}
 
 		// no empty chat ticker when the HUD opens: the ticker shows when a message comes
