@@ -145,6 +145,10 @@ namespace Tests
 		public void BlackMarket_CrateWithAWholeSurvivor_ShowsTheNewRecruit()
 		{
 			Give(78007, 150);
+			// the survivor's file on the device, as its download leaves it: the crate opens without the download page
+			string file = Path.Combine(Dalvovio.ExternalStorageMap.StorageRoot, "data/characters/" + NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(101).GetBundlePath() + ".assetbundle");
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, "bundle");
 			string dlg = PathOf(OpenBlackMarket(GACHA_REPLIES.Replace("GS_GACHA_REWARD_NFY i16NumRewardItems=2 i8RewardRarity=1\n",
 				"GS_GACHA_REWARD_NFY i16NumRewardSoldiers=1 i8RewardRarity=1\n+ GACHA_REWARD_SOLDIER i32CharKind=101 i8IsFullSoldier=1\n")).Panel.transform);
 			Click(dlg + "/options/common_goods");
