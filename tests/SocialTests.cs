@@ -439,6 +439,20 @@ namespace Tests
 			List<string> lines = ChatLines(chat, "clan");
 			Assert.Equal(new[] { "joined the clan", "raid at noon" }, lines.Skip(lines.Count - 2));
 			Assert.Contains(chat.Panel.transform.Find("popup/clan/Content Panel").Cast<Transform>(), r => r.name == "player_join(Clone)");
+
+			// GS_CHAT_LINK_ACK: a member's shard request, its row's label beside the shard count
+			NrTSingleton<NrBaseTableManager>.Instance.LoadTables();
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			chars.SetMyChar(new GS_LOAD_CHAR_NFY { PersonID = 77 });
+			chars.SetChar(new NEW_MAKECHAR_INFO { PersonID = 77, CharUnique = 5 }, false, false);
+			SOLDIER_INFO[] sol = { new SOLDIER_INFO { SolID = 77, CharKind = 101 } };
+			ITEM[] items = new ITEM[0];
+			byte[] positions = new byte[6];
+			NrTSingleton<ChatManager>.Instance.PushClanLinkMsg(CHAT_TYPE.GUILD_LINK, SQUAD_LINK_TYPE.SOLDIER, "[Mara]", 5, "", 1, ref sol, ref items, ref positions);
+			chat.ClanRefresh();
+			m_console.RunFrames(1);
+			Assert.Equal("Owned", TextAt(chat, "popup/clan/Content Panel/shard_request(Clone)/donation/owned_lbl"));
 		}
 
 		[Fact]

@@ -2,7 +2,7 @@
 //
 //   Player [--script <file>] [--frames-per-command N]
 //
-// Commands: click <path> | hold <path> <frames> | type <path> <text> | slide <path> <value> | tap <x> <y> | frames <n> | show | quit
+// Commands: click <path> | hold <path> <frames> | type <path> <text> | slide <path> <value> | tap <x> <y> | drag <x1> <y1> <x2> <y2> | frames <n> | show | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
