@@ -363,7 +363,7 @@ public class Territory_Baron_Node_Dlg_UGUI : Form_UGUI
 			{
 				PlayerClanPair p = new PlayerClanPair();
 				p.m_pid		= (int)nodeInfo.lPerson1ID;
-				p.m_clan	= new string(m_baronNodeInfo.m_profile_map[nodeInfo.lPerson1ID].szClanName);
+				p.m_clan	= TKString.NEWString(m_baronNodeInfo.m_profile_map[nodeInfo.lPerson1ID].szClanName);
 				p.m_harvest = nodeInfo.nHarvestRate;
 				m_playerList[(int)nodeInfo.lPerson1ID] = p;
 			}
@@ -379,7 +379,7 @@ public class Territory_Baron_Node_Dlg_UGUI : Form_UGUI
 			{
 				PlayerClanPair p = new PlayerClanPair();
 				p.m_pid		= (int)nodeInfo.lPerson2ID;
-				p.m_clan	= new string(m_baronNodeInfo.m_profile_map[nodeInfo.lPerson2ID].szClanName);
+				p.m_clan	= TKString.NEWString(m_baronNodeInfo.m_profile_map[nodeInfo.lPerson2ID].szClanName);
 				p.m_harvest = nodeInfo.nHarvestRate;
 				m_playerList[(int)nodeInfo.lPerson2ID] = p;
 			}
@@ -395,7 +395,7 @@ public class Territory_Baron_Node_Dlg_UGUI : Form_UGUI
 			{
 				PlayerClanPair p = new PlayerClanPair();
 				p.m_pid		= (int)nodeInfo.lPerson3ID;
-				p.m_clan	= new string(m_baronNodeInfo.m_profile_map[nodeInfo.lPerson3ID].szClanName);
+				p.m_clan	= TKString.NEWString(m_baronNodeInfo.m_profile_map[nodeInfo.lPerson3ID].szClanName);
 				p.m_harvest = nodeInfo.nHarvestRate;
 				m_playerList[(int)nodeInfo.lPerson3ID] = p;
 			}
