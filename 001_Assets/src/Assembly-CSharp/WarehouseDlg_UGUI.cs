@@ -368,7 +368,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 					}
 					if (territoryViewDlg_UGUI != null)
 					{
-						if (territoryViewDlg_UGUI.CheckIfResourceBuildingIsInfluenced(wORLDMAP_TERRITORY_RESOURCE_INFO))
+						if (this.m_trickleInfo != null && territoryViewDlg_UGUI.CheckIfResourceBuildingIsInfluenced(wORLDMAP_TERRITORY_RESOURCE_INFO))
 						{
 							bool flag2 = territoryViewDlg_UGUI.IsResourceNodeOwnedByAlly(wORLDMAP_TERRITORY_RESOURCE_INFO);
 							int[] trickleBonusIndices = this.m_trickleInfo.GetTrickleBonusIndices((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
