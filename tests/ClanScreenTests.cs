@@ -468,6 +468,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Motd_WithNothingToShow_Closes()
+		{
+			// GS_MOTD_DATA_ACK without messages, auction or finished season, and no survivor to spotlight
+			MOTDMainDlg_UGUI.bDoShow = true;
+			MOTDMainDlg_UGUI motd = (MOTDMainDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MOTD_MAIN_DLG);
+			motd.SetMessages(new MOTD_DATA[0], false, false);
+			PlayerLoop.RunFrame();
+			Assert.Null(Forms.GetForm(G_ID_UGUI.MOTD_MAIN_DLG));
+		}
+
+		[Fact]
 		public void IntelCodex_ListsTheGangs_AndNextShowsTheNextGangsMembers()
 		{
 			// Main_HUD_Dlg_UGUI.OnClickCodex: one toggle per gang of GANG_INFO, the first one shown

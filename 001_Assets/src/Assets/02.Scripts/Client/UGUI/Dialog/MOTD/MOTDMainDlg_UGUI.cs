@@ -513,6 +513,11 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 				break;
 			}
 		}
+		if (m_dataArray.Count == 0)
+		{
+			Close();
+			return;
+		}
 		SetPage(0);
 	}
 
