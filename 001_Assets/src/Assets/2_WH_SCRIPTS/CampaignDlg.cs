@@ -515,6 +515,12 @@ public class CampaignDlg_UGUI : Form_UGUI
       m_control.m_btnIntroLockedStart.onClick.RemoveAllListeners();
       m_control.m_btnIntroClose.onClick.RemoveAllListeners();
       Chapter chapterInfo = MissionDataContainer.MissionDataInstance.m_campaign.GetChapterInfo(this.m_nCategoryID, this.m_nChapterID);
+      if (chapterInfo == null)
+      {
+         m_control.m_objIntro.SetActive(false);
+         m_control.m_objIntroLocked.SetActive(false);
+         return;
+      }
       bool chapterUnlocked = IsChapterUnlocked(m_nCategoryID, m_nChapterID);
 
 	   //locked
