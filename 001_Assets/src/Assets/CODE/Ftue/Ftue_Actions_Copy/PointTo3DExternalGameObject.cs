@@ -102,7 +102,7 @@ namespace Dalvovio.Ftue.Actions
         public Rect BoundsToScreenRect(GameObject go)
         {
             Renderer renderer = go.GetComponent<Renderer>();
-            Camera cam = renderer.GetComponent<Camera>();
+            Camera cam = Camera.main;
 
             RectTransform rt = go.GetComponent<RectTransform>();
 
