@@ -27,6 +27,12 @@ namespace Dalvovio.Ftue.Actions
                 go = toPointToFsmGameObject.Value;
             }
 
+            if (null == go)
+            {
+                createdPrefab.SetActive(false);
+                return;
+            }
+
             GameObject pointToGo = go;
 
             RectTransform myRect = createdPrefab.transform as RectTransform;

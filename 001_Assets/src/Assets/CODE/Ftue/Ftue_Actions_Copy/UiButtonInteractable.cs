@@ -46,7 +46,7 @@ namespace PlayMakerTests
                 go = this.fsmGameObject.Value;
             }
 
-            button = go.GetComponent<Button>();
+            button = null != go ? go.GetComponent<Button>() : null;
             if (null != button)
             {
                 prevInteractable = button.interactable;
