@@ -61,7 +61,7 @@ namespace PlayMakerTests
                     Toggle toggle = go.GetComponent<Toggle>();
                     if (null == toggle)
                     {
-                        Debug.LogWarning("Cannot find button or toggle on external object of: " + externalGameObject.gameObjectPath);
+                        Debug.LogWarning("Cannot find button or toggle on external object of: " + (null != externalGameObject ? externalGameObject.gameObjectPath : go.name));
                     }
                     else
                     {

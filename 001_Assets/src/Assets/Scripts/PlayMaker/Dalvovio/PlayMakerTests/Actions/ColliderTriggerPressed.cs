@@ -69,7 +69,7 @@ namespace PlayMakerTests
 				BoxColliderTriggerContainer btc = go.GetComponent<BoxColliderTriggerContainer>();
 				if(null == btc)
 				{
-					Debug.LogWarning("Cannot find collider trigger on external object of: " + externalGameObject.gameObjectPath);
+					Debug.LogWarning("Cannot find collider trigger on external object of: " + (null != externalGameObject ? externalGameObject.gameObjectPath : go.name));
 				}
 				else
 				{
