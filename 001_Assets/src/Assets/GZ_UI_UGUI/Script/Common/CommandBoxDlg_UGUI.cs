@@ -51,10 +51,13 @@ public class CommandBoxDlg_UGUI : Form_UGUI
         m_btn_send.onClick.AddListener(SendCurrentText);
 
         Assembly myAssembly2 = Assembly.GetExecutingAssembly();
-        FileInfo info = new FileInfo(myAssembly2.Location);
-        System.DateTime buildDate = info.LastWriteTime;
+        if (!string.IsNullOrEmpty(myAssembly2.Location))
+        {
+            FileInfo info = new FileInfo(myAssembly2.Location);
+            System.DateTime buildDate = info.LastWriteTime;
 
-        AddLogEntry("Build Date: " + buildDate.ToString());
+            AddLogEntry("Build Date: " + buildDate.ToString());
+        }
     }
 
     public override void  Update () {
