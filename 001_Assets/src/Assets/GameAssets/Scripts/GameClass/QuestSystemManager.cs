@@ -888,7 +888,10 @@ namespace QuestSystem
 		}   
 		public void LoadAliasesXml( ref QuestDefinition qDef, XmlNode aliasesNode )
 		{                                                                                   
-			foreach (XmlElement aliasElem in aliasesNode.ChildNodes) {
+			foreach (XmlNode aliasNode in aliasesNode.ChildNodes) {
+				XmlElement aliasElem = aliasNode as XmlElement;
+				if (aliasElem == null)
+					continue;
 				if (aliasElem.Name.Equals ("Character")) {
 					CharacterAliasDefinition charAlias = new CharacterAliasDefinition();
 					charAlias.m_Name = aliasElem.GetAttribute("localName");
