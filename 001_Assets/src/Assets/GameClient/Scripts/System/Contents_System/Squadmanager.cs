@@ -561,6 +561,7 @@ public partial class SquadManager
 		if (flag)
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5711"), SYSTEM_MESSAGE_TYPE.IMPORTANT_SYSTEM_MESSAGE);
+			m_bIsSaving = false;
 		}
 		else
 		{
