@@ -126,6 +126,14 @@ namespace Tests
 			Assert.Equal(0.5f, harbor.Find("content/ratio/resource/ammo").GetComponent<Slider>().normalizedValue, 3);
 			Assert.Equal("No baron", Row(list, "ScrollView/Content", "content/name/name_txt", "Old Mill").Find("content/baron_txt").GetComponent<Text>().text);
 			Assert.False(list.Panel.transform.Find("ScrollView/empty_lbl").gameObject.activeSelf);
+
+			// a new answer replaces the rows
+			list.ClearTerritories();
+			list.AddTerritory(new WORLDMAP_TERRITORY_INFO { nTerritoryID = 13, nAverageLevel = 5, nPopulation = 50, szName = "Dock".ToCharArray() });
+			list.Refresh();
+			PlayerLoop.RunFrame();
+			Assert.Null(Row(list, "ScrollView/Content", "content/name/name_txt", "Harbor"));
+			Assert.NotNull(Row(list, "ScrollView/Content", "content/name/name_txt", "Dock"));
 		}
 
 		[Fact]

@@ -63,6 +63,11 @@ public class TerritoryListDlg_UGUI : Form_UGUI
 	public void ClearTerritories()
 	{
 		m_liTerritories.Clear ();
+		for (int i = 0; i < m_territoryGameObjects.Count; ++i) {
+			if (m_territoryGameObjects[i] != null) {
+				Object.Destroy (m_territoryGameObjects[i]);
+			}
+		}
 		m_territoryGameObjects.Clear ();
 	}
 
