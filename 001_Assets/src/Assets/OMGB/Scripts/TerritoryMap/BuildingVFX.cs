@@ -274,6 +274,10 @@ public class BuildingVFX : MonoBehaviour
 
 			territoryView.ServiceBaseSwapQueue();
 		}
+		else
+		{
+			NrTSingleton<FtueSystem.Manager>.Instance.SetPaused(false);
+		}
 	}
 	
 	public IEnumerator DoLoseBaseSwap( int oldPositionIndex, TerritoryViewDlg_UGUI territoryView )
@@ -404,6 +408,10 @@ public class BuildingVFX : MonoBehaviour
 			//clean up effect
 			Clear( oldBuilding );
 			Clear( newBuilding );
+		}
+		else
+		{
+			NrTSingleton<FtueSystem.Manager>.Instance.SetPaused(false);
 		}
 	}
 
