@@ -386,6 +386,11 @@ namespace Tests
 
 			Click(board, "range/tgl_clan");
 			Assert.Single(Requests("GS_LEADERBOARD_CLAN_BASE_RAIDS_REQ", 1));
+			// the district board's answer comes late, before the clan board's
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[1];
+			players[0] = new LEADERBOARD_PLAYER_DATA();
+			players[0].szCharName = "Alina".ToCharArray();
+			board.SetDistrictBaseRaids(1, ref players);
 			// GS_LEADERBOARD_CLAN_BASE_RAIDS_ACK and GS_LEADERBOARD_TIME_LEFT_ACK
 			LEADERBOARD_CLAN_DATA[] clans = new LEADERBOARD_CLAN_DATA[2];
 			clans[0] = new LEADERBOARD_CLAN_DATA();
@@ -401,6 +406,7 @@ namespace Tests
 			List<Transform> rows = Rows(board, "ScrollView/Content Panel", "clan(Clone)");
 			Assert.Equal(new[] { "1", "2" }, rows.Select(r => r.Find("rank_txt").GetComponent<Text>().text));
 			Assert.Equal("Crows", rows[1].Find("clan_txt").GetComponent<Text>().text);
+			Assert.Empty(Rows(board, "ScrollView/Content Panel", "player(Clone)"));
 			Assert.True(board.Panel.transform.Find("options/btn_rewards").gameObject.activeSelf);
 
 			Click(board, "ScrollView/Content Panel/clan(Clone)#2");

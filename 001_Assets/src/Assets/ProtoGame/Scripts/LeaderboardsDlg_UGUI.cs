@@ -641,6 +641,8 @@ public class LeaderboardsDlg_UGUI : Form_UGUI
 		, ref GAME.LEADERBOARD_PLAYER_DATA[] playerArray
 		, List<GameObject> leaderboardList)
 	{
+		DeleteClones();
+
 		for (int i = 0; i < iCount; ++i)
 		{
 			GAME.LEADERBOARD_PLAYER_DATA playerData = playerArray[i];
@@ -697,6 +699,8 @@ public class LeaderboardsDlg_UGUI : Form_UGUI
 		, ref GAME.LEADERBOARD_CLAN_DATA[] clanArray
 		, List<GameObject> leaderboardList)
 	{
+		DeleteClones();
+
 		for (int i = 0; i < iCount; ++i)
 		{
 			GameObject goInstance = GameObject.Instantiate(m_controls.m_goClan);
