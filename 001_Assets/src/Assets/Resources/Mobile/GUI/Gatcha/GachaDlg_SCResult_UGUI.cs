@@ -154,7 +154,7 @@ public class GachaSCResultDlg_UGUI : Form_UGUI
 	
 		ITEMINFO itemInfo = NrTSingleton<ItemManager>.Instance.GetItemInfo(charItem.m_nItemUnique);
 
-		if(imgClass != null)
+		if(imgPortrait != null)
 		{
 			ItemTexture_UGUI portraitObject = imgPortrait.gameObject.AddComponent<ItemTexture_UGUI>();		
 			portraitObject.SetTextureItem(charItem.m_nItemUnique, UnityForms.eCharImageType.FULL);
