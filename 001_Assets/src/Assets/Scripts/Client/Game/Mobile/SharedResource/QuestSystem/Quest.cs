@@ -1022,6 +1022,11 @@ namespace QuestSystem
 	  foreach(Quest quest in ds)
 	  {
 		GameObject uiPanel = m_allQuestAnimPanels[quest];
+		if(uiPanel == null)
+		{
+		  m_allQuestAnimPanels.Remove(quest);
+		  continue;
+		}
 
 		Animator anim = uiPanel.GetComponentInChildren<Animator>();
 		if(anim != null)
