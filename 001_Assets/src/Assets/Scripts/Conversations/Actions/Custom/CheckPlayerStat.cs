@@ -321,8 +321,8 @@ namespace Dalvovio.Ftue.Actions
 					NrSoldierList soldierList_Char1 = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo().GetSoldierList();
 					foreach (NkSoldierInfo soldierInfo in soldierList_Char1.m_kSolInfo)
 					{
-						if ( soldierInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE.Equals(classToFind) )
-							return ( 0 < soldierInfo.GetRank() );
+						if ( soldierInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE.Equals(classToFind) && 0 < soldierInfo.GetRank() )
+							return true;
 					}
 					return false;
 				
