@@ -63,9 +63,9 @@ public class FusionSuccessDlg_UGUI : Form_UGUI
 		{
 			long unique = i64RecoveryUnique[i];
 
-			if (unique > 0)
+			GameObject goRecoveryMaterial;
+			if (unique > 0 && m_dicRecoveryMaterials.TryGetValue((int)unique, out goRecoveryMaterial))
 			{
-				GameObject goRecoveryMaterial = m_dicRecoveryMaterials[(int)unique];
 				goRecoveryMaterial.SetActive(true);
 
 				goRecoveryMaterial.transform.FindChild("amount_txt").GetComponent<Text>().text = TextHelper.Display(i64RecoveryNum[i]);
