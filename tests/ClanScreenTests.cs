@@ -235,6 +235,7 @@ namespace Tests
 			Click(create, "create/btn_create");
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG));
 			Assert.Empty(Requests("GS_NEWGUILD_CREATE_REQ"));
+			Click(Forms.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG), "content/header/close/btn_close");
 
 			GiveHardCurrency(600);
 			Click(create, "sigil/btn_right");

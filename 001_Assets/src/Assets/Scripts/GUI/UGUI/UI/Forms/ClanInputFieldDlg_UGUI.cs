@@ -50,6 +50,21 @@ public class ClanInputFieldDlg_UGUI : Form_UGUI
 		SetMode(m_eMode, m_cost);
 	}
 
+	private void ClearModeListeners()
+	{
+		m_control.m_btnHardCurrency.onClick.RemoveAllListeners();
+		m_control.m_btnSigilLeft.onClick.RemoveAllListeners();
+		m_control.m_btnSigilRight.onClick.RemoveAllListeners();
+		m_control.m_btnCreate.onClick.RemoveAllListeners();
+		m_control.m_btnConfirmOK.onClick.RemoveAllListeners();
+		m_control.m_btnConfirmCancel.onClick.RemoveAllListeners();
+		for (int i = 0; i < 11; ++i)
+		{
+			m_control.m_togBackgroundColor[i].onValueChanged.RemoveAllListeners();
+			m_control.m_togSigilColor[i].onValueChanged.RemoveAllListeners();
+		}
+	}
+
 	public void SetMode(CLAN_INPUT_FIELD_DLG_MODE eMode, long cost)
 	{
 		if (eMode >= CLAN_INPUT_FIELD_DLG_MODE.CREATE_CLAN &&
@@ -57,6 +72,8 @@ public class ClanInputFieldDlg_UGUI : Form_UGUI
 			m_eMode = eMode;
 
 		m_cost = (int)cost;
+
+		ClearModeListeners();
 
 		switch (m_eMode)
 		{
