@@ -490,7 +490,7 @@ namespace Tests
 			Assert.Equal("Field Patch", TextAt(manage, "msdSkills/goActiveSkill/txtActiveSkillName"));
 			Assert.False(manage.Panel.transform.Find("msdSkills/goBasicAttack").gameObject.activeSelf);
 			Click(manage.Panel.transform.Find("msdSkills/skills").Cast<Transform>().Where(t => t.gameObject.activeSelf).ElementAt(3).Find("skill_img"));
-			Assert.Equal("Unlocks at enhancement 1st", TextAt(manage, "msdSkills/goLockedPositional/txtLockedPositionalUnlockEnhancement"));
+			Assert.Equal("Unlocks at enhancement 2nd", TextAt(manage, "msdSkills/goLockedPositional/txtLockedPositionalUnlockEnhancement"));
 		}
 
 		[Fact]

@@ -394,17 +394,17 @@ public class IntelDlg_Panel_Skills_Control : MonoBehaviour
             if (skillUnique == enhanceElement.nAbility2ID)
             {
                 if (enhanceElement.nAbility2Level >= 0)
-                    return i;
+                    return i + 1;
             }
             else if (skillUnique == enhanceElement.nAbility3ID)
             {
                 if (enhanceElement.nAbility3Level >= 0)
-                    return i;
+                    return i + 1;
             }
             else if (skillUnique == enhanceElement.nPositionalID)
             {
                 if (enhanceElement.bPosEarned == true)
-                    return i;
+                    return i + 1;
             }
         }
 
@@ -449,9 +449,9 @@ public class IntelDlg_Panel_Skills_Control : MonoBehaviour
         for (int i = solInfo.GetEnhanceLevel(); i < 13; ++i)
         {
             CHARKIND_ENHANCE_BASE enhanceElement = enhanceInfo[i];
-            if (enhanceElement.nAbility3Level > 0)
+            if (enhanceElement.nAbility3Level >= 0)
             {
-                enhanceLevelForNextUnlock = i;
+                enhanceLevelForNextUnlock = i + 1;
                 break;
             }
         }

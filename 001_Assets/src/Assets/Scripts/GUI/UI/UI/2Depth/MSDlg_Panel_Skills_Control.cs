@@ -314,7 +314,7 @@ public class MSDlg_Panel_Skills_Control : MSDlg_Panel_Base_Control
 			skillCoolDown.text = TextHelper.Display(coolDown);
 		}
 
-		if(abilityInfo.GetMasterParam() != null)
+		if(abilityInfo != null && abilityInfo.GetMasterParam() != null)
 		{
 			GAME.E_ATTACK_GRID_TYPE gridType = (GAME.E_ATTACK_GRID_TYPE)abilityInfo.GetGridType();
 			skillAoE.sprite = SpriteSheetCommon.GetSpriteByGridEnum(gridType);
@@ -330,7 +330,7 @@ public class MSDlg_Panel_Skills_Control : MSDlg_Panel_Base_Control
 			goActiveSkillStatus[i].SetActive(false);
 		}
 
-		for(int i = 0; i < abilityInfo.m_vStats.Count; ++i)
+		for(int i = 0; abilityInfo != null && i < abilityInfo.m_vStats.Count; ++i)
 		{
 			ABILITY_NOTIF findNotif = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityNotif((GAME.eBATTLESKILL_DETAIL_CODE)abilityInfo.m_vStats[i].m_nParam);
 
@@ -408,18 +408,18 @@ public class MSDlg_Panel_Skills_Control : MSDlg_Panel_Base_Control
 			if(skillUnique == enhanceBase.nAbility2ID)
 			{
 				if(enhanceBase.nAbility2Level >= 0)
-					return i;
+					return i + 1;
 			}
 			else if(skillUnique == enhanceBase.nAbility3ID)
 			{
 				if(enhanceBase.nAbility3Level >= 0)
-					return i;
+					return i + 1;
 
 			}
 			else if(skillUnique == enhanceBase.nPositionalID)
 			{
 				if(enhanceBase.bPosEarned)
-					return i;
+					return i + 1;
 			}
 		}
 		return -1;
@@ -460,9 +460,9 @@ public class MSDlg_Panel_Skills_Control : MSDlg_Panel_Base_Control
 		for(int nTargetLevel = pSolInfo.GetEnhanceLevel(); nTargetLevel < 13; ++nTargetLevel)
 		{
 			CHARKIND_ENHANCE_BASE enhanceBaseForNextBaseLevel = list[nTargetLevel];
-			if(enhanceBaseForNextBaseLevel.nAbility3Level > 0)
+			if(enhanceBaseForNextBaseLevel.nAbility3Level >= 0)
 			{
-				nEnhanceLevelForRearActiveSkill = nTargetLevel;
+				nEnhanceLevelForRearActiveSkill = nTargetLevel + 1;
 				break;
 			}
 		}
