@@ -51,7 +51,14 @@ namespace PlayMakerTests
 
             if (null == go)
             {
-                externalGameObject.LogWarning();
+                if (null != externalGameObject)
+                {
+                    externalGameObject.LogWarning();
+                }
+                else
+                {
+                    Debug.LogWarning("Cannot find external object or fsm game object for button or toggle.");
+                }
             }
             else
             {
