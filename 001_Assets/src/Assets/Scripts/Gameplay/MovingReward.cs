@@ -89,7 +89,8 @@ public class MovingReward : MonoBehaviour
 					m_vehicleObjects.Add(carClone);
 					m_callbackObjects.Add(null);
 
-                    m_freeIndices.Enqueue(i);
+                    if (m_startHidden)
+                        m_freeIndices.Enqueue(i);
 				}
 			}
 			

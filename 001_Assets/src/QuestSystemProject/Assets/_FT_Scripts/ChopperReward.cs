@@ -75,7 +75,10 @@ public class ChopperReward : MovingReward {
 					plane.transform.position = center;
 					m_chopperGlows.Add(plane);
 
-					m_freeIndices.Enqueue(i);
+					if(m_startHidden)
+					{
+						m_freeIndices.Enqueue(i);
+					}
 				}
 				m_exploder = scripts.GetComponent<ExploderPool>();
 				m_init = true;

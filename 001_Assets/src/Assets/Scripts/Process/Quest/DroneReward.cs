@@ -57,7 +57,9 @@ public class DroneReward : MovingReward
 					m_vehicleObjects.Add (go);
 					m_callbackObjects.Add (null);
 
-					m_freeIndices.Enqueue(i);
+					if (m_startHidden) {
+						m_freeIndices.Enqueue(i);
+					}
 				}
 
 				m_exploder = script_holder.GetComponent<ExploderPool> ();
