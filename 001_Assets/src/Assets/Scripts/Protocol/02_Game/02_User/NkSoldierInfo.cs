@@ -500,7 +500,7 @@ public class NkSoldierInfo
 					if( GetLevel () == m_kBattleSkill.BattleSkillData[i].BattleSkillLevel)
 						bMax = true;
 					else
-						bMax = false;
+						return false;
 				}
 			}
 		}
