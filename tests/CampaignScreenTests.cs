@@ -292,9 +292,17 @@ namespace Tests
 
 			// nothing drops it: the black market and the pawn shop
 			find.SetMaterialData(40002, manager.GetMaterialMissions(40002));
+			PlayerLoop.RunFrame();
 			Assert.True(find.Panel.transform.Find("where_to_find").gameObject.activeSelf);
 			Assert.Equal("BLACK MARKET", TextAt(find.Panel.transform, "where_to_find/btn_one/btn_txt"));
 			Assert.Equal("PAWN SHOP", TextAt(find.Panel.transform, "where_to_find/btn_two/btn_txt"));
+			Assert.DoesNotContain(list.Cast<Transform>(), t => t.gameObject.activeSelf);
+
+			// the first material again: its two missions, and no more where to look
+			find.SetMaterialData(40001, manager.GetMaterialMissions(40001));
+			PlayerLoop.RunFrame();
+			Assert.Equal(2, list.Cast<Transform>().Count(t => t.gameObject.activeSelf));
+			Assert.False(find.Panel.transform.Find("where_to_find").gameObject.activeSelf);
 		}
 
 		[Fact]

@@ -79,6 +79,7 @@ public class MissionFindDlg_UGUI : Form_UGUI
 		m_control.m_imgPortrait.transform.FindChild("class_img").gameObject.SetActive(true);
 
 		m_control.m_txtBody.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33393");
+		m_control.m_goWhereToFind.SetActive(false);
 		foreach (Transform child in m_control.m_objMissionLocked.transform.parent)
 		{
 			if (child.gameObject != m_control.m_objMissionLocked &&
@@ -149,6 +150,15 @@ public class MissionFindDlg_UGUI : Form_UGUI
 		m_control.m_imgPortrait.transform.FindChild("class_img").gameObject.SetActive(false);
 
 		m_control.m_txtBody.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33391");
+		m_control.m_goWhereToFind.SetActive(false);
+		foreach (Transform child in m_control.m_objMissionLocked.transform.parent)
+		{
+			if (child.gameObject != m_control.m_objMissionLocked &&
+				child.gameObject != m_control.m_objMission)
+			{
+				GameObject.Destroy(child.gameObject);
+			}
+		}
 
 		if (missionList != null)
 		{
@@ -189,9 +199,11 @@ public class MissionFindDlg_UGUI : Form_UGUI
 			m_control.m_goWhereToFind.SetActive(true);
 			m_control.m_lblWhereToFind.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33392");
 			m_control.m_btnWhereToFindOne.gameObject.SetActive(true);
+			m_control.m_btnWhereToFindOne.onClick.RemoveAllListeners();
 			m_control.m_btnWhereToFindOne.onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickGoToBlackMarket));
 			m_control.m_btnWhereToFindOne.transform.FindChild("btn_txt").GetComponent<UnityEngine.UI.Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33400");
 			m_control.m_btnWhereToFindTwo.gameObject.SetActive(true);
+			m_control.m_btnWhereToFindTwo.onClick.RemoveAllListeners();
 			m_control.m_btnWhereToFindTwo.onClick.AddListener(new UnityEngine.Events.UnityAction(OnClickGoToPawnShop));
 			m_control.m_btnWhereToFindTwo.transform.FindChild("btn_txt").GetComponent<UnityEngine.UI.Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33401");
 		}
@@ -389,6 +401,8 @@ public class MissionFindDlg_UGUI : Form_UGUI
 	{
 		m_control.m_btnWhereToFindOne.gameObject.SetActive(false);
 		m_control.m_btnWhereToFindTwo.gameObject.SetActive(false);
+		m_control.m_btnWhereToFindOne.onClick.RemoveAllListeners();
+		m_control.m_btnWhereToFindTwo.onClick.RemoveAllListeners();
 		switch (textKeyWhereToFind)
 		{
 		case "33394":
