@@ -173,7 +173,7 @@ public class Shop_LowCurrency_UGUI : Form_UGUI
 				m_goItemsTemplate[0].SetActive(true);
 				m_goItemsTemplate[1].SetActive(true);
 				m_goItemsTemplate[2].SetActive(true);
-				m_goItemsTemplate[3].SetActive(true);
+				m_goItemsTemplate[3].SetActive(false);
 				m_itemList[0] = 16301;
 				m_itemList[1] = 16302;
 				m_itemList[2] = 16303;
