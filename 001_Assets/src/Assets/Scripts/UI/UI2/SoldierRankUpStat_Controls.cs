@@ -43,7 +43,7 @@ public class SoldierRankUpStat_Controls : MonoBehaviour
     {
         bool bSkipped = false;
         int index = m_nCurrStatType;
-        for (int i = 1; i < (int)EStatType.EST_COUNT && bSkipped == false; ++i)
+        for (int i = 1; i <= (int)EStatType.EST_COUNT && bSkipped == false; ++i)
         {
             index = (m_nCurrStatType + i) % (int)EStatType.EST_COUNT;
 
@@ -107,7 +107,7 @@ public class SoldierRankUpStat_Controls : MonoBehaviour
         }
 
         m_nCurrStatType = index;
-        m_txtStatHeader.text = m_szStatTitle.ToUpper();
+        m_txtStatHeader.text = (m_szStatTitle ?? string.Empty).ToUpper();
         m_txtStatCurr.text = m_nStatCurr.ToString();
         m_txtStatNext.text = m_nStatNext.ToString();
     }
