@@ -71,8 +71,8 @@ public class InitializingDlg_UGUI : Form_UGUI
 
     private void InitProgress(float fMax = 1.0f)
     {
-        this.InitPrimaryProgressBar(1.0f);
-        this.InitSecondaryProgressBar(1.0f);
+        this.InitPrimaryProgressBar(fMax);
+        this.InitSecondaryProgressBar(fMax);
     }
 
     private void InitPrimaryProgressBar(float fMax = 1.0f)
@@ -85,7 +85,7 @@ public class InitializingDlg_UGUI : Form_UGUI
 
         this.m_fPrimaryProgressBarMax = fMax;
         this.m_fPrimaryProgressBarValue = 0.0f;
-        this.m_primaryProgressBarSlider.maxValue = 1;
+        this.m_primaryProgressBarSlider.maxValue = fMax;
         
         this.m_fPrimaryProgressBarInverseMax = 1.0f / fMax;
         
