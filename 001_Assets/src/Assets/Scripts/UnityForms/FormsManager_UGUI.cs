@@ -462,6 +462,11 @@ public class FormsManager_UGUI : NrTSingleton<FormsManager_UGUI>
             }
         }
 
+        if (index < 0)
+        {
+            return;
+        }
+
         int formCount = formDepth.Count;
         for (; index < formDepth.Count; index++)
         {
