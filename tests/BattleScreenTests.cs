@@ -88,6 +88,8 @@ namespace Tests
 			"+ BATTLE_LOG i64RecordID=5002 i64AttackerPersonID=301 i64DefencePersonID=77 szAttackerCharName=Looter\n" +
 			"on MATCHMAKING\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
+			"on TWO_OPPONENTS\n" +
+			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302\n" +
 			"on NO_ONE\n" +
 			"GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK\n" +
 			"on REFRESHED\n" +
@@ -571,6 +573,19 @@ namespace Tests
 			Request<GS_INFIBATTLE_START_REQ>();
 			WaitFor(() => Battle.BATTLE != null && Battle.BATTLE.GetCurrentSelectChar() != null);
 			Assert.Equal(eBATTLE_ROOMTYPE.eBATTLE_ROOMTYPE_PVP, Battle.BATTLE.BattleRoomtype);
+		}
+
+		// matchmaking that finds two opponents fills their two cards; the third stays hidden
+		[Fact]
+		public void MatchmakingWithTwoOpponentsShowsTheirTwoCards()
+		{
+			Give(NrMyCharInfo.PVP_ENERGY_ITEMUNIQUE, 5);
+			m_server.SendToAll("TWO_OPPONENTS");
+			Transform opponents = WaitForm<MatchmakingDlg_UGUI>(G_ID_UGUI.MATCHMAKING_DLG).Panel.transform.Find("opponents");
+			WaitFor(() => opponents.Cast<Transform>().Count(t => t.name == "opponent" && t.gameObject.activeSelf) == 2);
+			Assert.False(opponents.Cast<Transform>().Last(t => t.name == "opponent").gameObject.activeSelf);
+			Assert.StartsWith("clicked", m_console.Execute("click " + PathOf(opponents) + "/opponent#2/buttons/btn_attack"));
+			Assert.Equal(302L, Request<GS_INFIBATTLE_MATCH_REQ>().i64DesiredTargetPersonID);
 		}
 
 		// a refresh that finds no one (GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK without opponents): its clip takes the cards away

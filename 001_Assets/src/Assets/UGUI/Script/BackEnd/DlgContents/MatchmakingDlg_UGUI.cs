@@ -340,6 +340,8 @@ public class MatchmakingDlg_UGUI : Form_UGUI
 	public void SetOpponentInfo(long opponentPersonID1, long opponentPersonID2, long opponentPersonID3)
 	{
 		m_personIDs.Clear();
+		m_profiles.Clear();
+		m_currentIndex = 0;
 
 		if(opponentPersonID1 > 0)
 		{
@@ -382,7 +384,7 @@ public class MatchmakingDlg_UGUI : Form_UGUI
 		m_profiles.Add(ACK);
 		++m_currentIndex;
 
-		if(m_currentIndex == m_controls.m_goOpponents.Length)
+		if(m_currentIndex == m_personIDs.Count)
 		{
 			m_currentIndex = 0;
 			m_controls.StartCoroutine(PlayMatchmakingInAnimCoroutine());
@@ -478,7 +480,7 @@ public class MatchmakingDlg_UGUI : Form_UGUI
 			yield return true;
 		}
 
-		for(int i = 0; i < m_controls.m_goOpponents.Length; ++i)
+		for(int i = 0; i < m_personIDs.Count; ++i)
 		{
 			SetUIProfile(i);
 		}
