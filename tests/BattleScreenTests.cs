@@ -88,6 +88,8 @@ namespace Tests
 			"+ BATTLE_LOG i64RecordID=5002 i64AttackerPersonID=301 i64DefencePersonID=77 szAttackerCharName=Looter\n" +
 			"on MATCHMAKING\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
+			"on AP\n" +
+			"GS_BATTLE_ANGRYPOINT_NFY nAngryPoint=2\n" +
 			"on TWO_OPPONENTS\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302\n" +
 			"on NO_ONE\n" +
@@ -464,6 +466,15 @@ namespace Tests
 			Assert.False(friend.GetComponent<Button>().interactable);
 			Click(Forms.GetForm(G_ID_UGUI.MSGBOX_MAIL_CONFIRMATION), "Delete Message/ConfirmButton");
 			Assert.Equal("Alina", new string(Request<GS_FRIEND_APPLY_REQ>().name).TrimEnd('\0'));
+		}
+
+		// the player's AP from the server (GS_BATTLE_ANGRYPOINT_NFY) shows on the battle HUD
+		[Fact]
+		public void ApFromTheServerShowsOnTheHud()
+		{
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			m_server.SendToAll("AP");
+			WaitFor(() => TextAt(hud.Panel.transform, "ap/txt") == "2");
 		}
 
 		// the AP of the turn (GS_BATTLE_ANGERLY_POINT_NFY) builds the selected survivor's buttons: the basic attack (chosen) and

@@ -529,7 +529,7 @@ namespace PROTOCOL
         public static void GS_BATTLE_ANGRYPOINT_NFY(NkDeserializePacket kDeserializePacket)
         {
             GS_BATTLE_ANGRYPOINT_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_ANGRYPOINT_NFY>();
-            if (Battle.BATTLE.Observer == false)
+            if (Battle.BATTLE.Observer)
             {
                 return;
             }
