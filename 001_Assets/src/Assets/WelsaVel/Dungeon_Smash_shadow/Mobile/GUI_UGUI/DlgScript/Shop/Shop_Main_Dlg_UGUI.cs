@@ -379,6 +379,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
 			}
 		}
 		
+		m_battleList = new List<ITEM_MALL_ITEM>(NrTSingleton<ItemMallItemManager>.Instance.GetGroup(6));
 		foreach (ITEM_MALL_ITEM item in m_battleList)
 		{
 			if (item.m_Idx == itemIndex)
@@ -389,6 +390,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
 			}
 		}
 		
+		m_specialsList = new List<ITEM_MALL_ITEM>(NrTSingleton<ItemMallItemManager>.Instance.GetGroup(10));
 		foreach (ITEM_MALL_ITEM item in m_specialsList)
 		{
 			if (item.m_Idx == itemIndex)
@@ -399,6 +401,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
 			}
 		}
 		
+		m_dailyDealsList = new List<ITEM_MALL_ITEM>(NrTSingleton<ItemMallItemManager>.Instance.GetGroup(100));
 		foreach (ITEM_MALL_ITEM item in m_dailyDealsList)
 		{
 			if (item.m_Idx == itemIndex)
@@ -409,6 +412,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
 			}
 		}
 		
+		m_pawnList = new List<ITEM_MALL_ITEM>(NrTSingleton<ItemMallItemManager>.Instance.GetGroup(101));
 		foreach (ITEM_MALL_ITEM item in m_pawnList)
 		{
 			if (item.m_Idx == itemIndex)
