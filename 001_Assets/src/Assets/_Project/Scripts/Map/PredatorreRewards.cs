@@ -62,7 +62,7 @@ public class PredatorReward : MovingReward
 
                     this.m_vehicleObjects.Add(obj);
                     this.m_callbackObjects.Add(null);
-                    m_freeIndices.Enqueue(i);
+                    if ( this.m_startHidden ) { m_freeIndices.Enqueue(i); }
                 }
 
                 this.m_exploder = gs.GetComponent<ExploderPool>();
