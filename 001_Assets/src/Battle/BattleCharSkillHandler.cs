@@ -155,7 +155,7 @@ public class BattleCharSkillHandler
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage("Turn counts don't match, your ndt is probably out of date.", SYSTEM_MESSAGE_TYPE.BATTLE_SYSTEM);
 			}
-			if (turnCount[i] <= 0)
+			if (i >= turnCount.Count || turnCount[i] <= 0)
 			{
 				continue;
 			}
@@ -244,7 +244,7 @@ public class BattleCharSkillHandler
 				}
 			}
 		}
-		for (int j = 0; j < this.m_vTauntedTargets.Count; j++)
+		for (int j = this.m_vTauntedTargets.Count - 1; j >= 0; j--)
 		{
 			if (this.m_vTauntedTargets[j].m_SkillHandler.m_pTaunter == this.m_pBattleChar)
 			{
@@ -254,7 +254,7 @@ public class BattleCharSkillHandler
 			}
 		}
 		this.m_vTauntedTargets.Clear();
-		for (int k = 0; k < this.m_vCharmedTargets.Count; k++)
+		for (int k = this.m_vCharmedTargets.Count - 1; k >= 0; k--)
 		{
 			if (this.m_vCharmedTargets[k].m_SkillHandler.m_pCharmer == this.m_pBattleChar)
 			{
