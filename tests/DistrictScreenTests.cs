@@ -414,13 +414,26 @@ namespace Tests
 			Assert.Equal("Mill", TextAt(panel, "territory/txt_name"));
 			Assert.Equal("120/120", TextAt(panel, "territory/txt_population"));
 			Click(panel.Find("territory/btn_move"));
+			MyInfo.PlayerLevel = 2;
+			MyInfo.PlayerXP = 200;
 			Click(Copy(map, "content/district_txt", "Dock"));
 			Assert.Equal("Dock", TextAt(panel, "territory/txt_name"));
+			// level 2 runs from 100 to 300 exp
+			Assert.Equal(0.5f, panel.Find("home/sld_xp").GetComponent<Slider>().value, 3);
 			Click(panel.Find("territory/btn_move"));
 			GS_WORLDMAP_TERRITORY_MOVE_REQ move = Request<GS_WORLDMAP_TERRITORY_MOVE_REQ>();
 			Assert.Equal(13L, move.nNewTerritoryID);
 			Assert.Equal(0, move.nPurchaseType);
 			Assert.Single(m_server.GetRequests(), r => r.Packet is GS_WORLDMAP_TERRITORY_MOVE_REQ);
+
+			// the population filters: medium and full districts, then low ones too
+			Func<string[]> shown = () => map.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.Find("content/district_txt") != null).Select(t => TextAt(t, "content/district_txt")).OrderBy(n => n).ToArray();
+			Click(panel.Find("tgl_search"));
+			Click(panel.Find("search/tgl_med"));
+			Click(panel.Find("search/tgl_max"));
+			Assert.Equal(new[] { "Dock", "Mill" }, shown());
+			Click(panel.Find("search/tgl_low"));
+			Assert.Equal(new[] { "Dock", "Harbor", "Mill" }, shown());
 		}
 
 		[Fact]

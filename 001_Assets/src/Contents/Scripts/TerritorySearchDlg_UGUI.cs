@@ -805,7 +805,7 @@ public class TerritorySearchDlg_UGUI : Form_UGUI
 			{
 				m_controls.m_sldHomePlayerExperience.maxValue = 1f;
 				if( playerNextXP <= 0 ) playerNextXP = 1;
-				m_controls.m_sldHomePlayerExperience.value = (float)(currentLevelXP)/(float)(playerNextXP);
+				m_controls.m_sldHomePlayerExperience.value = (float)(playerXP - currentLevelXP)/Mathf.Max(1f, (float)(playerNextXP - currentLevelXP));
 			}
 
 			// update home territory filters
@@ -1143,6 +1143,27 @@ public class TerritorySearchDlg_UGUI : Form_UGUI
 					terrInfo.gameObject.SetActive(false);
 				}
 			}
+			else if( m_controls.m_tglPopulationLow.isOn && m_controls.m_tglPopulationHigh.isOn && m_controls.m_tglPopulationMax.isOn )
+			{
+				if( terrInfo.details.nPopulation >= MED_POPULATION && terrInfo.details.nPopulation < HIGH_POPULATION )
+				{
+					terrInfo.gameObject.SetActive(false);
+				}
+			}
+			else if( m_controls.m_tglPopulationLow.isOn && m_controls.m_tglPopulationMed.isOn && m_controls.m_tglPopulationMax.isOn )
+			{
+				if( terrInfo.details.nPopulation >= HIGH_POPULATION && terrInfo.details.nPopulation < MAX_POPULATION )
+				{
+					terrInfo.gameObject.SetActive(false);
+				}
+			}
+			else if( m_controls.m_tglPopulationMed.isOn && m_controls.m_tglPopulationHigh.isOn && m_controls.m_tglPopulationMax.isOn )
+			{
+				if( terrInfo.details.nPopulation < MED_POPULATION )
+				{
+					terrInfo.gameObject.SetActive(false);
+				}
+			}
 			else if( m_controls.m_tglPopulationHigh.isOn && m_controls.m_tglPopulationMax.isOn )
 			{
 				if( terrInfo.details.nPopulation < HIGH_POPULATION )
@@ -1152,7 +1173,7 @@ public class TerritorySearchDlg_UGUI : Form_UGUI
 			}
 			else if( m_controls.m_tglPopulationMed.isOn && m_controls.m_tglPopulationMax.isOn )
 			{
-				if( terrInfo.details.nPopulation < MED_POPULATION || (terrInfo.details.nPopulation >= MED_POPULATION && terrInfo.details.nPopulation < MAX_POPULATION ) )
+				if( terrInfo.details.nPopulation < MED_POPULATION || (terrInfo.details.nPopulation >= HIGH_POPULATION && terrInfo.details.nPopulation < MAX_POPULATION ) )
 				{
 					terrInfo.gameObject.SetActive(false);
 				}
