@@ -160,6 +160,14 @@ namespace Tests
 
 			Click(options.Find("buttons/btn_message"));
 			Assert.NotNull(Forms.GetForm(G_ID_UGUI.MAIL_SEND_DLG));
+
+			// a new answer replaces the rows
+			players.ClearPlayers();
+			players.AddPlayer(new WORLDMAP_TERRITORY_PLAYER_INFO { nPersonID = 9, nLevel = 5, szName = "Bo".ToCharArray(), szGuildName = new char[0] });
+			players.Refresh();
+			PlayerLoop.RunFrame();
+			Assert.Null(Row(players, "ScrollView/Content", "content/name_txt", "Alina"));
+			Assert.NotNull(Row(players, "ScrollView/Content", "content/name_txt", "Bo"));
 		}
 
 		// the node popup's abandon shows on my node only, and asks before it sends the node once

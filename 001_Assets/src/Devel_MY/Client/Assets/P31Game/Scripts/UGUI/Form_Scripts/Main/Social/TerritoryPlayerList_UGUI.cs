@@ -50,6 +50,8 @@ public class TerritoryPlayerListDlg_UGUI : Form_UGUI
     public void ClearPlayers()
     {
         m_liPlayers.Clear();
+        for (int i = 0; i < m_playerGameObjects.Count; ++i)
+            GameObject.Destroy(m_playerGameObjects[i]);
         m_playerGameObjects.Clear();
     }
 
