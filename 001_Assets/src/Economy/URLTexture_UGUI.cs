@@ -22,7 +22,9 @@ public class URLTexture_UGUI : MonoBehaviour
 			RawImage image = GetComponent<RawImage>();
 			if (image != null)
 			{
-				image.texture = new Texture2D(2, 2);
+				Texture2D tex = new Texture2D(2, 2);
+				www.LoadImageIntoTexture(tex);
+				image.texture = tex;
 			}
 		}
 		if (onLoaded != null)

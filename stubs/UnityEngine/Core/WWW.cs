@@ -96,5 +96,17 @@ namespace UnityEngine
 		{
 			get { return Encoding.UTF8.GetString(bytes); }
 		}
+
+		// Art is a blank placeholder: the texture takes the size a PNG's header gives, and no pixels.
+		public void LoadImageIntoTexture(Texture2D tex)
+		{
+			byte[] data = bytes;
+			if (data.Length < 24 || data[1] != (byte)'P' || data[2] != (byte)'N' || data[3] != (byte)'G')
+			{
+				return;
+			}
+			tex.m_width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+			tex.m_height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+		}
 	}
 }
