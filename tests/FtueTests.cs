@@ -261,6 +261,22 @@ namespace Tests
             Assert.True(button.interactable);
         }
 
+        // a reference into a hidden form (its root inactive) still finds the object: the check tells it is not active
+        [Fact]
+        public void ExternalGameObjectActive_ButtonOfTheHiddenInbox_FiresNotActive()
+        {
+            Forms.LoadForm(G_ID_UGUI.MAIL_DLG);
+            Forms.Hide(G_ID_UGUI.MAIL_DLG);
+            ExternalGameObject close = TutorialExample.Ref(new GameObject("Refs").transform, "Close", "InboxPopup(Clone)/popup/btn_close");
+            Fsm fsm = new GameObject("Ftue").AddComponent<PlayMakerFSM>().Fsm;
+            fsm.AddState("Check", new ExternalGameObjectActive { externalGameObject = close, activeEvent = Ev("Active"), notActiveEvent = Ev("Not Active") })
+                .AddTransition("Not Active", "Hidden");
+            fsm.AddState("Hidden");
+            m_console.Execute("frames 1");
+
+            Assert.Equal("Hidden", fsm.ActiveStateName);
+        }
+
         [Fact]
         public void FormActions_BlockedFormDoesNotLoad_TopmostCallAndWaitForClose()
         {

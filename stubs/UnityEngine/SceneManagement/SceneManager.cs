@@ -8,8 +8,33 @@ namespace UnityEngine.SceneManagement
 		Additive = 1
 	}
 
+	// The start scene is the one scene; every root object lies in it, but those kept by DontDestroyOnLoad (Unity holds
+	// them in a scene of their own, which sceneCount does not count).
+	public struct Scene
+	{
+		public bool isLoaded
+		{
+			get { return true; }
+		}
+
+		public GameObject[] GetRootGameObjects()
+		{
+			return System.Array.FindAll(SceneRegistry.Roots(), root => !root.m_dontDestroyOnLoad);
+		}
+	}
+
 	public static class SceneManager
 	{
+		public static int sceneCount
+		{
+			get { return 1; }
+		}
+
+		public static Scene GetSceneAt(int index)
+		{
+			return new Scene();
+		}
+
 		public static void LoadScene(string sceneName)
 		{
 			LoadScene(sceneName, LoadSceneMode.Single);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace DalvovioUtility
 {
@@ -30,15 +31,43 @@ namespace DalvovioUtility
             int slash = path.IndexOf('/');
             if (slash < 0)
             {
-                return GameObject.Find(path);
+                return FindAny(path);
             }
-            GameObject root = GameObject.Find(path.Substring(0, slash));
+            GameObject root = FindAny(path.Substring(0, slash));
             if (null == root)
             {
                 return null;
             }
             Transform found = root.transform.Find(path.Substring(slash + 1));
             return null == found ? null : found.gameObject;
+        }
+
+        static GameObject FindAny(string name)
+        {
+            GameObject active = GameObject.Find(name);
+            if (null != active)
+            {
+                return active;
+            }
+            for (int i = 0; i < SceneManager.sceneCount; ++i)
+            {
+                Scene scene = SceneManager.GetSceneAt(i);
+                if (!scene.isLoaded)
+                {
+                    continue;
+                }
+                foreach (GameObject sceneRoot in scene.GetRootGameObjects())
+                {
+                    foreach (Transform t in sceneRoot.GetComponentsInChildren<Transform>(true))
+                    {
+                        if (t.name == name)
+                        {
+                            return t.gameObject;
+                        }
+                    }
+                }
+            }
+            return null;
         }
     }
 }
