@@ -109,6 +109,18 @@ public class GeoHelper : MonoBehaviour
     {
         m_buildings.Remove(building);
 
+        if (m_cacheGeo == false && !m_geoDirty)
+        {
+            Mesh mesh = GetComponent<MeshFilter>().mesh;
+            int[] meshTris = mesh.triangles;
+            Triangles = new List<ushort>(meshTris.Length);
+            for (int i = 0; i < meshTris.Length; i++)
+            {
+                Triangles.Add((ushort)meshTris[i]);
+            }
+            Barycentric = new List<Vector4>(mesh.tangents);
+        }
+
         ushort starti = building.m_startVertex;
         ushort endi = (ushort)(building.m_endVertex - starti);
         Vertices.RemoveRange(starti, endi);
