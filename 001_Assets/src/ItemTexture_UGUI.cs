@@ -10,6 +10,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
   private Image m_imgIcon = null;
   private string m_imageKey = string.Empty;
   private Texture2D m_Texture = null;
+  private string m_requestKey = null;
 
   private bool m_bGreyOut = false;
 
@@ -66,6 +67,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
         m_onDownloadPortrait();
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestPatchImage(assetPath, SetCharImage);
     }
   }
@@ -88,6 +90,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
         m_onDownloadPortrait();
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestPatchImage(assetPath, SetCharImage);
     }
   }
@@ -108,6 +111,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
         m_onDownloadPortrait();
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestGachaPanelImage(assetPath, SetCharImage);
     }
   }
@@ -161,6 +165,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
       return true;
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestCharImage(assetPath, type, SetCharImage);
       return false;
     }
@@ -169,6 +174,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
   // 1 기술정보 이미지.
   public void SetBattleSkillImageTexture(eCharImageType type, int nBattleSkillUnique, bool _bGreyscale = false)
   {
+    m_bGreyOut = _bGreyscale;
     string SolImage = NrTSingleton<BattleSkill_Manager>.Instance.GetBattleSkillTexture(nBattleSkillUnique);
     if (string.Empty == SolImage || SolImage == null)
     {
@@ -192,6 +198,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
     }
     else
     {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestSkillImage(assetPath, SetCharImage);
     }
   }
@@ -220,6 +227,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
       SetImageTexture(texture);
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestCompoundImage(assetPath, SetCharImage);
     }
   }
@@ -248,6 +256,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
       SetImageTexture(texture);
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestInventoryImage(assetPath, SetCharImage);
     }
   }
@@ -276,6 +285,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
       SetImageTexture(texture);
     }
     else {
+      m_requestKey = assetPath;
       NrTSingleton<UIImageBundleManager>.Instance.RequestEnhanceMaterialImage(assetPath, SetCharImage);
     }
   }
@@ -297,9 +307,7 @@ public class ItemTexture_UGUI : MonoBehaviour {
     }
 
     m_imgIcon.sprite = SpriteSheetCommon.GetSpriteByItemUnique(itemUnique);
-    if (m_imgIcon.sprite == null) {
-      m_imgIcon.gameObject.SetActive(false);
-    }
+    m_imgIcon.gameObject.SetActive(m_imgIcon.sprite != null);
   }
 
   void SolInjuryStatus(bool Injury) {
@@ -308,9 +316,10 @@ public class ItemTexture_UGUI : MonoBehaviour {
 
   private void SetImageTexture(Texture2D tex)
   {
+    m_requestKey = null;
     Image uimage = gameObject.GetComponent<Image>();
     if (uimage != null) {
-      Destroy(uimage);
+      DestroyImmediate(uimage);
     }
 
     m_imgIcon = null;
@@ -367,6 +376,8 @@ public class ItemTexture_UGUI : MonoBehaviour {
         }
       } else
         _item.SafeBundleUnload(false);
+      if ((string)_param != m_requestKey)
+        return;
       if (null != m_Texture && m_Texture != texture) {
         NrTSingleton<UIImageBundleManager>.Instance.ReleaseTexture(m_imageKey, this);
       }
