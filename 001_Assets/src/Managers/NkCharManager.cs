@@ -388,7 +388,11 @@ public class NkCharManager
 		NrPersonInfoUser person = GetCharPersonInfo(SELF);
 		if (person != null)
 		{
-			return person.GetSoldierInfoFromCharKind(charKind);
+			NkSoldierInfo info = person.GetSoldierInfoFromCharKind(charKind);
+			if (info != null)
+			{
+				return info;
+			}
 		}
 		return m_kMyCharInfo.GetReadySolList().GetSolInfoByCharKind(charKind);
 	}
