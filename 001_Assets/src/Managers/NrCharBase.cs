@@ -230,7 +230,7 @@ public class NrCharBase
 
 	public void ClearReservedMoveTarget()
 	{
-		m_kCharMove.MoveStop(false);
+		m_kCharMove.MoveStop(false, false);
 	}
 
 	// the speech bubble text over the character
