@@ -173,6 +173,13 @@ namespace Tests
 			Click(box, "popup/btn_ok");
 			Assert.Equal("ok", answers.Last());
 
+			// a server notice comes while a question is open: its OK answers nothing
+			box = (MsgBoxDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_DLG);
+			box.SetMsg(o => answers.Add("leave"), null, "LEAVE", "Leave the clan?", eMsgType.MB_OK_CANCEL);
+			NrTSingleton<UnityForms.FormsManager>.Instance.ShowMessageBox("NOTICE", "Maintenance soon.", eMsgType.MB_OK, null);
+			Click(box, "popup/btn_ok");
+			Assert.Equal("ok", answers.Last());
+
 			MsgBox_MailConfirmationDlg_UGUI confirm = (MsgBox_MailConfirmationDlg_UGUI)Forms.LoadForm(G_ID_UGUI.MSGBOX_MAIL_CONFIRMATION);
 			confirm.SetMsg(o => answers.Add("delete " + o), 42L, null, null, "Are you sure you want to delete this message?");
 			Click(confirm, "Delete Message/ConfirmButton");

@@ -68,7 +68,7 @@ public class MsgBoxDlg_UGUI : Form_UGUI
         m_btnBlackfade.onClick.AddListener(Close);
         m_btnClose.onClick    .AddListener(Close);
         m_btnCancel.onClick   .AddListener(BtnMsg_Cancel);
-        m_btnOk.onClick       .AddListener(BtnMsg_Ok);
+        m_btnOk.onClick       .AddListener(BtnMsg_Confirm);
 
         Initialize();
 
@@ -136,10 +136,18 @@ public class MsgBoxDlg_UGUI : Form_UGUI
         {
             m_YesDelegate = a_deYes;
         }
+        else
+        {
+            m_YesDelegate = null;
+        }
 
         if (a_oObject != null)
         {
             m_oYesObject = a_oObject;
+        }
+        else
+        {
+            m_oYesObject = null;
         }
 
         SetMsgType(type);
