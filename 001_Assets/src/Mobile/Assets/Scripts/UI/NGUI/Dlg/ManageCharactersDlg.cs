@@ -1569,6 +1569,15 @@ public class ManageCharactersDlg_UGUI : Form_UGUI
 	{
 		if (loadedSurvivorObj == null)
 		{
+			m_isLoadingCharacter = false;
+
+			if (m_queuedSurvivorInfo != null)
+			{
+				NkSoldierInfo queuedInfo = m_queuedSurvivorInfo;
+				m_queuedSurvivorInfo = null;
+				ITEM queuedWeapInfo = queuedInfo.GetEquipItem(0); // 0 should be weapon
+				MakeCharFromUI(queuedInfo.GetSolID(), queuedInfo.GetCharKind(), queuedWeapInfo != null ? queuedWeapInfo.m_nItemUnique : 0, false);
+			}
 			return;
 		}
 
