@@ -150,10 +150,11 @@ namespace Tests
         {
             Start(null, true);
             Login("");
-            m_console.RunFrames(30);
+            // the maintenance check done, the UUID field shows again instead of "Connecting..."
+            RunUntil(() => !PlayerConsole.Show().Contains("\"Connecting...\""));
             Assert.False(BaseNet_Login.GetInstance().IsConnected());
             Assert.Empty(m_server.GetRequests());
-            Assert.Contains("\"Connecting...\"", PlayerConsole.Show());
+            Assert.Contains("BGPanel/inputFieldUUID", PlayerConsole.Show());
         }
 
         // GS_AUTH_SESSION_ACK's message: the initializing page shows "Loading Character" until the character is in

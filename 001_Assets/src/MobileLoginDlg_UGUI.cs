@@ -143,6 +143,8 @@ public class MobileLoginDlg_UGUI : Form_UGUI
           }
           else
           {
+            uuidObj.SetActive(true);
+            connectingObj.SetActive(false);
             throw new Exception("Invalid UUID");
           }
           return;
