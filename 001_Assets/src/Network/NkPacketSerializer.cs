@@ -159,7 +159,7 @@ namespace PROTOCOL
 				bool whole = true;
 				for (int i = 0; i < count && whole; i++)
 				{
-					object element = Activator.CreateInstance(elementType);
+					object element = elementType.IsArray || elementType == typeof(string) ? null : Activator.CreateInstance(elementType);
 					int before = pos;
 					whole = Read(data, ref pos, end, elementType, ref element);
 					if (whole || pos > before)
