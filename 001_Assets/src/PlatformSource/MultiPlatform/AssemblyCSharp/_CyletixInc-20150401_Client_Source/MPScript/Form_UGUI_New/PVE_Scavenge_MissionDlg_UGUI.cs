@@ -278,7 +278,7 @@ public class PVE_Scavenge_MissionDlg_UGUI : Form_UGUI
   public void SetCurrMission(int _nMissionIndex)
   {
     if (0 > _nMissionIndex
-        || _nMissionIndex >= 4)
+        || _nMissionIndex >= m_chapterInfo.m_missions.Length)
     {
       return;
     }
