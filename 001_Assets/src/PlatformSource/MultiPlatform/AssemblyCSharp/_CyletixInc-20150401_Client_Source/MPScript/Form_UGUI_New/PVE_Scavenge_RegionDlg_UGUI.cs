@@ -76,6 +76,12 @@ public class PVE_Scavenge_RegionDlg_UGUI : Form_UGUI
     foreach (GAME.SCAVENGE_MISSION_INFO missionInfo in _missionInfoList)
     {
       m_MissionInfoList.Add(missionInfo);
+      if (!missionTotal.ContainsKey(missionInfo.i32CategoryID))
+      {
+        missionTotal.Add(missionInfo.i32CategoryID, 0);
+      }
+
+      missionTotal[missionInfo.i32CategoryID]++;
       if (missionInfo.i32State > 0)
       {
         if ( ! locationInfectedCount.ContainsKey(missionInfo.i32CategoryID) )
@@ -113,7 +119,7 @@ public class PVE_Scavenge_RegionDlg_UGUI : Form_UGUI
 
       if (locationInfectedCount.ContainsKey(location))
       {
-        m_mapCitytInfectGob[location].SetActive(!(locationInfectedCount[location] == totalCount));
+        m_mapCitytInfectGob[location].SetActive(!(locationInfectedCount[location] == missionTotal[location]));
       }
 
       if (mapElement.Key > 1)
@@ -121,12 +127,12 @@ public class PVE_Scavenge_RegionDlg_UGUI : Form_UGUI
         mapElement.Value.interactable = false;
         if (locationInfectedCount.ContainsKey(previousLocation))
         {
-          mapElement.Value.interactable = locationInfectedCount[previousLocation] == totalCount;
+          mapElement.Value.interactable = locationInfectedCount[previousLocation] == missionTotal[previousLocation];
         }
         m_listTrailHighlights[previousLocation - 1].enabled = m_mapCitytInfectGob[location].activeSelf && mapElement.Value.interactable;
       }
 
-      if (missionCompletedCount.ContainsKey(location) && missionCompletedCount[location] == totalCount)
+      if (missionCompletedCount.ContainsKey(location) && missionCompletedCount[location] == missionTotal[location])
       {
         int score = 0;
         if (missionScore.ContainsKey(mapElement.Key))
