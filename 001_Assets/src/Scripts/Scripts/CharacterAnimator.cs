@@ -459,28 +459,28 @@ public class CharacterAnimator : MonoBehaviour
 		_prop2Transform = FindChildTransform( gameObject.transform, "Bone01 Prop2" );
 		_hand1Transform = FindChildTransform( gameObject.transform, "Bone01 R Hand" );
 		_hand2Transform = FindChildTransform( gameObject.transform, "Bone01 L Hand" );
-		foreach ( Transform prop in _prop1Transform )
+		if ( _prop1Transform != null ) foreach ( Transform prop in _prop1Transform )
 		{
 			if ( prop.gameObject.activeInHierarchy )
 			{
 				_props.Add( prop.gameObject );
 			}
 		}
-		foreach ( Transform prop in _prop2Transform )
+		if ( _prop2Transform != null ) foreach ( Transform prop in _prop2Transform )
 		{
 			if ( prop.gameObject.activeInHierarchy )
 			{
 				_props.Add( prop.gameObject );
 			}
 		}
-		foreach(Transform hand1Node in _hand1Transform)
+		if ( _hand1Transform != null ) foreach(Transform hand1Node in _hand1Transform)
 		{
 			if(hand1Node.gameObject.activeInHierarchy && _prop1Transform != hand1Node)
 			{
 				_props.Add( hand1Node.gameObject );
 			}
 		}
-		foreach ( Transform hand1Node in _hand2Transform )
+		if ( _hand2Transform != null ) foreach ( Transform hand1Node in _hand2Transform )
 		{
 			if ( hand1Node.gameObject.activeInHierarchy && _prop2Transform != hand1Node )
 			{
@@ -491,7 +491,7 @@ public class CharacterAnimator : MonoBehaviour
 
 	private void ResetProps()
 	{
-		foreach ( Transform prop in _prop1Transform )
+		if ( _prop1Transform != null ) foreach ( Transform prop in _prop1Transform )
 		{
 			bool shouldBeActive = _props.Contains( prop.gameObject );
 			if ( prop.gameObject.activeInHierarchy != shouldBeActive )
@@ -499,7 +499,7 @@ public class CharacterAnimator : MonoBehaviour
 				prop.gameObject.SetActive( shouldBeActive );
 			}
 		}
-		foreach ( Transform prop in _prop2Transform )
+		if ( _prop2Transform != null ) foreach ( Transform prop in _prop2Transform )
 		{
 			bool shouldBeActive = _props.Contains( prop.gameObject );
 			if ( prop.gameObject.activeInHierarchy != shouldBeActive )
@@ -507,7 +507,7 @@ public class CharacterAnimator : MonoBehaviour
 				prop.gameObject.SetActive( shouldBeActive );
 			}
 		}
-		foreach ( Transform prop in _hand1Transform )
+		if ( _hand1Transform != null ) foreach ( Transform prop in _hand1Transform )
 		{
 			bool shouldBeActive = _props.Contains( prop.gameObject );
 			if ( prop.gameObject.activeInHierarchy != shouldBeActive && _prop1Transform != prop )
@@ -515,7 +515,7 @@ public class CharacterAnimator : MonoBehaviour
 				prop.gameObject.SetActive( shouldBeActive );
 			}
 		}
-		foreach ( Transform prop in _hand2Transform )
+		if ( _hand2Transform != null ) foreach ( Transform prop in _hand2Transform )
 		{
 			bool shouldBeActive = _props.Contains( prop.gameObject );
 			if ( prop.gameObject.activeInHierarchy != shouldBeActive && _prop2Transform != prop )
@@ -559,6 +559,7 @@ public class CharacterAnimator : MonoBehaviour
 				break;
 		}
 
+		if ( _camAnimator == null ) { return false; }
 		AnimatorOverrideController clipOverrides = _camAnimator.runtimeAnimatorController as AnimatorOverrideController;
 		AnimationClip clip = clipOverrides[ cameraAnimationName ];
 		if ( clip == null || clip.name.Contains( "default" ) )
@@ -1201,7 +1202,12 @@ public class CharacterAnimator : MonoBehaviour
 			GameObject attachObj = gameObject;
 			if ( eventData.triggerMapTarget != VfxMapTarget.None )
 			{
-				PlayMapVfx( eventData );
+				GameObject mapObj = GetMapTarget( eventData.triggerMapTarget );
+				if ( mapObj != null )
+				{
+					PlayVfx( EventFxType.Trigger, eventData.triggerFx, eventData.name, mapObj, mapObj,
+						     eventData.coupledTriggerFx, eventData.groundTriggerFx, eventData.positionalTriggerFx, false );
+				}
 			}
 			else if ( eventData.triggerParent.Length > 0 )
 			{
@@ -1677,7 +1683,7 @@ public class CharacterAnimator : MonoBehaviour
 
 	public void HideProps()
 	{
-		foreach ( Transform prop in _prop1Transform )
+		if ( _prop1Transform != null ) foreach ( Transform prop in _prop1Transform )
 		{
 			if ( prop.gameObject.activeInHierarchy )
 			{
@@ -1685,7 +1691,7 @@ public class CharacterAnimator : MonoBehaviour
 				_propsToShow.Add( prop.gameObject );
 			}
 		}
-		foreach ( Transform prop in _prop2Transform )
+		if ( _prop2Transform != null ) foreach ( Transform prop in _prop2Transform )
 		{
 			if ( prop.gameObject.activeInHierarchy )
 			{
@@ -1693,7 +1699,7 @@ public class CharacterAnimator : MonoBehaviour
 				_propsToShow.Add( prop.gameObject );
 			}
 		}
-		foreach ( Transform prop in _hand1Transform )
+		if ( _hand1Transform != null ) foreach ( Transform prop in _hand1Transform )
 		{
 			if ( prop.gameObject.activeInHierarchy )
 			{
@@ -1701,7 +1707,7 @@ public class CharacterAnimator : MonoBehaviour
 				_propsToShow.Add( prop.gameObject );
 			}
 		}
-		foreach ( Transform prop in _hand2Transform )
+		if ( _hand2Transform != null ) foreach ( Transform prop in _hand2Transform )
 		{
 			if ( prop.gameObject.activeInHierarchy )
 			{
