@@ -417,7 +417,7 @@ public class Battle_HpDlg_UGUI : Form_UGUI
     public void AddBuff(GAME.eBATTLESKILL_DETAIL_CODE detailCode)
     {
         ABILITY_NOTIF sAbilityValue = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityNotif(detailCode);
-        if (sAbilityValue.m_nPriority < 0)
+        if (sAbilityValue == null || sAbilityValue.m_nPriority < 0)
             return;
 
         if (sAbilityValue.m_szIcon == string.Empty ||
