@@ -344,6 +344,8 @@ namespace Tests
 			start.OnEnter();
 			BattleLoadoutDlg_UGUI loadout = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
 			Assert.Equal(GAME.eSQUAD_TYPE.SQUAD_CAMPAIGN, loadout.GetSelectedSquadType());
+			// the first mission is a normal one: the enemy's power is its normal squad power
+			Assert.Equal("120", loadout.Panel.transform.Find("enemy/ovr_txt").GetComponent<Text>().text);
 			PlayerConsole console = new PlayerConsole(1, false);
 			string panel = PathOf(loadout.Panel.transform);
 

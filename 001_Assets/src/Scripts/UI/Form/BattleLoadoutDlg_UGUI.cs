@@ -976,13 +976,19 @@ public class BattleLoadoutDlg_UGUI : Form_UGUI
         m_controls.m_pveEnergy.m_objEnergy.SetActive(true);
         m_controls.m_pvpEnergy.m_objEnergy.SetActive(false);
 
-        eCharRPSType eRPS = (eCharRPSType)m_MissionInfo.m_floor.m_floor.m_rps;
-        int ovrValue = m_MissionInfo.m_floor.m_floor.m_squadPower;
-		if( (Category_Type)MissionDataContainer.MissionDataInstance.m_campaign.GetCategoryInfo( category ).m_categoryDifficulty == Category_Type.NORMAL )
+        eCharRPSType eRPS = eCharRPSType.NONE;
+        int ovrValue = 0;
+        int numSol = 0;
+        if (m_MissionInfo != null)
+        {
+        eRPS = (eCharRPSType)m_MissionInfo.m_floor.m_floor.m_rps;
+        ovrValue = m_MissionInfo.m_floor.m_floor.m_squadPower;
+		if( (Category_Type)MissionDataContainer.MissionDataInstance.m_campaign.GetCategoryInfo( category ).m_categoryDifficulty != Category_Type.NORMAL )
 		{
 			ovrValue = m_MissionInfo.m_floor.m_floor.m_hardSquadPower;
 		}
-        int numSol = m_MissionInfo.m_floor.m_floor.CalculateEnemyCount();
+        numSol = m_MissionInfo.m_floor.m_floor.CalculateEnemyCount();
+        }
         m_controls.m_txtEnemyOVR.text = TextHelper.Display(ovrValue);
         m_controls.m_txtEnemyRPS.text = TextHelper.GetTextFromRPS(eRPS);
         m_controls.m_imgEnemyRPS.sprite = SpriteSheetCommon.GetRPSSprite(eRPS);
