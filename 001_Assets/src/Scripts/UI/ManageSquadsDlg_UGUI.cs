@@ -395,6 +395,7 @@ public class ManageSquadsDlg_UGUI : Form_UGUI
 				else
 				{
 					btnAdd.SetActive(true);
+					btnAdd.transform.Find("add").gameObject.SetActive(true);
 					btnAdd.GetComponent<Button>().onClick.RemoveAllListeners();
 					btnAdd.GetComponent<Button>().onClick.AddListener( () => { SelectEmptyGridPos(gridPos); });
 				}

@@ -404,6 +404,7 @@ public class BattleLoadoutDlg_UGUI : Form_UGUI
 				else
 				{
 					imgEmpty.SetActive(true);
+					imgEmpty.transform.Find("add").gameObject.SetActive(true);
 
 					imgEmpty.GetComponent<Button>().onClick.RemoveAllListeners();
 					imgEmpty.GetComponent<Button>().onClick.AddListener(() =>
