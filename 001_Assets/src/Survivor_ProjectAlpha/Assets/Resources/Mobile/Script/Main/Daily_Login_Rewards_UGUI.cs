@@ -149,7 +149,7 @@ public class Daily_Login_Reward_Dlg_UGUI : Form_UGUI {
 			string xml2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromToolTip("9903"); // EQUIP TIER SHARD
 			itemTooltip = string.Format("{0} {1}", NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(item.i32UniqueID).GetName(), xml2);
 			break;
-		case 4:
+		case 3:
 			itemTooltip = NrTSingleton<NrTextMgr>.Instance.GetTextFromToolTip("9904"); // SLOT ITEM
 			break;
 		default:
