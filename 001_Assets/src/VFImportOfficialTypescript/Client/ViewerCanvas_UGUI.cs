@@ -18,11 +18,14 @@ public class ViewerCanvas_UGUI : MonoBehaviour
 	public ViewerCanvas_UGUI()
 	{
 
-		m_panelCanvas = this.gameObject;
-
 		m_input = new ViewerCanvas_Input();
 
 		NrTSingleton<NrMainSystem>.Instance.GetInputManager().AddInputCommandLayer(m_input);
+	}
+
+	private void Awake()
+	{
+		m_panelCanvas = this.gameObject;
 	}
 
 	public static ViewerCanvas_UGUI CreateViewerCanvas(RectTransform touchRect)
@@ -155,7 +158,8 @@ public class ViewerCanvas_UGUI : MonoBehaviour
 		if (m_input != null)
 			NrTSingleton<NrMainSystem>.Instance.GetInputManager().AddInputCommandLayer(m_input);
 
-		PlayAnimation(m_currAnim);
+		if (m_currAnim != null)
+			PlayAnimation(m_currAnim);
 	}
 
 	private void OnDestroy()
