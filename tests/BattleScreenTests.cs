@@ -90,6 +90,8 @@ namespace Tests
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302 i64OpponentPersonID3=303\n" +
 			"on AP\n" +
 			"GS_BATTLE_ANGRYPOINT_NFY nAngryPoint=2\n" +
+			"on GS_CAPTAIN_LIST_REQ\n" +
+			"GS_CAPTAIN_LIST_ACK i32Cost=5\n" +
 			"on TWO_OPPONENTS\n" +
 			"GS_INFIBATTLE_MATCHMAKING_GET_ACK i64OpponentPersonID1=301 i64OpponentPersonID2=302\n" +
 			"on NO_ONE\n" +
@@ -475,6 +477,21 @@ namespace Tests
 			Battle_Control_Dlg_UGUI hud = OpenBattle();
 			m_server.SendToAll("AP");
 			WaitFor(() => TextAt(hud.Panel.transform, "ap/txt") == "2");
+		}
+
+		// the friend help button asks for the captains who can help (GS_CAPTAIN_LIST_REQ); their list opens the captain
+		// picker and sends the server nothing else
+		[Fact]
+		public void FriendHelpOpensTheCaptainPickerAndSendsNoCheat()
+		{
+			Battle_Control_Dlg_UGUI hud = OpenBattle();
+			Click(hud, "options/btn_friend");
+			Request<GS_CAPTAIN_LIST_REQ>();
+			WaitForm<CaptainSelectorDlg_UGUI>(G_ID_UGUI.CAPTAIN_SELECTOR_DLG);
+			// a later request reaches the server after all the list's answer sent
+			Battle.BATTLE.Send_GS_BATTLE_CLOSE_REQ();
+			Request<GS_BATTLE_CLOSE_REQ>();
+			Assert.DoesNotContain(m_server.GetRequests(), r => r.Packet is GS_AP_CHEAT_NFY);
 		}
 
 		// the AP of the turn (GS_BATTLE_ANGERLY_POINT_NFY) builds the selected survivor's buttons: the basic attack (chosen) and

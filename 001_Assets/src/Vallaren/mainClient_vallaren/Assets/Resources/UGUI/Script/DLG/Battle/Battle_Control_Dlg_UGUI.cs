@@ -1018,9 +1018,6 @@ public class Battle_Control_Dlg_UGUI : Form_UGUI
 
 	public void OnShowAssistSoldierList(List<NkSoldierInfo> captains, bool needsGuild, bool onCooldown, int cost)
 	{
-		GS_AP_CHEAT_NFY pCheat = new GS_AP_CHEAT_NFY();
-		SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_AP_CHEAT_NFY, pCheat);
-
 		CaptainSelectorDlg_UGUI dialog = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CAPTAIN_SELECTOR_DLG) as CaptainSelectorDlg_UGUI;
 		if (dialog != null)
 		{
