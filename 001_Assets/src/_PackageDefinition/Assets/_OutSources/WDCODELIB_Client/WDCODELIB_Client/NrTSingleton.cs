@@ -1702,7 +1702,7 @@ public class Analytics : NrTSingleton<Analytics>
 			dictionary.Add("battle_target_major_rating", battleRequestInfo.m_opponentMajorRating);
 			dictionary.Add("battle_target_minor_rating", battleRequestInfo.m_opponentMinorRating);
 			this.SendActivityMessage(eActivityType.eActivityType_CLAIMED_DEPOT);
-			if (battleResult != 0)
+			if (battleResult > 0)
 			{
 				NrTSingleton<Analytics>.Instance.SendDepotSquadEquip(battleRequestInfo.m_squadMap);
 			}
@@ -1710,7 +1710,7 @@ public class Analytics : NrTSingleton<Analytics>
 		case eBattleType.eBattleType_PVE_RESOURCE_NODE:
 			dictionary.Add("battle_type", "pve_resource_node");
 			this.SendActivityMessage(eActivityType.eActivityType_CLAIMED_DEPOT);
-			if (battleResult != 0)
+			if (battleResult > 0)
 			{
 				NrTSingleton<Analytics>.Instance.SendDepotSquadEquip(battleRequestInfo.m_squadMap);
 			}
