@@ -93,6 +93,7 @@ public class Battle_Wipe_UGUI : Form_UGUI
 		if (Panel.activeSelf)
 			Panel.SetActive(false);
 
+		Panel.SetActive(true);
 		m_skillTxt.text = skillName;
 	}
 
