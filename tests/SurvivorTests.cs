@@ -451,6 +451,9 @@ namespace Tests
 			Click(manage, "tglSerum");
 			Assert.Equal("Serum:", TextAt(manage, "msdSerum/txtTitle"));
 			Assert.Contains("\"Max Level Reached\"", PlayerConsole.Show());
+			// at the cap his upgrade is the disabled button, which says why
+			Click(manage, "msdSerum/btnDisabled");
+			Assert.Contains("Raise your own level to level up this survivor further.", GameObject.Find("SystemMessage").GetComponentsInChildren<Text>().Select(t => t.text));
 
 			Transform list = manage.Panel.transform.Find("goCharacterScrollView/content");
 			Click(list.Cast<Transform>().First(t => t.gameObject.activeSelf && t.GetComponent<Toggle>() != null && t.Find("level_current").GetComponent<Text>().text == "1"));

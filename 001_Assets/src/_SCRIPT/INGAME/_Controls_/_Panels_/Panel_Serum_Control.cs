@@ -474,7 +474,7 @@ public class MSDlg_Panel_Serum_Control : MSDlg_Panel_Base_Control
 			m_bNotLevelCapped = false;
 		}
 
-		bool bHideUpgradeBtn = m_bHasEnoughResources;
+		bool bHideUpgradeBtn = m_bHasEnoughResources && m_bNotLevelCapped;
 		m_btnUpgrade.gameObject.SetActive(bHideUpgradeBtn);
 		m_btnDisabled.gameObject.SetActive(!bHideUpgradeBtn);
 
