@@ -276,6 +276,17 @@ namespace Tests
 			}
 		}
 
+		// a node of mine ran dry, with no news before: the notification shows its text
+		[Fact]
+		public void NodeNotification_RanDry_ShowsItsText()
+		{
+			Notif_ResourceNodeStolen_UGUI notif = (Notif_ResourceNodeStolen_UGUI)Forms.LoadForm(G_ID_UGUI.NOTIF_RESOURCE_NODE_STOLEN_DLG);
+			notif.InitializeDelete(new GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY { nPositionID = 2 });
+			Text body = notif.Panel.transform.Find("panel/txt_body").GetComponent<Text>();
+			Assert.True(body.enabled);
+			Assert.Equal("Your resource node ran dry.", body.text);
+		}
+
 		[Fact]
 		public void Promotion_ReceivedInBattle_TapKeepsTheDistrict()
 		{

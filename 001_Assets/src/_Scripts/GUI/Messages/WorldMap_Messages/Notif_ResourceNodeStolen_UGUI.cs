@@ -78,6 +78,7 @@ public class Notif_ResourceNodeStolen_UGUI : Form_UGUI {
 
     public void InitializeDelete(PROTOCOL.GAME.GS_WORLDMAP_TERRITORY_RESOURCE_DELETE_NFY nfy)
     {
+        m_txtBody.enabled = true;
         m_txtBody.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32133");
     }
 }
