@@ -345,6 +345,10 @@ namespace Tests
 
 			Transform panel = wallet.Panel.transform;
 			Assert.Equal("1,500", panel.Find("owned/ammo/amount_txt").GetComponent<Text>().text);
+			// while it shows, the wallet follows what is owned
+			Give(40001, 1600);
+			PlayerLoop.RunFrame();
+			Assert.Equal("1,600", panel.Find("owned/ammo/amount_txt").GetComponent<Text>().text);
 			Assert.Equal("50", panel.Find("warehouse_tooltip/ammo/amount_txt").GetComponent<Text>().text);
 			Assert.Equal("7", panel.Find("warehouse_tooltip/armor/amount_txt").GetComponent<Text>().text);
 			// collected within the hour: locked until the cooldown ends

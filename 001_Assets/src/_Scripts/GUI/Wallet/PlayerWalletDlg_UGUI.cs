@@ -47,7 +47,7 @@ public class PlayerWalletDlg_UGUI : Form_UGUI {
 
     public override void Update()
     {
-        if (!m_autoUpdateValues)
+        if (m_autoUpdateValues)
         {
             RefreshResourcesOwned();
             RefreshResourcesInWarehouse();
