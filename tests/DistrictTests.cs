@@ -337,10 +337,13 @@ namespace Tests
 				tab.Initialize();
 
 				tab.SetupBossIdle(new GS_BARON_NODE_INFO_BOSS_IDLE_ACK { i32BossID = 1, i64BaronNodeID = 900 }, BaronNodeDefine.eBARON_NODE_STATE.BOSS_IDLE, 11, 0);
+				// a refresh (the same answer again): one click still asks once
+				tab.SetupBossIdle(new GS_BARON_NODE_INFO_BOSS_IDLE_ACK { i32BossID = 1, i64BaronNodeID = 900 }, BaronNodeDefine.eBARON_NODE_STATE.BOSS_IDLE, 11, 0);
 				Assert.True(control.Find("Boss Idle").gameObject.activeSelf);
 				Assert.False(control.Find("Clan Idle").gameObject.activeSelf);
 				Assert.Equal("The Warden", control.Find("Boss Idle/txt_name").GetComponent<Text>().text);
 				Click(control.Find("Boss Idle/Description/BTN_Attack"));
+				System.Threading.Thread.Sleep(100);
 				GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ req = Requests<GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ>(1).Single();
 				Assert.Equal(900L, req.i64BaronNodeID);
 				Assert.Equal(1, req.i8IsStartingBaronNodeChallenge);

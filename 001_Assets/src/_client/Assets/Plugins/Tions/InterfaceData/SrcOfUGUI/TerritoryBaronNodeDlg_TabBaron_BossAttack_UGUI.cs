@@ -113,6 +113,7 @@ public class TerritoryBaronNodeDlg_TabBaron_BossAttack_UGUI : MonoBehaviour
 		this.m_objOffBtn.SetActive(!canAttack);
 		if (canAttack)
 		{
+			this.m_objOnBtn.GetComponent<Button>().onClick.RemoveAllListeners();
 			this.m_objOnBtn.GetComponent<Button>().onClick.AddListener(delegate
 			{
 				this.AttackBaronNodeIndividual();
@@ -120,6 +121,7 @@ public class TerritoryBaronNodeDlg_TabBaron_BossAttack_UGUI : MonoBehaviour
 		}
 		else
 		{
+			this.m_objOffBtn.GetComponent<Button>().onClick.RemoveAllListeners();
 			this.m_objOffBtn.GetComponent<Button>().onClick.AddListener(delegate
 			{
 				this.OnClickAttackOffButton(roster);

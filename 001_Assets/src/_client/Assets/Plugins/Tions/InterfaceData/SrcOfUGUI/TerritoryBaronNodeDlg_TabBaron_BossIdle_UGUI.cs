@@ -69,12 +69,14 @@ public class TerritoryBaronNodeDlg_TabBaron_BossIdle_UGUI : MonoBehaviour
 		{
 			this.m_btn.gameObject.SetActive(false);
 			this.m_btnDisabled.gameObject.SetActive(true);
+			this.m_btnDisabled.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.OnDisabled));
 			this.m_btnDisabled.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnDisabled));
 		}
 		else
 		{
 			this.m_btn.gameObject.SetActive(true);
 			this.m_btnDisabled.gameObject.SetActive(false);
+			this.m_btn.onClick.RemoveListener(new UnityEngine.Events.UnityAction(this.AttackBaronNode));
 			this.m_btn.onClick.AddListener(new UnityEngine.Events.UnityAction(this.AttackBaronNode));
 		}
 		global::BABEL_GUILDBOSS babelGuildBossinfo = NrTSingleton<BabelTowerManager>.Instance.GetBabelGuildBossinfo((short)ack.i32BossID);
