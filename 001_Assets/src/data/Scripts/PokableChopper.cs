@@ -45,6 +45,7 @@ public class PokableChopper : MonoBehaviour
         }
         if (null != catalog && catalog.m_map != null && catalog.m_map.IsValid())
         {
+            PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
             PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
             m_map = catalog.m_map;
             Vector3 mapCenter = new Vector3(40.96f, 0.0f, 40.96f);

@@ -58,6 +58,7 @@ public class PokableDrone : MonoBehaviour
         }
         if (null != catalog && catalog.m_map != null && catalog.m_map.IsValid())
         {
+            PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
             PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
             m_map = catalog.m_map;
 

@@ -33,6 +33,7 @@ public class ChopperQuest : MovingQuest
 
 		if (null != cat && null != cat.m_map && cat.m_map.IsValid())
 		{
+			PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
 			PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
 
 			m_map = cat.m_map;

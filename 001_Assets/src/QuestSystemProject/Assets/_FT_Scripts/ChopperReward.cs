@@ -26,6 +26,7 @@ public class ChopperReward : MovingReward {
 
 		if (null != cat && null != cat.m_map && cat.m_map.IsValid() && m_maxNumberOfVehicles > 0)
 		{
+			PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
 			PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
 
 			m_map = cat.m_map;

@@ -35,6 +35,7 @@ public class DroneQuest : MovingQuest
 			// register events first because this class can be initialized by an external entrance
 			// QuestSystem can cause an init here if it is actived first
 			// NOTE THAT OBJECTS CAN GET PREFAB refs and not instances because the initializer is called so early
+			PerspTouchCamera.PokeEvent.RemoveListener (PokeEventHandler);
 			PerspTouchCamera.PokeEvent.AddListener (PokeEventHandler);
 			m_map = catalog.m_map;
 

@@ -31,6 +31,7 @@ public class DroneReward : MovingReward
 			
 			// register events first because this class can be initialized by an external entrance
 			// QuestSystem can cause an init here if it is actived first
+			PerspTouchCamera.PokeEvent.RemoveListener (PokeEventHandler);
 			PerspTouchCamera.PokeEvent.AddListener (PokeEventHandler);
 			m_map = catalog.m_map;
 			

@@ -38,6 +38,7 @@ public class PredatorQuest : MovingQuest
         }
         if ( null != tileCatalog && null != tileCatalog.m_map && tileCatalog.m_map.IsValid() )
         {
+            PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
             PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
 
             m_map = tileCatalog.m_map;

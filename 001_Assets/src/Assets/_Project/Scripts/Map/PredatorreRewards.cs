@@ -20,6 +20,7 @@ public class PredatorReward : MovingReward
         }
         if ( null != tileCatalog && null != tileCatalog.m_map && tileCatalog.m_map.IsValid() && m_maxNumberOfVehicles > 0 )
         {
+            PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
             PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
 
             m_map = tileCatalog.m_map;

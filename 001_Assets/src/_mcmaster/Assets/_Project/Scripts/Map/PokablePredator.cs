@@ -53,6 +53,7 @@ public class PokablePredator : MonoBehaviour
         }
         if ( null != tileCatalog && null != tileCatalog.m_map && tileCatalog.m_map.IsValid() )
         {
+            PerspTouchCamera.PokeEvent.RemoveListener(PokeEventHandler);
             PerspTouchCamera.PokeEvent.AddListener(PokeEventHandler);
 
             m_map = tileCatalog.m_map;
