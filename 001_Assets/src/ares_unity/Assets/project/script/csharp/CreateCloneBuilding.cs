@@ -20,6 +20,7 @@ public class CreateCloneBuilding : CreateBuilding
 	}
 
 	private List<LocalMesh> m_meshes = new List<LocalMesh>();
+	private Color m_templateColor;
 
 	void Start() 
 	{
@@ -56,6 +57,7 @@ public class CreateCloneBuilding : CreateBuilding
 
 			GameObject template = m_templates[choice];
 			Color color = m_colors[choice];
+			m_templateColor = color;
 			MakeBuildingFromMesh(m_meshes[choice]);
 		}
 	}
@@ -84,7 +86,7 @@ public class CreateCloneBuilding : CreateBuilding
 		if (dbuildz > max_size) { dbuildz = max_size; }
 
 		float scale = dbuildx/dy;
-		if (dbuildz < dy) { scale = dbuildz/dx; }
+		if (dbuildz/dx < scale) { scale = dbuildz/dx; }
 
 		int offset = this.BeginTriangleGroup();
 
@@ -109,7 +111,7 @@ public class CreateCloneBuilding : CreateBuilding
 			Vector3 n = normals[i];
 			n.z = -n.z;
 			n.x = -n.x;
-			this.Colors.Add(m_color);
+			this.Colors.Add(m_templateColor);
 
 			this.Barycentric.Add(tangents[i]);
 		}
