@@ -265,6 +265,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NextFromTheClanInvitationToALetter_OkClosesTheLetterWithoutTheClanQuestion()
+		{
+			MailDlg_UGUI inbox = OpenInbox();
+			Click(inbox, ROWS + "/mail_message_item(Clone)#3");
+			MailMessageDlg_UGUI message = (MailMessageDlg_UGUI)Forms.GetForm(G_ID_UGUI.MAIL_MESSAGE_DLG);
+			GS_MAILBOX_MAILINFO_ACK invite = new GS_MAILBOX_MAILINFO_ACK();
+			invite.i32MailType = (int)GAME.eMAIL_TYPE.GUILD;
+			invite.szSendName = "Wolves".ToCharArray();
+			message.SetData(invite);
+
+			// Next: Mara's letter comes
+			Click(message, "popup/btn_next");
+			GS_MAILBOX_MAILINFO_ACK letter = new GS_MAILBOX_MAILINFO_ACK();
+			letter.i32MailType = (int)GAME.eMAIL_TYPE.NORMALLETTER;
+			letter.szSendName = "Mara".ToCharArray();
+			message.SetData(letter);
+			Click(message, "popup/buttons/btn_accept");
+			Assert.Null(Forms.GetForm(G_ID_UGUI.MSGBOX_DLG));
+		}
+
+		[Fact]
 		public void Letter_ReplyOpensTheComposeScreenForTheSender_AndSendsAfterTheConfirmBox()
 		{
 			MailDlg_UGUI inbox = OpenInbox();

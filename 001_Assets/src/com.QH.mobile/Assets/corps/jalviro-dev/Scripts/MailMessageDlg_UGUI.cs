@@ -134,6 +134,11 @@ public class MailMessageDlg_UGUI : Form_UGUI
     m_controls.m_btnDelete.gameObject.SetActive(false);
     m_controls.m_btnClaim.gameObject.SetActive(false);
 
+    m_controls.m_btnAccept.onClick.RemoveAllListeners();
+    m_controls.m_btnDecline.onClick.RemoveAllListeners();
+    m_controls.m_btnReply.onClick.RemoveAllListeners();
+    m_controls.m_btnDelete.onClick.RemoveAllListeners();
+
     string message = TKString.NEWString(ack.szMsg);
 
     for (int i = 0; i < m_itemIDArray.Length; ++i)
@@ -229,6 +234,7 @@ public class MailMessageDlg_UGUI : Form_UGUI
         m_controls.m_goFriend.SetActive(false);
         m_controls.m_goRegular.SetActive(false);
 
+        m_controls.m_btnClaim.enabled = true;
         m_controls.m_btnClaim.onClick.RemoveAllListeners();
         m_controls.m_btnClaim.onClick.AddListener(ClaimMsg);
         m_controls.m_txtAdminMsgBody.text = message;
