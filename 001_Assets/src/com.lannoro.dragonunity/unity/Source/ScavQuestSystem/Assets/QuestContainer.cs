@@ -335,6 +335,15 @@ namespace QuestSystem
 					Dialog.AppendChild(Button);
 				}
 				
+				if (state.m_animationEvent != TransitionEventType.None)
+				{
+					XmlElement Animation = doc.CreateElement("Animation");
+					XmlAttribute animEventAtt = doc.CreateAttribute("event");
+					animEventAtt.Value = state.m_animationEvent.ToString();
+					Animation.Attributes.Append(animEventAtt);
+					Dialog.AppendChild(Animation);
+				}
+
 				stateEle.AppendChild(Dialog);
 			}
 			else if (state.m_type == StateType.Battle)
@@ -406,6 +415,31 @@ namespace QuestSystem
 				return 0L;
 			}
 			return long.Parse(str);
+		}
+
+		static T ParseOrKeep<T>(string str, T current)
+		{
+			if(string.IsNullOrEmpty(str))
+			{
+				return current;
+			}
+			return (T)Convert.ChangeType(str, typeof(T));
+		}
+
+		FilterDefinition LoadFilterXml(XmlElement elem)
+		{
+			FilterDefinition filter = new FilterDefinition();
+			filter.m_minLevel = ParseOrKeep(elem.GetAttribute("minLevel"), filter.m_minLevel);
+			filter.m_maxLevel = ParseOrKeep(elem.GetAttribute("maxLevel"), filter.m_maxLevel);
+			filter.m_amount = ParseOrKeep(elem.GetAttribute("amount"), filter.m_amount);
+			filter.m_id = ParseOrKeep(elem.GetAttribute("id"), filter.m_id);
+			if(!string.IsNullOrEmpty(elem.GetAttribute("possessType"))
+				&& !string.IsNullOrEmpty(elem.GetAttribute("possessSubType")))
+			{
+				filter.m_possess = (PossessType)Enum.Parse(typeof(PossessType), elem.GetAttribute("possessType"));
+				filter.m_possessSubType = elem.GetAttribute("possessSubType");
+			}
+			return filter;
 		}
 
 		bool LoadXml(ref XmlDocument doc)
@@ -494,7 +528,7 @@ namespace QuestSystem
                             }
                             else if (qElem.Name.Equals("Filter"))
                             {
-                                continue;
+                                qDef.m_filterDefinitionsList.Add(LoadFilterXml(qElem));
                             }
                             else if(qElem.Name.Equals("Name"))
                             {
@@ -583,14 +617,7 @@ namespace QuestSystem
 				}
 				else if (elem.Name.Equals("Filter"))
 				{
-					if(!string.IsNullOrEmpty(elem.GetAttribute("possessType")) 
-						&& !string.IsNullOrEmpty(elem.GetAttribute("possessSubType")))
-					{
-						FilterDefinition filter = new FilterDefinition();
-						filter.m_possess = (PossessType)Enum.Parse(typeof(PossessType), elem.GetAttribute("possessType"));
-						filter.m_possessSubType = elem.GetAttribute("possessSubType");
-						state.m_battleFilterDefs.Add(filter);
-					}
+					state.m_battleFilterDefs.Add(LoadFilterXml(elem));
 				}
                 else if(elem.Name.Equals("Scoring"))
                 {
