@@ -50,7 +50,7 @@ namespace Cyletix.UnityNxSignal
 		private static System.ValueType convertType(string transportType, string value) {
 			System.ValueType retVal;
 			if (transportType.ToLower ().Equals (FLOAT_TYPE)) {
-				retVal = Convert.ToSingle(value);
+				retVal = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
 			} else if(transportType.ToLower().Equals(INTEGER_TYPE)){
 				retVal = Convert.ToInt32(value);
 			} else if(transportType.ToLower().Equals(LONG_TYPE)){
