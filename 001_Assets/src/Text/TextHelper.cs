@@ -97,7 +97,7 @@ public static class TextHelper
 	}
 
 	// its callers pass seconds (time limits, end time - now); shown in days/hours or hours/minutes
-	public static string MinutesToTimeLeft(int seconds)
+	public static string SecondsToHoursMinutesLeft(int seconds)
 	{
 		int minutes = Math.Max(0, seconds) / 60;
 		int days = minutes / 1440;

@@ -1826,7 +1826,7 @@ public class BlackMarketDlg_UGUI : Form_UGUI
         long    minutesUntilFreePull    = info.i32FreePullCooldownHours * 3600 - nowDiff;
         
         //Make it in readable form
-        string  timeText                = TextHelper.MinutesToTimeLeft( (int )minutesUntilFreePull );
+        string  timeText                = TextHelper.SecondsToHoursMinutesLeft( (int )minutesUntilFreePull );
 
         //return.
         return timeText;
@@ -1848,7 +1848,7 @@ public class BlackMarketDlg_UGUI : Form_UGUI
         long        timeUntilNextRefresh    = info.i32TimingIntervalHours * 3600 - nowDiff;
 
         //Make it in readable form
-        string      timeText                = TextHelper.MinutesToTimeLeft( (int)timeUntilNextRefresh );
+        string      timeText                = TextHelper.SecondsToHoursMinutesLeft( (int)timeUntilNextRefresh );
 
         //return.
         return timeText;

@@ -747,7 +747,7 @@ public class AchievementsDlg_UGUI : Form_UGUI
 
         if (m_selectedAchievementKind == eAchievementType.GAT_DAILY)
         {
-            string strRemainTime = TextHelper.MinutesToTimeLeft((int)remainingTime);
+            string strRemainTime = TextHelper.SecondsToHoursMinutesLeft((int)remainingTime);
             m_Controls.m_txtRefreshTimer.text = strRemainTime;
         }
     }

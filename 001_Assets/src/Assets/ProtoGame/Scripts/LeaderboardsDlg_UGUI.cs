@@ -907,8 +907,8 @@ public class LeaderboardsDlg_UGUI : Form_UGUI
 		}
 
 
-		m_controls.m_txtRewardResetValue.text = TextHelper.MinutesToTimeLeft(iTime);
-		m_controls.m_txtRewardSeasonValue.text = TextHelper.MinutesToTimeLeft(iTime);
+		m_controls.m_txtRewardResetValue.text = TextHelper.SecondsToHoursMinutesLeft(iTime);
+		m_controls.m_txtRewardSeasonValue.text = TextHelper.SecondsToHoursMinutesLeft(iTime);
 	}
 
 	void OnClickRewards()

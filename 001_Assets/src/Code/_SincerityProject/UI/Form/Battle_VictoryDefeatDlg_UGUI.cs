@@ -381,7 +381,7 @@ public class Battle_VictoryDefeatDlg_UGUI : Form_UGUI
 
 			Text timeLeft = resultMode.transform.Find("main/time_left/txt_time").GetComponent<Text>();
 			int minutesLeft = m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed;
-			timeLeft.text = TextHelper.MinutesToTimeLeft( minutesLeft );
+			timeLeft.text = TextHelper.SecondsToHoursMinutesLeft( minutesLeft );
 
 			Text amount = resultMode.transform.Find("main/amount_left/txt_amount").GetComponent<Text>();
 			int amountLeft = (int)(((m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed) / 3600f) * m_BasicInfo.i32HarvestRate);
@@ -416,7 +416,7 @@ public class Battle_VictoryDefeatDlg_UGUI : Form_UGUI
 
 			Text timeLeft = resultMode.transform.Find("main/info/details/time_left/txt_amount").GetComponent<Text>();
 			int minutesLeft = m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed;
-			timeLeft.text = TextHelper.MinutesToTimeLeft( minutesLeft );
+			timeLeft.text = TextHelper.SecondsToHoursMinutesLeft( minutesLeft );
 
 			Text amount = resultMode.transform.Find("main/info/details/amount_left/txt_amount").GetComponent<Text>();
 			int amountLeft = (int)(((m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed) / 3600f) * m_BasicInfo.i32HarvestRate);

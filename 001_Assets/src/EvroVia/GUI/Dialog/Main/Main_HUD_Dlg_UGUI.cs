@@ -173,7 +173,7 @@ public class Main_HUD_Dlg_UGUI : Form_UGUI
             }          
 
             long duration = itemMallDuration.i64EndTime - PublicMethod.GetCurTime();
-            m_controls.m_btnValuePack.transform.FindChild("timer/txt").GetComponent<Text>().text = TextHelper.MinutesToTimeLeft((int)duration);
+            m_controls.m_btnValuePack.transform.FindChild("timer/txt").GetComponent<Text>().text = TextHelper.SecondsToHoursMinutesLeft((int)duration);
 
             m_controls.m_btnValuePack.onClick.RemoveAllListeners();
             m_controls.m_btnValuePack.onClick.AddListener(OnClickValuePack);

@@ -21,7 +21,7 @@ public class WarehouseHelper
         NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
         long lastCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
         long remainTime          = System.Math.Max(0, lastCollectTime - currTime);
-        return TextHelper.MinutesToTimeLeft((int)remainTime);
+        return TextHelper.SecondsToHoursMinutesLeft((int)remainTime);
     }
 
     // 창고에서 수확 가능한 물자 종류의 합이 몇개인지 구한다

@@ -165,7 +165,7 @@ public class PopupResourceNodeDlg_UGUI : Form_UGUI
                 if (m_fTimeRemaining > 0)
                 {
                     int nMinute = (int)(Mathf.Round(m_fTimeRemaining) / 60);
-                    m_controls.m_txtTimeLeft.text = TextHelper.MinutesToTimeLeft((int)m_fTimeRemaining);
+                    m_controls.m_txtTimeLeft.text = TextHelper.SecondsToHoursMinutesLeft((int)m_fTimeRemaining);
                     m_controls.m_txtAmountLeft.text = string.Format("{0:n0}", (int)Mathf.Round(nMinute * (m_fResourceRate / 60)));
                     m_controls.m_sliTimeLeft.value = m_fTimeRemaining;
                 }
@@ -573,7 +573,7 @@ public class PopupResourceNodeDlg_UGUI : Form_UGUI
 		m_controls.m_sliTimeLeft.maxValue = _nodeInfo.nTimeLimit;
 		m_controls.m_sliTimeLeft.value = m_fTimeRemaining;
         
-		m_controls.m_txtTimeLeft.text = TextHelper.MinutesToTimeLeft((int)m_fTimeRemaining);
+		m_controls.m_txtTimeLeft.text = TextHelper.SecondsToHoursMinutesLeft((int)m_fTimeRemaining);
 		m_controls.m_txtAmountLeft.text = string.Format("{0:n0}", (int)Mathf.Round(nMinute * (m_fResourceRate / 60)));
 
         int levelTarget = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.RESOURCE_NODE_LOCK_PLAYER_LEVEL);

@@ -226,7 +226,7 @@ public class MatchmakingDlg_UGUI : Form_UGUI
 		long autoRefreshInMs = (autoRefreshHours * 3600) - timeElapsedUtc;
 		autoRefreshInMs = (autoRefreshInMs < 0) ? (0) : (autoRefreshInMs);
 
-		string timeLeft = TextHelper.MinutesToTimeLeft((int)autoRefreshInMs);
+		string timeLeft = TextHelper.SecondsToHoursMinutesLeft((int)autoRefreshInMs);
 		return timeLeft;
 	}
 

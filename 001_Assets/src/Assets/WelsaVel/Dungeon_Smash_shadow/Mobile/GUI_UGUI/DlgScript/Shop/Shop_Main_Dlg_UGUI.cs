@@ -272,7 +272,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
         if (m_tglPawnTab.isOn)
         {
             minutesLeft = minutesLeft < 0 ? 0 : minutesLeft;
-            m_txtPawnResetTime.text = TextHelper.MinutesToTimeLeft(minutesLeft);
+            m_txtPawnResetTime.text = TextHelper.SecondsToHoursMinutesLeft(minutesLeft);
 
             m_lblPawnRefresh.gameObject.SetActive(true);
 
@@ -806,7 +806,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
         int nextRefresh = (int)(NrTSingleton<ItemMallItemManager>.Instance.m_pawnTimer - curTime);
         nextRefresh = nextRefresh < 0 ? 0 : nextRefresh;
 
-        m_txtPawnResetTime.text = TextHelper.MinutesToTimeLeft(nextRefresh);
+        m_txtPawnResetTime.text = TextHelper.SecondsToHoursMinutesLeft(nextRefresh);
         // Clear the content.
         m_scrContentScrollbar.value = 0;
 
@@ -952,7 +952,7 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
                     long timeLeft = (info.i64EndTime - PROTOCOL.PublicMethod.GetCurTime());
 
                     contentItem.lblItemTimeLimit.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromShop("10203");
-                    contentItem.txtItemTimeLimit.text = TextHelper.MinutesToTimeLeft((int)timeLeft);
+                    contentItem.txtItemTimeLimit.text = TextHelper.SecondsToHoursMinutesLeft((int)timeLeft);
                     contentItem.imgItemTimeLimit.gameObject.SetActive(true);
 
                     isItemValid = true;
