@@ -263,16 +263,16 @@ public class Shop_Main_Dlg_UGUI : Form_UGUI
     private void UpdatePawnShopInfo()
     {
         long currTime = PublicMethod.GetCurTime();
-        int minutesLeft = (int)(NrTSingleton<ItemMallItemManager>.Instance.m_pawnTimer - currTime);
-        if (minutesLeft < 0 && !m_bIsWaitingForPawnRefresh)
+        int secondsLeft = (int)(NrTSingleton<ItemMallItemManager>.Instance.m_pawnTimer - currTime);
+        if (secondsLeft < 0 && !m_bIsWaitingForPawnRefresh)
         {
             UpdatePawnShopTimer();
         }
 
         if (m_tglPawnTab.isOn)
         {
-            minutesLeft = minutesLeft < 0 ? 0 : minutesLeft;
-            m_txtPawnResetTime.text = TextHelper.SecondsToHoursMinutesLeft(minutesLeft);
+            secondsLeft = secondsLeft < 0 ? 0 : secondsLeft;
+            m_txtPawnResetTime.text = TextHelper.SecondsToHoursMinutesLeft(secondsLeft);
 
             m_lblPawnRefresh.gameObject.SetActive(true);
 
