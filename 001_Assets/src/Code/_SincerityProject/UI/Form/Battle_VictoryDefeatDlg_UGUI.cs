@@ -380,8 +380,8 @@ public class Battle_VictoryDefeatDlg_UGUI : Form_UGUI
 			bigIcon.color = SpriteSheetCommon.GetColorByResourceNodeType( (GAME.eRESOURCE_NODE_TYPE)m_BasicInfo.i32ResourceType );
 
 			Text timeLeft = resultMode.transform.Find("main/time_left/txt_time").GetComponent<Text>();
-			int minutesLeft = m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed;
-			timeLeft.text = TextHelper.SecondsToHoursMinutesLeft( minutesLeft );
+			int secondsLeft = m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed;
+			timeLeft.text = TextHelper.SecondsToHoursMinutesLeft( secondsLeft );
 
 			Text amount = resultMode.transform.Find("main/amount_left/txt_amount").GetComponent<Text>();
 			int amountLeft = (int)(((m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed) / 3600f) * m_BasicInfo.i32HarvestRate);
@@ -415,8 +415,8 @@ public class Battle_VictoryDefeatDlg_UGUI : Form_UGUI
 			bigIcon.color = SpriteSheetCommon.GetColorByResourceNodeType( (GAME.eRESOURCE_NODE_TYPE)m_BasicInfo.i32ResourceType );
 
 			Text timeLeft = resultMode.transform.Find("main/info/details/time_left/txt_amount").GetComponent<Text>();
-			int minutesLeft = m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed;
-			timeLeft.text = TextHelper.SecondsToHoursMinutesLeft( minutesLeft );
+			int secondsLeft = m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed;
+			timeLeft.text = TextHelper.SecondsToHoursMinutesLeft( secondsLeft );
 
 			Text amount = resultMode.transform.Find("main/info/details/amount_left/txt_amount").GetComponent<Text>();
 			int amountLeft = (int)(((m_BasicInfo.i32TimeLimit - m_BasicInfo.i32TimeUsed) / 3600f) * m_BasicInfo.i32HarvestRate);
