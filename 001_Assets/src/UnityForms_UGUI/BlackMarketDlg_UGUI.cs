@@ -1823,10 +1823,10 @@ public class BlackMarketDlg_UGUI : Form_UGUI
             nowDiff = now - lastUpdate;
         }
 
-        long    minutesUntilFreePull    = info.i32FreePullCooldownHours * 3600 - nowDiff;
+        long    secondsUntilFreePull    = info.i32FreePullCooldownHours * 3600 - nowDiff;
         
         //Make it in readable form
-        string  timeText                = TextHelper.SecondsToHoursMinutesLeft( (int )minutesUntilFreePull );
+        string  timeText                = TextHelper.SecondsToHoursMinutesLeft( (int )secondsUntilFreePull );
 
         //return.
         return timeText;
