@@ -223,10 +223,10 @@ public class MatchmakingDlg_UGUI : Form_UGUI
 			timeElapsedUtc = timeNow - lastRefreshTime;
 		}
 
-		long autoRefreshInMs = (autoRefreshHours * 3600) - timeElapsedUtc;
-		autoRefreshInMs = (autoRefreshInMs < 0) ? (0) : (autoRefreshInMs);
+		long secondsUntilAutoRefresh = (autoRefreshHours * 3600) - timeElapsedUtc;
+		secondsUntilAutoRefresh = (secondsUntilAutoRefresh < 0) ? (0) : (secondsUntilAutoRefresh);
 
-		string timeLeft = TextHelper.SecondsToHoursMinutesLeft((int)autoRefreshInMs);
+		string timeLeft = TextHelper.SecondsToHoursMinutesLeft((int)secondsUntilAutoRefresh);
 		return timeLeft;
 	}
 
