@@ -406,11 +406,11 @@ public class BattleLogDlg_UGUI : Form_UGUI
 
 		// prepare some common values
 		long curTime = PublicMethod.GetCurTime();
-		long ellapsedTimeInMinutes = 0;
+		long elapsedSeconds = 0;
 
 		if (curTime > log.i64BatleTime)
 		{
-			ellapsedTimeInMinutes = curTime - log.i64BatleTime;
+			elapsedSeconds = curTime - log.i64BatleTime;
 		}
 
 		NrPersonInfoUser playerCharPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
@@ -429,8 +429,8 @@ public class BattleLogDlg_UGUI : Form_UGUI
 		// 3) Battle has not been counter-attacked yet
 		// 4) Battle was not too long ago(to avoid having log expiration and date overlapping)
 
-		long DaysFromSec = PublicMethod.GetDayFromSec(ellapsedTimeInMinutes);
-		long HoursFromSec = PublicMethod.GetHourFromSec(ellapsedTimeInMinutes);
+		long DaysFromSec = PublicMethod.GetDayFromSec(elapsedSeconds);
+		long HoursFromSec = PublicMethod.GetHourFromSec(elapsedSeconds);
 
 		long MaxHours = COMMON_CONSTANT_Manager.GetInstance().GetValue(GAME.eCOMMON_CONSTANT.CC_PVPLOG_EXPIRE_TIME_HOUR);
 		long MaxDays = PublicMethod.GetDayFromSec(MaxHours * 60 * 60); // convert Max Hours to Days
@@ -450,11 +450,11 @@ public class BattleLogDlg_UGUI : Form_UGUI
 
 			// convert max hours to how much time is left until the next count down begins
 			// ex 24 hours - 1 hour ago = 23 hours countdowm
-			long MaxHoursToMinutes = MaxHours * 60 * 60;
-			long TimeRemainingInMinutes = MaxHoursToMinutes - ellapsedTimeInMinutes;
+			long maxSeconds = MaxHours * 60 * 60;
+			long secondsRemaining = maxSeconds - elapsedSeconds;
 
-			long MinutesFromSec = PublicMethod.GetMinuteFromSec(TimeRemainingInMinutes);
-			long HoursFromSecForCountdown = PublicMethod.GetHourFromSec(TimeRemainingInMinutes);
+			long MinutesFromSec = PublicMethod.GetMinuteFromSec(secondsRemaining);
+			long HoursFromSecForCountdown = PublicMethod.GetHourFromSec(secondsRemaining);
 
 			string minuteString = MinutesFromSec < 10 ? "0" : string.Empty;
 			m_control.m_txtRevengeAttackTime.text = string.Format("{0}:{1}{2}", HoursFromSecForCountdown, minuteString, MinutesFromSec);
