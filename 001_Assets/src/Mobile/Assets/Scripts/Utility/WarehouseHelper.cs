@@ -10,8 +10,8 @@ public class WarehouseHelper
     {
         long curTIme  = PublicMethod.GetCurTime(); // UTC
         NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-        long lastCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
-        return (curTIme >= lastCollectTime);
+        long nextCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
+        return (curTIme >= nextCollectTime);
     }
 
     // 창고에서 수확 가능한 시간까지 X시간 Y분 남았는지 구한다
@@ -19,8 +19,8 @@ public class WarehouseHelper
     {
         long currTime  = PublicMethod.GetCurTime(); // UTC
         NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-        long lastCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
-        long remainTime          = System.Math.Max(0, lastCollectTime - currTime);
+        long nextCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
+        long remainTime          = System.Math.Max(0, nextCollectTime - currTime);
         return TextHelper.SecondsToHoursMinutesLeft((int)remainTime);
     }
 
