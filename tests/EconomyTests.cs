@@ -222,7 +222,7 @@ namespace Tests
 		public void Dashboard_WarehouseClaims_ShowsWhenEnoughWaits_ItemsSortedByPriority()
 		{
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME, 0);
 			me.PlayerLevel = 5;
 			for (int i = 52; i <= 56; i++)
 			{
@@ -244,7 +244,7 @@ namespace Tests
 			Assert.Equal(new[] { "raid", "node", "claims" }, dashboard.GetComponent<DashboardManager>().Items.Take(3).Select(i => i.name));
 
 			// collected: the cooldown runs until later
-			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, PublicMethod.GetCurTime() + 3600);
+			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME, PublicMethod.GetCurTime() + 3600);
 			NrTSingleton<DashboardSystem>.Instance.UpdateManagers();
 			Assert.False(claims.activeSelf);
 		}
@@ -338,7 +338,7 @@ namespace Tests
 			me.SetCharSubData(eCHAR_SUBDATA.RESOURCE_MINED_AMMO, 30);
 			me.SetCharSubData(eCHAR_SUBDATA.RESOURCE_STOLEN_AMMO, 20);
 			me.SetCharSubData(53, 7);	// the armor's warehouse slot, as GS_CHARACTER_SUBDATA_ACK numbers it
-			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, PublicMethod.GetCurTime() + 3600);
+			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME, PublicMethod.GetCurTime() + 3600);
 			Give(40001, 1500);
 			Form_UGUI wallet = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PLAYER_WALLET_DLG);
 			PlayerLoop.RunFrame();
@@ -355,7 +355,7 @@ namespace Tests
 			Assert.True(panel.Find("warehouse_tooltip/locked").gameObject.activeSelf);
 			Assert.False(panel.Find("warehouse_tooltip/btn_collect").gameObject.activeSelf);
 
-			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME, 0);
 			((PlayerWalletDlg_UGUI)wallet).RefreshResourcesInWarehouse();
 			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/btn_warehouse"));
 			Assert.StartsWith("clicked", console.Execute("click " + PathOf(panel) + "/warehouse_tooltip/btn_collect"));

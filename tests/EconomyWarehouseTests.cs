@@ -266,7 +266,7 @@ namespace Tests
 		public void Warehouse_FromTheDashboard_Collects_Exchanges_ShowsTheSupplyReport_AndUpgrades()
 		{
 			NrMyCharInfo me = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-			me.SetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74, 0);
+			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME, 0);
 			// the server's slots of the warehouse stock: oil 52 and 75
 			me.SetCharSubData(56, 100);
 			me.SetCharSubData(52, 40);

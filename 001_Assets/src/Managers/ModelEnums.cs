@@ -55,7 +55,7 @@ namespace GAME
 		CHAR_SUB_DATA_55 = 55,
 		CHAR_SUB_DATA_56 = 56,
 		CHAR_SUB_DATA_68 = 68,
-		CHAR_SUB_DATA_74 = 74,
+		WAREHOUSE_NEXT_COLLECT_TIME = 74,
 	}
 
 	// Slots of a soldier's sub data (NkSoldierInfo.m_nSolSubData, 19 longs).

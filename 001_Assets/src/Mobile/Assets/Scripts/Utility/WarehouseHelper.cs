@@ -10,7 +10,7 @@ public class WarehouseHelper
     {
         long curTIme  = PublicMethod.GetCurTime(); // UTC
         NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-        long nextCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
+        long nextCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME);
         return (curTIme >= nextCollectTime);
     }
 
@@ -19,7 +19,7 @@ public class WarehouseHelper
     {
         long currTime  = PublicMethod.GetCurTime(); // UTC
         NrMyCharInfo charInfo    = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-        long nextCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_74);
+        long nextCollectTime     = charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_NEXT_COLLECT_TIME);
         long remainTime          = System.Math.Max(0, nextCollectTime - currTime);
         return TextHelper.SecondsToHoursMinutesLeft((int)remainTime);
     }
