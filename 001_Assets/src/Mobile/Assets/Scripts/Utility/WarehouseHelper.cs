@@ -28,11 +28,11 @@ public class WarehouseHelper
     public static long CalculateTotalResourcesToCollect()
     {
         NrMyCharInfo charInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-        long totalResources =  charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_52);
-        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_53);
-        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_54);
-        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_55);
-        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_56);
+        long totalResources =  charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_OIL);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_GOLD);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_PAWNCOIN);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MUSHROOM);
+        totalResources     += charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MERCHANT_PAWNCOIN);
         return totalResources;
     }
 }

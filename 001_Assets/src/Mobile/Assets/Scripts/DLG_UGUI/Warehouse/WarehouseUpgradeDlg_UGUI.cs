@@ -89,7 +89,7 @@ public class WarehouseUpgradeDlg_UGUI : Form_UGUI
 	private bool IsAtMaxLevel()
 	{
 		NrMyCharInfo charInfo         = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		short        currentLevel     = (short)charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_68);
+		short        currentLevel     = (short)charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL);
 		currentLevel = (currentLevel <= 0) ? (short)1 : currentLevel;
 		return (currentLevel >= charInfo.GetLevel());
 	}
@@ -97,7 +97,7 @@ public class WarehouseUpgradeDlg_UGUI : Form_UGUI
 	private int GetUpgradeCost()
 	{
  		NrMyCharInfo charInfo     = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		short        currentLevel = (short)charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_68);
+		short        currentLevel = (short)charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL);
 		currentLevel = (currentLevel <= 0) ? (short)1 : currentLevel;
 		short nextLevel = IsAtMaxLevel() ? currentLevel : (short)(currentLevel + 1);
 
@@ -120,7 +120,7 @@ public class WarehouseUpgradeDlg_UGUI : Form_UGUI
 	private void UpdateUpgradeValues()
 	{
 		NrMyCharInfo charInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		short currentLevel    = (short)charInfo.GetCharSubData(eCHAR_SUBDATA.CHAR_SUB_DATA_68);
+		short currentLevel    = (short)charInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL);
 		currentLevel = (currentLevel <= 0) ? (short)1 : currentLevel;
 
 		WAREHOUSE_LEVEL_INFO currentInfo = NrTSingleton<NrBaseTableManager>.Instance.GetWarehouseInfo(currentLevel);
