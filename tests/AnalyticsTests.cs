@@ -167,8 +167,8 @@ namespace Tests
 			noBattleId.Remove("battle_id");
 			yield return new object[] { noBattleId, typeof(NxRequiredAttributeNotFoundException) };
 			yield return Battle(typeof(NxUndefinedAttributeException), "colour", "red");
-			yield return Battle(typeof(NxValueTypeExcpetion), "c_in_sphere", 1L);
-			yield return Battle(typeof(NxNullValueExcpetion), "battle_target", null);
+			yield return Battle(typeof(NxValueTypeException), "c_in_sphere", 1L);
+			yield return Battle(typeof(NxNullValueException), "battle_target", null);
 			yield return Battle(typeof(NxMinValueException), "c_in_sphere", -1);
 			yield return Battle(typeof(NxMaxValueException), "c_in_sphere", 2);
 			yield return Battle(typeof(NxMinLengthException), "battle_id", "");

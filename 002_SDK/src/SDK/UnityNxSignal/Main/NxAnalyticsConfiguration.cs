@@ -94,7 +94,7 @@ namespace Cyletix.UnityNxSignal
 				}
 				try {
 					column.validateValue(entry.Value);
-				} catch (NxParamRestrictionExeption e) {
+				} catch (NxParamRestrictionException e) {
 					e.event_type = eventType;
 					e.column_name = entry.Key;
 					if (e.value == null) {

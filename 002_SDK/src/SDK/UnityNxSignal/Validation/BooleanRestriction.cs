@@ -4,7 +4,7 @@ namespace Cyletix.UnityNxSignal
 		
 		public void validateValue(object value) {
 			if (value == null) {
-				throw new NxNullValueExcpetion();
+				throw new NxNullValueException();
 			}
 			string str = value.ToString (); 
 			if (str.ToLower ().Equals ("0")) {

@@ -66,19 +66,19 @@ namespace Cyletix.UnityNxSignal
 		private void checkType(string transportType, System.ValueType value) {
 			if(transportType.ToLower().Equals(FLOAT_TYPE)){
 				if(!(value is float)){
-					throw new NxValueTypeExcpetion() { type_found = value.GetType(), type_expected = "float" };
+					throw new NxValueTypeException() { type_found = value.GetType(), type_expected = "float" };
 				}
 			} else if(transportType.ToLower().Equals(INTEGER_TYPE)){
 				if(!(value is int)){
-					throw new NxValueTypeExcpetion() { type_found = value.GetType(), type_expected = "int" };
+					throw new NxValueTypeException() { type_found = value.GetType(), type_expected = "int" };
 				}
 			} else if(transportType.ToLower().Equals(LONG_TYPE)){
 				if(!(value is long)){
-					throw new NxValueTypeExcpetion() { type_found = value.GetType(), type_expected = "long" };
+					throw new NxValueTypeException() { type_found = value.GetType(), type_expected = "long" };
 				}
 			} else if(transportType.ToLower().Equals(SHORT_TYPE)){
 				if(!(value is short)){
-					throw new NxValueTypeExcpetion() { type_found = value.GetType(), type_expected = "short" };
+					throw new NxValueTypeException() { type_found = value.GetType(), type_expected = "short" };
 				}
 			}
 		}
@@ -107,9 +107,9 @@ namespace Cyletix.UnityNxSignal
 		
 		public void validateValue(object value) {
 			if (value == null) {
-				throw new NxNullValueExcpetion();
+				throw new NxNullValueException();
 			} else if (!(value is System.ValueType)) {
-				throw new NxValueTypeExcpetion() {
+				throw new NxValueTypeException() {
 					type_found = value.GetType(),
 					type_expected = "numeric",
 				};
@@ -126,7 +126,7 @@ namespace Cyletix.UnityNxSignal
 			if (min != null) {
 				System.ValueType comparison = compareNumbers (transportType, min, (System.ValueType)value);
 				if (comparison == null) {
-					throw new NxNullValueExcpetion ();
+					throw new NxNullValueException ();
 				}
 				if (rangeMinExclusive) {
 					if ((int)(comparison) >= 0) {
@@ -147,7 +147,7 @@ namespace Cyletix.UnityNxSignal
 			if (max != null) {
 				System.ValueType comparison = compareNumbers (transportType, max, (System.ValueType)value);
 				if (comparison == null) {
-					throw new NxNullValueExcpetion ();
+					throw new NxNullValueException ();
 				}
 				if (rangeMaxExclusive) {
 					if ((int)(comparison) <= 0) {

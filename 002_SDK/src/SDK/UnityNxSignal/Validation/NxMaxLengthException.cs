@@ -1,6 +1,6 @@
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxMaxLengthException : NxParamRestrictionExeption {
+	internal class NxMaxLengthException : NxParamRestrictionException {
 		public int max_length;
 		
 		public override string ToString() {

@@ -1,7 +1,7 @@
 using System;
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxMaxValueException : NxParamRestrictionExeption {
+	internal class NxMaxValueException : NxParamRestrictionException {
 		public ValueType max_value;
 		
 		public override string ToString ()

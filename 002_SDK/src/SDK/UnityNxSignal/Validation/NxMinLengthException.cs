@@ -1,6 +1,6 @@
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxMinLengthException : NxParamRestrictionExeption {
+	internal class NxMinLengthException : NxParamRestrictionException {
 		public int min_length;
 		
 		public override string ToString() {

@@ -1,7 +1,7 @@
 using System;
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxMinValueException : NxParamRestrictionExeption {
+	internal class NxMinValueException : NxParamRestrictionException {
 		public ValueType min_value;
 		
 		public override string ToString ()

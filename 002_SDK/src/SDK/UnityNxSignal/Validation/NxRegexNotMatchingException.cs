@@ -1,6 +1,6 @@
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxRegexNotMatchingException : NxParamRestrictionExeption {
+	internal class NxRegexNotMatchingException : NxParamRestrictionException {
 		public string regex;
 		
 		public override string ToString ()

@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxValueNotAllowedException<T> : NxParamRestrictionExeption {
+	internal class NxValueNotAllowedException<T> : NxParamRestrictionException {
 		public HashSet<T> allowed_params;
 		
 		public override string ToString ()

@@ -32,11 +32,11 @@ namespace Cyletix.UnityNxSignal
 
 		public void validateValue(object value) {
 			if (value == null) {
-				throw new NxNullValueExcpetion();
+				throw new NxNullValueException();
 			}
 			string str = value as string;
 			if (str == null) {
-				throw new NxValueTypeExcpetion() {
+				throw new NxValueTypeException() {
 					value = value,
 					type_found = value.GetType(),
 					type_expected = "string",

@@ -1,6 +1,6 @@
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxParamRestrictionExeption : NxValidationException {
+	internal class NxParamRestrictionException : NxValidationException {
 		public string column_name;
 		public object value;
 		

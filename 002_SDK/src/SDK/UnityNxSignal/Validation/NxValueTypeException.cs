@@ -1,7 +1,7 @@
 using System;
 namespace Cyletix.UnityNxSignal
 {
-	internal class NxValueTypeExcpetion : NxParamRestrictionExeption {
+	internal class NxValueTypeException : NxParamRestrictionException {
 		public string type_expected;
 		public Type type_found;
 		
