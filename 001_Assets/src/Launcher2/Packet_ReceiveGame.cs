@@ -30,12 +30,12 @@ namespace PROTOCOL
                     {
                         string tmpStr = new string(kPacketInfo.szMsgPreview);
                         string[] strlist = tmpStr.Split("\n"[0]);
-                        Dictionary<int, RsourceReportData> reportlist = new Dictionary<int, RsourceReportData>();
+                        Dictionary<int, ResourceReportData> reportlist = new Dictionary<int, ResourceReportData>();
                         bool shouldShowDlg = false;
 
                         for (int i = 0; i < 5; i++)
                         {
-                            RsourceReportData report_item = new RsourceReportData();
+                            ResourceReportData report_item = new ResourceReportData();
                             report_item.m_earned = int.Parse(strlist[i * 3]);
                             report_item.m_vault_full = int.Parse(strlist[i * 3 + 1]) <= 0 ? true : false;
                             report_item.m_capacity = int.Parse(strlist[i * 3 + 2]);

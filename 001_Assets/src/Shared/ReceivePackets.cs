@@ -58,7 +58,7 @@ public class StoryChatLike_Info
 }
 
 // one resource of the resource report mail (mail type 30001): earned, vault full, capacity
-public class RsourceReportData
+public class ResourceReportData
 {
 	public int m_earned;
 	public bool m_vault_full;
