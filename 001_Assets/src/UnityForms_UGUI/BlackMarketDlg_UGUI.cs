@@ -25,7 +25,7 @@ public class BlackMarketDlg_UGUI : Form_UGUI
         public List<System.Object>      rewards = new List<System.Object>();
     }
 
-    public class RecievedCratesEvent : UnityEvent<List<BlackMarketCrate>>
+    public class ReceivedCratesEvent : UnityEvent<List<BlackMarketCrate>>
     {
     }
 
@@ -38,7 +38,7 @@ public class BlackMarketDlg_UGUI : Form_UGUI
         CRATE_STATE_COUNT,
     }
 
-    public RecievedCratesEvent  m_blackMarketCratesRecieved = new RecievedCratesEvent();
+    public ReceivedCratesEvent  m_blackMarketCratesReceived = new ReceivedCratesEvent();
 
     private BlackMarketDlg_Controls         m_controls              = null;
     public UnityEvent                       m_cratesInteractable    = new UnityEvent();
@@ -1130,7 +1130,7 @@ public class BlackMarketDlg_UGUI : Form_UGUI
             }
         }
 
-        m_blackMarketCratesRecieved.Invoke( m_receivedCrates );
+        m_blackMarketCratesReceived.Invoke( m_receivedCrates );
     }
 
     public void ResumeRewardAnimation( bool resume )

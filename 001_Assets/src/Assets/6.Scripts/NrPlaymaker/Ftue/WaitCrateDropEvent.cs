@@ -32,7 +32,7 @@ namespace Dalvovio.Ftue.Actions
 			BlackMarketDlg_UGUI blackMarketDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BLACK_MARKET_DLG) as BlackMarketDlg_UGUI;
 			if(blackMarketDlg != null)
 			{
-				blackMarketDlg.m_blackMarketCratesRecieved.AddListener(this.OnEvent);
+				blackMarketDlg.m_blackMarketCratesReceived.AddListener(this.OnEvent);
 			}
 					
 			this.Finish();
@@ -44,7 +44,7 @@ namespace Dalvovio.Ftue.Actions
 			BlackMarketDlg_UGUI blackMarketDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BLACK_MARKET_DLG) as BlackMarketDlg_UGUI;
 			if(blackMarketDlg != null)
 			{
-				blackMarketDlg.m_blackMarketCratesRecieved.RemoveListener(this.OnEvent);
+				blackMarketDlg.m_blackMarketCratesReceived.RemoveListener(this.OnEvent);
 			}
 		}
 		
