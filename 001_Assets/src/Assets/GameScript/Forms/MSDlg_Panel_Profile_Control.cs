@@ -262,7 +262,7 @@ public class MSDlg_Panel_Profile_Control : MSDlg_Panel_Base_Control
 			{
 				m_fAnimStartTime = 0f;
 
-				DrawAtttributes( m_nHpWeight, m_nDefenceWeight, m_nSpecialDefenseWeight, m_nSpecialAttackWeight, m_nAttackWeight, m_clrAttribute );
+				DrawAttributes( m_nHpWeight, m_nDefenceWeight, m_nSpecialDefenseWeight, m_nSpecialAttackWeight, m_nAttackWeight, m_clrAttribute );
 			}
 			else
 			{
@@ -275,12 +275,12 @@ public class MSDlg_Panel_Profile_Control : MSDlg_Panel_Base_Control
 				float fDefenseWeight = Mathf.Lerp(m_nDefenceWeightPrev, m_nDefenceWeight, fPercent);
 				float fAttackWeight = Mathf.Lerp(m_nAttackWeightPrev, m_nAttackWeight, fPercent);
 				Color clrAttribute = Color.Lerp(m_clrAttributePrev, m_clrAttribute, fPercent);
-				DrawAtttributes(fHpWeight, fDefenseWeight, fSpecialDefenseWeight, fSpecialAttackWeight, fAttackWeight, clrAttribute);
+				DrawAttributes(fHpWeight, fDefenseWeight, fSpecialDefenseWeight, fSpecialAttackWeight, fAttackWeight, clrAttribute);
 			}
 		}
 	}
 
-	private void DrawAtttributes(float value1, float value2, float value3, float value4, float value5, Color color)
+	private void DrawAttributes(float value1, float value2, float value3, float value4, float value5, Color color)
 	{
 		myMesh.Clear();
 		myVertices[1].Set(0,value1*72f, -1);
