@@ -310,7 +310,7 @@ public class NrCharUser : NrCharBase
 		}
 	}
 
-	public void SetClassChage(int charKind)
+	public void SetClassChange(int charKind)
 	{
 		ChangeCharModel(charKind, m_nFaceGrade);
 	}

@@ -120,7 +120,7 @@ namespace PROTOCOL
                 }
                 if (0 < (int)packet.i32CharKind)
                 {
-                    charUser.SetClassChage((int)packet.i32CharKind);
+                    charUser.SetClassChange((int)packet.i32CharKind);
                 }
                 else
                 {
