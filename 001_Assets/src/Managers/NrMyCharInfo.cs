@@ -133,7 +133,7 @@ public class NrMyCharInfo
 	}
 
 	// the player declines: nothing is sent, the offer runs out on the server
-	public void OnFightCancle(object request)
+	public void OnFightCancel(object request)
 	{
 	}
 

@@ -410,7 +410,7 @@ namespace PROTOCOL
                     nPersonID = packet.nPersonID
                 };
                 NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-                msgBoxDlg_UGUI.SetMsg(new YesDelegate(myCharInfo.OnFightOK), (object)yesObject, new NoDelegate(myCharInfo.OnFightCancle), (object)yesObject, textFromMessageBox, strBuf, eMsgType.YES_NO);
+                msgBoxDlg_UGUI.SetMsg(new YesDelegate(myCharInfo.OnFightOK), (object)yesObject, new NoDelegate(myCharInfo.OnFightCancel), (object)yesObject, textFromMessageBox, strBuf, eMsgType.YES_NO);
                 msgBoxDlg_UGUI.AutoCloseTime = Time.time + 10f;
             }
         }
