@@ -167,7 +167,7 @@ public class NrMyCharInfo
 	}
 
 	// sub data pushed by the server as a warning (same slots, logged)
-	public void SetSubData_Waring(int type, long value)
+	public void SetSubData_Warning(int type, long value)
 	{
 		Debug.LogWarning("CharSubData warning " + type + " = " + value);
 		SetCharSubData(type, value);

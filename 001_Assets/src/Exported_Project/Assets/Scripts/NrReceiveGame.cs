@@ -348,7 +348,7 @@ namespace PROTOCOL
 					}
 					else if (packet2.nSubDataType == 28)
 					{
-						myCharInfo.SetSubData_Waring((int)packet2.nSubDataType, packet2.nSubDataValue);
+						myCharInfo.SetSubData_Warning((int)packet2.nSubDataType, packet2.nSubDataValue);
 					}
 					else if (packet2.nSubDataType == 49)
 					{
