@@ -1065,7 +1065,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_controls.m_tglWarehouse.isOn = true;
 	}
 
-	public void SetSuppoyExchangeTab()
+	public void SetSupplyExchangeTab()
 	{
 		this.m_controls.m_tglSupplyExchange.isOn = true;
 	}
