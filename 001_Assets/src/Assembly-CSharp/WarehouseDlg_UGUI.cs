@@ -1070,7 +1070,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_controls.m_tglSupplyExchange.isOn = true;
 	}
 
-	public void SetSuppoyReportTab()
+	public void SetSupplyReportTab()
 	{
 		this.m_controls.m_tglSupplyReport.isOn = true;
 	}

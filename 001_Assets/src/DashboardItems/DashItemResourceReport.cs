@@ -52,7 +52,7 @@ public class DashItemResourceReport : DashboardItem
         if (warehouseDlg == null)
         {
             warehouseDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.WAREHOUSE_DLG) as WarehouseDlg_UGUI;
-            warehouseDlg.SetSuppoyReportTab();
+            warehouseDlg.SetSupplyReportTab();
         }
     }
 
