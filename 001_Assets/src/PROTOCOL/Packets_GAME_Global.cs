@@ -123,7 +123,7 @@ namespace GAME
 		public const int AMMO = 40001;
 		public const int ARMOR = 40002;
 		public const int MEDS = 40003;
-		public const int EXPLOSVIES = 40004;
+		public const int EXPLOSIVES = 40004;
 		public const int RADS = 40005;
 		public const int HA_MONEY = 70000;
 		public const int SO_MONEY = 70001;

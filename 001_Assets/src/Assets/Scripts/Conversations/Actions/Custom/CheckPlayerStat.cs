@@ -226,7 +226,7 @@ namespace Dalvovio.Ftue.Actions
 				case PlayerStats.Ammo:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.AMMO );
 				case PlayerStats.Armor:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.ARMOR );
 				case PlayerStats.Meds:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.MEDS );
-				case PlayerStats.Explosives:						return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.EXPLOSVIES );
+				case PlayerStats.Explosives:						return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.EXPLOSIVES );
 				case PlayerStats.Rads:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.RADS );
 				
 				case PlayerStats.SimTickets:					return NkUserInventory.instance.GetItemCnt( (int)GAME.ITEM.SIM_TICKET );
