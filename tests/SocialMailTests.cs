@@ -324,7 +324,7 @@ namespace Tests
 
 			GS_MAILBOX_TAKE_REQ delete = Requests<GS_MAILBOX_TAKE_REQ>(1).Single();
 			Assert.Equal(103, delete.nIdx);
-			Assert.Equal((short)MAIL_RESPONSE.RESPONE_DELETE, delete.i8Accept);
+			Assert.Equal((short)MAIL_RESPONSE.RESPONSE_DELETE, delete.i8Accept);
 		}
 	}
 }

@@ -18,9 +18,9 @@ public enum eMAIL_TYPE
 // GS_MAILBOX_TAKE_REQ.i8Accept: 0 decline / claim, 1 accept, 2 delete
 public enum MAIL_RESPONSE
 {
-	RESPONE_DECLINE = 0,
-	RESPONE_ACCEPT = 1,
-	RESPONE_DELETE = 2,
+	RESPONSE_DECLINE = 0,
+	RESPONSE_ACCEPT = 1,
+	RESPONSE_DELETE = 2,
 }
 
 // LOOT_TABLE_AMOUNT_INFO.i8ItemType

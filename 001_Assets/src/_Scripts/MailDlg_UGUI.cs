@@ -343,7 +343,7 @@ public class MailDlg_UGUI : Form_UGUI
 				packet.nMoney = 0;
 				packet.nItem = m_Item;
 				packet.i64SolID_Trade = 0;
-				packet.i8Accept = (Int16)MAIL_RESPONSE.RESPONE_DELETE;
+				packet.i8Accept = (Int16)MAIL_RESPONSE.RESPONSE_DELETE;
 				SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GAME_MAILBOX_TAKE_REQ, packet);
 			}
 		}
@@ -356,7 +356,7 @@ public class MailDlg_UGUI : Form_UGUI
 		packet.nMoney = 0;
 		packet.nItem = m_Item;
 		packet.i64SolID_Trade = 0;
-		packet.i8Accept = (Int16)MAIL_RESPONSE.RESPONE_DELETE;
+		packet.i8Accept = (Int16)MAIL_RESPONSE.RESPONSE_DELETE;
 		mailConfirmationDlg.SetMsg(OnMessageDelete, packet, null, null, "Are you sure you want to delete this message?");
 	}// End Function ShowDeleteMessageDlg
 }// End Class
