@@ -41,13 +41,6 @@ namespace ProBuilder2.MeshOperations
     }
 }
 
-namespace FreeJSON
-{
-    internal static class FreeJSONLib
-    {
-    }
-}
-
 namespace NxJSON
 {
     internal static class NxJSONLib

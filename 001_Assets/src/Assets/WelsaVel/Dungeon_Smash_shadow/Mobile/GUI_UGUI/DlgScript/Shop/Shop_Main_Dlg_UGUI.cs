@@ -1,4 +1,3 @@
-using FreeJSON;
 using GameDataMessages;
 using PROTOCOL;
 using PROTOCOL.GAME;
