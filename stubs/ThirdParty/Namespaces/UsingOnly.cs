@@ -48,13 +48,6 @@ namespace NxJSON
     }
 }
 
-namespace JSONClass
-{
-    internal static class JSONClassLib
-    {
-    }
-}
-
 namespace UnitySlots
 {
     internal static class UnitySlotsLib

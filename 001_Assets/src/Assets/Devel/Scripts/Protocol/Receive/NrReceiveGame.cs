@@ -5,7 +5,7 @@ using Blaze;
 
 namespace PROTOCOL
 {
-	using JSONClass;
+	using SimpleJSON;
 	using PROTOCOL.GAME;
 	using OngoEnums;
 	using GameChatManager;
