@@ -173,7 +173,7 @@ public class TerritoryPlayerListDlg_UGUI : Form_UGUI
     void OnAddFriendConfirmation(object obj)
     {
         PROTOCOL.GAME.GS_FRIEND_APPLY_REQ pkPacket = obj as PROTOCOL.GAME.GS_FRIEND_APPLY_REQ;
-        PROTOCOL.SendPacket.GetInstance().SendObject(9004, pkPacket);
+        PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FRIEND_APPLY_REQ, pkPacket);
     }
 
     void AddFriend(string playerName)
