@@ -385,6 +385,6 @@ public class Battle_Aftermath_UGUI : Form_UGUI
 	private void FriendConfirmation(object obj)
 	{
 		PROTOCOL.GAME.GS_FRIEND_APPLY_REQ kPacket = obj as PROTOCOL.GAME.GS_FRIEND_APPLY_REQ;
-		PROTOCOL.SendPacket.GetInstance().SendObject(9004, kPacket);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FRIEND_APPLY_REQ, kPacket);
 	}
 }
