@@ -580,7 +580,7 @@ public class ClanDlg_UGUI : Form_UGUI
 		gS_NEWGUILD_MEMBER_JOIN_REQ.i64PersonID_NewMember = applicantInfoFromPersonID.GetPersonID();
 		gS_NEWGUILD_MEMBER_JOIN_REQ.i16Level = applicantInfoFromPersonID.GetLevel();
 		TKString.StringChar(applicantInfoFromPersonID.GetCharName(), ref gS_NEWGUILD_MEMBER_JOIN_REQ.strName_NewMember);
-		PROTOCOL.SendPacket.GetInstance().SendObject(18312, gS_NEWGUILD_MEMBER_JOIN_REQ);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_REQ, gS_NEWGUILD_MEMBER_JOIN_REQ);
 	}
 
 	private void OnClickAccept(long nPersonId)
@@ -600,7 +600,7 @@ public class ClanDlg_UGUI : Form_UGUI
 		gS_NEWGUILD_MEMBER_JOIN_REQ.i64PersonID_NewMember = applicantInfoFromPersonID.GetPersonID();
 		gS_NEWGUILD_MEMBER_JOIN_REQ.i16Level = applicantInfoFromPersonID.GetLevel();
 		TKString.StringChar(applicantInfoFromPersonID.GetCharName(), ref gS_NEWGUILD_MEMBER_JOIN_REQ.strName_NewMember);
-		PROTOCOL.SendPacket.GetInstance().SendObject(18312, gS_NEWGUILD_MEMBER_JOIN_REQ);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_REQ, gS_NEWGUILD_MEMBER_JOIN_REQ);
 	}
 
 	private void OnClickInfo(long personID)
@@ -648,12 +648,12 @@ public class ClanDlg_UGUI : Form_UGUI
 		}
 		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_APPLY_REQ gS_NEWGUILD_MEMBER_APPLY_REQ = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_APPLY_REQ();
 		gS_NEWGUILD_MEMBER_APPLY_REQ.i64GuildID = this.m_nClanId;
-		PROTOCOL.SendPacket.GetInstance().SendObject(18306, gS_NEWGUILD_MEMBER_APPLY_REQ);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_APPLY_REQ, gS_NEWGUILD_MEMBER_APPLY_REQ);
 	}
 
 	private void LeaveClan(object obj)
 	{
-		PROTOCOL.SendPacket.GetInstance().SendObject(18314);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_LEAVE_REQ);
 	}
 
 	private void OnClickLeave()
@@ -688,7 +688,7 @@ public class ClanDlg_UGUI : Form_UGUI
 	{
 		PROTOCOL.GAME.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ = new PROTOCOL.GAME.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ();
 		gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
-		PROTOCOL.SendPacket.GetInstance().SendObject(18360, gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ, gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ);
 	}
 
 	public void SetClanInfo(PROTOCOL.GAME.GS_NEWGUILD_DETAILINFO_ACK GuildInfo, List<PROTOCOL.NEWGUILDMEMBER_INFO> MemberList)
