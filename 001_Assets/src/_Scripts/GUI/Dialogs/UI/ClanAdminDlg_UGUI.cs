@@ -302,7 +302,7 @@ public class ClanAdminDlg_UGUI : Form_UGUI
 	{
 		GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ = new GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ();
 		gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
-		SendPacket.GetInstance().SendObject(18360, gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ);
+		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ, gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ);
 	}
 
 	private void OnClickLeave()
@@ -313,7 +313,7 @@ public class ClanAdminDlg_UGUI : Form_UGUI
 
 	private void LeaveClan(object obj)
 	{
-		SendPacket.GetInstance().SendObject(18314);
+		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_LEAVE_REQ);
 		Close();
 		ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
 		if (clanDlg_UGUI != null)
@@ -333,7 +333,7 @@ public class ClanAdminDlg_UGUI : Form_UGUI
 
 	private void DisbandClan(object obj)
 	{
-		SendPacket.GetInstance().SendObject(18302);
+		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_DELETE_REQ);
 		Close();
 		ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
 		if (clanDlg_UGUI != null)
