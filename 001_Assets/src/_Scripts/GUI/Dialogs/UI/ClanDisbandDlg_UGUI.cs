@@ -86,12 +86,12 @@ public class ClanDisbandDlg_UGUI : Form_UGUI
 		{
 			if (NrTSingleton<NewGuildManager>.Instance.IsMaster(NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID))
 			{
-				SendPacket.GetInstance().SendObject(18302);
+				SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_DELETE_REQ);
 			}
 		}
 		else
 		{
-			SendPacket.GetInstance().SendObject(18314);
+			SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_LEAVE_REQ);
 		}
 		Close();
 	}
