@@ -676,7 +676,7 @@ namespace PROTOCOL
 				// UI 변경
 				GS_NEWGUILD_EMBLEM_GET_REQ data = new GS_NEWGUILD_EMBLEM_GET_REQ();
 				data.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
-				SendPacket.GetInstance().SendObject(18356, data);
+				SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_GET_REQ, data);
 			}
 			else
 			{
