@@ -268,7 +268,7 @@ namespace PROTOCOL
 					GS_NEWGUILD_BOSS_OPENROOM_REQ gs_NEWGUILD_BOSS_OPENROOM_REQ = new GS_NEWGUILD_BOSS_OPENROOM_REQ();
 					gs_NEWGUILD_BOSS_OPENROOM_REQ.i64BaronNodeID = packet.i64BaronNodeID;
 					gs_NEWGUILD_BOSS_OPENROOM_REQ.i16Floor = 1;
-					SendPacket.GetInstance().SendObject(18339, gs_NEWGUILD_BOSS_OPENROOM_REQ);
+					SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_BOSS_OPENROOM_REQ, gs_NEWGUILD_BOSS_OPENROOM_REQ);
 				}
 			}
 			else if (packet.i32Result == -15)
