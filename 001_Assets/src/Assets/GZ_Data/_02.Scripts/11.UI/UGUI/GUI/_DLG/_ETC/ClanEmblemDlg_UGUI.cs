@@ -456,7 +456,7 @@ public class ClanEmblemDlg_UGUI : Form_UGUI
 							req.i64BackgroundKey = NrTSingleton<NewGuildManager>.Instance.GetBackgroundKey();
 							req.i64DecalKey = NrTSingleton<NewGuildManager>.Instance.GetDecalKey();
 							req.i32Index = bIndex;
-							PROTOCOL.SendPacket.GetInstance().SendObject(18362, req);
+							PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_SET_REQ, req);
 
 							Debug.LogError(keyNew.ToString());
 						}
@@ -590,7 +590,7 @@ public class ClanEmblemDlg_UGUI : Form_UGUI
 							req.i64BackgroundKey = keyNew;
 							req.i64DecalKey = NrTSingleton<NewGuildManager>.Instance.GetDecalKey();
 							req.i32Index = bIndex;
-							PROTOCOL.SendPacket.GetInstance().SendObject(18362, req);
+							PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_SET_REQ, req);
 
 							Debug.LogError(keyNew.ToString());
 						}
@@ -716,7 +716,7 @@ public class ClanEmblemDlg_UGUI : Form_UGUI
 							req.i64BackgroundKey = NrTSingleton<NewGuildManager>.Instance.GetBackgroundKey();
 							req.i64DecalKey = keyNew;
 							req.i32Index = bIndex;
-							PROTOCOL.SendPacket.GetInstance().SendObject(18362, req);
+							PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_SET_REQ, req);
 
 							Debug.LogError(keyNew.ToString());
 						}
@@ -759,7 +759,7 @@ public class ClanEmblemDlg_UGUI : Form_UGUI
 		req.ui8BackgroundPrimaryColorID = m_ui8BackgroundPrimaryColorID;
 		req.ui8BackgroundSecondaryColorID = m_ui8BackgroundSecondaryColorID;
 
-		PROTOCOL.SendPacket.GetInstance().SendObject(18358, req);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_SET_REQ, req);
 
 		CloseFlagEditor();
 	}
