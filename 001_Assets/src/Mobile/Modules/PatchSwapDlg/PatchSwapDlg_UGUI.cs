@@ -291,7 +291,7 @@ public class PatchSwapDlg_UGUI : Form_UGUI
         equipReq.i32SkillIndex2 = m_fromSkillIndex;
         equipReq.i32SkillUnique = m_patchID;
 
-        PROTOCOL.SendPacket.GetInstance().SendObject(35, equipReq);
+        PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIER_PATCH_UNEQUIP_SET_REQ, equipReq);
 
         Close();
     }
