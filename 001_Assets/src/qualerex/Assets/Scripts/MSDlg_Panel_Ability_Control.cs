@@ -109,7 +109,7 @@ public class MSDlg_Panel_Ability_Control : MSDlg_Panel_Base_Control {
     solUpgradeReq.i64SolID = m_nkSolInfo.GetSolID();
     solUpgradeReq.i32SkillUnique = m_nSkillUnique;
     solUpgradeReq.i32SkillLevel = m_nkSolInfo.GetBattleSkillLevelFromUnique(m_nSkillUnique) + 1;
-    PROTOCOL.SendPacket.GetInstance().SendObject(37, solUpgradeReq);
+    PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIER_TRAINUP_REQ, solUpgradeReq);
   }
 
   //---------------------------------------------------
