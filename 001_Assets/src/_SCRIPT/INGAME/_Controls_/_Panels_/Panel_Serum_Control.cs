@@ -540,7 +540,7 @@ public class MSDlg_Panel_Serum_Control : MSDlg_Panel_Base_Control
 		PROTOCOL.GAME.GS_SOLDIERS_LEVELUP_REQ SendPacket = new PROTOCOL.GAME.GS_SOLDIERS_LEVELUP_REQ();
 		SendPacket.i64BaseSolID = m_nkSolInfo.GetSolID();
 		SendPacket.bWantsMaxLevel = bWantsMaxLevel;
-		PROTOCOL.SendPacket.GetInstance().SendObject(27, SendPacket);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIERS_LEVELUP_REQ, SendPacket);
 	}
 
 	//==========================================================================================================
