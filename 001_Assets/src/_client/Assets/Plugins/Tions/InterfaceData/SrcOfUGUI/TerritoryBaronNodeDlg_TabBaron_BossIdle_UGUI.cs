@@ -116,7 +116,7 @@ public class TerritoryBaronNodeDlg_TabBaron_BossIdle_UGUI : MonoBehaviour
 		PROTOCOL.GAME.GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ rosterInfoReq = new PROTOCOL.GAME.GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ();
 		rosterInfoReq.i64BaronNodeID = this.m_nBaronNodeID;
 		rosterInfoReq.i8IsStartingBaronNodeChallenge = 1;
-		PROTOCOL.SendPacket.GetInstance().SendObject(21000, rosterInfoReq);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_BARONNODE_NEWGUILD_ROSTERINFO_REQ, rosterInfoReq);
 	}
 
 	private void OnDisabled()
