@@ -255,7 +255,7 @@ public class Territory_Baron_Node_Dlg_UGUI : Form_UGUI
 		req.Name = name.ToCharArray();
 		req.nGuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
 
-		PROTOCOL.SendPacket.GetInstance().SendObject(2107, req);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_WORLDMAP_TERRITORY_NAME_REQ, req);
 	}
 
 	private string GetStatusString(GAME.BaronNodeDefine.eBARON_NODE_STATE status)
