@@ -164,7 +164,7 @@ namespace PROTOCOL
 				if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID == 0)
 				{
 					WS_CHARLIST_REQ kPacket_REQ = new WS_CHARLIST_REQ();
-					SendPacket.GetInstance().SendObject(16777256, kPacket_REQ);
+					SendPacket.GetInstance().SendObject((int)PROTOCOL.WORLD.ID.eWORLD_PACKET_ID.WS_CHARLIST_REQ, kPacket_REQ);
 					Debug.LogWarning("WS_CHARLIST_REQ SEND");
 				}
 				else
