@@ -695,12 +695,12 @@ public partial class SquadManager
 
 	private void SaveRaidAttackSquad()
 	{
-		SaveRaidSquad(3, GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK, m_raidAttackSquadMap, m_originalRaidAttackSquadMap);
+		SaveRaidSquad(UPDATE_MODE_RAID_ATTACK_SQUAD, GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK, m_raidAttackSquadMap, m_originalRaidAttackSquadMap);
 	}
 
 	private void SaveRaidDefenseSquad()
 	{
-		SaveRaidSquad(4, GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE, m_raidDefenseSquadMap, m_originalRaidDefenseSquadMap);
+		SaveRaidSquad(UPDATE_MODE_RAID_DEFENSE_SQUAD, GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE, m_raidDefenseSquadMap, m_originalRaidDefenseSquadMap);
 	}
 
 	private void SaveRaidSquad(byte nMode, GAME.eSOL_SUBDATA eSubData, Dictionary<int, NkSoldierInfo> m_raidSquadMap, Dictionary<int, NkSoldierInfo> m_originalRaidSquadMap)
@@ -807,7 +807,7 @@ public partial class SquadManager
 							}
 						}
 					}
-					bool flag11 = (int)nMode == 4;
+					bool flag11 = nMode == UPDATE_MODE_RAID_DEFENSE_SQUAD;
 					if (flag11)
 					{
 						NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
