@@ -130,7 +130,7 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 
 	private Slider m_slidDarkMatter;
 
-	private PVPMatchCardData[] m_cardDataArray = new PVPMatchCardData[8];
+	private PVPMatchCardData[] m_cardDataArray = new PVPMatchCardData[PVP_CARD_COUNT];
 
 	private int m_currCardFlipIndex = -1;
 
@@ -593,8 +593,7 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 
 	public int GetNumRemainingCards()
 	{
-		int result = 8 - m_numCardsFlipped;
-		return result;
+		return PVP_CARD_COUNT - m_numCardsFlipped;
 	}
 
 	public void DoFlipCard(int matchInfoType, int amount)
