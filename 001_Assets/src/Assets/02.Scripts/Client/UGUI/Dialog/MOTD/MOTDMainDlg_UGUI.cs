@@ -203,7 +203,7 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 
 	public override void SetComponent()
 	{
-		m_imgPagePips = new Image[3];
+		m_imgPagePips = new Image[MAX_PAGES];
 		Transform[] componentsInChildren = Panel.GetComponentsInChildren<Transform>(true);
 		foreach (Transform transform in componentsInChildren)
 		{
@@ -471,7 +471,7 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_LEADERBOARD_MOTD_REQ, gS_LEADERBOARD_MOTD_REQ);
 		}
 		m_dataArray.AddRange(dataArray);
-		if (m_dataArray.Count < 3)
+		if (m_dataArray.Count < MAX_PAGES)
 		{
 			MOTD_DATA mOTD_DATA3 = new MOTD_DATA();
 			mOTD_DATA3.i8Priority = 100;
@@ -488,9 +488,9 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 		}
 		MOTDComparer comparer = new MOTDComparer();
 		m_dataArray.Sort(comparer);
-		if (m_dataArray.Count > 3)
+		if (m_dataArray.Count > MAX_PAGES)
 		{
-			m_dataArray.RemoveRange(3, m_dataArray.Count - 3);
+			m_dataArray.RemoveRange(MAX_PAGES, m_dataArray.Count - MAX_PAGES);
 		}
 		foreach (MOTD_DATA item in m_dataArray)
 		{
