@@ -539,7 +539,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 	{
 		if (this.m_controls.m_sldExchangeAmount.value != this.m_controls.m_sldExchangeAmount.maxValue)
 		{
-			int num = Mathf.Max(1, (int)(this.m_controls.m_sldExchangeAmount.maxValue / 20f));
+			int num = Mathf.Max(1, (int)(this.m_controls.m_sldExchangeAmount.maxValue / NUM_SLIDER_NOTCHES));
 			int num2 = (int)(this.m_controls.m_sldExchangeAmount.value / (float)num);
 			int num3 = num * num2;
 			this.m_controls.m_sldExchangeAmount.value = (float)num3;
