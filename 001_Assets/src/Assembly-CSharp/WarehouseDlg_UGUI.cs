@@ -150,7 +150,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 			}
 			else
 			{
-				float num = this.m_resourceCollectedInterpTimer / 1f;
+				float num = this.m_resourceCollectedInterpTimer / m_resourceCollectedInterpTime;
 				long[] array = new long[]
 				{
 
@@ -473,7 +473,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		{
 			playerWalletDlg_UGUI.AutoUpdateValues = false;
 		}
-		this.m_resourceCollectedInterpTimer = 1f;
+		this.m_resourceCollectedInterpTimer = m_resourceCollectedInterpTime;
 	}
 
 	public long GetToCollectResourceValue(int resourceUnique)
