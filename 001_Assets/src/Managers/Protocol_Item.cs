@@ -22,7 +22,7 @@ public static partial class Protocol_Item
 		ITEMINFO info = NrTSingleton<ItemManager>.Instance.GetItemInfo(itemUnique);
 		if (info == null)
 		{
-			return (eITEM_SUPPLY_FUNCTION)0;
+			return eITEM_SUPPLY_FUNCTION.NONE;
 		}
 		return (eITEM_SUPPLY_FUNCTION)info.m_nFunctions;
 	}
