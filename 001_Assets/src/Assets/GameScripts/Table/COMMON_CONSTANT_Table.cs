@@ -390,7 +390,7 @@ public class COMMON_CONSTANT_Manager : NrTableBase
 	public int GetValue( eCOMMON_CONSTANT Const )
 	{
 		if( (int)Const < 0 || (int)Const >= (int)eCOMMON_CONSTANT.MAX )
-			return (int)0;
+			return 0;
 		return (int)m_CommonConstant[ (int)Const ];
 	}
 
@@ -399,7 +399,7 @@ public class COMMON_CONSTANT_Manager : NrTableBase
 	{
 		if( (int)Const < 0 || (int)Const >= (int)eCOMMON_CONSTANT.MAX )
 			return 0;
-		return (double)m_CommonConstant[ (int)Const ];
+		return m_CommonConstant[ (int)Const ];
 	}
 	
 	public override bool ParseDataFromNDT( TsDataReader dr )
