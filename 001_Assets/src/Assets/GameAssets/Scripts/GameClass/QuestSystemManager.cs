@@ -418,11 +418,11 @@ namespace QuestSystem
 								}
 								else if (filterDef.m_possess == PossessType.ptMINIMUMCOUNT) 
 								{
-									ko_64_count = (short)short.Parse (filterDef.m_possessSubType);
+									ko_64_count = short.Parse (filterDef.m_possessSubType);
 								}
 								else if (filterDef.m_possess == PossessType.ptMAXIMUMCOUNT) 
 								{
-									ko_8_count = (short)short.Parse (filterDef.m_possessSubType);
+									ko_8_count = short.Parse (filterDef.m_possessSubType);
 								}
 							}
 
