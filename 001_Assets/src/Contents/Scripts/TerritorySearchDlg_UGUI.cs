@@ -476,7 +476,7 @@ public class TerritorySearchDlg_UGUI : Form_UGUI
 				territoryCount++;
 
 				Vector2 position = positionsForLevel[i];
-				float xPos = splitOffset + position.x * (float) m_originalMapWidth;
+				float xPos = splitOffset + position.x * m_originalMapWidth;
 				float yPos = position.y*mapRect.height - mapRect.height*0.5f; // map image height should be the same as in-game height
 
 				TerritoryInfo info = new TerritoryInfo();
