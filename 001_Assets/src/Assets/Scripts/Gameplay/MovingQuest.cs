@@ -228,7 +228,7 @@ public class MovingQuest : MonoBehaviour
 			}
 			if( curr != u_turn )
 			{
-				m_target[idx] = (int)curr;
+				m_target[idx] = curr;
 				return;
 			} 
 		}
