@@ -531,7 +531,7 @@ public class TerritoryMap {
 					List<ushort> list = new List<ushort>();
 					while(c > 0) {
 						--c;
-						list.Add((ushort)ReadU16());
+						list.Add(ReadU16());
 					}
 			        m_intersections.Add(list);
 		        }
