@@ -126,7 +126,7 @@ public class CommandBoxDlg_UGUI : Form_UGUI
         m_nCommandChainIndex++;
         m_nCommandChainIndex = System.Math.Min (m_nCommandChainIndex, m_liCommandChain.Count-1);
         if (m_liCommandChain.Count > 0)
-            return (string) m_liCommandChain [(m_liCommandChain.Count - 1) - m_nCommandChainIndex];
+            return m_liCommandChain [(m_liCommandChain.Count - 1) - m_nCommandChainIndex];
 
         return string.Empty;
     }
@@ -135,7 +135,7 @@ public class CommandBoxDlg_UGUI : Form_UGUI
         m_nCommandChainIndex--;
         m_nCommandChainIndex = System.Math.Max (m_nCommandChainIndex, -1);
         if (m_liCommandChain.Count > 0 && m_nCommandChainIndex > -1)
-            return (string) m_liCommandChain [(m_liCommandChain.Count - 1) - m_nCommandChainIndex];
+            return m_liCommandChain [(m_liCommandChain.Count - 1) - m_nCommandChainIndex];
 
         return string.Empty;
     }
