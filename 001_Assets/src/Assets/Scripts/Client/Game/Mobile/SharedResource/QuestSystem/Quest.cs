@@ -663,7 +663,7 @@ namespace QuestSystem
 			if(aliasChar != null)
 			{
 			  ItemTexture_UGUI itemTexture_NGUI = spriteObj.gameObject.GetComponent<RawImage>().gameObject.AddComponent<ItemTexture_UGUI>();
-			  itemTexture_NGUI.SetSolImageTexture( UnityForms.eCharImageType.H, aliasChar.GetCharKind(), (int)1 );
+			  itemTexture_NGUI.SetSolImageTexture( UnityForms.eCharImageType.H, aliasChar.GetCharKind(), 1 );
 			}
 		      }
 		      else
@@ -672,7 +672,7 @@ namespace QuestSystem
 			if( charKind > 0 )
 			{
 			  ItemTexture_UGUI itemTexture_NGUI = spriteObj.gameObject.GetComponent<RawImage>().gameObject.AddComponent<ItemTexture_UGUI>();
-			  itemTexture_NGUI.SetSolImageTexture( UnityForms.eCharImageType.H, charKind, (int)1 );
+			  itemTexture_NGUI.SetSolImageTexture( UnityForms.eCharImageType.H, charKind, 1 );
 			}
 		      }
 		    }
