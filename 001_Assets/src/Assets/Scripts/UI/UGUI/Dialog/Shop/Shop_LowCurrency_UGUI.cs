@@ -142,7 +142,7 @@ public class Shop_LowCurrency_UGUI : Form_UGUI
 				m_goItemsTemplate[1].SetActive(true);
 				m_goItemsTemplate[2].SetActive(false);
 				m_goItemsTemplate[3].SetActive(false);
-				m_itemList = NrTSingleton<ItemMallItemManager>.Instance.GetMinAmountItems(70000, resourceAmt, (int)2);
+				m_itemList = NrTSingleton<ItemMallItemManager>.Instance.GetMinAmountItems(70000, resourceAmt, 2);
 				m_txtHeader.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromShop("20001");
 			} break;
 
@@ -152,7 +152,7 @@ public class Shop_LowCurrency_UGUI : Form_UGUI
 				m_goItemsTemplate[1].SetActive(true);
 				m_goItemsTemplate[2].SetActive(true);
 				m_goItemsTemplate[3].SetActive(false);
-				m_itemList = NrTSingleton<ItemMallItemManager>.Instance.GetMinAmountItems(78007, resourceAmt, (int)3);
+				m_itemList = NrTSingleton<ItemMallItemManager>.Instance.GetMinAmountItems(78007, resourceAmt, 3);
 				m_txtHeader.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromShop("20002");
 			} break;
 
