@@ -138,8 +138,8 @@ namespace Dalvovio.Ftue.Actions
 			switch ( playerStatType )
 			{
 				case PlayerStats.Name:							return NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo().GetCharName();
-				case PlayerStats.HardCurrency:					return NkUserInventory.GetInstance().Get_First_ItemCnt((int)GAME.ITEM.HA_MONEY);
-				case PlayerStats.SoftCurrency:					return NkUserInventory.GetInstance().Get_First_ItemCnt((int)GAME.ITEM.SO_MONEY);
+				case PlayerStats.HardCurrency:					return NkUserInventory.GetInstance().Get_First_ItemCnt(GAME.ITEM.HA_MONEY);
+				case PlayerStats.SoftCurrency:					return NkUserInventory.GetInstance().Get_First_ItemCnt(GAME.ITEM.SO_MONEY);
 				
 				case PlayerStats.CampaignSquadCount:
 					int squadCountCampaign = 0;
@@ -223,13 +223,13 @@ namespace Dalvovio.Ftue.Actions
 					if ( ! int.TryParse(extraParam.Value, out charKindtoCheck) ) charKindtoCheck = 0;
 					return NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo().GetShardsFromCharkind(charKindtoCheck);
 				
-				case PlayerStats.Ammo:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.AMMO );
-				case PlayerStats.Armor:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.ARMOR );
-				case PlayerStats.Meds:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.MEDS );
-				case PlayerStats.Explosives:						return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.EXPLOSIVES );
-				case PlayerStats.Rads:							return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.RADS );
+				case PlayerStats.Ammo:							return NkUserInventory.GetInstance().Get_First_ItemCnt( GAME.ITEM.AMMO );
+				case PlayerStats.Armor:							return NkUserInventory.GetInstance().Get_First_ItemCnt( GAME.ITEM.ARMOR );
+				case PlayerStats.Meds:							return NkUserInventory.GetInstance().Get_First_ItemCnt( GAME.ITEM.MEDS );
+				case PlayerStats.Explosives:						return NkUserInventory.GetInstance().Get_First_ItemCnt( GAME.ITEM.EXPLOSIVES );
+				case PlayerStats.Rads:							return NkUserInventory.GetInstance().Get_First_ItemCnt( GAME.ITEM.RADS );
 				
-				case PlayerStats.SimTickets:					return NkUserInventory.instance.GetItemCnt( (int)GAME.ITEM.SIM_TICKET );
+				case PlayerStats.SimTickets:					return NkUserInventory.instance.GetItemCnt( GAME.ITEM.SIM_TICKET );
 				
 				case PlayerStats.ExpSerum:
 					int totalExp = 0;
@@ -446,7 +446,7 @@ namespace Dalvovio.Ftue.Actions
 					return false;
 					
 				case PlayerStats.BattlePoints:
-					return NkUserInventory.GetInstance().Get_First_ItemCnt( (int)GAME.ITEM.BATTLE_POINT_DATA );
+					return NkUserInventory.GetInstance().Get_First_ItemCnt( GAME.ITEM.BATTLE_POINT_DATA );
 					
 				case PlayerStats.TerritoryLevel:
 					TerritoryViewDlg_UGUI territoryDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
