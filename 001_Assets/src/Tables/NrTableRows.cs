@@ -166,7 +166,7 @@ public class RESOURCE_ABUNDANCE_INFO : NrTableData
 		{
 			return 0f;
 		}
-		return (float)RESOURCE[index] / (float)total;
+		return (float)RESOURCE[index] / total;
 	}
 
 	public float ComputeResource1Percentage() { return ComputePercentage(0); }
