@@ -57,41 +57,41 @@ public class SoldierBusyInSupplyDepotDlg_UGUI : Form_UGUI
 
 	private void OnClickGoToSupplyDepot()
 	{
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null && this.m_resourceNodePosIndex >= 0)
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null && this.m_resourceNodePosIndex >= 0)
 		{
-			territoryViewDlg_UGUI.PanToResource(this.m_resourceNodePosIndex, false, 0f, 0f);
+			territoryViewDlg.PanToResource(this.m_resourceNodePosIndex, false, 0f, 0f);
 		}
-		CharacterSelectorDlg_UGUI characterSelectorDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG) as CharacterSelectorDlg_UGUI;
-		if (characterSelectorDlg_UGUI != null)
+		CharacterSelectorDlg_UGUI characterSelectorDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHARACTER_SELECTOR_DLG) as CharacterSelectorDlg_UGUI;
+		if (characterSelectorDlg != null)
 		{
-			characterSelectorDlg_UGUI.Close();
+			characterSelectorDlg.Close();
 		}
-		ManageSquadsDlg_UGUI manageSquadsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MANAGE_SQUADS_DLG) as ManageSquadsDlg_UGUI;
-		if (manageSquadsDlg_UGUI != null)
+		ManageSquadsDlg_UGUI manageSquadsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MANAGE_SQUADS_DLG) as ManageSquadsDlg_UGUI;
+		if (manageSquadsDlg != null)
 		{
-			manageSquadsDlg_UGUI.Close();
+			manageSquadsDlg.Close();
 		}
-		BattleLoadoutDlg_UGUI battleLoadoutDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
-		if (battleLoadoutDlg_UGUI != null)
+		BattleLoadoutDlg_UGUI battleLoadoutDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+		if (battleLoadoutDlg != null)
 		{
-			battleLoadoutDlg_UGUI.Close();
+			battleLoadoutDlg.Close();
 		}
-		PopupResourceNodeDlg_UGUI popupResourceNodeDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) as PopupResourceNodeDlg_UGUI;
-		if (popupResourceNodeDlg_UGUI != null)
+		PopupResourceNodeDlg_UGUI popupResourceNodeDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) as PopupResourceNodeDlg_UGUI;
+		if (popupResourceNodeDlg != null)
 		{
-			popupResourceNodeDlg_UGUI.Close();
+			popupResourceNodeDlg.Close();
 		}
 		this.Close();
 	}
 
 	private void OnClickAbandon()
 	{
-		GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ gS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ = new GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ();
-		gS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ.lTerritoryID = this.m_territoryID;
-		gS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ.nPositionID = this.m_resourceNodePosIndex;
-		gS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ.sNodeIndex = 0;
-		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ, gS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ);
+		GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ req = new GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ();
+		req.lTerritoryID = this.m_territoryID;
+		req.nPositionID = this.m_resourceNodePosIndex;
+		req.sNodeIndex = 0;
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WORLDMAP_TERRITORY_RESOURCE_ABANDON_REQ, req);
 		this.Close();
 	}
 
@@ -102,19 +102,19 @@ public class SoldierBusyInSupplyDepotDlg_UGUI : Form_UGUI
 
 	public void SetSoldierInfo(NkSoldierInfo solInfo)
 	{
-		int num = -1;
+		int resourceNodePosIndex = -1;
 		if (solInfo != null)
 		{
-			num = (int)solInfo.GetResourceNodePosIndex();
+			resourceNodePosIndex = (int)solInfo.GetResourceNodePosIndex();
 			GameObject soldier = this.m_controls.m_goSoldier;
 			soldier.transform.Find("character_txt").GetComponent<Text>().text = solInfo.GetCharKindInfo().GetName();
-			Text component = soldier.transform.FindChild("level_current").GetComponent<Text>();
-			component.text = TextHelper.Display((int)solInfo.GetLevel());
-			eCharRPSType rPSType = (eCharRPSType)solInfo.GetCharKindInfo().GetCHARKIND_INFO().nRPSType;
-			soldier.transform.FindChild("rps_img").GetComponent<Image>().sprite = SpriteSheetCommon.GetRPSSprite(rPSType);
-			string cLASSCODE = solInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE;
-			soldier.transform.FindChild("class_img").GetComponent<Image>().sprite = SpriteSheetCommon.GetClassSprite(cLASSCODE);
-			Color classColor = SpriteSheetCommon.GetClassColor(cLASSCODE);
+			Text levelText = soldier.transform.FindChild("level_current").GetComponent<Text>();
+			levelText.text = TextHelper.Display((int)solInfo.GetLevel());
+			eCharRPSType rpsType = (eCharRPSType)solInfo.GetCharKindInfo().GetCHARKIND_INFO().nRPSType;
+			soldier.transform.FindChild("rps_img").GetComponent<Image>().sprite = SpriteSheetCommon.GetRPSSprite(rpsType);
+			string classCode = solInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE;
+			soldier.transform.FindChild("class_img").GetComponent<Image>().sprite = SpriteSheetCommon.GetClassSprite(classCode);
+			Color classColor = SpriteSheetCommon.GetClassColor(classCode);
 			byte rank = solInfo.GetRank();
 			switch (rank)
 			{
@@ -154,75 +154,75 @@ public class SoldierBusyInSupplyDepotDlg_UGUI : Form_UGUI
 				soldier.transform.FindChild("Rank/star_5").GetComponent<Image>().color = classColor;
 				break;
 			}
-			ItemTexture_UGUI itemTexture_UGUI = this.m_controls.m_goSoldier.transform.Find("profile").GetComponent<ItemTexture_UGUI>();
-			if (itemTexture_UGUI == null)
+			ItemTexture_UGUI profileTexture = this.m_controls.m_goSoldier.transform.Find("profile").GetComponent<ItemTexture_UGUI>();
+			if (profileTexture == null)
 			{
-				itemTexture_UGUI = this.m_controls.m_goSoldier.transform.Find("profile").gameObject.AddComponent<ItemTexture_UGUI>();
+				profileTexture = this.m_controls.m_goSoldier.transform.Find("profile").gameObject.AddComponent<ItemTexture_UGUI>();
 			}
-			itemTexture_UGUI.SetSolImageTexture(UnityForms.eCharImageType.HALF, solInfo.GetCharKind(), (int)solInfo.GetRank(), false, null);
+			profileTexture.SetSolImageTexture(UnityForms.eCharImageType.HALF, solInfo.GetCharKind(), (int)solInfo.GetRank(), false, null);
 		}
 		for (int i = 0; i < this.m_controls.m_goOtherSoldiers.Length; i++)
 		{
 			this.m_controls.m_goOtherSoldiers[i].SetActive(false);
 		}
-		int num2 = 0;
-		if (num >= 0)
+		int otherSoldierCount = 0;
+		if (resourceNodePosIndex >= 0)
 		{
 			NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
-			foreach (NkSoldierInfo current in readySolList.GetList().Values)
+			foreach (NkSoldierInfo readySol in readySolList.GetList().Values)
 			{
-				if (current.GetSolID() != solInfo.GetSolID() && (int)current.GetResourceNodePosIndex() == num)
+				if (readySol.GetSolID() != solInfo.GetSolID() && (int)readySol.GetResourceNodePosIndex() == resourceNodePosIndex)
 				{
-					GameObject gameObject = this.m_controls.m_goOtherSoldiers[num2++];
-					gameObject.SetActive(true);
-					ItemTexture_UGUI itemTexture_UGUI2 = gameObject.transform.Find("portrait").GetComponent<ItemTexture_UGUI>();
-					if (itemTexture_UGUI2 == null)
+					GameObject otherSoldier = this.m_controls.m_goOtherSoldiers[otherSoldierCount++];
+					otherSoldier.SetActive(true);
+					ItemTexture_UGUI portraitTexture = otherSoldier.transform.Find("portrait").GetComponent<ItemTexture_UGUI>();
+					if (portraitTexture == null)
 					{
-						itemTexture_UGUI2 = gameObject.transform.Find("portrait").gameObject.AddComponent<ItemTexture_UGUI>();
+						portraitTexture = otherSoldier.transform.Find("portrait").gameObject.AddComponent<ItemTexture_UGUI>();
 					}
-					itemTexture_UGUI2.SetSolImageTexture(UnityForms.eCharImageType.HALF, current.GetCharKind(), (int)current.GetRank(), false, null);
+					portraitTexture.SetSolImageTexture(UnityForms.eCharImageType.HALF, readySol.GetCharKind(), (int)readySol.GetRank(), false, null);
 				}
 			}
 		}
-		WORLDMAP_TERRITORY_RESOURCE_INFO wORLDMAP_TERRITORY_RESOURCE_INFO = null;
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null)
+		WORLDMAP_TERRITORY_RESOURCE_INFO resourceInfo = null;
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null)
 		{
-			wORLDMAP_TERRITORY_RESOURCE_INFO = territoryViewDlg_UGUI.GetResourceNodeInfo(num);
+			resourceInfo = territoryViewDlg.GetResourceNodeInfo(resourceNodePosIndex);
 		}
-		if (wORLDMAP_TERRITORY_RESOURCE_INFO != null)
+		if (resourceInfo != null)
 		{
-			string resourceName = this.GetResourceName((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
+			string resourceName = this.GetResourceName((eRESOURCE_NODE_TYPE)resourceInfo.nResourceType);
 			this.m_controls.m_txtDepotDesc.text = string.Format("{0} {1}", resourceName, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32177"));
 			Slider sldTimeLeft = this.m_controls.m_sldTimeLeft;
-			sldTimeLeft.maxValue = (float)wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeLimit;
+			sldTimeLeft.maxValue = (float)resourceInfo.nTimeLimit;
 			sldTimeLeft.minValue = 0f;
-			sldTimeLeft.value = (float)(wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeLimit - wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeUsed);
-			sldTimeLeft.transform.Find("Fill Area/Fill").GetComponent<Image>().color = SpriteSheetCommon.GetColorByResourceNodeType((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
+			sldTimeLeft.value = (float)(resourceInfo.nTimeLimit - resourceInfo.nTimeUsed);
+			sldTimeLeft.transform.Find("Fill Area/Fill").GetComponent<Image>().color = SpriteSheetCommon.GetColorByResourceNodeType((eRESOURCE_NODE_TYPE)resourceInfo.nResourceType);
 			Image imgResourceIcon = this.m_controls.m_imgResourceIcon;
-			imgResourceIcon.sprite = SpriteSheetCommon.GetLargeSpriteByResourceNodeType((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
-			imgResourceIcon.color = SpriteSheetCommon.GetColorByResourceNodeType((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
+			imgResourceIcon.sprite = SpriteSheetCommon.GetLargeSpriteByResourceNodeType((eRESOURCE_NODE_TYPE)resourceInfo.nResourceType);
+			imgResourceIcon.color = SpriteSheetCommon.GetColorByResourceNodeType((eRESOURCE_NODE_TYPE)resourceInfo.nResourceType);
 			Text txtTimeLeft = this.m_controls.m_txtTimeLeft;
-			int num3 = (wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeLimit - wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeUsed) / 3600;
-			int num4 = (wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeLimit - wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeUsed) % 3600 / 60;
-			txtTimeLeft.text = num3.ToString() + "h " + num4.ToString() + "m";
+			int hoursLeft = (resourceInfo.nTimeLimit - resourceInfo.nTimeUsed) / 3600;
+			int minutesLeft = (resourceInfo.nTimeLimit - resourceInfo.nTimeUsed) % 3600 / 60;
+			txtTimeLeft.text = hoursLeft.ToString() + "h " + minutesLeft.ToString() + "m";
 			Text txtAmountLeft = this.m_controls.m_txtAmountLeft;
-			long num5 = (long)(((float)(wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeLimit - wORLDMAP_TERRITORY_RESOURCE_INFO.nTimeUsed) / 3600f) * (float)wORLDMAP_TERRITORY_RESOURCE_INFO.nHarvestRate);
-			txtAmountLeft.text = TextHelper.Display(num5);
-			int num6 = num2 + 1;
+			long amountLeft = (long)(((float)(resourceInfo.nTimeLimit - resourceInfo.nTimeUsed) / 3600f) * (float)resourceInfo.nHarvestRate);
+			txtAmountLeft.text = TextHelper.Display(amountLeft);
+			int squadSize = otherSoldierCount + 1;
 			Text txtSquadSize = this.m_controls.m_txtSquadSize;
-			txtSquadSize.text = string.Format("{0}/{1}", num6, (int)wORLDMAP_TERRITORY_RESOURCE_INFO.nSlots);
+			txtSquadSize.text = string.Format("{0}/{1}", squadSize, (int)resourceInfo.nSlots);
 			Text txtHarvestRate = this.m_controls.m_txtHarvestRate;
-			txtHarvestRate.text = string.Format("+{0}/{1}", TextHelper.Display((long)wORLDMAP_TERRITORY_RESOURCE_INFO.nHarvestRate, 10), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+			txtHarvestRate.text = string.Format("+{0}/{1}", TextHelper.Display((long)resourceInfo.nHarvestRate, 10), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
 			Image imgHarvestIcon = this.m_controls.m_imgHarvestIcon;
-			imgHarvestIcon.sprite = SpriteSheetCommon.GetLootSpriteByResourceNodeType((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
+			imgHarvestIcon.sprite = SpriteSheetCommon.GetLootSpriteByResourceNodeType((eRESOURCE_NODE_TYPE)resourceInfo.nResourceType);
 			int average_level = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryExtInfo.nAverageLevel;
 			RESOURCE_NODE_RATE_INFO resourceNodeRateInfo = NrTSingleton<NrBaseTableManager>.Instance.GetResourceNodeRateInfo(average_level);
 			Text txtPawnCoinRate = this.m_controls.m_txtPawnCoinRate;
 			txtPawnCoinRate.text = string.Format("+{0}/{1}", TextHelper.Display(resourceNodeRateInfo.PAWN_COINS_PER_HOUR, 10), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
 		}
 		this.m_territoryID = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_nTerritoryID;
-		this.m_resourceNodePosIndex = num;
+		this.m_resourceNodePosIndex = resourceNodePosIndex;
 	}
 
 	private string GetResourceName(eRESOURCE_NODE_TYPE resourceNodeType)
