@@ -142,55 +142,55 @@ public class BaronNode_BattleResultDlg_UGUI : Form_UGUI
 	{
 		this.m_resultInfo = info;
 		this.m_contribArray = contribInfo;
-		bool active = (int)this.m_resultInfo.i8WinAlly == (int)Battle.BATTLE.MyAlly;
-		this.m_goVictory.SetActive(active);
-		this.m_goDefeat.SetActive(!active);
-		float num = (float)info.nCurHP / (float)info.nMaxHP * 100f;
+		bool isVictory = (int)this.m_resultInfo.i8WinAlly == (int)Battle.BATTLE.MyAlly;
+		this.m_goVictory.SetActive(isVictory);
+		this.m_goDefeat.SetActive(!isVictory);
+		float bossHPPercent = (float)info.nCurHP / (float)info.nMaxHP * 100f;
 		if (this.m_txtBossHPRemaining != null)
 		{
-			this.m_txtBossHPRemaining.text = string.Format("{0} ({1}%)", info.nCurHP, num.ToString("F1"));
+			this.m_txtBossHPRemaining.text = string.Format("{0} ({1}%)", info.nCurHP, bossHPPercent.ToString("F1"));
 		}
-		float num2 = (float)info.nDamage / (float)info.nMaxHP * 100f;
+		float yourDamagePercent = (float)info.nDamage / (float)info.nMaxHP * 100f;
 		if (this.m_txtDamageAmount != null)
 		{
-			this.m_txtDamageAmount.text = string.Format("{0} ({1}%)", info.nDamage, num2.ToString("F1"));
+			this.m_txtDamageAmount.text = string.Format("{0} ({1}%)", info.nDamage, yourDamagePercent.ToString("F1"));
 		}
 		if (this.m_txtAttacksRemaining != null)
 		{
 			this.m_txtAttacksRemaining.text = (3 - info.nTries).ToString();
 		}
-		float num3 = (float)info.nCurHP / (float)info.nMaxHP * 100f;
-		float num4 = (float)info.nDamage / (float)info.nMaxHP * 100f + num3;
-		this.m_sldBossHP.value = num3;
-		this.m_sldYourDamage.value = num4;
+		float bossHPValue = (float)info.nCurHP / (float)info.nMaxHP * 100f;
+		float yourDamageValue = (float)info.nDamage / (float)info.nMaxHP * 100f + bossHPValue;
+		this.m_sldBossHP.value = bossHPValue;
+		this.m_sldYourDamage.value = yourDamageValue;
 		this.m_sldBossHPPrev.value = 0f;
-		List<PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB> list = new List<PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB>(this.m_contribArray);
-		PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB gs_BATTLE_RESULT_BARON_CONTRIB = new PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB();
-		gs_BATTLE_RESULT_BARON_CONTRIB.nAttackTime = -1L;
-		gs_BATTLE_RESULT_BARON_CONTRIB.nDamage = info.nDamage;
-		list.Add(gs_BATTLE_RESULT_BARON_CONTRIB);
+		List<PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB> contribs = new List<PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB>(this.m_contribArray);
+		PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB myContrib = new PROTOCOL.GAME.GS_BATTLE_RESULT_BARON_CONTRIB();
+		myContrib.nAttackTime = -1L;
+		myContrib.nDamage = info.nDamage;
+		contribs.Add(myContrib);
 		BaronNode_BattleResultDlg_UGUI.ContribDamageComparer comparer = new BaronNode_BattleResultDlg_UGUI.ContribDamageComparer();
-		list.Sort(comparer);
-		int num5 = 0;
-		for (int i = 0; i < list.Count; i++)
+		contribs.Sort(comparer);
+		int myRank = 0;
+		for (int i = 0; i < contribs.Count; i++)
 		{
-			if (list[i].nAttackTime == -1L)
+			if (contribs[i].nAttackTime == -1L)
 			{
-				num5 = i + 1;
+				myRank = i + 1;
 			}
 			else
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_goPlayerContribTemplate);
-				if (!(gameObject == null))
+				GameObject goContrib = UnityEngine.Object.Instantiate<GameObject>(this.m_goPlayerContribTemplate);
+				if (!(goContrib == null))
 				{
-					gameObject.SetActive(true);
-					gameObject.transform.SetParent(this.m_goPlayerContribTemplate.transform.parent, false);
-					int level = (int)list[i].nLevel;
+					goContrib.SetActive(true);
+					goContrib.transform.SetParent(this.m_goPlayerContribTemplate.transform.parent, false);
+					int level = (int)contribs[i].nLevel;
 					int rank = i + 1;
-					string name = new string(list[i].szName);
-					int nDamage = list[i].nDamage;
-					float damagePercent = (float)list[i].nDamage / (float)info.nMaxHP * 100f;
-					this.SetContribData(gameObject, level, rank, name, nDamage, damagePercent);
+					string name = new string(contribs[i].szName);
+					int nDamage = contribs[i].nDamage;
+					float damagePercent = (float)contribs[i].nDamage / (float)info.nMaxHP * 100f;
+					this.SetContribData(goContrib, level, rank, name, nDamage, damagePercent);
 				}
 			}
 		}
@@ -198,11 +198,11 @@ public class BaronNode_BattleResultDlg_UGUI : Form_UGUI
 		{
 			NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
-			int level2 = kMyCharInfo.GetLevel();
-			int rank2 = num5;
-			string name2 = charPersonInfo.GetCharName();
-			int nDamage2 = info.nDamage;
-			this.SetContribData(this.m_goUserContrib, level2, rank2, name2, nDamage2, num2);
+			int level = kMyCharInfo.GetLevel();
+			int rank = myRank;
+			string name = charPersonInfo.GetCharName();
+			int nDamage = info.nDamage;
+			this.SetContribData(this.m_goUserContrib, level, rank, name, nDamage, yourDamagePercent);
 		}
 	}
 	
@@ -212,8 +212,8 @@ public class BaronNode_BattleResultDlg_UGUI : Form_UGUI
 		Transform[] componentsInChildren = goBase.GetComponentsInChildren<Transform>(true);
 		foreach (Transform transform in componentsInChildren)
 		{
-			string name2 = transform.name;
-			switch (name2)
+			string childName = transform.name;
+			switch (childName)
 			{
 			case "txt_rank":
 				contribComponents.txtRank = transform.GetComponent<Text>();
