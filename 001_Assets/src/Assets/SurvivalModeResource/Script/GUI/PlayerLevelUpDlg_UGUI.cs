@@ -35,9 +35,9 @@ public class PlayerLevelUpDlg_UGUI : Form_UGUI
 		m_control.m_btnBgTap.onClick.AddListener(Close);
 		m_control.m_btnContinue.onClick.AddListener(Close);
 		GameObject[] spoilsTemplate = m_control.m_spoilsTemplate;
-		foreach (GameObject gameObject in spoilsTemplate)
+		foreach (GameObject spoilTemplate in spoilsTemplate)
 		{
-			gameObject.SetActive(false);
+			spoilTemplate.SetActive(false);
 		}
 		m_control.m_unlockItemTemplate.SetActive(false);
 		m_control.m_unlockPVETemplate.SetActive(false);
@@ -99,80 +99,80 @@ public class PlayerLevelUpDlg_UGUI : Form_UGUI
 		}
 		m_callback = callback;
 		m_control.m_txtNextLevel.text = curLevel.ToString();
-		int num = 0;
+		int rewardCount = 0;
 		m_spoilsAnimatorList.Clear();
 		foreach (GS_BATTLE_REWARD_ITEM reward in rewards)
 		{
-			if (num >= m_control.m_spoilsTemplate.Length)
+			if (rewardCount >= m_control.m_spoilsTemplate.Length)
 			{
 				break;
 			}
-			GameObject gameObject = m_control.m_spoilsTemplate[num];
+			GameObject spoil = m_control.m_spoilsTemplate[rewardCount];
 			if (reward.i16Type == 0)
 			{
-				SpriteSheetCommon.SetSpoilItemIcon(gameObject, reward.i32UniqueID, reward.i32Amount, "sprite", "img/gear", "raw_img", "soldier_shard", "patch", "text/amount_txt", true);
-				SpoilItem_Controls[] componentsInChildren = gameObject.GetComponentsInChildren<SpoilItem_Controls>(true);
-				foreach (SpoilItem_Controls spoilItem_Controls in componentsInChildren)
+				SpriteSheetCommon.SetSpoilItemIcon(spoil, reward.i32UniqueID, reward.i32Amount, "sprite", "img/gear", "raw_img", "soldier_shard", "patch", "text/amount_txt", true);
+				SpoilItem_Controls[] itemControls = spoil.GetComponentsInChildren<SpoilItem_Controls>(true);
+				foreach (SpoilItem_Controls itemControl in itemControls)
 				{
-					spoilItem_Controls.m_characterShardId = -1;
-					spoilItem_Controls.m_characterShardCount = -1;
-					spoilItem_Controls.m_prevCharacterShardCount = -1;
-					spoilItem_Controls.m_newCharacterShardCount = -1;
-					spoilItem_Controls.m_rewardAnimationCallback = null;
-					spoilItem_Controls.m_rewardAnimationEndCallback = EnableExit;
+					itemControl.m_characterShardId = -1;
+					itemControl.m_characterShardCount = -1;
+					itemControl.m_prevCharacterShardCount = -1;
+					itemControl.m_newCharacterShardCount = -1;
+					itemControl.m_rewardAnimationCallback = null;
+					itemControl.m_rewardAnimationEndCallback = EnableExit;
 				}
-				num++;
+				rewardCount++;
 				NrTSingleton<Analytics>.Instance.SendLevelUpEconEvent(reward.i32UniqueID, reward.i32Amount);
-				Animator[] componentsInChildren2 = gameObject.GetComponentsInChildren<Animator>(true);
-				foreach (Animator item in componentsInChildren2)
+				Animator[] animators = spoil.GetComponentsInChildren<Animator>(true);
+				foreach (Animator animator in animators)
 				{
-					m_spoilsAnimatorList.Add(item);
+					m_spoilsAnimatorList.Add(animator);
 				}
 			}
 			else if (reward.i16Type == 2)
 			{
-				SpriteSheetCommon.SetSoldierShard(gameObject, reward.i32UniqueID, reward.i32Amount, "text/amount_txt", "sprite", "img/gear", "mod", "patch", "soldier_shard", "soldier_shard/msk/portrait", true, 0);
-				SpoilItem_Controls[] componentsInChildren3 = gameObject.GetComponentsInChildren<SpoilItem_Controls>(true);
-				foreach (SpoilItem_Controls spoilItem_Controls2 in componentsInChildren3)
+				SpriteSheetCommon.SetSoldierShard(spoil, reward.i32UniqueID, reward.i32Amount, "text/amount_txt", "sprite", "img/gear", "mod", "patch", "soldier_shard", "soldier_shard/msk/portrait", true, 0);
+				SpoilItem_Controls[] itemControls = spoil.GetComponentsInChildren<SpoilItem_Controls>(true);
+				foreach (SpoilItem_Controls itemControl in itemControls)
 				{
-					spoilItem_Controls2.m_characterShardId = reward.i32UniqueID;
-					spoilItem_Controls2.m_characterShardCount = reward.i32Amount;
-					spoilItem_Controls2.m_prevCharacterShardCount = -1;
-					spoilItem_Controls2.m_newCharacterShardCount = -1;
-					spoilItem_Controls2.m_rewardAnimationCallback = null;
-					spoilItem_Controls2.m_rewardAnimationEndCallback = EnableExit;
+					itemControl.m_characterShardId = reward.i32UniqueID;
+					itemControl.m_characterShardCount = reward.i32Amount;
+					itemControl.m_prevCharacterShardCount = -1;
+					itemControl.m_newCharacterShardCount = -1;
+					itemControl.m_rewardAnimationCallback = null;
+					itemControl.m_rewardAnimationEndCallback = EnableExit;
 				}
-				num++;
+				rewardCount++;
 				NrTSingleton<Analytics>.Instance.SendLevelUpShardEconEvent(reward.i32UniqueID, reward.i32Amount);
-				Animator[] componentsInChildren4 = gameObject.GetComponentsInChildren<Animator>(true);
-				foreach (Animator item2 in componentsInChildren4)
+				Animator[] animators = spoil.GetComponentsInChildren<Animator>(true);
+				foreach (Animator animator in animators)
 				{
-					m_spoilsAnimatorList.Add(item2);
+					m_spoilsAnimatorList.Add(animator);
 				}
 			}
 			else if (reward.i16Type == 3)
 			{
-				SpriteSheetCommon.SetSpoilPatch(gameObject, reward.i32UniqueID, "text/amount_txt", "sprite", "mod", "soldier_shard", "patch");
-				SpoilItem_Controls[] componentsInChildren5 = gameObject.GetComponentsInChildren<SpoilItem_Controls>(true);
-				foreach (SpoilItem_Controls spoilItem_Controls3 in componentsInChildren5)
+				SpriteSheetCommon.SetSpoilPatch(spoil, reward.i32UniqueID, "text/amount_txt", "sprite", "mod", "soldier_shard", "patch");
+				SpoilItem_Controls[] itemControls = spoil.GetComponentsInChildren<SpoilItem_Controls>(true);
+				foreach (SpoilItem_Controls itemControl in itemControls)
 				{
-					spoilItem_Controls3.m_characterShardId = -1;
-					spoilItem_Controls3.m_characterShardCount = -1;
-					spoilItem_Controls3.m_prevCharacterShardCount = -1;
-					spoilItem_Controls3.m_newCharacterShardCount = -1;
-					spoilItem_Controls3.m_rewardAnimationCallback = null;
-					spoilItem_Controls3.m_rewardAnimationEndCallback = EnableExit;
+					itemControl.m_characterShardId = -1;
+					itemControl.m_characterShardCount = -1;
+					itemControl.m_prevCharacterShardCount = -1;
+					itemControl.m_newCharacterShardCount = -1;
+					itemControl.m_rewardAnimationCallback = null;
+					itemControl.m_rewardAnimationEndCallback = EnableExit;
 				}
-				num++;
-				Animator[] componentsInChildren6 = gameObject.GetComponentsInChildren<Animator>(true);
-				foreach (Animator item3 in componentsInChildren6)
+				rewardCount++;
+				Animator[] animators = spoil.GetComponentsInChildren<Animator>(true);
+				foreach (Animator animator in animators)
 				{
-					m_spoilsAnimatorList.Add(item3);
+					m_spoilsAnimatorList.Add(animator);
 				}
 			}
-			gameObject.SetActive(true);
+			spoil.SetActive(true);
 		}
-		int num2 = 0;
+		int unlockCount = 0;
 		NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 		for (int j = prevLevel + 1; j < curLevel + 1; j++)
 		{
@@ -181,53 +181,53 @@ public class PlayerLevelUpDlg_UGUI : Form_UGUI
 				int unlockFieldID = NrTSingleton<NkLevelManager>.Instance.GetUnlockFieldID("PLAYER", j, k);
 				if (unlockFieldID != 0)
 				{
-					GameObject gameObject2 = Object.Instantiate(m_control.m_unlockItemTemplate);
-					gameObject2.transform.SetParent(m_control.m_unlockItemTemplate.transform.parent);
-					Text component = gameObject2.GetComponent<Text>();
-					if (null != component)
+					GameObject unlockItem = Object.Instantiate(m_control.m_unlockItemTemplate);
+					unlockItem.transform.SetParent(m_control.m_unlockItemTemplate.transform.parent);
+					Text unlockText = unlockItem.GetComponent<Text>();
+					if (null != unlockText)
 					{
-						component.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromLevelUpUnlock(unlockFieldID.ToString());
+						unlockText.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromLevelUpUnlock(unlockFieldID.ToString());
 					}
-					gameObject2.SetActive(true);
-					num2++;
+					unlockItem.SetActive(true);
+					unlockCount++;
 				}
 			}
 		}
-		if (num2 == 0)
+		if (unlockCount == 0)
 		{
 			m_control.m_unlocksList.SetActive(false);
 		}
-		long maxPVEEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVEEnergy("PLAYER", prevLevel);
-		long maxPVEEnergy2 = NrTSingleton<NkLevelManager>.Instance.GetMaxPVEEnergy("PLAYER", curLevel);
-		if (maxPVEEnergy != maxPVEEnergy2)
+		long prevMaxPVEEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVEEnergy("PLAYER", prevLevel);
+		long curMaxPVEEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVEEnergy("PLAYER", curLevel);
+		if (prevMaxPVEEnergy != curMaxPVEEnergy)
 		{
 			m_control.m_unlockPVETemplate.SetActive(true);
 			m_control.m_unlockPVETemplate.transform.SetAsLastSibling();
-			Text component2 = m_control.m_unlockPVETemplate.transform.Find("energy_txt").GetComponent<Text>();
-			if (null != component2)
+			Text pveEnergyText = m_control.m_unlockPVETemplate.transform.Find("energy_txt").GetComponent<Text>();
+			if (null != pveEnergyText)
 			{
-				component2.text = $"+{TextHelper.Display(maxPVEEnergy2 - maxPVEEnergy)}";
+				pveEnergyText.text = $"+{TextHelper.Display(curMaxPVEEnergy - prevMaxPVEEnergy)}";
 			}
 		}
-		long maxPVPEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVPEnergy("PLAYER", prevLevel);
-		long maxPVPEnergy2 = NrTSingleton<NkLevelManager>.Instance.GetMaxPVPEnergy("PLAYER", curLevel);
-		if (maxPVPEnergy != maxPVPEnergy2)
+		long prevMaxPVPEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVPEnergy("PLAYER", prevLevel);
+		long curMaxPVPEnergy = NrTSingleton<NkLevelManager>.Instance.GetMaxPVPEnergy("PLAYER", curLevel);
+		if (prevMaxPVPEnergy != curMaxPVPEnergy)
 		{
 			m_control.m_unlockPVPTemplate.SetActive(true);
 			m_control.m_unlockPVPTemplate.transform.SetAsLastSibling();
-			Text component3 = m_control.m_unlockPVPTemplate.transform.Find("energy_txt").GetComponent<Text>();
-			if (null != component3)
+			Text pvpEnergyText = m_control.m_unlockPVPTemplate.transform.Find("energy_txt").GetComponent<Text>();
+			if (null != pvpEnergyText)
 			{
-				component3.text = $"+{TextHelper.Display(maxPVPEnergy2 - maxPVPEnergy)}";
+				pvpEnergyText.text = $"+{TextHelper.Display(curMaxPVPEnergy - prevMaxPVPEnergy)}";
 			}
 		}
-		if (maxPVEEnergy == maxPVEEnergy2 && maxPVPEnergy == maxPVPEnergy2)
+		if (prevMaxPVEEnergy == curMaxPVEEnergy && prevMaxPVPEnergy == curMaxPVPEnergy)
 		{
 			m_control.m_energyUnlocks.SetActive(false);
 		}
-		if (num > 0)
+		if (rewardCount > 0)
 		{
-			m_numOfRewards = num;
+			m_numOfRewards = rewardCount;
 			EnableExit(false);
 		}
 	}
