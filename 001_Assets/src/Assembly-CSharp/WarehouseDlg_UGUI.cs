@@ -114,17 +114,17 @@ public class WarehouseDlg_UGUI : Form_UGUI
 			this.OpenResourceTooltip(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_MUSHROOM);
 		});
 		this.m_controls.m_btnResourceTooltipClose.onClick.AddListener(new UnityAction(this.CloseResourceTooltip));
-		int num = 1;
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null)
+		int averageLevel = 1;
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null)
 		{
-			GS_WORLDMAP_TERRITORY_INFO_ACK territoryInfo = territoryViewDlg_UGUI.GetTerritoryInfo();
+			GS_WORLDMAP_TERRITORY_INFO_ACK territoryInfo = territoryViewDlg.GetTerritoryInfo();
 			if (territoryInfo != null)
 			{
-				num = territoryInfo.extendedInfo.nAverageLevel;
+				averageLevel = territoryInfo.extendedInfo.nAverageLevel;
 			}
 		}
-		this.m_trickleInfo = NrTSingleton<NrBaseTableManager>.Instance.GetTrickleInfo(num);
+		this.m_trickleInfo = NrTSingleton<NrBaseTableManager>.Instance.GetTrickleInfo(averageLevel);
 		this.RefreshCollectionData();
 		this.RefreshLevelAndProtection();
 		this.RefreshResourcesInWarehouse();
@@ -138,43 +138,43 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		}
 		else
 		{
-			PlayerWalletDlg_UGUI playerWalletDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_WALLET_DLG) as PlayerWalletDlg_UGUI;
+			PlayerWalletDlg_UGUI playerWalletDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_WALLET_DLG) as PlayerWalletDlg_UGUI;
 			this.m_resourceCollectedInterpTimer -= Time.deltaTime;
 			if (this.m_resourceCollectedInterpTimer <= 0f)
 			{
 				this.m_resourceCollectedInterpTimer = 0f;
-				if (playerWalletDlg_UGUI != null)
+				if (playerWalletDlg != null)
 				{
-					playerWalletDlg_UGUI.AutoUpdateValues = true;
+					playerWalletDlg.AutoUpdateValues = true;
 				}
 			}
 			else
 			{
-				float num = this.m_resourceCollectedInterpTimer / m_resourceCollectedInterpTime;
-				long[] array = new long[]
+				float interpFraction = this.m_resourceCollectedInterpTimer / m_resourceCollectedInterpTime;
+				long[] interpValues = new long[]
 				{
 
-					(long)(this.m_setResourceValue[0] * num),
+					(long)(this.m_setResourceValue[0] * interpFraction),
 
-					(long)(this.m_setResourceValue[1] * num),
+					(long)(this.m_setResourceValue[1] * interpFraction),
 
-					(long)(this.m_setResourceValue[2] * num),
+					(long)(this.m_setResourceValue[2] * interpFraction),
 
-					(long)(this.m_setResourceValue[3] * num),
+					(long)(this.m_setResourceValue[3] * interpFraction),
 
-					(long)(this.m_setResourceValue[4] * num)
+					(long)(this.m_setResourceValue[4] * interpFraction)
 				};
-				this.m_controls.m_txtResourceInWarehouse1.text = TextHelper.Display(array[0]);
-				this.m_controls.m_txtResourceInWarehouse2.text = TextHelper.Display(array[1]);
-				this.m_controls.m_txtResourceInWarehouse3.text = TextHelper.Display(array[2]);
-				this.m_controls.m_txtResourceInWarehouse4.text = TextHelper.Display(array[3]);
-				if (playerWalletDlg_UGUI != null)
+				this.m_controls.m_txtResourceInWarehouse1.text = TextHelper.Display(interpValues[0]);
+				this.m_controls.m_txtResourceInWarehouse2.text = TextHelper.Display(interpValues[1]);
+				this.m_controls.m_txtResourceInWarehouse3.text = TextHelper.Display(interpValues[2]);
+				this.m_controls.m_txtResourceInWarehouse4.text = TextHelper.Display(interpValues[3]);
+				if (playerWalletDlg != null)
 				{
-					playerWalletDlg_UGUI.OverrideResourcesOwnedText(40001, playerWalletDlg_UGUI.GetResourceOwned(40001) - array[0]);
-					playerWalletDlg_UGUI.OverrideResourcesOwnedText(40002, playerWalletDlg_UGUI.GetResourceOwned(40002) - array[1]);
-					playerWalletDlg_UGUI.OverrideResourcesOwnedText(40003, playerWalletDlg_UGUI.GetResourceOwned(40003) - array[2]);
-					playerWalletDlg_UGUI.OverrideResourcesOwnedText(40004, playerWalletDlg_UGUI.GetResourceOwned(40004) - array[3]);
-					playerWalletDlg_UGUI.OverrideResourcesOwnedText(40005, playerWalletDlg_UGUI.GetResourceOwned(40005) - array[4]);
+					playerWalletDlg.OverrideResourcesOwnedText(40001, playerWalletDlg.GetResourceOwned(40001) - interpValues[0]);
+					playerWalletDlg.OverrideResourcesOwnedText(40002, playerWalletDlg.GetResourceOwned(40002) - interpValues[1]);
+					playerWalletDlg.OverrideResourcesOwnedText(40003, playerWalletDlg.GetResourceOwned(40003) - interpValues[2]);
+					playerWalletDlg.OverrideResourcesOwnedText(40004, playerWalletDlg.GetResourceOwned(40004) - interpValues[3]);
+					playerWalletDlg.OverrideResourcesOwnedText(40005, playerWalletDlg.GetResourceOwned(40005) - interpValues[4]);
 				}
 			}
 		}
@@ -189,8 +189,8 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void OnClickCollectDisabled()
 	{
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null && territoryViewDlg_UGUI.BaseUnderAttack)
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null && territoryViewDlg.BaseUnderAttack)
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5775"), SYSTEM_MESSAGE_TYPE.POPUP_MESSAGE);
 		}
@@ -202,7 +202,7 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void OnClickUpgrade()
 	{
-		WarehouseUpgradeDlg_UGUI warehouseUpgradeDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.WAREHOUSE_UPGRADE_DLG) as WarehouseUpgradeDlg_UGUI;
+		WarehouseUpgradeDlg_UGUI warehouseUpgradeDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.WAREHOUSE_UPGRADE_DLG) as WarehouseUpgradeDlg_UGUI;
 	}
 
 	private void OpenResourceTooltip(eRESOURCE_NODE_TYPE resourceNodeType)
@@ -210,33 +210,33 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_controls.m_goResourceTooltip.SetActive(true);
 		this.m_controls.m_imgResourceTooltip.sprite = SpriteSheetCommon.GetSpriteByResourceNodeType(resourceNodeType);
 		this.m_controls.m_imgResourceTooltip.color = SpriteSheetCommon.GetColorByResourceNodeType(resourceNodeType);
-		int numNodes = this.m_ownedPlusOnYourTurfTypeToNumNodes[(int)resourceNodeType];
-		this.m_controls.m_lblResourceTooltipOwnedPlusOnYourTurf.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32185"), this.GetNumNodesString(numNodes));
-		int numNodes2 = this.m_ownedTypeToNumNodes[(int)resourceNodeType];
-		this.m_controls.m_lblResourceTooltipOwned.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32186"), this.GetNumNodesString(numNodes2));
-		int numNodes3 = this.m_allyOwnedPlusOnYourTurfTypeToNumNodes[(int)resourceNodeType];
-		this.m_controls.m_lblResourceTooltipAllyOwnedPlusOnYourTurf.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32188"), this.GetNumNodesString(numNodes3));
-		int numNodes4 = this.m_onYourTurfTypeToNumNodes[(int)resourceNodeType];
-		this.m_controls.m_lblResourceTooltipOnYourTurf.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32187"), this.GetNumNodesString(numNodes4));
-		long num = 0L;
+		int ownedPlusOnYourTurfNodes = this.m_ownedPlusOnYourTurfTypeToNumNodes[(int)resourceNodeType];
+		this.m_controls.m_lblResourceTooltipOwnedPlusOnYourTurf.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32185"), this.GetNumNodesString(ownedPlusOnYourTurfNodes));
+		int ownedNodes = this.m_ownedTypeToNumNodes[(int)resourceNodeType];
+		this.m_controls.m_lblResourceTooltipOwned.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32186"), this.GetNumNodesString(ownedNodes));
+		int allyOwnedPlusOnYourTurfNodes = this.m_allyOwnedPlusOnYourTurfTypeToNumNodes[(int)resourceNodeType];
+		this.m_controls.m_lblResourceTooltipAllyOwnedPlusOnYourTurf.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32188"), this.GetNumNodesString(allyOwnedPlusOnYourTurfNodes));
+		int onYourTurfNodes = this.m_onYourTurfTypeToNumNodes[(int)resourceNodeType];
+		this.m_controls.m_lblResourceTooltipOnYourTurf.text = string.Format("{0}{1}", NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("32187"), this.GetNumNodesString(onYourTurfNodes));
+		long districtRate = 0L;
 		if (this.m_trickleInfo != null)
 		{
-			num = this.m_trickleInfo.GetDistrictTrickle(resourceNodeType);
+			districtRate = this.m_trickleInfo.GetDistrictTrickle(resourceNodeType);
 		}
-		this.m_controls.m_txtResourceTooltipDistrict.text = string.Format("{0}/{1}", TextHelper.Display(num), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		long num2 = (long)this.m_ownedPlusOnYourTurfTypeToRate[(int)resourceNodeType];
-		this.m_controls.m_txtResourceTooltipOwnedPlusOnYourTurf.text = string.Format("{0}/{1}", TextHelper.Display(num2), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		long num3 = (long)this.m_ownedTypeToRate[(int)resourceNodeType];
-		this.m_controls.m_txtResourceTooltipOwned.text = string.Format("{0}/{1}", TextHelper.Display(num3), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		long num4 = (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[(int)resourceNodeType];
-		this.m_controls.m_txtResourceTooltipAllyOwnedPlusOnYourTurf.text = string.Format("{0}/{1}", TextHelper.Display(num4), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		long num5 = (long)this.m_onYourTurfTypeToRate[(int)resourceNodeType];
-		this.m_controls.m_txtResourceTooltipOnYourTurf.text = string.Format("{0}/{1}", TextHelper.Display(num5), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		this.m_controls.m_txtResourceTooltipDistrict.transform.parent.gameObject.SetActive(num > 0L);
-		this.m_controls.m_txtResourceTooltipOwnedPlusOnYourTurf.transform.parent.gameObject.SetActive(num2 > 0L);
-		this.m_controls.m_txtResourceTooltipOwned.transform.parent.gameObject.SetActive(num3 > 0L);
-		this.m_controls.m_txtResourceTooltipAllyOwnedPlusOnYourTurf.transform.parent.gameObject.SetActive(num4 > 0L);
-		this.m_controls.m_txtResourceTooltipOnYourTurf.transform.parent.gameObject.SetActive(num5 > 0L);
+		this.m_controls.m_txtResourceTooltipDistrict.text = string.Format("{0}/{1}", TextHelper.Display(districtRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		long ownedPlusOnYourTurfRate = (long)this.m_ownedPlusOnYourTurfTypeToRate[(int)resourceNodeType];
+		this.m_controls.m_txtResourceTooltipOwnedPlusOnYourTurf.text = string.Format("{0}/{1}", TextHelper.Display(ownedPlusOnYourTurfRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		long ownedRate = (long)this.m_ownedTypeToRate[(int)resourceNodeType];
+		this.m_controls.m_txtResourceTooltipOwned.text = string.Format("{0}/{1}", TextHelper.Display(ownedRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		long allyOwnedPlusOnYourTurfRate = (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[(int)resourceNodeType];
+		this.m_controls.m_txtResourceTooltipAllyOwnedPlusOnYourTurf.text = string.Format("{0}/{1}", TextHelper.Display(allyOwnedPlusOnYourTurfRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		long onYourTurfRate = (long)this.m_onYourTurfTypeToRate[(int)resourceNodeType];
+		this.m_controls.m_txtResourceTooltipOnYourTurf.text = string.Format("{0}/{1}", TextHelper.Display(onYourTurfRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		this.m_controls.m_txtResourceTooltipDistrict.transform.parent.gameObject.SetActive(districtRate > 0L);
+		this.m_controls.m_txtResourceTooltipOwnedPlusOnYourTurf.transform.parent.gameObject.SetActive(ownedPlusOnYourTurfRate > 0L);
+		this.m_controls.m_txtResourceTooltipOwned.transform.parent.gameObject.SetActive(ownedRate > 0L);
+		this.m_controls.m_txtResourceTooltipAllyOwnedPlusOnYourTurf.transform.parent.gameObject.SetActive(allyOwnedPlusOnYourTurfRate > 0L);
+		this.m_controls.m_txtResourceTooltipOnYourTurf.transform.parent.gameObject.SetActive(onYourTurfRate > 0L);
 	}
 
 	private void CloseResourceTooltip()
@@ -265,18 +265,18 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_controls.m_txtResourceInWarehouse2.text = TextHelper.Display(this.m_setResourceValue[1]);
 		this.m_controls.m_txtResourceInWarehouse3.text = TextHelper.Display(this.m_setResourceValue[2]);
 		this.m_controls.m_txtResourceInWarehouse4.text = TextHelper.Display(this.m_setResourceValue[3]);
-		bool flag = false;
+		bool hasResourcesToCollect = false;
 		if (this.m_setResourceValue[0] > 0L || this.m_setResourceValue[1] > 0L || this.m_setResourceValue[2] > 0L || this.m_setResourceValue[3] > 0L || this.m_setResourceValue[4] > 0L)
 		{
-			flag = true;
+			hasResourcesToCollect = true;
 		}
-		bool flag2 = false;
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null && territoryViewDlg_UGUI.BaseUnderAttack)
+		bool baseUnderAttack = false;
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null && territoryViewDlg.BaseUnderAttack)
 		{
-			flag2 = true;
+			baseUnderAttack = true;
 		}
-		if (!flag || flag2)
+		if (!hasResourcesToCollect || baseUnderAttack)
 		{
 			this.m_controls.m_btnCollect.gameObject.SetActive(false);
 			this.m_controls.m_btnCollectDisabled.gameObject.SetActive(true);
@@ -300,11 +300,11 @@ public class WarehouseDlg_UGUI : Form_UGUI
 	public void RefreshCollectionData()
 	{
 		NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		WORLDMAP_TERRITORY_RESOURCE_INFO[] array = null;
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null)
+		WORLDMAP_TERRITORY_RESOURCE_INFO[] resourceInfos = null;
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null)
 		{
-			array = territoryViewDlg_UGUI.GetTerritoryResourceInfoArray();
+			resourceInfos = territoryViewDlg.GetTerritoryResourceInfoArray();
 		}
 		this.m_ownedPlusOnYourTurfTypeToRate.Clear();
 		this.m_ownedPlusOnYourTurfTypeToNumNodes.Clear();
@@ -354,124 +354,124 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_onYourTurfTypeToNumNodes.Add(2, 0);
 		this.m_onYourTurfTypeToNumNodes.Add(3, 0);
 		this.m_onYourTurfTypeToNumNodes.Add(4, 0);
-		if (array != null)
+		if (resourceInfos != null)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < resourceInfos.Length; i++)
 			{
-				WORLDMAP_TERRITORY_RESOURCE_INFO wORLDMAP_TERRITORY_RESOURCE_INFO = array[i];
-				if (wORLDMAP_TERRITORY_RESOURCE_INFO != null)
+				WORLDMAP_TERRITORY_RESOURCE_INFO resourceInfo = resourceInfos[i];
+				if (resourceInfo != null)
 				{
-					bool flag = false;
-					if (wORLDMAP_TERRITORY_RESOURCE_INFO.lPerson1ID == kMyCharInfo.m_PersonID || wORLDMAP_TERRITORY_RESOURCE_INFO.lPerson2ID == kMyCharInfo.m_PersonID || wORLDMAP_TERRITORY_RESOURCE_INFO.lPerson3ID == kMyCharInfo.m_PersonID)
+					bool isOwned = false;
+					if (resourceInfo.lPerson1ID == kMyCharInfo.m_PersonID || resourceInfo.lPerson2ID == kMyCharInfo.m_PersonID || resourceInfo.lPerson3ID == kMyCharInfo.m_PersonID)
 					{
-						flag = true;
+						isOwned = true;
 					}
-					if (territoryViewDlg_UGUI != null)
+					if (territoryViewDlg != null)
 					{
-						if (this.m_trickleInfo != null && territoryViewDlg_UGUI.CheckIfResourceBuildingIsInfluenced(wORLDMAP_TERRITORY_RESOURCE_INFO))
+						if (this.m_trickleInfo != null && territoryViewDlg.CheckIfResourceBuildingIsInfluenced(resourceInfo))
 						{
-							bool flag2 = territoryViewDlg_UGUI.IsResourceNodeOwnedByAlly(wORLDMAP_TERRITORY_RESOURCE_INFO);
-							int[] trickleBonusIndices = this.m_trickleInfo.GetTrickleBonusIndices((eRESOURCE_NODE_TYPE)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType);
+							bool isOwnedByAlly = territoryViewDlg.IsResourceNodeOwnedByAlly(resourceInfo);
+							int[] trickleBonusIndices = this.m_trickleInfo.GetTrickleBonusIndices((eRESOURCE_NODE_TYPE)resourceInfo.nResourceType);
 							for (int j = 0; j < 5; j++)
 							{
-								int num = trickleBonusIndices[j];
-								if (flag2)
+								int bonusIndex = trickleBonusIndices[j];
+								if (isOwnedByAlly)
 								{
-									int num2 = this.m_trickleInfo.GetInfluenceTrickle(num) + this.m_trickleInfo.GetInfluenceClanBonusTrickle(num);
-									this.m_allyOwnedPlusOnYourTurfTypeToRate[j] += num2;
-									if (num2 > 0)
+									int allyOwnedRate = this.m_trickleInfo.GetInfluenceTrickle(bonusIndex) + this.m_trickleInfo.GetInfluenceClanBonusTrickle(bonusIndex);
+									this.m_allyOwnedPlusOnYourTurfTypeToRate[j] += allyOwnedRate;
+									if (allyOwnedRate > 0)
 									{
 										this.m_allyOwnedPlusOnYourTurfTypeToNumNodes[j]++;
 									}
 								}
-								else if (flag)
+								else if (isOwned)
 								{
-									int num3 = this.m_trickleInfo.GetInfluenceHeldBonusTrickle(num);
-									if (j == (int)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType)
+									int ownedRate = this.m_trickleInfo.GetInfluenceHeldBonusTrickle(bonusIndex);
+									if (j == (int)resourceInfo.nResourceType)
 									{
-										num3 += (int)wORLDMAP_TERRITORY_RESOURCE_INFO.nHarvestRate;
+										ownedRate += (int)resourceInfo.nHarvestRate;
 									}
-									this.m_ownedPlusOnYourTurfTypeToRate[j] += num3;
-									if (num3 > 0)
+									this.m_ownedPlusOnYourTurfTypeToRate[j] += ownedRate;
+									if (ownedRate > 0)
 									{
 										this.m_ownedPlusOnYourTurfTypeToNumNodes[j]++;
 									}
 								}
 								else
 								{
-									int num4 = this.m_trickleInfo.GetInfluenceTrickle(num);
-									this.m_onYourTurfTypeToRate[j] += num4;
-									if (num4 > 0)
+									int onYourTurfRate = this.m_trickleInfo.GetInfluenceTrickle(bonusIndex);
+									this.m_onYourTurfTypeToRate[j] += onYourTurfRate;
+									if (onYourTurfRate > 0)
 									{
 										this.m_onYourTurfTypeToNumNodes[j]++;
 									}
 								}
 							}
 						}
-						else if (flag)
+						else if (isOwned)
 						{
-							this.m_ownedTypeToRate[(int)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType] += (int)wORLDMAP_TERRITORY_RESOURCE_INFO.nHarvestRate;
-							this.m_ownedTypeToNumNodes[(int)wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType]++;
+							this.m_ownedTypeToRate[(int)resourceInfo.nResourceType] += (int)resourceInfo.nHarvestRate;
+							this.m_ownedTypeToNumNodes[(int)resourceInfo.nResourceType]++;
 						}
 					}
 				}
 			}
 		}
-		long num5 = (long)this.m_ownedPlusOnYourTurfTypeToRate[0];
-		long num6 = (long)this.m_ownedPlusOnYourTurfTypeToRate[1];
-		long num7 = (long)this.m_ownedPlusOnYourTurfTypeToRate[2];
-		long num8 = (long)this.m_ownedPlusOnYourTurfTypeToRate[3];
-		long num9 = (long)this.m_ownedPlusOnYourTurfTypeToRate[4];
-		num5 += (long)this.m_ownedTypeToRate[0];
-		num6 += (long)this.m_ownedTypeToRate[1];
-		num7 += (long)this.m_ownedTypeToRate[2];
-		num8 += (long)this.m_ownedTypeToRate[3];
-		num9 += (long)this.m_ownedTypeToRate[4];
-		num5 += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[0];
-		num6 += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[1];
-		num7 += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[2];
-		num8 += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[3];
-		num9 += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[4];
-		num5 += (long)this.m_onYourTurfTypeToRate[0];
-		num6 += (long)this.m_onYourTurfTypeToRate[1];
-		num7 += (long)this.m_onYourTurfTypeToRate[2];
-		num8 += (long)this.m_onYourTurfTypeToRate[3];
-		num9 += (long)this.m_onYourTurfTypeToRate[4];
+		long oilRate = (long)this.m_ownedPlusOnYourTurfTypeToRate[0];
+		long bullionRate = (long)this.m_ownedPlusOnYourTurfTypeToRate[1];
+		long pawnCoinRate = (long)this.m_ownedPlusOnYourTurfTypeToRate[2];
+		long mushroomRate = (long)this.m_ownedPlusOnYourTurfTypeToRate[3];
+		long merchantPawnCoinRate = (long)this.m_ownedPlusOnYourTurfTypeToRate[4];
+		oilRate += (long)this.m_ownedTypeToRate[0];
+		bullionRate += (long)this.m_ownedTypeToRate[1];
+		pawnCoinRate += (long)this.m_ownedTypeToRate[2];
+		mushroomRate += (long)this.m_ownedTypeToRate[3];
+		merchantPawnCoinRate += (long)this.m_ownedTypeToRate[4];
+		oilRate += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[0];
+		bullionRate += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[1];
+		pawnCoinRate += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[2];
+		mushroomRate += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[3];
+		merchantPawnCoinRate += (long)this.m_allyOwnedPlusOnYourTurfTypeToRate[4];
+		oilRate += (long)this.m_onYourTurfTypeToRate[0];
+		bullionRate += (long)this.m_onYourTurfTypeToRate[1];
+		pawnCoinRate += (long)this.m_onYourTurfTypeToRate[2];
+		mushroomRate += (long)this.m_onYourTurfTypeToRate[3];
+		merchantPawnCoinRate += (long)this.m_onYourTurfTypeToRate[4];
 		if (this.m_trickleInfo != null)
 		{
-			num5 += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_OIL);
-			num6 += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_BULLION);
-			num7 += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_PAWNCOIN);
-			num8 += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_MUSHROOM);
-			num9 += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_PAWNCOIN_MERCHANT);
+			oilRate += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_OIL);
+			bullionRate += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_BULLION);
+			pawnCoinRate += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_PAWNCOIN);
+			mushroomRate += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_MUSHROOM);
+			merchantPawnCoinRate += this.m_trickleInfo.GetDistrictTrickle(eRESOURCE_NODE_TYPE.RESOURCE_NODE_TYPE_PAWNCOIN_MERCHANT);
 		}
-		this.m_controls.m_txtResourceRateTotal1.text = string.Format("{0}/{1}", TextHelper.Display(num5), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		this.m_controls.m_txtResourceRateTotal2.text = string.Format("{0}/{1}", TextHelper.Display(num6), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		this.m_controls.m_txtResourceRateTotal3.text = string.Format("{0}/{1}", TextHelper.Display(num7), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-		this.m_controls.m_txtResourceRateTotal4.text = string.Format("{0}/{1}", TextHelper.Display(num8), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		this.m_controls.m_txtResourceRateTotal1.text = string.Format("{0}/{1}", TextHelper.Display(oilRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		this.m_controls.m_txtResourceRateTotal2.text = string.Format("{0}/{1}", TextHelper.Display(bullionRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		this.m_controls.m_txtResourceRateTotal3.text = string.Format("{0}/{1}", TextHelper.Display(pawnCoinRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+		this.m_controls.m_txtResourceRateTotal4.text = string.Format("{0}/{1}", TextHelper.Display(mushroomRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
 	}
 
 	public void RefreshLevelAndProtection()
 	{
 		NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		short num = (short)kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL);
-		num = ((num <= 0) ? (short)1 : num);
-		float num2 = 0f;
-		WAREHOUSE_LEVEL_INFO warehouseInfo = NrTSingleton<NrBaseTableManager>.Instance.GetWarehouseInfo(num);
+		short warehouseLevel = (short)kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL);
+		warehouseLevel = ((warehouseLevel <= 0) ? (short)1 : warehouseLevel);
+		float protectionPercent = 0f;
+		WAREHOUSE_LEVEL_INFO warehouseInfo = NrTSingleton<NrBaseTableManager>.Instance.GetWarehouseInfo(warehouseLevel);
 		if (warehouseInfo != null)
 		{
-			num2 = warehouseInfo.GetProtectionPercent();
+			protectionPercent = warehouseInfo.GetProtectionPercent();
 		}
-		this.m_controls.m_txtWarehouseLevel.text = TextHelper.Display(num);
-		this.m_controls.m_txtSuppliesProtectedPct.text = string.Format("{0}%", num2);
+		this.m_controls.m_txtWarehouseLevel.text = TextHelper.Display(warehouseLevel);
+		this.m_controls.m_txtSuppliesProtectedPct.text = string.Format("{0}%", protectionPercent);
 	}
 
 	public void OnRecv_GS_WAREHOUSE_COLLECT_ACK()
 	{
-		PlayerWalletDlg_UGUI playerWalletDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_WALLET_DLG) as PlayerWalletDlg_UGUI;
-		if (playerWalletDlg_UGUI != null)
+		PlayerWalletDlg_UGUI playerWalletDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_WALLET_DLG) as PlayerWalletDlg_UGUI;
+		if (playerWalletDlg != null)
 		{
-			playerWalletDlg_UGUI.AutoUpdateValues = false;
+			playerWalletDlg.AutoUpdateValues = false;
 		}
 		this.m_resourceCollectedInterpTimer = m_resourceCollectedInterpTime;
 	}
@@ -483,28 +483,28 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		{
 		case 40001:
 		{
-			long num = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_OIL);
-			return num + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_OIL);
+			long collectable = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_OIL);
+			return collectable + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_OIL);
 		}
 		case 40002:
 		{
-			long num2 = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_GOLD);
-			return num2 + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_GOLD);
+			long collectable = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_GOLD);
+			return collectable + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_GOLD);
 		}
 		case 40003:
 		{
-			long num3 = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_PAWNCOIN);
-			return num3 + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_PAWNCOIN);
+			long collectable = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_PAWNCOIN);
+			return collectable + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_PAWNCOIN);
 		}
 		case 40004:
 		{
-			long num4 = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MUSHROOM);
-			return num4 + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_MUSHROOM);
+			long collectable = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MUSHROOM);
+			return collectable + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_MUSHROOM);
 		}
 		case 40005:
 		{
-			long num5 = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MERCHANT_PAWNCOIN);
-			return num5 + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_MERCHANT_PAWNCOIN);
+			long collectable = kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MERCHANT_PAWNCOIN);
+			return collectable + kMyCharInfo.GetCharSubData(eCHAR_SUBDATA.WAREHOUSE_COLLECTABLE_MAX_MERCHANT_PAWNCOIN);
 		}
 		default:
 			return 0L;
@@ -515,15 +515,15 @@ public class WarehouseDlg_UGUI : Form_UGUI
 	{
 		this.m_controls.m_lblSelectSupplyToExchange.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33315");
 		this.m_controls.m_lblSelectWantedSupply.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33316");
-		string text = string.Empty;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_TAX_PCT);
-		NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+		string taxText = string.Empty;
+		int taxPercent = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_TAX_PCT);
+		NrTSingleton<CTextParser>.Instance.ReplaceParam(ref taxText, new object[]
 		{
 			NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33317"),
 			"TaxValue",
-			TextHelper.Display(value)
+			TextHelper.Display(taxPercent)
 		});
-		this.m_controls.m_lblSupplyExchangeTax.text = text;
+		this.m_controls.m_lblSupplyExchangeTax.text = taxText;
 		this.m_controls.m_btnLeftArrowSrc.onClick.AddListener(new UnityAction(this.OnClickLeftArrowSrc));
 		this.m_controls.m_btnRightArrowSrc.onClick.AddListener(new UnityAction(this.OnClickRightArrowSrc));
 		this.m_controls.m_btnLeftArrowDest.onClick.AddListener(new UnityAction(this.OnClickLeftArrowDest));
@@ -539,10 +539,10 @@ public class WarehouseDlg_UGUI : Form_UGUI
 	{
 		if (this.m_controls.m_sldExchangeAmount.value != this.m_controls.m_sldExchangeAmount.maxValue)
 		{
-			int num = Mathf.Max(1, (int)(this.m_controls.m_sldExchangeAmount.maxValue / NUM_SLIDER_NOTCHES));
-			int num2 = (int)(this.m_controls.m_sldExchangeAmount.value / (float)num);
-			int num3 = num * num2;
-			this.m_controls.m_sldExchangeAmount.value = (float)num3;
+			int notchSize = Mathf.Max(1, (int)(this.m_controls.m_sldExchangeAmount.maxValue / NUM_SLIDER_NOTCHES));
+			int notchCount = (int)(this.m_controls.m_sldExchangeAmount.value / (float)notchSize);
+			int snappedValue = notchSize * notchCount;
+			this.m_controls.m_sldExchangeAmount.value = (float)snappedValue;
 		}
 	}
 
@@ -599,49 +599,49 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void OnClickExchange()
 	{
-		int num = (int)this.m_controls.m_sldExchangeAmount.value;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC);
-		int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC_PRICE);
-		int num2 = (int)Mathf.Ceil((float)num / (float)value) * value2;
-		int num3 = NkUserInventory.instance.Get_First_ItemCnt(this.m_supplyItems[this.m_supplyIndexSrc]);
-		int num4 = NkUserInventory.instance.Get_First_ItemCnt(78007);
-		if (num3 >= num && num4 >= num2)
+		int exchangeAmount = (int)this.m_controls.m_sldExchangeAmount.value;
+		int exchangeUnit = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC);
+		int unitPrice = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC_PRICE);
+		int softCurrencyCost = (int)Mathf.Ceil((float)exchangeAmount / (float)exchangeUnit) * unitPrice;
+		int ownedSupply = NkUserInventory.instance.Get_First_ItemCnt(this.m_supplyItems[this.m_supplyIndexSrc]);
+		int ownedSoftCurrency = NkUserInventory.instance.Get_First_ItemCnt(78007);
+		if (ownedSupply >= exchangeAmount && ownedSoftCurrency >= softCurrencyCost)
 		{
-			NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_WAREHOUSE_EXCHANGE, num3, num, this.m_supplyItems[this.m_supplyIndexSrc], this.m_supplyItems[this.m_supplyIndexDest].ToString(), false, false, false);
-			NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_WAREHOUSE_EXCHANGE, num4, num2, 78007, this.m_supplyItems[this.m_supplyIndexDest].ToString(), false, false, false);
+			NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_WAREHOUSE_EXCHANGE, ownedSupply, exchangeAmount, this.m_supplyItems[this.m_supplyIndexSrc], this.m_supplyItems[this.m_supplyIndexDest].ToString(), false, false, false);
+			NrTSingleton<StateTracker>.Instance.PushPurchaseRequest(ePurchaseType.ePurchaseType_WAREHOUSE_EXCHANGE, ownedSoftCurrency, softCurrencyCost, 78007, this.m_supplyItems[this.m_supplyIndexDest].ToString(), false, false, false);
 			NrTSingleton<StateTracker>.Instance.CacheResources();
 			NrTSingleton<StateTracker>.Instance.CacheShards();
-			GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ gS_WAREHOUSE_SUPPLY_EXCHANGE_REQ = new GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ();
-			gS_WAREHOUSE_SUPPLY_EXCHANGE_REQ.i32ItemUniqueSrc = this.m_supplyItems[this.m_supplyIndexSrc];
-			gS_WAREHOUSE_SUPPLY_EXCHANGE_REQ.i32ItemUniqueDest = this.m_supplyItems[this.m_supplyIndexDest];
-			gS_WAREHOUSE_SUPPLY_EXCHANGE_REQ.i32ExchangeAmount = num;
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ, gS_WAREHOUSE_SUPPLY_EXCHANGE_REQ);
+			GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ req = new GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ();
+			req.i32ItemUniqueSrc = this.m_supplyItems[this.m_supplyIndexSrc];
+			req.i32ItemUniqueDest = this.m_supplyItems[this.m_supplyIndexDest];
+			req.i32ExchangeAmount = exchangeAmount;
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WAREHOUSE_SUPPLY_EXCHANGE_REQ, req);
 		}
-		else if (num4 < num2)
+		else if (ownedSoftCurrency < softCurrencyCost)
 		{
-			Shop_LowCurrency_UGUI shop_LowCurrency_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
-			shop_LowCurrency_UGUI.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, 78007, num4, (long)num2);
+			Shop_LowCurrency_UGUI lowCurrencyShop = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
+			lowCurrencyShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, 78007, ownedSoftCurrency, (long)softCurrencyCost);
 		}
 	}
 
 	private void OnClickExchangeDisabled()
 	{
-		int num = (int)this.m_controls.m_sldExchangeAmount.value;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC);
-		int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC_PRICE);
-		int num2 = (int)Mathf.Ceil((float)num / (float)value) * value2;
-		int num3 = NkUserInventory.instance.Get_First_ItemCnt(this.m_supplyItems[this.m_supplyIndexSrc]);
-		int num4 = NkUserInventory.instance.Get_First_ItemCnt(78007);
-		if (num4 < num2)
+		int exchangeAmount = (int)this.m_controls.m_sldExchangeAmount.value;
+		int exchangeUnit = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC);
+		int unitPrice = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC_PRICE);
+		int softCurrencyCost = (int)Mathf.Ceil((float)exchangeAmount / (float)exchangeUnit) * unitPrice;
+		int ownedSupply = NkUserInventory.instance.Get_First_ItemCnt(this.m_supplyItems[this.m_supplyIndexSrc]);
+		int ownedSoftCurrency = NkUserInventory.instance.Get_First_ItemCnt(78007);
+		if (ownedSoftCurrency < softCurrencyCost)
 		{
-			Shop_LowCurrency_UGUI shop_LowCurrency_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
-			shop_LowCurrency_UGUI.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, 78007, num4, (long)num2);
+			Shop_LowCurrency_UGUI lowCurrencyShop = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
+			lowCurrencyShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, 78007, ownedSoftCurrency, (long)softCurrencyCost);
 		}
-		else if (num3 < num)
+		else if (ownedSupply < exchangeAmount)
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5773"), SYSTEM_MESSAGE_TYPE.POPUP_MESSAGE);
 		}
-		else if (num == 0)
+		else if (exchangeAmount == 0)
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5774"), SYSTEM_MESSAGE_TYPE.POPUP_MESSAGE);
 		}
@@ -672,25 +672,25 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	public void RefreshSupplyExchange()
 	{
-		int num = (int)this.m_controls.m_sldExchangeAmount.value;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_TAX_PCT);
-		float num2 = 1f - (float)value / 100f;
-		int num3 = (int)((float)num * num2);
-		this.m_controls.m_txtExchangeAmountSrc.text = TextHelper.Display(num);
-		this.m_controls.m_txtExchangeAmountDest.text = TextHelper.Display(num3);
+		int exchangeAmount = (int)this.m_controls.m_sldExchangeAmount.value;
+		int taxPercent = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_TAX_PCT);
+		float afterTaxRatio = 1f - (float)taxPercent / 100f;
+		int destAmount = (int)((float)exchangeAmount * afterTaxRatio);
+		this.m_controls.m_txtExchangeAmountSrc.text = TextHelper.Display(exchangeAmount);
+		this.m_controls.m_txtExchangeAmountDest.text = TextHelper.Display(destAmount);
 		this.m_controls.m_imgSupplyExchangeSrc.color = SpriteSheetCommon.GetColorByItemUnique(this.m_supplyItems[this.m_supplyIndexSrc]);
 		this.m_controls.m_imgSupplyExchangeSrc.sprite = SpriteSheetCommon.GetSpriteByItemUnique(this.m_supplyItems[this.m_supplyIndexSrc]);
 		this.m_controls.m_imgSupplyExchangeDest.color = SpriteSheetCommon.GetColorByItemUnique(this.m_supplyItems[this.m_supplyIndexDest]);
 		this.m_controls.m_imgSupplyExchangeDest.sprite = SpriteSheetCommon.GetSpriteByItemUnique(this.m_supplyItems[this.m_supplyIndexDest]);
 		this.m_controls.m_sldExchangeAmount.transform.Find("Fill Area/Fill").GetComponent<Image>().color = SpriteSheetCommon.GetColorByItemUnique(this.m_supplyItems[this.m_supplyIndexSrc]);
-		int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC);
-		int value3 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC_PRICE);
-		int num4 = (int)Mathf.Ceil((float)num / (float)value2) * value3;
-		this.m_controls.m_btnExchange.transform.Find("btn_txt").GetComponent<Text>().text = TextHelper.Display(num4);
-		this.m_controls.m_btnExchangeDisabled.transform.Find("btn_txt").GetComponent<Text>().text = TextHelper.Display(num4);
-		int num5 = NkUserInventory.instance.Get_First_ItemCnt(this.m_supplyItems[this.m_supplyIndexSrc]);
-		int num6 = NkUserInventory.instance.Get_First_ItemCnt(78007);
-		if (num5 >= num && num6 >= num4 && num > 0)
+		int exchangeUnit = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC);
+		int unitPrice = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_SUPPLY_EXCHANGE_SC_PRICE);
+		int softCurrencyCost = (int)Mathf.Ceil((float)exchangeAmount / (float)exchangeUnit) * unitPrice;
+		this.m_controls.m_btnExchange.transform.Find("btn_txt").GetComponent<Text>().text = TextHelper.Display(softCurrencyCost);
+		this.m_controls.m_btnExchangeDisabled.transform.Find("btn_txt").GetComponent<Text>().text = TextHelper.Display(softCurrencyCost);
+		int ownedSupply = NkUserInventory.instance.Get_First_ItemCnt(this.m_supplyItems[this.m_supplyIndexSrc]);
+		int ownedSoftCurrency = NkUserInventory.instance.Get_First_ItemCnt(78007);
+		if (ownedSupply >= exchangeAmount && ownedSoftCurrency >= softCurrencyCost && exchangeAmount > 0)
 		{
 			this.m_controls.m_btnExchange.gameObject.SetActive(true);
 			this.m_controls.m_btnExchangeDisabled.gameObject.SetActive(false);
@@ -735,22 +735,22 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private WORLDMAP_TERRITORY_RESOURCE_INFO GetNodeFromTerritoryView(int positionIndex, int resourceType)
 	{
-		WORLDMAP_TERRITORY_RESOURCE_INFO[] array = null;
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null)
+		WORLDMAP_TERRITORY_RESOURCE_INFO[] resourceInfos = null;
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null)
 		{
-			array = territoryViewDlg_UGUI.GetTerritoryResourceInfoArray();
+			resourceInfos = territoryViewDlg.GetTerritoryResourceInfoArray();
 		}
-		if (array != null)
+		if (resourceInfos != null)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < resourceInfos.Length; i++)
 			{
-				WORLDMAP_TERRITORY_RESOURCE_INFO wORLDMAP_TERRITORY_RESOURCE_INFO = array[i];
-				if (wORLDMAP_TERRITORY_RESOURCE_INFO != null)
+				WORLDMAP_TERRITORY_RESOURCE_INFO resourceInfo = resourceInfos[i];
+				if (resourceInfo != null)
 				{
-					if (wORLDMAP_TERRITORY_RESOURCE_INFO.nPositionIndex == positionIndex && wORLDMAP_TERRITORY_RESOURCE_INFO.nResourceType == resourceType)
+					if (resourceInfo.nPositionIndex == positionIndex && resourceInfo.nResourceType == resourceType)
 					{
-						return wORLDMAP_TERRITORY_RESOURCE_INFO;
+						return resourceInfo;
 					}
 				}
 			}
@@ -760,39 +760,39 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void UpdateNodeTimeLeft()
 	{
-		Dictionary<GameObject, float> dictionary = new Dictionary<GameObject, float>();
-		foreach (KeyValuePair<GameObject, float> current in this.m_dicNodeTimes)
+		Dictionary<GameObject, float> updatedNodeTimes = new Dictionary<GameObject, float>();
+		foreach (KeyValuePair<GameObject, float> nodeTime in this.m_dicNodeTimes)
 		{
-			float num = current.Value;
-			dictionary.Add(current.Key, num - Time.deltaTime);
+			float timeLeft = nodeTime.Value;
+			updatedNodeTimes.Add(nodeTime.Key, timeLeft - Time.deltaTime);
 		}
-		foreach (KeyValuePair<GameObject, float> current2 in dictionary)
+		foreach (KeyValuePair<GameObject, float> updatedNodeTime in updatedNodeTimes)
 		{
-			this.m_dicNodeTimes[current2.Key] = current2.Value;
+			this.m_dicNodeTimes[updatedNodeTime.Key] = updatedNodeTime.Value;
 		}
 		this.RefreshNodeTimeLeft();
 	}
 
 	private void RefreshNodeTimeLeft()
 	{
-		foreach (KeyValuePair<GameObject, float> current in this.m_dicNodeTimes)
+		foreach (KeyValuePair<GameObject, float> nodeTime in this.m_dicNodeTimes)
 		{
-			GameObject key = current.Key;
-			float value = current.Value;
-			int num = (int)(Mathf.Round(value) / 60f);
-			Text component = key.transform.Find("time_left/main_txt").GetComponent<Text>();
-			component.text = TextHelper.SecondsToSingleValueTimeLeft((int)value);
-			int num2 = this.m_dicNodeHarvestRates[key];
-			Text component2 = key.transform.Find("amount_txt").GetComponent<Text>();
-			component2.text = TextHelper.Display((long)Mathf.Round((float)num * ((float)num2 / 60f)));
+			GameObject nodeObject = nodeTime.Key;
+			float secondsLeft = nodeTime.Value;
+			int minutesLeft = (int)(Mathf.Round(secondsLeft) / 60f);
+			Text timeLeftText = nodeObject.transform.Find("time_left/main_txt").GetComponent<Text>();
+			timeLeftText.text = TextHelper.SecondsToSingleValueTimeLeft((int)secondsLeft);
+			int harvestRate = this.m_dicNodeHarvestRates[nodeObject];
+			Text amountText = nodeObject.transform.Find("amount_txt").GetComponent<Text>();
+			amountText.text = TextHelper.Display((long)Mathf.Round((float)minutesLeft * ((float)harvestRate / 60f)));
 		}
 	}
 
 	private void RequestSupplyReport()
 	{
-		GS_WAREHOUSE_SUPPLY_REPORT_REQ gS_WAREHOUSE_SUPPLY_REPORT_REQ = new GS_WAREHOUSE_SUPPLY_REPORT_REQ();
-		gS_WAREHOUSE_SUPPLY_REPORT_REQ.bShouldDeleteLostOrDepleted = true;
-		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WAREHOUSE_SUPPLY_REPORT_REQ, gS_WAREHOUSE_SUPPLY_REPORT_REQ);
+		GS_WAREHOUSE_SUPPLY_REPORT_REQ req = new GS_WAREHOUSE_SUPPLY_REPORT_REQ();
+		req.bShouldDeleteLostOrDepleted = true;
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_WAREHOUSE_SUPPLY_REPORT_REQ, req);
 	}
 
 	public void ClearSupplyReport()
@@ -818,47 +818,47 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_dicNodeHarvestRates.Clear();
 		for (int i = 0; i < this.m_supplyReportList.Count; i++)
 		{
-			SUPPLY_REPORT_RESOURCE_INFO sUPPLY_REPORT_RESOURCE_INFO = this.m_supplyReportList[i];
-			if (sUPPLY_REPORT_RESOURCE_INFO.ui8NodeState == 1 || sUPPLY_REPORT_RESOURCE_INFO.ui8NodeState == 2 || sUPPLY_REPORT_RESOURCE_INFO.ui8NodeState == 4)
+			SUPPLY_REPORT_RESOURCE_INFO reportInfo = this.m_supplyReportList[i];
+			if (reportInfo.ui8NodeState == 1 || reportInfo.ui8NodeState == 2 || reportInfo.ui8NodeState == 4)
 			{
-				int num = 0;
-				float num2 = 0f;
-				WORLDMAP_TERRITORY_RESOURCE_INFO node = this.GetNodeFromTerritoryView(sUPPLY_REPORT_RESOURCE_INFO.i32PositionIndex, sUPPLY_REPORT_RESOURCE_INFO.i32ResourceType);
+				int harvestRate = 0;
+				float timeLeft = 0f;
+				WORLDMAP_TERRITORY_RESOURCE_INFO node = this.GetNodeFromTerritoryView(reportInfo.i32PositionIndex, reportInfo.i32ResourceType);
 				if (node != null)
 				{
-					num = (int)node.nHarvestRate;
-					num2 = (float)(node.nTimeLimit - node.nTimeUsed);
+					harvestRate = (int)node.nHarvestRate;
+					timeLeft = (float)(node.nTimeLimit - node.nTimeUsed);
 				}
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_controls.m_goSupplyDepotTemplate);
-				gameObject.transform.SetParent(this.m_controls.m_goSupplyDepotTemplate.transform.parent);
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-				gameObject.SetActive(true);
-				Image component = gameObject.transform.Find("rsrc_img").GetComponent<Image>();
-				component.color = SpriteSheetCommon.GetColorByResourceNodeType((eRESOURCE_NODE_TYPE)sUPPLY_REPORT_RESOURCE_INFO.i32ResourceType);
-				component.sprite = SpriteSheetCommon.GetSpriteByResourceNodeType((eRESOURCE_NODE_TYPE)sUPPLY_REPORT_RESOURCE_INFO.i32ResourceType);
-				Text component2 = gameObject.transform.Find("supply_txt").GetComponent<Text>();
-				component2.text = TextHelper.Display(sUPPLY_REPORT_RESOURCE_INFO.i32ResourceCollected);
-				Text component3 = gameObject.transform.Find("pawn_txt").GetComponent<Text>();
-				component3.text = TextHelper.Display(sUPPLY_REPORT_RESOURCE_INFO.i32PawnCoinsCollected);
-				Text component4 = gameObject.transform.Find("harvest_rate/main_txt").GetComponent<Text>();
-				component4.text = string.Format("{0}/{1}", TextHelper.Display((long)num), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
-				gameObject.transform.Find("depot_lost/txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33323");
-				gameObject.transform.Find("depot_lost/lbl").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33324");
-				gameObject.transform.Find("depot_empty/txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33325");
-				gameObject.transform.Find("depot_empty/lbl").GetComponent<Text>().text = string.Empty;
-				if (sUPPLY_REPORT_RESOURCE_INFO.ui8NodeState == 1)
+				GameObject supplyDepot = UnityEngine.Object.Instantiate<GameObject>(this.m_controls.m_goSupplyDepotTemplate);
+				supplyDepot.transform.SetParent(this.m_controls.m_goSupplyDepotTemplate.transform.parent);
+				supplyDepot.transform.localScale = new Vector3(1f, 1f, 1f);
+				supplyDepot.SetActive(true);
+				Image resourceImage = supplyDepot.transform.Find("rsrc_img").GetComponent<Image>();
+				resourceImage.color = SpriteSheetCommon.GetColorByResourceNodeType((eRESOURCE_NODE_TYPE)reportInfo.i32ResourceType);
+				resourceImage.sprite = SpriteSheetCommon.GetSpriteByResourceNodeType((eRESOURCE_NODE_TYPE)reportInfo.i32ResourceType);
+				Text supplyText = supplyDepot.transform.Find("supply_txt").GetComponent<Text>();
+				supplyText.text = TextHelper.Display(reportInfo.i32ResourceCollected);
+				Text pawnCoinText = supplyDepot.transform.Find("pawn_txt").GetComponent<Text>();
+				pawnCoinText.text = TextHelper.Display(reportInfo.i32PawnCoinsCollected);
+				Text harvestRateText = supplyDepot.transform.Find("harvest_rate/main_txt").GetComponent<Text>();
+				harvestRateText.text = string.Format("{0}/{1}", TextHelper.Display((long)harvestRate), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33322"));
+				supplyDepot.transform.Find("depot_lost/txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33323");
+				supplyDepot.transform.Find("depot_lost/lbl").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33324");
+				supplyDepot.transform.Find("depot_empty/txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33325");
+				supplyDepot.transform.Find("depot_empty/lbl").GetComponent<Text>().text = string.Empty;
+				if (reportInfo.ui8NodeState == 1)
 				{
-					gameObject.transform.Find("depot_lost").gameObject.SetActive(false);
-					gameObject.transform.Find("depot_empty").gameObject.SetActive(false);
+					supplyDepot.transform.Find("depot_lost").gameObject.SetActive(false);
+					supplyDepot.transform.Find("depot_empty").gameObject.SetActive(false);
 					if (node != null)
 					{
-						gameObject.GetComponent<DalvovioButton>().onClick.AddListener(delegate
+						supplyDepot.GetComponent<DalvovioButton>().onClick.AddListener(delegate
 						{
-							TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-							if (territoryViewDlg_UGUI != null)
+							TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+							if (territoryViewDlg != null)
 							{
-								MsgBoxDlg_UGUI msgBoxDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
-								msgBoxDlg_UGUI.SetMsg(new YesDelegate(this.OnConfirmVisitSupplyDepot), node, null, null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33327"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33328"), eMsgType.MB_OK_CANCEL);
+								MsgBoxDlg_UGUI msgBox = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
+								msgBox.SetMsg(new YesDelegate(this.OnConfirmVisitSupplyDepot), node, null, null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33327"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33328"), eMsgType.MB_OK_CANCEL);
 							}
 							else
 							{
@@ -868,25 +868,25 @@ public class WarehouseDlg_UGUI : Form_UGUI
 					}
 					else
 					{
-						gameObject.GetComponent<DalvovioButton>().onClick.AddListener(delegate
+						supplyDepot.GetComponent<DalvovioButton>().onClick.AddListener(delegate
 						{
 							Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("720"), SYSTEM_MESSAGE_TYPE.CENTER_MESSAGE);
 						});
 					}
 				}
-				else if (sUPPLY_REPORT_RESOURCE_INFO.ui8NodeState == 2)
+				else if (reportInfo.ui8NodeState == 2)
 				{
-					gameObject.transform.Find("depot_lost").gameObject.SetActive(true);
-					gameObject.transform.Find("depot_empty").gameObject.SetActive(false);
+					supplyDepot.transform.Find("depot_lost").gameObject.SetActive(true);
+					supplyDepot.transform.Find("depot_empty").gameObject.SetActive(false);
 					if (node != null)
 					{
-						gameObject.GetComponent<DalvovioButton>().onClick.AddListener(delegate
+						supplyDepot.GetComponent<DalvovioButton>().onClick.AddListener(delegate
 						{
-							TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-							if (territoryViewDlg_UGUI != null)
+							TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+							if (territoryViewDlg != null)
 							{
 								this.Close();
-								territoryViewDlg_UGUI.PanToResource((int)node.nPositionIndex, false, 0f, 0f);
+								territoryViewDlg.PanToResource((int)node.nPositionIndex, false, 0f, 0f);
 							}
 							else
 							{
@@ -896,23 +896,23 @@ public class WarehouseDlg_UGUI : Form_UGUI
 					}
 					else
 					{
-						gameObject.GetComponent<DalvovioButton>().onClick.AddListener(delegate
+						supplyDepot.GetComponent<DalvovioButton>().onClick.AddListener(delegate
 						{
 							Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("720"), SYSTEM_MESSAGE_TYPE.CENTER_MESSAGE);
 						});
 					}
 				}
-				else if (sUPPLY_REPORT_RESOURCE_INFO.ui8NodeState == 4)
+				else if (reportInfo.ui8NodeState == 4)
 				{
-					gameObject.transform.Find("depot_lost").gameObject.SetActive(false);
-					gameObject.transform.Find("depot_empty").gameObject.SetActive(true);
-					gameObject.GetComponent<DalvovioButton>().onClick.AddListener(delegate
+					supplyDepot.transform.Find("depot_lost").gameObject.SetActive(false);
+					supplyDepot.transform.Find("depot_empty").gameObject.SetActive(true);
+					supplyDepot.GetComponent<DalvovioButton>().onClick.AddListener(delegate
 					{
 						Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("720"), SYSTEM_MESSAGE_TYPE.CENTER_MESSAGE);
 					});
 				}
-				this.m_dicNodeTimes.Add(gameObject, num2);
-				this.m_dicNodeHarvestRates.Add(gameObject, num);
+				this.m_dicNodeTimes.Add(supplyDepot, timeLeft);
+				this.m_dicNodeHarvestRates.Add(supplyDepot, harvestRate);
 			}
 		}
 		this.RefreshNodeTimeLeft();
@@ -930,11 +930,11 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void VisitSupplyDepot(WORLDMAP_TERRITORY_RESOURCE_INFO node)
 	{
-		TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-		if (territoryViewDlg_UGUI != null)
+		TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+		if (territoryViewDlg != null)
 		{
 			this.Close();
-			territoryViewDlg_UGUI.PanToResource((int)node.nPositionIndex, false, 0f, 0f);
+			territoryViewDlg.PanToResource((int)node.nPositionIndex, false, 0f, 0f);
 		}
 		else
 		{
@@ -963,8 +963,8 @@ public class WarehouseDlg_UGUI : Form_UGUI
 		this.m_controls.m_tglSupplyReport.transform.FindChild("viewing_txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33302");
 		this.m_controls.m_btnSupplyReportLocked.transform.FindChild("viewing_txt").GetComponent<Text>().text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("33302");
 		NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_WAREHOUSE_SUPPLY_REPORT_UNLOCK_LEVEL);
-		if (kMyCharInfo.GetLevel() >= value)
+		int supplyReportUnlockLevel = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_WAREHOUSE_SUPPLY_REPORT_UNLOCK_LEVEL);
+		if (kMyCharInfo.GetLevel() >= supplyReportUnlockLevel)
 		{
 			this.m_controls.m_tglSupplyReport.gameObject.SetActive(true);
 			this.m_controls.m_btnSupplyReportLocked.gameObject.SetActive(false);
@@ -1005,23 +1005,23 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void OnClickSoftCurrency()
 	{
-		Shop_LowCurrency_UGUI shop_LowCurrency_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
-		shop_LowCurrency_UGUI.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, 78007, NkUserInventory.GetInstance().Get_First_ItemCnt(78007), 0L);
+		Shop_LowCurrency_UGUI lowCurrencyShop = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG) as Shop_LowCurrency_UGUI;
+		lowCurrencyShop.SetMiniShopType(Shop_LowCurrency_UGUI.MINISHOP_TYPE.MINISHOP_SC, 78007, NkUserInventory.GetInstance().Get_First_ItemCnt(78007), 0L);
 	}
 
 	private void OnClickSupplyReportLocked()
 	{
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_WAREHOUSE_SUPPLY_REPORT_UNLOCK_LEVEL);
-		if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetLevel() < value)
+		int unlockLevel = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.COMMON_CONSTANT_WAREHOUSE_SUPPLY_REPORT_UNLOCK_LEVEL);
+		if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetLevel() < unlockLevel)
 		{
-			string empty = string.Empty;
-			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+			string message = string.Empty;
+			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5770"),
 				"UnlockLevelFullDistricts",
-				TextHelper.Display(value)
+				TextHelper.Display(unlockLevel)
 			});
-			Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.POPUP_MESSAGE);
+			Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.POPUP_MESSAGE);
 			return;
 		}
 	}
@@ -1056,8 +1056,8 @@ public class WarehouseDlg_UGUI : Form_UGUI
 
 	private void UpdateSoftCurrency()
 	{
-		int num = NkUserInventory.GetInstance().Get_First_ItemCnt(78007);
-		this.m_controls.m_txtOwnedSoftCurrency.text = TextHelper.Display((long)num);
+		int ownedSoftCurrency = NkUserInventory.GetInstance().Get_First_ItemCnt(78007);
+		this.m_controls.m_txtOwnedSoftCurrency.text = TextHelper.Display((long)ownedSoftCurrency);
 	}
 
 	public void SetWarehouseTab()
