@@ -20,10 +20,10 @@ internal partial class NrReceiveGame
 {
     public static void GS_CHAT_LINK_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_CHAT_LINK_ACK gs_CHAT_LINK_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_LINK_ACK>();
-        string name = TKString.NEWString(gs_CHAT_LINK_ACK.SenderName);
-        string msg = TKString.NEWString(gs_CHAT_LINK_ACK.Msg);
-        CHAT_TYPE chatType = (CHAT_TYPE)gs_CHAT_LINK_ACK.ChatType;
+        PROTOCOL.GAME.GS_CHAT_LINK_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_LINK_ACK>();
+        string name = TKString.NEWString(ack.SenderName);
+        string msg = TKString.NEWString(ack.Msg);
+        CHAT_TYPE chatType = (CHAT_TYPE)ack.ChatType;
         if (chatType != CHAT_TYPE.GUILD_LINK)
         {
             if (chatType != CHAT_TYPE.GUILD_LINK_FULFILLED)
@@ -31,143 +31,143 @@ internal partial class NrReceiveGame
                 if (chatType == CHAT_TYPE.WHISPER_LINK)
                 {
                     string chatNameStr = ChatManager.GetChatNameStr(name, true);
-                    NrTSingleton<WhisperManager>.Instance.PushLink(gs_CHAT_LINK_ACK.RoomUnique, (SQUAD_LINK_TYPE)gs_CHAT_LINK_ACK.SquadLinkType, name, gs_CHAT_LINK_ACK.SenderPersonID, msg, gs_CHAT_LINK_ACK.i16SolNum, ref gs_CHAT_LINK_ACK.SoldierInfo, ref gs_CHAT_LINK_ACK.SoldierItem, ref gs_CHAT_LINK_ACK.SoldierPosition);
-                    ChatDlg_UGUI chatDlg_UGUI = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-                    if (chatDlg_UGUI)
+                    NrTSingleton<WhisperManager>.Instance.PushLink(ack.RoomUnique, (SQUAD_LINK_TYPE)ack.SquadLinkType, name, ack.SenderPersonID, msg, ack.i16SolNum, ref ack.SoldierInfo, ref ack.SoldierItem, ref ack.SoldierPosition);
+                    ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+                    if (chatDlg)
                     {
-                        chatDlg_UGUI.WhisperRefresh(gs_CHAT_LINK_ACK.RoomUnique);
+                        chatDlg.WhisperRefresh(ack.RoomUnique);
                     }
                 }
             }
             else
             {
                 string chatNameStr = ChatManager.GetChatNameStr(name, true);
-                NrTSingleton<ChatManager>.Instance.PushClanLinkMsg((CHAT_TYPE)gs_CHAT_LINK_ACK.ChatType, (SQUAD_LINK_TYPE)gs_CHAT_LINK_ACK.SquadLinkType, chatNameStr, gs_CHAT_LINK_ACK.SenderPersonID, msg, gs_CHAT_LINK_ACK.i16SolNum, ref gs_CHAT_LINK_ACK.SoldierInfo, ref gs_CHAT_LINK_ACK.SoldierItem, ref gs_CHAT_LINK_ACK.SoldierPosition);
-                NrTSingleton<ChatManager>.Instance.RemoveClanLinkMsg(gs_CHAT_LINK_ACK.SoldierInfo[0].SolID);
-                ChatDlg_UGUI chatDlg_UGUI2 = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-                if (chatDlg_UGUI2)
+                NrTSingleton<ChatManager>.Instance.PushClanLinkMsg((CHAT_TYPE)ack.ChatType, (SQUAD_LINK_TYPE)ack.SquadLinkType, chatNameStr, ack.SenderPersonID, msg, ack.i16SolNum, ref ack.SoldierInfo, ref ack.SoldierItem, ref ack.SoldierPosition);
+                NrTSingleton<ChatManager>.Instance.RemoveClanLinkMsg(ack.SoldierInfo[0].SolID);
+                ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+                if (chatDlg)
                 {
-                    chatDlg_UGUI2.ClanRefresh();
+                    chatDlg.ClanRefresh();
                 }
-                if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo != null && gs_CHAT_LINK_ACK.SenderPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
+                if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo != null && ack.SenderPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
                 {
-                    NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)gs_CHAT_LINK_ACK.ChatType, eChatRoomType.eChatRoomType_CLAN, msg.Length, gs_CHAT_LINK_ACK.i64GuildID);
+                    NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)ack.ChatType, eChatRoomType.eChatRoomType_CLAN, msg.Length, ack.i64GuildID);
                 }
             }
         }
         else
         {
             string chatNameStr = ChatManager.GetChatNameStr(name, true);
-            NrTSingleton<ChatManager>.Instance.PushClanLinkMsg((CHAT_TYPE)gs_CHAT_LINK_ACK.ChatType, (SQUAD_LINK_TYPE)gs_CHAT_LINK_ACK.SquadLinkType, chatNameStr, gs_CHAT_LINK_ACK.SenderPersonID, msg, gs_CHAT_LINK_ACK.i16SolNum, ref gs_CHAT_LINK_ACK.SoldierInfo, ref gs_CHAT_LINK_ACK.SoldierItem, ref gs_CHAT_LINK_ACK.SoldierPosition);
-            ChatDlg_UGUI chatDlg_UGUI3 = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-            if (chatDlg_UGUI3)
+            NrTSingleton<ChatManager>.Instance.PushClanLinkMsg((CHAT_TYPE)ack.ChatType, (SQUAD_LINK_TYPE)ack.SquadLinkType, chatNameStr, ack.SenderPersonID, msg, ack.i16SolNum, ref ack.SoldierInfo, ref ack.SoldierItem, ref ack.SoldierPosition);
+            ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+            if (chatDlg)
             {
-                chatDlg_UGUI3.ClanRefresh();
+                chatDlg.ClanRefresh();
             }
-            if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo != null && gs_CHAT_LINK_ACK.SenderPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
+            if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo != null && ack.SenderPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
             {
-                NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)gs_CHAT_LINK_ACK.ChatType, eChatRoomType.eChatRoomType_CLAN, msg.Length, gs_CHAT_LINK_ACK.i64GuildID);
+                NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)ack.ChatType, eChatRoomType.eChatRoomType_CLAN, msg.Length, ack.i64GuildID);
             }
         }
     }
 
     public static void GS_CHAT_DELETEROOM_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_CHAT_DELETEROOM_NFY gs_CHAT_DELETEROOM_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_DELETEROOM_NFY>();
-        NrTSingleton<WhisperManager>.Instance.DelRoom(gs_CHAT_DELETEROOM_NFY.RoomUnique);
-        ChatDlg_UGUI chatDlg_UGUI = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-        if (chatDlg_UGUI)
+        PROTOCOL.GAME.GS_CHAT_DELETEROOM_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_DELETEROOM_NFY>();
+        NrTSingleton<WhisperManager>.Instance.DelRoom(nfy.RoomUnique);
+        ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+        if (chatDlg)
         {
-            chatDlg_UGUI.WhisperRefresh(-1);
+            chatDlg.WhisperRefresh(-1);
         }
     }
 
     public static void GS_CHAT_ADDUSER_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_CHAT_ADDUSER_NFY gs_CHAT_ADDUSER_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_ADDUSER_NFY>();
-        if (gs_CHAT_ADDUSER_NFY.Type != 5)
+        PROTOCOL.GAME.GS_CHAT_ADDUSER_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_ADDUSER_NFY>();
+        if (nfy.Type != 5)
         {
             return;
         }
-        for (int i = 0; i < gs_CHAT_ADDUSER_NFY.UserCount; i++)
+        for (int i = 0; i < nfy.UserCount; i++)
         {
             CHAT_USERINFO packet = kDeserializePacket.GetPacket<CHAT_USERINFO>();
             string name = TKString.NEWString(packet.CharName);
-            NrTSingleton<WhisperManager>.Instance.AddUser(gs_CHAT_ADDUSER_NFY.RoomUnique, packet.PersonID, name, packet.PlayerState, packet.FaceChakKind, gs_CHAT_ADDUSER_NFY.Request);
+            NrTSingleton<WhisperManager>.Instance.AddUser(nfy.RoomUnique, packet.PersonID, name, packet.PlayerState, packet.FaceChakKind, nfy.Request);
         }
-        NrTSingleton<WhisperManager>.Instance.UpdateDlg(gs_CHAT_ADDUSER_NFY.RoomUnique);
+        NrTSingleton<WhisperManager>.Instance.UpdateDlg(nfy.RoomUnique);
         if (!NrTSingleton<WhisperManager>.Instance.MySendRequest)
         {
-            WhisperRoom room = NrTSingleton<WhisperManager>.Instance.GetRoom(gs_CHAT_ADDUSER_NFY.RoomUnique);
+            WhisperRoom room = NrTSingleton<WhisperManager>.Instance.GetRoom(nfy.RoomUnique);
             if (!NrTSingleton<WhisperManager>.Instance.WindowClose && room.GetUsers().Count == 2)
             {
                 NrTSingleton<WhisperManager>.Instance.WindowClose = true;
             }
         }
         NrTSingleton<WhisperManager>.Instance.MySendRequest = false;
-        ChatDlg_UGUI chatDlg_UGUI = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-        if (chatDlg_UGUI)
+        ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+        if (chatDlg)
         {
-            chatDlg_UGUI.WhisperRefresh(gs_CHAT_ADDUSER_NFY.RoomUnique);
+            chatDlg.WhisperRefresh(nfy.RoomUnique);
         }
     }
 
     public static void GS_CHAT_DELUSER_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_CHAT_DELUSER_NFY gs_CHAT_DELUSER_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_DELUSER_NFY>();
-        NrTSingleton<WhisperManager>.Instance.DelUser(gs_CHAT_DELUSER_NFY.RoomUnique, gs_CHAT_DELUSER_NFY.PersonID);
-        ChatDlg_UGUI chatDlg_UGUI = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-        if (chatDlg_UGUI)
+        PROTOCOL.GAME.GS_CHAT_DELUSER_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_DELUSER_NFY>();
+        NrTSingleton<WhisperManager>.Instance.DelUser(nfy.RoomUnique, nfy.PersonID);
+        ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+        if (chatDlg)
         {
-            chatDlg_UGUI.WhisperRefresh(gs_CHAT_DELUSER_NFY.RoomUnique);
+            chatDlg.WhisperRefresh(nfy.RoomUnique);
         }
     }
 
     public static void GS_CHAT_JOINROOM_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_CHAT_JOINROOM_NFY gs_CHAT_JOINROOM_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_JOINROOM_NFY>();
-        NrTSingleton<ChatManager>.Instance.SetRoomUnique(gs_CHAT_JOINROOM_NFY.Type, gs_CHAT_JOINROOM_NFY.RoomUnique);
+        PROTOCOL.GAME.GS_CHAT_JOINROOM_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_CHAT_JOINROOM_NFY>();
+        NrTSingleton<ChatManager>.Instance.SetRoomUnique(nfy.Type, nfy.RoomUnique);
     }
 
     public static void GS_TALK_NUMBER_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_TALK_NUMBER_ACK gs_TALK_NUMBER_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_TALK_NUMBER_ACK>();
+        PROTOCOL.GAME.GS_TALK_NUMBER_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_TALK_NUMBER_ACK>();
         if (!NrTSingleton<NkClientLogic>.Instance.IsWorldScene())
         {
             return;
         }
-        NrCharBase charByCharUnique = NrTSingleton<NkCharManager>.Instance.GetCharByCharUnique(gs_TALK_NUMBER_ACK.i16CharUnique);
-        if (charByCharUnique != null && gs_TALK_NUMBER_ACK.i16TextNumber > 0)
+        NrCharBase speaker = NrTSingleton<NkCharManager>.Instance.GetCharByCharUnique(ack.i16CharUnique);
+        if (speaker != null && ack.i16TextNumber > 0)
         {
-            string name = TKString.NEWString(gs_TALK_NUMBER_ACK.Name);
+            string name = TKString.NEWString(ack.Name);
             if (name == string.Empty)
             {
-                string textFromEco_Talk = NrTSingleton<NrTextMgr>.Instance.GetTextFromEco_Talk(gs_TALK_NUMBER_ACK.i16TextNumber.ToString());
-                charByCharUnique.MakeChatText(textFromEco_Talk, true);
+                string talkText = NrTSingleton<NrTextMgr>.Instance.GetTextFromEco_Talk(ack.i16TextNumber.ToString());
+                speaker.MakeChatText(talkText, true);
             }
             else
             {
-                string textFromEco_Talk2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromEco_Talk(gs_TALK_NUMBER_ACK.i16TextNumber.ToString());
-                string empty = string.Empty;
-                NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+                string talkText = NrTSingleton<NrTextMgr>.Instance.GetTextFromEco_Talk(ack.i16TextNumber.ToString());
+                string chatText = string.Empty;
+                NrTSingleton<CTextParser>.Instance.ReplaceParam(ref chatText, new object[]
 				{
-					textFromEco_Talk2,
+					talkText,
 					"targetname",
 					name
 				});
-                charByCharUnique.MakeChatText(empty, true);
+                speaker.MakeChatText(chatText, true);
             }
         }
     }
 
     public static void GS_WHISPER_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_WHISPER_ACK gs_WHISPER_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_ACK>();
-        WhisperRoom room = NrTSingleton<WhisperManager>.Instance.GetRoom(gs_WHISPER_ACK.RoomUnique);
+        PROTOCOL.GAME.GS_WHISPER_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_ACK>();
+        WhisperRoom room = NrTSingleton<WhisperManager>.Instance.GetRoom(ack.RoomUnique);
         if (room != null)
         {
             NrTSingleton<WhisperManager>.Instance.WindowClose = false;
-            NrTSingleton<WhisperManager>.Instance.ChangeRoom(gs_WHISPER_ACK.RoomUnique);
+            NrTSingleton<WhisperManager>.Instance.ChangeRoom(ack.RoomUnique);
             NrTSingleton<WhisperManager>.Instance.ShowWhisperDlg();
             NrTSingleton<UnityForms.FormsManager>.Instance.ShowForm(G_ID.WHISPER_DLG);
         }
@@ -175,99 +175,99 @@ internal partial class NrReceiveGame
 
     public static void GS_WHISPER_INVITE_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_WHISPER_INVITE_ACK gs_WHISPER_INVITE_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_INVITE_ACK>();
-        MsgBoxDlg_UGUI msgBoxDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
-        string empty = string.Empty;
-        string empty2 = string.Empty;
-        empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("47");
-        NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty2, new object[]
+        PROTOCOL.GAME.GS_WHISPER_INVITE_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_INVITE_ACK>();
+        MsgBoxDlg_UGUI msgBox = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
+        string format = string.Empty;
+        string message = string.Empty;
+        format = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("47");
+        NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 		{
-			empty,
+			format,
 			"username",
-			TKString.NEWString(gs_WHISPER_INVITE_ACK.sSendInvitePersonName)
+			TKString.NEWString(ack.sSendInvitePersonName)
 		});
-        if (msgBoxDlg_UGUI != null)
+        if (msgBox != null)
         {
-            msgBoxDlg_UGUI.SetMsg(new YesDelegate(NrTSingleton<WhisperManager>.Instance.WhisperApplyYesDelegate), gs_WHISPER_INVITE_ACK, new NoDelegate(NrTSingleton<WhisperManager>.Instance.WhisperApplyNoDelegate), gs_WHISPER_INVITE_ACK, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("542"), empty2, eMsgType.MB_OK_CANCEL);
+            msgBox.SetMsg(new YesDelegate(NrTSingleton<WhisperManager>.Instance.WhisperApplyYesDelegate), ack, new NoDelegate(NrTSingleton<WhisperManager>.Instance.WhisperApplyNoDelegate), ack, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("542"), message, eMsgType.MB_OK_CANCEL);
         }
     }
 
     public static void GS_WHISPER_RESULTMSG_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_WHISPER_RESULTMSG_ACK gs_WHISPER_RESULTMSG_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_RESULTMSG_ACK>();
-        string text = TKString.NEWString(gs_WHISPER_RESULTMSG_ACK.Name);
-        string empty = string.Empty;
-        if (gs_WHISPER_RESULTMSG_ACK.i16Result == 0)
+        PROTOCOL.GAME.GS_WHISPER_RESULTMSG_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_RESULTMSG_ACK>();
+        string name = TKString.NEWString(ack.Name);
+        string message = string.Empty;
+        if (ack.i16Result == 0)
         {
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("466"),
 				"username",
-				text
+				name
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message);
         }
-        else if (gs_WHISPER_RESULTMSG_ACK.i16Result == 1)
+        else if (ack.i16Result == 1)
         {
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("68"),
 				"username",
-				text
+				name
 			});
-            NrTSingleton<WhisperManager>.Instance.PushText(gs_WHISPER_RESULTMSG_ACK.i32RoomUnique, NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("94"), 0L, empty, 112, true);
-            ChatDlg_UGUI chatDlg_UGUI = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-            if (chatDlg_UGUI)
+            NrTSingleton<WhisperManager>.Instance.PushText(ack.i32RoomUnique, NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("94"), 0L, message, 112, true);
+            ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+            if (chatDlg)
             {
-                chatDlg_UGUI.WhisperRefresh(gs_WHISPER_RESULTMSG_ACK.i32RoomUnique);
+                chatDlg.WhisperRefresh(ack.i32RoomUnique);
             }
         }
-        else if (gs_WHISPER_RESULTMSG_ACK.i16Result == 2)
+        else if (ack.i16Result == 2)
         {
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("69"),
 				"username",
-				text
+				name
 			});
-            NrTSingleton<WhisperManager>.Instance.PushText(gs_WHISPER_RESULTMSG_ACK.i32RoomUnique, NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("94"), 0L, empty, 112, true);
-            ChatDlg_UGUI chatDlg_UGUI2 = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
-            if (chatDlg_UGUI2)
+            NrTSingleton<WhisperManager>.Instance.PushText(ack.i32RoomUnique, NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("94"), 0L, message, 112, true);
+            ChatDlg_UGUI chatDlg = (ChatDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG);
+            if (chatDlg)
             {
-                chatDlg_UGUI2.WhisperRefresh(gs_WHISPER_RESULTMSG_ACK.i32RoomUnique);
+                chatDlg.WhisperRefresh(ack.i32RoomUnique);
             }
         }
-        else if (gs_WHISPER_RESULTMSG_ACK.i16Result == 3)
+        else if (ack.i16Result == 3)
         {
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("65"),
 				"username",
-				text
+				name
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message);
         }
-        else if (gs_WHISPER_RESULTMSG_ACK.i16Result == 4)
+        else if (ack.i16Result == 4)
         {
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("568"),
 				"targetname",
-				text
+				name
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message);
         }
-        else if (gs_WHISPER_RESULTMSG_ACK.i16Result == 5)
+        else if (ack.i16Result == 5)
         {
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("567"),
 				"targetname",
-				text
+				name
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message);
         }
-        else if (gs_WHISPER_RESULTMSG_ACK.i16Result == 6)
+        else if (ack.i16Result == 6)
         {
             Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("570"));
         }
@@ -275,43 +275,43 @@ internal partial class NrReceiveGame
 
     public static void GS_WHISPER_STATE_CHANGE_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_WHISPER_STATE_CHANGE_ACK gs_WHISPER_STATE_CHANGE_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_STATE_CHANGE_ACK>();
-        NrTSingleton<WhisperManager>.Instance.SetUserStateChange(gs_WHISPER_STATE_CHANGE_ACK.nPersonID, gs_WHISPER_STATE_CHANGE_ACK.nRoomUnique, gs_WHISPER_STATE_CHANGE_ACK.i8UserChatState);
+        PROTOCOL.GAME.GS_WHISPER_STATE_CHANGE_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_WHISPER_STATE_CHANGE_ACK>();
+        NrTSingleton<WhisperManager>.Instance.SetUserStateChange(ack.nPersonID, ack.nRoomUnique, ack.i8UserChatState);
         TsLog.LogWarning("ACK.nPersonID = {0}, ACK.nRoomUnique == {1}, ACK.i8UserChatState = {2}, MyPersonID={3}", new object[]
 		{
-			gs_WHISPER_STATE_CHANGE_ACK.nPersonID,
-			gs_WHISPER_STATE_CHANGE_ACK.nRoomUnique,
-			gs_WHISPER_STATE_CHANGE_ACK.i8UserChatState,
+			ack.nPersonID,
+			ack.nRoomUnique,
+			ack.i8UserChatState,
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID
 		});
     }
 
     public static void GS_COLLECT_START_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_COLLECT_START_ACK gs_COLLECT_START_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_COLLECT_START_ACK>();
-        string empty = string.Empty;
-        if (gs_COLLECT_START_ACK.i8Result == 0 || gs_COLLECT_START_ACK.i8Result == 1)
+        PROTOCOL.GAME.GS_COLLECT_START_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_COLLECT_START_ACK>();
+        string message = string.Empty;
+        if (ack.i8Result == 0 || ack.i8Result == 1)
         {
             NrTSingleton<UnityForms.FormsManager>.Instance.CloseForm(G_ID.COLLECT_DLG);
         }
-        else if (gs_COLLECT_START_ACK.i8Result == 65)
+        else if (ack.i8Result == 65)
         {
-            empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("329");
+            message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("329");
         }
-        else if (gs_COLLECT_START_ACK.i8Result == 66)
+        else if (ack.i8Result == 66)
         {
-            empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("328");
+            message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("328");
         }
-        if (empty.Length > 0)
+        if (message.Length > 0)
         {
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
     }
 
     public static void GS_COLLECT_CANCEL_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_COLLECT_CANCEL_ACK gs_COLLECT_CANCEL_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_COLLECT_CANCEL_ACK>();
-        if (gs_COLLECT_CANCEL_ACK == null)
+        PROTOCOL.GAME.GS_COLLECT_CANCEL_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_COLLECT_CANCEL_ACK>();
+        if (ack == null)
         {
             return;
         }
@@ -325,53 +325,53 @@ internal partial class NrReceiveGame
 
     public static void GS_COLLECT_FINISH_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_COLLECT_FINISH_ACK gs_COLLECT_FINISH_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_COLLECT_FINISH_ACK>();
-        NrCharObject nrCharObject = NrTSingleton<NkCharManager>.Instance.GetCharByCharUnique((short)gs_COLLECT_FINISH_ACK.i32CharUnique) as NrCharObject;
-        if (nrCharObject == null)
+        PROTOCOL.GAME.GS_COLLECT_FINISH_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_COLLECT_FINISH_ACK>();
+        NrCharObject collectObject = NrTSingleton<NkCharManager>.Instance.GetCharByCharUnique((short)ack.i32CharUnique) as NrCharObject;
+        if (collectObject == null)
         {
             return;
         }
-        NrCharKindInfo charKindInfo = nrCharObject.GetCharKindInfo();
+        NrCharKindInfo charKindInfo = collectObject.GetCharKindInfo();
         if (charKindInfo == null)
         {
             return;
         }
         NrTSingleton<UnityForms.FormsManager>.Instance.CloseForm(G_ID.COLLECT_DLG);
-        if (gs_COLLECT_FINISH_ACK.i32Result == 0)
+        if (ack.i32Result == 0)
         {
-            string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("320");
-            string empty = string.Empty;
-            string itemNameByItemUnique = NrTSingleton<ItemManager>.Instance.GetItemNameByItemUnique(gs_COLLECT_FINISH_ACK.itemunique);
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("320");
+            string message = string.Empty;
+            string itemName = NrTSingleton<ItemManager>.Instance.GetItemNameByItemUnique(ack.itemunique);
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify,
+				format,
 				"collectname",
 				charKindInfo.GetName(),
 				"collectitem",
-				itemNameByItemUnique,
+				itemName,
 				"itemnum",
-				gs_COLLECT_FINISH_ACK.itemnum.ToString()
+				ack.itemnum.ToString()
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
     }
 
     public static void GS_GET_DAILY_REWARDS_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_GET_DAILY_REWARDS_ACK gs_GET_DAILY_REWARDS_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_GET_DAILY_REWARDS_ACK>();
-        List<PROTOCOL.GAME.GS_BATTLE_REWARD_ITEM> list = new List<PROTOCOL.GAME.GS_BATTLE_REWARD_ITEM>();
-        int i32NumRewards = gs_GET_DAILY_REWARDS_ACK.i32NumRewards;
+        PROTOCOL.GAME.GS_GET_DAILY_REWARDS_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_GET_DAILY_REWARDS_ACK>();
+        List<PROTOCOL.GAME.GS_BATTLE_REWARD_ITEM> rewards = new List<PROTOCOL.GAME.GS_BATTLE_REWARD_ITEM>();
+        int i32NumRewards = ack.i32NumRewards;
         for (int i = 0; i < i32NumRewards; i++)
         {
-            list.Add(kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_BATTLE_REWARD_ITEM>());
+            rewards.Add(kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_BATTLE_REWARD_ITEM>());
         }
-        Daily_Login_Reward_Dlg_UGUI.LoadDailyLogin(list, gs_GET_DAILY_REWARDS_ACK.i64StartingDay);
+        Daily_Login_Reward_Dlg_UGUI.LoadDailyLogin(rewards, ack.i64StartingDay);
     }
 
     public static void GS_FRIEND_LIST_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_FRIEND_LIST_NFY gs_FRIEND_LIST_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_LIST_NFY>();
-        for (int i = 0; i < (int)gs_FRIEND_LIST_NFY.byFriendInfoCount; i++)
+        PROTOCOL.GAME.GS_FRIEND_LIST_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_LIST_NFY>();
+        for (int i = 0; i < (int)nfy.byFriendInfoCount; i++)
         {
             USER_FRIEND_INFO packet = kDeserializePacket.GetPacket<USER_FRIEND_INFO>();
             NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.AddFriend(packet);
@@ -381,215 +381,215 @@ internal partial class NrReceiveGame
 
     public static void GS_FRIEND_APPLY_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_FRIEND_APPLY_ACK gs_FRIEND_APPLY_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_APPLY_ACK>();
-        if (gs_FRIEND_APPLY_ACK.Result == 0)
+        PROTOCOL.GAME.GS_FRIEND_APPLY_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_APPLY_ACK>();
+        if (ack.Result == 0)
         {
-            string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("23");
-            string empty = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("23");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify,
+				format,
 				"Charname",
-				TKString.NEWString(gs_FRIEND_APPLY_ACK.Name)
+				TKString.NEWString(ack.Name)
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.EFFECT_SOUND_ONLY);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.EFFECT_SOUND_ONLY);
         }
-        else if (gs_FRIEND_APPLY_ACK.Result == 1)
+        else if (ack.Result == 1)
         {
-            string textFromNotify2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("21");
-            string empty2 = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty2, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("21");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify2,
+				format,
 				"Charname",
-				TKString.NEWString(gs_FRIEND_APPLY_ACK.Name)
+				TKString.NEWString(ack.Name)
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty2, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
-        else if (gs_FRIEND_APPLY_ACK.Result == 401)
+        else if (ack.Result == 401)
         {
-            string textFromNotify3 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("42");
-            string empty3 = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty3, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("42");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify3,
+				format,
 				"Charname",
-				TKString.NEWString(gs_FRIEND_APPLY_ACK.Name)
+				TKString.NEWString(ack.Name)
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty3, SYSTEM_MESSAGE_TYPE.DEFAULT_TOP);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT_TOP);
         }
-        else if (gs_FRIEND_APPLY_ACK.Result == 402)
+        else if (ack.Result == 402)
         {
-            string textFromNotify4 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("22");
-            string empty4 = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty4, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("22");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify4,
+				format,
 				"Charname",
-				TKString.NEWString(gs_FRIEND_APPLY_ACK.Name)
+				TKString.NEWString(ack.Name)
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty4, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
-        else if (gs_FRIEND_APPLY_ACK.Result == 403)
+        else if (ack.Result == 403)
         {
-            string textFromNotify5 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("311");
-            Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify5, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("311");
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
-        else if (gs_FRIEND_APPLY_ACK.Result == 404)
+        else if (ack.Result == 404)
         {
-            string textFromNotify6 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("433");
-            Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify6, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("433");
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
-        else if (gs_FRIEND_APPLY_ACK.Result == 405)
+        else if (ack.Result == 405)
         {
-            string textFromNotify7 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("693");
-            Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify7, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("693");
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
     }
 
     public static void GS_ADD_FRIEND_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_ADD_FRIEND_ACK gs_ADD_FRIEND_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_ADD_FRIEND_ACK>();
-        if (gs_ADD_FRIEND_ACK.Result == 0)
+        PROTOCOL.GAME.GS_ADD_FRIEND_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_ADD_FRIEND_ACK>();
+        if (ack.Result == 0)
         {
-            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.AddFriend(gs_ADD_FRIEND_ACK.pFriend);
-            string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("24");
-            string empty = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.AddFriend(ack.pFriend);
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("24");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify,
+				format,
 				"Charname",
-				TKString.NEWString(gs_ADD_FRIEND_ACK.pFriend.szName)
+				TKString.NEWString(ack.pFriend.szName)
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.EFFECT_SOUND_ONLY_DELAY);
-            FriendDlg_UGUI friendDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
-            if (friendDlg_UGUI != null)
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.EFFECT_SOUND_ONLY_DELAY);
+            FriendDlg_UGUI friendDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
+            if (friendDlg != null)
             {
-                friendDlg_UGUI.RefreshItems();
+                friendDlg.RefreshItems();
             }
         }
-        else if (gs_ADD_FRIEND_ACK.Result != 1)
+        else if (ack.Result != 1)
         {
-            if (gs_ADD_FRIEND_ACK.Result == 404)
+            if (ack.Result == 404)
             {
-                string textFromNotify2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("433");
-                Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify2, SYSTEM_MESSAGE_TYPE.DEFAULT);
+                string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("433");
+                Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
             }
-            else if (gs_ADD_FRIEND_ACK.Result == 405)
+            else if (ack.Result == 405)
             {
-                string textFromNotify3 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("693");
-                Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify3, SYSTEM_MESSAGE_TYPE.DEFAULT);
+                string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("693");
+                Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
             }
         }
     }
 
     public static void GS_DEL_FRIEND_ACK(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_DEL_FRIEND_ACK gs_DEL_FRIEND_ACK = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_DEL_FRIEND_ACK>();
-        if (gs_DEL_FRIEND_ACK.Result == 0)
+        PROTOCOL.GAME.GS_DEL_FRIEND_ACK ack = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_DEL_FRIEND_ACK>();
+        if (ack.Result == 0)
         {
             NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
             if (charPersonInfo == null)
             {
                 return;
             }
-            USER_FRIEND_INFO friend = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.GetFriend(gs_DEL_FRIEND_ACK.i64FriendPersonID);
-            string empty = string.Empty;
+            USER_FRIEND_INFO friend = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.GetFriend(ack.i64FriendPersonID);
+            string friendName = string.Empty;
             if (friend != null)
             {
-                empty = TKString.NEWString(friend.szName);
+                friendName = TKString.NEWString(friend.szName);
             }
-            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.DelFriend(gs_DEL_FRIEND_ACK.i64FriendPersonID);
-            NkSoldierInfo soldierInfoFromSolID = charPersonInfo.GetSoldierInfoFromSolID(gs_DEL_FRIEND_ACK.i64HelpSolID);
-            if (soldierInfoFromSolID != null)
+            NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.DelFriend(ack.i64FriendPersonID);
+            NkSoldierInfo helpSoldier = charPersonInfo.GetSoldierInfoFromSolID(ack.i64HelpSolID);
+            if (helpSoldier != null)
             {
-                soldierInfoFromSolID.SetFriendPersonID(0L);
+                helpSoldier.SetFriendPersonID(0L);
             }
-            string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("26");
-            string empty2 = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty2, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("26");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify,
+				format,
 				"Charname",
-				empty
+				friendName
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty2, SYSTEM_MESSAGE_TYPE.EFFECT_SOUND_ONLY_DELAY);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.EFFECT_SOUND_ONLY_DELAY);
             if (friend != null)
             {
                 NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.DelFriend(friend.nPersonID);
             }
-            FriendDlg_UGUI friendDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
-            if (friendDlg_UGUI != null)
+            FriendDlg_UGUI friendDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
+            if (friendDlg != null)
             {
-                friendDlg_UGUI.RefreshItems();
+                friendDlg.RefreshItems();
             }
         }
-        else if (gs_DEL_FRIEND_ACK.Result == 1)
+        else if (ack.Result == 1)
         {
-            USER_FRIEND_INFO friend2 = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.GetFriend(gs_DEL_FRIEND_ACK.i64FriendPersonID);
-            string empty3 = string.Empty;
-            if (friend2 != null)
+            USER_FRIEND_INFO friend = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.GetFriend(ack.i64FriendPersonID);
+            string friendName = string.Empty;
+            if (friend != null)
             {
-                empty3 = TKString.NEWString(friend2.szName);
+                friendName = TKString.NEWString(friend.szName);
             }
-            string textFromNotify2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("25");
-            string empty4 = string.Empty;
-            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty4, new object[]
+            string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("25");
+            string message = string.Empty;
+            NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 			{
-				textFromNotify2,
+				format,
 				"Charname",
-				empty3
+				friendName
 			});
-            Main_UI_SystemMessage_UGUI.ADDMessage(empty4, SYSTEM_MESSAGE_TYPE.DEFAULT);
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
         }
-        else if (gs_DEL_FRIEND_ACK.Result == 5000)
+        else if (ack.Result == 5000)
         {
-            string textFromNotify3 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("563");
-            Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify3, SYSTEM_MESSAGE_TYPE.DEFAULT_TOP);
+            string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("563");
+            Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT_TOP);
         }
     }
 
     public static void GS_FRIEND_LOGIN_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_FRIEND_LOGIN_NFY gs_FRIEND_LOGIN_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_LOGIN_NFY>();
-        NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.UpdateFriend(gs_FRIEND_LOGIN_NFY.FriendInfo);
-        FriendDlg_UGUI friendDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
-        if (friendDlg_UGUI != null)
+        PROTOCOL.GAME.GS_FRIEND_LOGIN_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_LOGIN_NFY>();
+        NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.UpdateFriend(nfy.FriendInfo);
+        FriendDlg_UGUI friendDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
+        if (friendDlg != null)
         {
-            friendDlg_UGUI.RefreshItems();
+            friendDlg.RefreshItems();
         }
     }
 
     public static void GS_FRIEND_LOGOUT_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_FRIEND_LOGOUT_NFY gs_FRIEND_LOGOUT_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_LOGOUT_NFY>();
-        NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.UpdateFriend(gs_FRIEND_LOGOUT_NFY.FriendInfo);
-        FriendDlg_UGUI friendDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
-        if (friendDlg_UGUI != null)
+        PROTOCOL.GAME.GS_FRIEND_LOGOUT_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_LOGOUT_NFY>();
+        NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.UpdateFriend(nfy.FriendInfo);
+        FriendDlg_UGUI friendDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_DLG) as FriendDlg_UGUI;
+        if (friendDlg != null)
         {
-            friendDlg_UGUI.RefreshItems();
+            friendDlg.RefreshItems();
         }
     }
 
     public static void GS_FRIEND_UPDATE_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_FRIEND_UPDATE_NFY gs_FRIEND_UPDATE_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_UPDATE_NFY>();
-        NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.UpdateFriend(gs_FRIEND_UPDATE_NFY.FriendInfo);
+        PROTOCOL.GAME.GS_FRIEND_UPDATE_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_FRIEND_UPDATE_NFY>();
+        NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_kFriendInfo.UpdateFriend(nfy.FriendInfo);
     }
 
     public static void GS_OTHER_FRIEND_LIST_PAGE_NFY(NkDeserializePacket kDeserializePacket)
     {
-        PROTOCOL.GAME.GS_OTHER_FRIEND_LIST_PAGE_NFY gs_OTHER_FRIEND_LIST_PAGE_NFY = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_OTHER_FRIEND_LIST_PAGE_NFY>();
-        int num = 0;
-        int ui8FriendCount = (int)gs_OTHER_FRIEND_LIST_PAGE_NFY.ui8FriendCount;
-        USER_FRIEND_INFO[] array = new USER_FRIEND_INFO[ui8FriendCount];
+        PROTOCOL.GAME.GS_OTHER_FRIEND_LIST_PAGE_NFY nfy = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_OTHER_FRIEND_LIST_PAGE_NFY>();
+        int count = 0;
+        int ui8FriendCount = (int)nfy.ui8FriendCount;
+        USER_FRIEND_INFO[] friends = new USER_FRIEND_INFO[ui8FriendCount];
         for (int i = 0; i < ui8FriendCount; i++)
         {
             USER_FRIEND_INFO packet = kDeserializePacket.GetPacket<USER_FRIEND_INFO>();
             if (packet.nPersonID != NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
             {
-                array[num] = packet;
-                num++;
+                friends[count] = packet;
+                count++;
             }
         }
     }
