@@ -11,11 +11,11 @@ namespace PROTOCOL
 			string header = string.Empty;
 			string text = string.Empty;
 			string msg = string.Empty;
-			MESSAGE.ID.eMESSAGE_ID eMESSAGE_ID = MESSAGE.ID.eMESSAGE_ID.MESSAGE_TEST;
-			GS_MESSAGE_NFY gs_MESSAGE_NFY = kDeserializePacket.GetPacket<GS_MESSAGE_NFY>();
-			MESSAGE_HEADER message_HEADER = kDeserializePacket.GetPacket<MESSAGE_HEADER>();
-			eMESSAGE_ID = (MESSAGE.ID.eMESSAGE_ID)message_HEADER.i16Type;
-			switch (eMESSAGE_ID)
+			MESSAGE.ID.eMESSAGE_ID messageId = MESSAGE.ID.eMESSAGE_ID.MESSAGE_TEST;
+			GS_MESSAGE_NFY nfy = kDeserializePacket.GetPacket<GS_MESSAGE_NFY>();
+			MESSAGE_HEADER messageHeader = kDeserializePacket.GetPacket<MESSAGE_HEADER>();
+			messageId = (MESSAGE.ID.eMESSAGE_ID)messageHeader.i16Type;
+			switch (messageId)
 			{
 			case MESSAGE.ID.eMESSAGE_ID.MESSAGE_TEST:
 			{
@@ -154,48 +154,48 @@ namespace PROTOCOL
 
 		public static void GS_COMMUNITY_MESSAGE_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_COMMUNITY_MESSAGE_ACK gs_COMMUNITY_MESSAGE_ACK = kDeserializePacket.GetPacket<GS_COMMUNITY_MESSAGE_ACK>();
+			GS_COMMUNITY_MESSAGE_ACK ack = kDeserializePacket.GetPacket<GS_COMMUNITY_MESSAGE_ACK>();
 			TsLog.LogWarning("GS_COMMUNITY_MESSAGE_ACK!!!!!!!!!!!!!!!!!!!!!!!!!!!!!", new object[0]);
-			if (gs_COMMUNITY_MESSAGE_ACK.byMessageType == 0)
+			if (ack.byMessageType == 0)
 			{
 				GS_COMMUNITY_MESSAGE_LevelUP packet = kDeserializePacket.GetPacket<GS_COMMUNITY_MESSAGE_LevelUP>();
 				TsLog.LogOnlyEditor("GS_COMMUNITY_MESSAGE_ACK Level : " + packet.ui8Level);
 			}
-			else if (gs_COMMUNITY_MESSAGE_ACK.byMessageType == 8)
+			else if (ack.byMessageType == 8)
 			{
 				GS_COMMUNITY_MESSAGE_GENERAL_RECRUIT recruitPacket = kDeserializePacket.GetPacket<GS_COMMUNITY_MESSAGE_GENERAL_RECRUIT>();
-				string textFromInterface = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("1567");
-				string text = string.Empty;
+				string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("1567");
+				string message = string.Empty;
 				NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(recruitPacket.i32CharKind);
-				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 				{
-					textFromInterface,
+					format,
 					"targetname",
 					charKindInfo.GetName()
 				});
 			}
-			else if (gs_COMMUNITY_MESSAGE_ACK.byMessageType == 14)
+			else if (ack.byMessageType == 14)
 			{
 				GS_COMMUNITY_MESSAGE_ELEMENTSOL_GET elementSolPacket = kDeserializePacket.GetPacket<GS_COMMUNITY_MESSAGE_ELEMENTSOL_GET>();
-				string textFromInterface = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("1567");
-				string text = string.Empty;
+				string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("1567");
+				string message = string.Empty;
 				NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(elementSolPacket.i32CharKind);
-				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 				{
-					textFromInterface,
+					format,
 					"targetname",
 					charKindInfo.GetName()
 				});
 			}
-			else if (gs_COMMUNITY_MESSAGE_ACK.byMessageType == 16)
+			else if (ack.byMessageType == 16)
 			{
 				GS_COMMUNITY_MESSAGE_GENERAL_RECRUIT recruitPacket = kDeserializePacket.GetPacket<GS_COMMUNITY_MESSAGE_GENERAL_RECRUIT>();
-				string textFromInterface = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("1567");
-				string text = string.Empty;
+				string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("1567");
+				string message = string.Empty;
 				NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(recruitPacket.i32CharKind);
-				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 				{
-					textFromInterface,
+					format,
 					"targetname",
 					charKindInfo.GetName()
 				});
@@ -204,40 +204,40 @@ namespace PROTOCOL
 
 		public static void GS_NEWGUILD_CREATE_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_CREATE_ACK gs_NEWGUILD_CREATE_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_CREATE_ACK>();
-			string text = TKString.NEWString(gs_NEWGUILD_CREATE_ACK.strGuildName);
-			int num = gs_NEWGUILD_CREATE_ACK.i32Result;
-			switch (num)
+			GS_NEWGUILD_CREATE_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_CREATE_ACK>();
+			string guildName = TKString.NEWString(ack.strGuildName);
+			int result = ack.i32Result;
+			switch (result)
 			{
 			case 0:
 			{
-				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_Money = gs_NEWGUILD_CREATE_ACK.i64AfterCharMoney;
-				Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-				if (main_HUD_Dlg_UGUI != null)
+				NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_Money = ack.i64AfterCharMoney;
+				Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+				if (mainHudDlg != null)
 				{
-					main_HUD_Dlg_UGUI.UpdateCurrentResources();
+					mainHudDlg.UpdateCurrentResources();
 				}
-				string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("518");
-				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref textFromNotify, new object[]
+				string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("518");
+				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 				{
-					textFromNotify,
+					message,
 					"targetname",
-					text
+					guildName
 				});
-				Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify, SYSTEM_MESSAGE_TYPE.DEFAULT);
-				NrCharUser nrCharUser = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
-				nrCharUser.SetUserGuildName(text, 0L, 0L);
+				Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
+				NrCharUser myChar = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
+				myChar.SetUserGuildName(guildName, 0L, 0L);
 				NrTSingleton<NewGuildManager>.Instance.AddJoin();
 				NrTSingleton<FormsManager_UGUI>.Instance.CloseForm(G_ID_UGUI.CLAN_INPUT_DLG);
-				ClanListDlg_UGUI clanListDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_LIST_DLG) as ClanListDlg_UGUI;
-				if (clanListDlg_UGUI != null)
+				ClanListDlg_UGUI clanListDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_LIST_DLG) as ClanListDlg_UGUI;
+				if (clanListDlg != null)
 				{
-					clanListDlg_UGUI.Close();
+					clanListDlg.Close();
 				}
-				ProfileEnemyDlg_UGUI profileEnemyDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
-				if (profileEnemyDlg_UGUI != null)
+				ProfileEnemyDlg_UGUI profileEnemyDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
+				if (profileEnemyDlg != null)
 				{
-					profileEnemyDlg_UGUI.SendRequests();
+					profileEnemyDlg.SendRequests();
 				}
 				PurchaseRequest purchaseRequestInfo = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
 				if (purchaseRequestInfo != null && purchaseRequestInfo.m_purchaseType == ePurchaseType.ePurchaseType_CLAN_CREATE)
@@ -249,13 +249,13 @@ namespace PROTOCOL
 			case 1:
 				break;
 			default:
-				if (num != -20)
+				if (result != -20)
 				{
-					if (num != -50)
+					if (result != -50)
 					{
-						if (num != -30)
+						if (result != -30)
 						{
-							if (num == -40)
+							if (result == -40)
 							{
 								Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("88"), SYSTEM_MESSAGE_TYPE.FAIL);
 							}
@@ -279,8 +279,8 @@ namespace PROTOCOL
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("377"), SYSTEM_MESSAGE_TYPE.ALREADY);
 				break;
 			}
-			PurchaseRequest purchaseRequestInfo2 = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
-			if (purchaseRequestInfo2 != null && purchaseRequestInfo2.m_purchaseType == ePurchaseType.ePurchaseType_CLAN_CREATE)
+			PurchaseRequest pendingPurchase = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
+			if (pendingPurchase != null && pendingPurchase.m_purchaseType == ePurchaseType.ePurchaseType_CLAN_CREATE)
 			{
 				NrTSingleton<StateTracker>.Instance.PopPurchaseRequest();
 			}
@@ -288,13 +288,13 @@ namespace PROTOCOL
 
 		public static void GS_NEWGUILD_DELETE_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_DELETE_ACK gs_NEWGUILD_DELETE_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_DELETE_ACK>();
-			int num = gs_NEWGUILD_DELETE_ACK.i32Result;
-			if (num != 0)
+			GS_NEWGUILD_DELETE_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_DELETE_ACK>();
+			int result = ack.i32Result;
+			if (result != 0)
 			{
-				if (num != 1)
+				if (result != 1)
 				{
-					if (num == 2)
+					if (result == 2)
 					{
 						Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("701"), SYSTEM_MESSAGE_TYPE.FAIL);
 					}
@@ -310,32 +310,32 @@ namespace PROTOCOL
 				NrTSingleton<NewGuildManager>.Instance.ClearDlg();
 				NrTSingleton<NewGuildManager>.Instance.Leave();
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("101"), SYSTEM_MESSAGE_TYPE.ALREADY);
-				NrCharUser nrCharUser = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
-				nrCharUser.SetUserGuildName(string.Empty, 0L, 0L);
-				Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-				if (main_HUD_Dlg_UGUI != null)
+				NrCharUser myChar = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
+				myChar.SetUserGuildName(string.Empty, 0L, 0L);
+				Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+				if (mainHudDlg != null)
 				{
-					main_HUD_Dlg_UGUI.UpdatePlayerData();
+					mainHudDlg.UpdatePlayerData();
 				}
-				ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-				if (clanDlg_UGUI != null)
+				ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+				if (clanDlg != null)
 				{
-					clanDlg_UGUI.Close();
+					clanDlg.Close();
 				}
 			}
 		}
 
 		public static void GS_NEWGUILD_UPDATE_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_UPDATE_ACK gs_NEWGUILD_UPDATE_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_UPDATE_ACK>();
-			if (gs_NEWGUILD_UPDATE_ACK.i32Result == 0)
+			GS_NEWGUILD_UPDATE_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_UPDATE_ACK>();
+			if (ack.i32Result == 0)
 			{
-				string guildMessage = TKString.NEWString(gs_NEWGUILD_UPDATE_ACK.strGuildMessage);
+				string guildMessage = TKString.NEWString(ack.strGuildMessage);
 				NrTSingleton<NewGuildManager>.Instance.ChangeGuildMessage(guildMessage);
-				ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-				if (clanDlg_UGUI != null)
+				ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+				if (clanDlg != null)
 				{
-					clanDlg_UGUI.RefreshClanMessage();
+					clanDlg.RefreshClanMessage();
 				}
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("92"), SYSTEM_MESSAGE_TYPE.DEFAULT);
 			}
@@ -343,14 +343,14 @@ namespace PROTOCOL
 
 		public static void GS_NEWGUILD_MEMBER_APPLY_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_MEMBER_APPLY_ACK gs_NEWGUILD_MEMBER_APPLY_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_APPLY_ACK>();
-			string text = TKString.NEWString(gs_NEWGUILD_MEMBER_APPLY_ACK.strGuildName);
-			int num = gs_NEWGUILD_MEMBER_APPLY_ACK.i32Result;
-			if (num != 0)
+			GS_NEWGUILD_MEMBER_APPLY_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_APPLY_ACK>();
+			string guildName = TKString.NEWString(ack.strGuildName);
+			int result = ack.i32Result;
+			if (result != 0)
 			{
-				if (num != 1)
+				if (result != 1)
 				{
-					if (num != 2)
+					if (result != 2)
 					{
 						Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("96"), SYSTEM_MESSAGE_TYPE.DEFAULT);
 					}
@@ -362,27 +362,27 @@ namespace PROTOCOL
 				}
 				else
 				{
-					string empty = string.Empty;
+					string message = string.Empty;
 					string notifyFormat = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("97");
-					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 					{
 						notifyFormat,
 						"Guildname",
-						text
+						guildName
 					});
-					Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.DEFAULT);
+					Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
 				}
 			}
 			else
 			{
-				NrTSingleton<NewGuildManager>.Instance.AddApplicantInfo(gs_NEWGUILD_MEMBER_APPLY_ACK.ApplicantInfo);
+				NrTSingleton<NewGuildManager>.Instance.AddApplicantInfo(ack.ApplicantInfo);
 				string message = string.Empty;
 				string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("95");
 				NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 				{
 					textFromNotify,
 					"targetname",
-					text
+					guildName
 				});
 				Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
 			}
@@ -390,130 +390,130 @@ namespace PROTOCOL
 
 		public static void GS_NEWGUILD_MEMBER_APPLY_NFY(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_MEMBER_APPLY_NFY gs_NEWGUILD_MEMBER_APPLY_NFY = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_APPLY_NFY>();
-			int num = gs_NEWGUILD_MEMBER_APPLY_NFY.i32Result;
-			if (num == 0)
+			GS_NEWGUILD_MEMBER_APPLY_NFY nfy = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_APPLY_NFY>();
+			int result = nfy.i32Result;
+			if (result == 0)
 			{
-				NrTSingleton<NewGuildManager>.Instance.AddApplicantInfo(gs_NEWGUILD_MEMBER_APPLY_NFY.ApplicantInfo);
-				ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-				if (clanDlg_UGUI != null)
+				NrTSingleton<NewGuildManager>.Instance.AddApplicantInfo(nfy.ApplicantInfo);
+				ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+				if (clanDlg != null)
 				{
-					clanDlg_UGUI.RefreshPending();
+					clanDlg.RefreshPending();
 				}
 			}
 		}
 
 		public static void GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK gs_NEWGUILD_MEMBER_APPLY_CANCEL_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK>();
-			TsLog.LogOnlyEditor("GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK : " + gs_NEWGUILD_MEMBER_APPLY_CANCEL_ACK.i32Result);
+			GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK>();
+			TsLog.LogOnlyEditor("GS_NEWGUILD_MEMBER_APPLY_CANCEL_ACK : " + ack.i32Result);
 		}
 
 		public static void GS_NEWGUILD_MEMBER_JOIN_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_MEMBER_JOIN_ACK gs_NEWGUILD_MEMBER_JOIN_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_JOIN_ACK>();
-			ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-			if (gs_NEWGUILD_MEMBER_JOIN_ACK.i32Result == 0)
+			GS_NEWGUILD_MEMBER_JOIN_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_JOIN_ACK>();
+			ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+			if (ack.i32Result == 0)
 			{
-				NrTSingleton<NewGuildManager>.Instance.RemoveApplicant(gs_NEWGUILD_MEMBER_JOIN_ACK.NewGuildMemberInfo.i64PersonID);
-				if (gs_NEWGUILD_MEMBER_JOIN_ACK.bApprove)
+				NrTSingleton<NewGuildManager>.Instance.RemoveApplicant(ack.NewGuildMemberInfo.i64PersonID);
+				if (ack.bApprove)
 				{
-					NrTSingleton<NewGuildManager>.Instance.AddMemberInfo(gs_NEWGUILD_MEMBER_JOIN_ACK.NewGuildMemberInfo);
-					Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-					if (main_HUD_Dlg_UGUI != null)
+					NrTSingleton<NewGuildManager>.Instance.AddMemberInfo(ack.NewGuildMemberInfo);
+					Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+					if (mainHudDlg != null)
 					{
-						main_HUD_Dlg_UGUI.UpdatePlayerData();
+						mainHudDlg.UpdatePlayerData();
 					}
-					if (clanDlg_UGUI != null)
+					if (clanDlg != null)
 					{
-						clanDlg_UGUI.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+						clanDlg.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
 					}
-					TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-					if ((territoryViewDlg_UGUI != null) && territoryViewDlg_UGUI.ValidMap())
+					TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+					if ((territoryViewDlg != null) && territoryViewDlg.ValidMap())
 					{
-						territoryViewDlg_UGUI.NewGuildMemberChangeNotify();
+						territoryViewDlg.NewGuildMemberChangeNotify();
 					}
-					NrReceiveGame.RefreshPlayerProfiles(gs_NEWGUILD_MEMBER_JOIN_ACK.NewGuildMemberInfo.i64PersonID);
+					NrReceiveGame.RefreshPlayerProfiles(ack.NewGuildMemberInfo.i64PersonID);
 				}
-				else if (gs_NEWGUILD_MEMBER_JOIN_ACK.i64PersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
+				else if (ack.i64PersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
 				{
-					NrTSingleton<NewGuildManager>.Instance.RemoveApplicant(gs_NEWGUILD_MEMBER_JOIN_ACK.i64PersonID_NewMember);
-					if (clanDlg_UGUI != null)
+					NrTSingleton<NewGuildManager>.Instance.RemoveApplicant(ack.i64PersonID_NewMember);
+					if (clanDlg != null)
 					{
-						clanDlg_UGUI.RefreshPending();
+						clanDlg.RefreshPending();
 					}
 				}
-				else if (clanDlg_UGUI != null)
+				else if (clanDlg != null)
 				{
-					clanDlg_UGUI.RefreshPending();
+					clanDlg.RefreshPending();
 				}
-				ClanRequestsDlg_UGUI clanRequestsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_REQUESTS_DLG) as ClanRequestsDlg_UGUI;
-				if (clanRequestsDlg_UGUI != null)
+				ClanRequestsDlg_UGUI clanRequestsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_REQUESTS_DLG) as ClanRequestsDlg_UGUI;
+				if (clanRequestsDlg != null)
 				{
-					clanRequestsDlg_UGUI.SetData(gs_NEWGUILD_MEMBER_JOIN_ACK.i64PersonID_NewMember, gs_NEWGUILD_MEMBER_JOIN_ACK.bApprove);
+					clanRequestsDlg.SetData(ack.i64PersonID_NewMember, ack.bApprove);
 				}
 			}
 			else
 			{
-				if (0L < gs_NEWGUILD_MEMBER_JOIN_ACK.i64CurGuildID)
+				if (0L < ack.i64CurGuildID)
 				{
-					NrTSingleton<NewGuildManager>.Instance.RemoveApplicant(gs_NEWGUILD_MEMBER_JOIN_ACK.i64PersonID_NewMember);
+					NrTSingleton<NewGuildManager>.Instance.RemoveApplicant(ack.i64PersonID_NewMember);
 				}
 			}
 		}
 
 		public static void GS_NEWGUILD_MEMBER_LEAVE_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_MEMBER_LEAVE_ACK gs_NEWGUILD_MEMBER_LEAVE_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_LEAVE_ACK>();
-			if (gs_NEWGUILD_MEMBER_LEAVE_ACK.i32Result == 0)
+			GS_NEWGUILD_MEMBER_LEAVE_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_LEAVE_ACK>();
+			if (ack.i32Result == 0)
 			{
 				string text = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("549");
-				if (gs_NEWGUILD_MEMBER_LEAVE_ACK.i64PersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
+				if (ack.i64PersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
 				{
 					for (int i = 0; i < NrTSingleton<NewGuildManager>.Instance.GetMemberCount(); i++)
 					{
-						NewGuildMember memberInfoFromIndex = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
-						NkSoldierInfo myHelpSol = NrTSingleton<NkCharManager>.Instance.GetMyHelpSol(memberInfoFromIndex.GetPersonID());
+						NewGuildMember member = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
+						NkSoldierInfo myHelpSol = NrTSingleton<NkCharManager>.Instance.GetMyHelpSol(member.GetPersonID());
 						if (myHelpSol != null)
 						{
 							myHelpSol.SetFriendPersonID(0L);
 						}
 					}
-					NrCharUser nrCharUser = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
-					if (nrCharUser != null)
+					NrCharUser myChar = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
+					if (myChar != null)
 					{
-						string empty = string.Empty;
-						NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+						string message = string.Empty;
+						NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 						{
 							NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("549"),
 							"targetname",
 							NrTSingleton<NewGuildManager>.Instance.GetGuildName()
 						});
-						Main_UI_SystemMessage_UGUI.ADDMessage(empty);
-						nrCharUser.SetUserGuildName(string.Empty, 0L, 0L);
+						Main_UI_SystemMessage_UGUI.ADDMessage(message);
+						myChar.SetUserGuildName(string.Empty, 0L, 0L);
 					}
 					NrTSingleton<NewGuildManager>.Instance.Clear();
 					NrTSingleton<NewGuildManager>.Instance.ClearDlg();
 					NrTSingleton<NewGuildManager>.Instance.Leave();
-					Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-					if (main_HUD_Dlg_UGUI != null)
+					Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+					if (mainHudDlg != null)
 					{
-						main_HUD_Dlg_UGUI.UpdatePlayerData();
+						mainHudDlg.UpdatePlayerData();
 					}
-					ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-					if (clanDlg_UGUI != null)
+					ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+					if (clanDlg != null)
 					{
-						clanDlg_UGUI.Close();
+						clanDlg.Close();
 					}
 				}
 				else
 				{
-					NkSoldierInfo leaverHelpSol = NrTSingleton<NkCharManager>.Instance.GetMyHelpSol(gs_NEWGUILD_MEMBER_LEAVE_ACK.i64PersonID);
+					NkSoldierInfo leaverHelpSol = NrTSingleton<NkCharManager>.Instance.GetMyHelpSol(ack.i64PersonID);
 					if (leaverHelpSol != null)
 					{
 						leaverHelpSol.SetFriendPersonID(0L);
 					}
-					NrTSingleton<NewGuildManager>.Instance.RemoveMemberInfoFromPersonID(gs_NEWGUILD_MEMBER_LEAVE_ACK.i64PersonID);
+					NrTSingleton<NewGuildManager>.Instance.RemoveMemberInfoFromPersonID(ack.i64PersonID);
 					ClanDlg_UGUI openClanDlg = null;
 					openClanDlg = (NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI);
 					if (openClanDlg != null)
@@ -521,26 +521,26 @@ namespace PROTOCOL
 						openClanDlg.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
 					}
 				}
-				NrReceiveGame.RefreshPlayerProfiles(gs_NEWGUILD_MEMBER_LEAVE_ACK.i64PersonID);
-				TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-				if ((territoryViewDlg_UGUI != null) && territoryViewDlg_UGUI.ValidMap())
+				NrReceiveGame.RefreshPlayerProfiles(ack.i64PersonID);
+				TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+				if ((territoryViewDlg != null) && territoryViewDlg.ValidMap())
 				{
-					territoryViewDlg_UGUI.NewGuildMemberChangeNotify();
+					territoryViewDlg.NewGuildMemberChangeNotify();
 				}
 			}
-			else if (gs_NEWGUILD_MEMBER_LEAVE_ACK.i32Result == -20)
+			else if (ack.i32Result == -20)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("387"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
-			else if (gs_NEWGUILD_MEMBER_LEAVE_ACK.i32Result == 1)
+			else if (ack.i32Result == 1)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("665"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
-			else if (gs_NEWGUILD_MEMBER_LEAVE_ACK.i32Result == -5)
+			else if (ack.i32Result == -5)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5051"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
-			else if (gs_NEWGUILD_MEMBER_LEAVE_ACK.i32Result == -10)
+			else if (ack.i32Result == -10)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5052"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
@@ -548,68 +548,68 @@ namespace PROTOCOL
 
 		public static void GS_NEWGUILD_MEMBER_DISCHARGE_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			GS_NEWGUILD_MEMBER_DISCHARGE_ACK gs_NEWGUILD_MEMBER_DISCHARGE_ACK = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_DISCHARGE_ACK>();
-			if (gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i32Result == 0)
+			GS_NEWGUILD_MEMBER_DISCHARGE_ACK ack = kDeserializePacket.GetPacket<GS_NEWGUILD_MEMBER_DISCHARGE_ACK>();
+			if (ack.i32Result == 0)
 			{
-				ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-				string empty = string.Empty;
-				if (gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i64DischargePersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
+				ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+				string message = string.Empty;
+				if (ack.i64DischargePersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
 				{
 					NrTSingleton<NewGuildManager>.Instance.Clear();
 					NrTSingleton<NewGuildManager>.Instance.ClearDlg();
 					NrTSingleton<NewGuildManager>.Instance.Leave();
-					empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("378");
-					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+					message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("378");
+					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 					{
-						empty,
+						message,
 						"targetname",
-						TKString.NEWString(gs_NEWGUILD_MEMBER_DISCHARGE_ACK.strGuildName)
+						TKString.NEWString(ack.strGuildName)
 					});
 					NrTSingleton<Analytics>.Instance.SetGuildID(0L);
-					Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-					if (main_HUD_Dlg_UGUI != null)
+					Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+					if (mainHudDlg != null)
 					{
-						main_HUD_Dlg_UGUI.UpdatePlayerData();
+						mainHudDlg.UpdatePlayerData();
 					}
-					if (clanDlg_UGUI != null)
+					if (clanDlg != null)
 					{
-						clanDlg_UGUI.Close();
+						clanDlg.Close();
 					}
 				}
 				else
 				{
-					NrTSingleton<NewGuildManager>.Instance.RemoveGuildMember(gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i64DischargePersonID);
-					empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("107");
-					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty, new object[]
+					NrTSingleton<NewGuildManager>.Instance.RemoveGuildMember(ack.i64DischargePersonID);
+					message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("107");
+					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 					{
-						empty,
+						message,
 						"targetname",
-						TKString.NEWString(gs_NEWGUILD_MEMBER_DISCHARGE_ACK.strCharName)
+						TKString.NEWString(ack.strCharName)
 					});
-					if (clanDlg_UGUI != null)
+					if (clanDlg != null)
 					{
-						clanDlg_UGUI.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
+						clanDlg.SetData(ClanDlg_UGUI.ListTab.UNSPECIFIED);
 					}
 				}
-				if (string.Empty != empty)
+				if (string.Empty != message)
 				{
-					Main_UI_SystemMessage_UGUI.ADDMessage(empty, SYSTEM_MESSAGE_TYPE.DEFAULT);
+					Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.DEFAULT);
 				}
-				NrReceiveGame.RefreshPlayerProfiles(gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i64DischargePersonID);
+				NrReceiveGame.RefreshPlayerProfiles(ack.i64DischargePersonID);
 			}
-			else if (gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i32Result == -20)
+			else if (ack.i32Result == -20)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("387"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
-			else if (gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i32Result == 1)
+			else if (ack.i32Result == 1)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("665"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
-			else if (gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i32Result == -5)
+			else if (ack.i32Result == -5)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5051"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
-			else if (gs_NEWGUILD_MEMBER_DISCHARGE_ACK.i32Result == -10)
+			else if (ack.i32Result == -10)
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5052"), SYSTEM_MESSAGE_TYPE.FAIL);
 			}
