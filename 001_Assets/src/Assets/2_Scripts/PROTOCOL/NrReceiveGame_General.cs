@@ -12,42 +12,42 @@ namespace PROTOCOL
 		public static void GS_CHAT_REPORT_USER_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_CHAT_REPORT_USER_ACK packet = kDeserializePacket.GetPacket<GS_CHAT_REPORT_USER_ACK>();
-			string text = string.Empty;
+			string message = string.Empty;
 			if (packet.i32Result == 0)
 			{
 				if (packet.i32TargetReportCount > 0)
 				{
-					int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.OPPOSE_COUNT_TEMPORARY_CUT_OFF);
-					int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.OPPOSE_COUNT_CUT_OFF);
-					if (value == packet.i32TargetReportCount)
+					int tempCutOffCount = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.OPPOSE_COUNT_TEMPORARY_CUT_OFF);
+					int cutOffCount = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.OPPOSE_COUNT_CUT_OFF);
+					if (tempCutOffCount == packet.i32TargetReportCount)
 					{
-						text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("324");
+						message = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("324");
 					}
-					else if (value2 == packet.i32TargetReportCount)
+					else if (cutOffCount == packet.i32TargetReportCount)
 					{
-						text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("325");
+						message = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("325");
 					}
-					if (text != string.Empty)
+					if (message != string.Empty)
 					{
-						MsgBoxUI msgBoxUI = NrTSingleton<FormsManager>.Instance.LoadForm(G_ID.MSGBOX_DLG) as MsgBoxUI;
-						if (msgBoxUI != null)
+						MsgBoxUI msgBox = NrTSingleton<FormsManager>.Instance.LoadForm(G_ID.MSGBOX_DLG) as MsgBoxUI;
+						if (msgBox != null)
 						{
-							string textFromInterface = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("2577");
-							string msg = text;
-							msgBoxUI.SetMsg(null, null, textFromInterface, msg, eMsgType.MB_OK);
+							string title = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("2577");
+							string msg = message;
+							msgBox.SetMsg(null, null, title, msg, eMsgType.MB_OK);
 						}
 					}
 				}
 				else
 				{
-					string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("707");
-					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+					string format = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("707");
+					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 					{
-						textFromNotify,
+						format,
 						"target",
 						TKString.NEWString(packet.szTargetCharName)
 					});
-					Main_UI_SystemMessage_UGUI.ADDMessage(text, SYSTEM_MESSAGE_TYPE.CONNECTION_MESSAGE);
+					Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.CONNECTION_MESSAGE);
 				}
 			}
 			else
@@ -55,19 +55,19 @@ namespace PROTOCOL
 				switch (packet.i32Result)
 				{
 				case -5:
-					text = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("704");
+					message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("704");
 					break;
 				case 300:
 				case 301:
-					text = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("702");
+					message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("702");
 					break;
 				case 302:
-					text = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("703");
+					message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("703");
 					break;
 				}
-				if (text != string.Empty)
+				if (message != string.Empty)
 				{
-					Main_UI_SystemMessage_UGUI.ADDMessage(text, SYSTEM_MESSAGE_TYPE.CONNECTION_MESSAGE);
+					Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.CONNECTION_MESSAGE);
 				}
 			}
 		}
@@ -76,33 +76,33 @@ namespace PROTOCOL
 		{
 			GS_MULTIPLE_CHAR_SEARCH_ACK packet = kDeserializePacket.GetPacket<GS_MULTIPLE_CHAR_SEARCH_ACK>();
 			int i32TotalCharNum = packet.i32TotalCharNum;
-			CHAR_SEARCH_INFO[] array = new CHAR_SEARCH_INFO[i32TotalCharNum];
+			CHAR_SEARCH_INFO[] characters = new CHAR_SEARCH_INFO[i32TotalCharNum];
 			for (int i = 0; i < i32TotalCharNum; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<CHAR_SEARCH_INFO>();
+				characters[i] = kDeserializePacket.GetPacket<CHAR_SEARCH_INFO>();
 			}
-			ClanAdminDlg_UGUI clanAdminDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_ADMIN_DLG) as ClanAdminDlg_UGUI;
-			if (clanAdminDlg_UGUI != null)
+			ClanAdminDlg_UGUI clanAdminDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_ADMIN_DLG) as ClanAdminDlg_UGUI;
+			if (clanAdminDlg != null)
 			{
-				clanAdminDlg_UGUI.SetCharacterList(packet.i32TotalCharNum, ref array);
+				clanAdminDlg.SetCharacterList(packet.i32TotalCharNum, ref characters);
 			}
-			AddFriendDlg_UGUI addFriendDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_ADD_DLG) as AddFriendDlg_UGUI;
-			if (addFriendDlg_UGUI != null)
+			AddFriendDlg_UGUI addFriendDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.FRIEND_ADD_DLG) as AddFriendDlg_UGUI;
+			if (addFriendDlg != null)
 			{
-				addFriendDlg_UGUI.SetCharacterList(packet.i32TotalCharNum, ref array);
+				addFriendDlg.SetCharacterList(packet.i32TotalCharNum, ref characters);
 			}
-			MailSendDlg_UGUI mailSendDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIL_SEND_DLG) as MailSendDlg_UGUI;
-			if (mailSendDlg_UGUI != null)
+			MailSendDlg_UGUI mailSendDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIL_SEND_DLG) as MailSendDlg_UGUI;
+			if (mailSendDlg != null)
 			{
-				mailSendDlg_UGUI.SetCharacterList(packet.i32TotalCharNum, ref array);
+				mailSendDlg.SetCharacterList(packet.i32TotalCharNum, ref characters);
 			}
 		}
 
 		public static void GS_CHAR_PROFILE_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_CHAR_PROFILE_ACK packet = kDeserializePacket.GetPacket<GS_CHAR_PROFILE_ACK>();
-			string s = TKString.NEWString(packet.szCharName);
-			string s2 = TKString.NEWString(packet.szClanName);
+			string charName = TKString.NEWString(packet.szCharName);
+			string clanName = TKString.NEWString(packet.szClanName);
 			int i32NumberFriends = packet.i32NumberFriends;
 			short i16ClanRank = packet.i16ClanRank;
 			short i16CharLevel = packet.i16CharLevel;
@@ -113,48 +113,48 @@ namespace PROTOCOL
 			byte ui8GuildBackgroundSecondaryColorID = packet.ui8GuildBackgroundSecondaryColorID;
 			byte ui8GuildDecalID = packet.ui8GuildDecalID;
 			byte ui8GuildDecalColorID = packet.ui8GuildDecalColorID;
-			TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-			if (territoryViewDlg_UGUI != null)
+			TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			if (territoryViewDlg != null)
 			{
-				territoryViewDlg_UGUI.OnResourceNodePlayerLookup(packet);
+				territoryViewDlg.OnResourceNodePlayerLookup(packet);
 			}
-			ProfileYoursDlg_UGUI profileYoursDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_YOURS_DLG) as ProfileYoursDlg_UGUI;
-			if (profileYoursDlg_UGUI != null)
+			ProfileYoursDlg_UGUI profileYoursDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_YOURS_DLG) as ProfileYoursDlg_UGUI;
+			if (profileYoursDlg != null)
 			{
-				profileYoursDlg_UGUI.OnProfileAck(packet);
+				profileYoursDlg.OnProfileAck(packet);
 			}
-			ProfileEnemyDlg_UGUI profileEnemyDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
-			if (profileEnemyDlg_UGUI != null)
+			ProfileEnemyDlg_UGUI profileEnemyDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
+			if (profileEnemyDlg != null)
 			{
-				profileEnemyDlg_UGUI.OnProfileAck(packet);
+				profileEnemyDlg.OnProfileAck(packet);
 			}
-			MatchmakingDlg_UGUI matchmakingDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
-			if (matchmakingDlg_UGUI != null && profileEnemyDlg_UGUI == null)
+			MatchmakingDlg_UGUI matchmakingDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
+			if (matchmakingDlg != null && profileEnemyDlg == null)
 			{
-				matchmakingDlg_UGUI.OnRecv_GS_CHAR_PROFILE_ACK(packet);
+				matchmakingDlg.OnRecv_GS_CHAR_PROFILE_ACK(packet);
 			}
 		}
 
 		public static void GS_BATTLE_LOGS_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BATTLE_LOGS_ACK packet = kDeserializePacket.GetPacket<GS_BATTLE_LOGS_ACK>();
-			List<BATTLE_LOG> list = new List<BATTLE_LOG>();
+			List<BATTLE_LOG> logs = new List<BATTLE_LOG>();
 			for (int i = 0; i < packet.i32NumLogs; i++)
 			{
-				BATTLE_LOG item = kDeserializePacket.GetPacket<BATTLE_LOG>();
-				list.Add(item);
+				BATTLE_LOG log = kDeserializePacket.GetPacket<BATTLE_LOG>();
+				logs.Add(log);
 			}
-			ProfileEnemyDlg_UGUI profileEnemyDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
-			if (profileEnemyDlg_UGUI != null)
+			ProfileEnemyDlg_UGUI profileEnemyDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
+			if (profileEnemyDlg != null)
 			{
-				profileEnemyDlg_UGUI.ProcessBattleLogsAck(packet, list);
+				profileEnemyDlg.ProcessBattleLogsAck(packet, logs);
 			}
 			else
 			{
-				BattleLogDlg_UGUI battleLogDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_LOG_DLG) as BattleLogDlg_UGUI;
-				if (battleLogDlg_UGUI != null)
+				BattleLogDlg_UGUI battleLogDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_LOG_DLG) as BattleLogDlg_UGUI;
+				if (battleLogDlg != null)
 				{
-					battleLogDlg_UGUI.ProcessBattleLogsAck(packet, list);
+					battleLogDlg.ProcessBattleLogsAck(packet, logs);
 				}
 			}
 		}
@@ -162,21 +162,21 @@ namespace PROTOCOL
 		public static void GS_CONTRACTMISSION_REWARD_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_CONTRACTMISSION_REWARD_NFY packet = kDeserializePacket.GetPacket<GS_CONTRACTMISSION_REWARD_NFY>();
-			ContractMissionRewardDlg_UGUI contractMissionRewardDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CONTRACT_MISSION_REWARD_DLG) as ContractMissionRewardDlg_UGUI;
-			if (contractMissionRewardDlg_UGUI != null)
+			ContractMissionRewardDlg_UGUI rewardDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CONTRACT_MISSION_REWARD_DLG) as ContractMissionRewardDlg_UGUI;
+			if (rewardDlg != null)
 			{
-				contractMissionRewardDlg_UGUI.SetReward(packet.titleCode, packet.i32RewardUnique, packet.i32RewardCount);
+				rewardDlg.SetReward(packet.titleCode, packet.i32RewardUnique, packet.i32RewardCount);
 			}
 		}
 
 		public static void GS_USERBUFF_DATA_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_USERBUFF_DATA_NFY packet = kDeserializePacket.GetPacket<GS_USERBUFF_DATA_NFY>();
-			List<USERBUFF_DATA> list = new List<USERBUFF_DATA>();
+			List<USERBUFF_DATA> buffs = new List<USERBUFF_DATA>();
 			for (int i = 0; i < packet.nDataCount; i++)
 			{
-				USERBUFF_DATA item = kDeserializePacket.GetPacket<USERBUFF_DATA>();
-				list.Add(item);
+				USERBUFF_DATA buff = kDeserializePacket.GetPacket<USERBUFF_DATA>();
+				buffs.Add(buff);
 			}
 		}
 
@@ -185,8 +185,8 @@ namespace PROTOCOL
 			GS_CODEX_DATA_NFY packet = kDeserializePacket.GetPacket<GS_CODEX_DATA_NFY>();
 			for (int i = 0; i < packet.nDataCount; i++)
 			{
-				GS_CODEX_DATA packet2 = kDeserializePacket.GetPacket<GS_CODEX_DATA>();
-				NrTSingleton<NkCharManager>.Instance.m_kCodexData.SetCodexData(packet2);
+				GS_CODEX_DATA codexData = kDeserializePacket.GetPacket<GS_CODEX_DATA>();
+				NrTSingleton<NkCharManager>.Instance.m_kCodexData.SetCodexData(codexData);
 			}
 		}
 
@@ -194,27 +194,27 @@ namespace PROTOCOL
 		{
 			GS_QUESTSYS_ADD_NFY packet = kDeserializePacket.GetPacket<GS_QUESTSYS_ADD_NFY>();
 			QuestSystem.Quest quest;
-			List<GS_QUESTSYS_GOODS_RECORD> list = new List<GS_QUESTSYS_GOODS_RECORD>();
+			List<GS_QUESTSYS_GOODS_RECORD> goods = new List<GS_QUESTSYS_GOODS_RECORD>();
 			for (int i = 0; i < (int)packet.i8GoodsCount; i++)
 			{
-				GS_QUESTSYS_GOODS_RECORD item = kDeserializePacket.GetPacket<GS_QUESTSYS_GOODS_RECORD>();
-				list.Add(item);
+				GS_QUESTSYS_GOODS_RECORD goodsRecord = kDeserializePacket.GetPacket<GS_QUESTSYS_GOODS_RECORD>();
+				goods.Add(goodsRecord);
 			}
-			Dictionary<string, int> dictionary = new Dictionary<string, int>();
+			Dictionary<string, int> aliases = new Dictionary<string, int>();
 			for (int j = 0; j < (int)packet.i8AliasCount; j++)
 			{
-				GS_QUESTSYS_ALIAS_ENTRY packet2 = kDeserializePacket.GetPacket<GS_QUESTSYS_ALIAS_ENTRY>();
-				string key = new string(packet2.szAliasName).TrimEnd(new char[1]);
-				dictionary.Add(key, (int)packet2.i64AliasValue);
+				GS_QUESTSYS_ALIAS_ENTRY aliasEntry = kDeserializePacket.GetPacket<GS_QUESTSYS_ALIAS_ENTRY>();
+				string key = new string(aliasEntry.szAliasName).TrimEnd(new char[1]);
+				aliases.Add(key, (int)aliasEntry.i64AliasValue);
 			}
-			bool flag = NrTSingleton<QuestSystem.QuestSystemManager>.Instance.AddQuest(out quest, packet, list, dictionary);
-			TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-			if (!object.ReferenceEquals(null, territoryViewDlg_UGUI))
+			bool added = NrTSingleton<QuestSystem.QuestSystemManager>.Instance.AddQuest(out quest, packet, goods, aliases);
+			TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			if (!object.ReferenceEquals(null, territoryViewDlg))
 			{
-				GameObject gameObject = territoryViewDlg_UGUI.InstantiateQuestNode(quest, packet.i8AutoPopupBegin > 0);
-				if (gameObject != null && packet.i8AutoPopupBegin > 0)
+				GameObject questNode = territoryViewDlg.InstantiateQuestNode(quest, packet.i8AutoPopupBegin > 0);
+				if (questNode != null && packet.i8AutoPopupBegin > 0)
 				{
-					territoryViewDlg_UGUI.OnClickQuestNode(quest);
+					territoryViewDlg.OnClickQuestNode(quest);
 				}
 			}
 		}
@@ -234,15 +234,15 @@ namespace PROTOCOL
 		public static void GS_QUESTSYS_BATTLE_INFO_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_QUESTSYS_BATTLE_INFO_ACK packet = kDeserializePacket.GetPacket<GS_QUESTSYS_BATTLE_INFO_ACK>();
-			BattleLoadoutDlg_UGUI battleLoadoutDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
-			if (battleLoadoutDlg_UGUI != null)
+			BattleLoadoutDlg_UGUI battleLoadoutDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+			if (battleLoadoutDlg != null)
 			{
-				battleLoadoutDlg_UGUI.OnRecvQuestBattleInfo(packet);
+				battleLoadoutDlg.OnRecvQuestBattleInfo(packet);
 			}
-			QuestSystem.Quest questFromQuestID = NrTSingleton<QuestSystem.QuestSystemManager>.Instance.GetQuestFromQuestID(packet.i64QuestID);
-			if (questFromQuestID != null)
+			QuestSystem.Quest quest = NrTSingleton<QuestSystem.QuestSystemManager>.Instance.GetQuestFromQuestID(packet.i64QuestID);
+			if (quest != null)
 			{
-				questFromQuestID.OnBattleInfoAck(packet);
+				quest.OnBattleInfoAck(packet);
 			}
 		}
 
@@ -263,13 +263,13 @@ namespace PROTOCOL
 			GS_PLAYER_PATCH_GET_ACK packet = kDeserializePacket.GetPacket<GS_PLAYER_PATCH_GET_ACK>();
 			for (int i = 0; i < packet.i32PatchCount; i++)
 			{
-				PLAYER_PATCH_INFO player_PATCH_INFO = kDeserializePacket.GetPacket<PLAYER_PATCH_INFO>();
-				NrTSingleton<PatchManager>.Instance.AddPlayerPatchInfo(player_PATCH_INFO);
+				PLAYER_PATCH_INFO patchInfo = kDeserializePacket.GetPacket<PLAYER_PATCH_INFO>();
+				NrTSingleton<PatchManager>.Instance.AddPlayerPatchInfo(patchInfo);
 			}
-			PatchesDlg_UGUI patchesDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PATCH_DLG) as PatchesDlg_UGUI;
-			if (patchesDlg_UGUI != null)
+			PatchesDlg_UGUI patchesDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PATCH_DLG) as PatchesDlg_UGUI;
+			if (patchesDlg != null)
 			{
-				patchesDlg_UGUI.ShowPatches();
+				patchesDlg.ShowPatches();
 			}
 		}
 
@@ -281,20 +281,20 @@ namespace PROTOCOL
 		public static void GS_REWARD_VEHICLE_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_REWARD_VEHICLE_NFY packet = kDeserializePacket.GetPacket<GS_REWARD_VEHICLE_NFY>();
-			TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-			if (!object.ReferenceEquals(null, territoryViewDlg_UGUI))
+			TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			if (!object.ReferenceEquals(null, territoryViewDlg))
 			{
 				for (int i = 0; i < (int)packet.i16VehiclesCount; i++)
 				{
-					REWARD_VEHICLE_INFO reward_VEHICLE_INFO = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
-					territoryViewDlg_UGUI.InstantiateRewardVehicle((QuestSystem.AttachPointType)reward_VEHICLE_INFO.i16VehicleType, (int)reward_VEHICLE_INFO.i16DeltaVehicle, false);
+					REWARD_VEHICLE_INFO vehicleInfo = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
+					territoryViewDlg.InstantiateRewardVehicle((QuestSystem.AttachPointType)vehicleInfo.i16VehicleType, (int)vehicleInfo.i16DeltaVehicle, false);
 				}
 			}
 			else
 			{
 				for (int j = 0; j < (int)packet.i16VehiclesCount; j++)
 				{
-					REWARD_VEHICLE_INFO packet2 = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
+					REWARD_VEHICLE_INFO vehicleInfo = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
 				}
 			}
 		}
@@ -302,21 +302,21 @@ namespace PROTOCOL
 		public static void GS_REWARD_VEHICLE_INFO_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_REWARD_VEHICLE_INFO_ACK packet = kDeserializePacket.GetPacket<GS_REWARD_VEHICLE_INFO_ACK>();
-			TerritoryViewDlg_UGUI territoryViewDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
-			if (!object.ReferenceEquals(null, territoryViewDlg_UGUI) && territoryViewDlg_UGUI.ExpectingRewardVehicleInfoAck())
+			TerritoryViewDlg_UGUI territoryViewDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.TERRITORY_VIEW_DLG) as TerritoryViewDlg_UGUI;
+			if (!object.ReferenceEquals(null, territoryViewDlg) && territoryViewDlg.ExpectingRewardVehicleInfoAck())
 			{
 				for (int i = 0; i < (int)packet.i16VehiclesCount; i++)
 				{
-					REWARD_VEHICLE_INFO reward_VEHICLE_INFO = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
-					territoryViewDlg_UGUI.SetCurrentActiveVehicles((QuestSystem.AttachPointType)reward_VEHICLE_INFO.i16VehicleType, (int)reward_VEHICLE_INFO.i16DeltaVehicle, false);
+					REWARD_VEHICLE_INFO vehicleInfo = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
+					territoryViewDlg.SetCurrentActiveVehicles((QuestSystem.AttachPointType)vehicleInfo.i16VehicleType, (int)vehicleInfo.i16DeltaVehicle, false);
 				}
-				territoryViewDlg_UGUI.ReceivedRewardVehicleInfoAck();
+				territoryViewDlg.ReceivedRewardVehicleInfoAck();
 			}
 			else
 			{
 				for (int j = 0; j < (int)packet.i16VehiclesCount; j++)
 				{
-					REWARD_VEHICLE_INFO packet2 = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
+					REWARD_VEHICLE_INFO vehicleInfo = kDeserializePacket.GetPacket<REWARD_VEHICLE_INFO>();
 				}
 			}
 		}
@@ -324,10 +324,10 @@ namespace PROTOCOL
 		public static void GS_CHARACTER_CAPTAIN_SET_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_CHARACTER_CAPTAIN_SET_ACK packet = kDeserializePacket.GetPacket<GS_CHARACTER_CAPTAIN_SET_ACK>();
-			ProfileYoursDlg_UGUI profileYoursDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_YOURS_DLG) as ProfileYoursDlg_UGUI;
-			if (profileYoursDlg_UGUI != null)
+			ProfileYoursDlg_UGUI profileYoursDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_YOURS_DLG) as ProfileYoursDlg_UGUI;
+			if (profileYoursDlg != null)
 			{
-				profileYoursDlg_UGUI.OnCaptainSet(packet);
+				profileYoursDlg.OnCaptainSet(packet);
 			}
 		}
 
@@ -345,52 +345,52 @@ namespace PROTOCOL
 
 		public static void GS_CAPTAIN_LIST_ACK(NkDeserializePacket kDeserializePacket)
 		{
-			Battle_Control_Dlg_UGUI battle_Control_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
-			if (battle_Control_Dlg_UGUI == null)
+			Battle_Control_Dlg_UGUI battleControlDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
+			if (battleControlDlg == null)
 			{
 				return;
 			}
 			GS_CAPTAIN_LIST_ACK packet = kDeserializePacket.GetPacket<GS_CAPTAIN_LIST_ACK>();
 			if (packet.i32Result == 0)
 			{
-				List<NkSoldierInfo> list = new List<NkSoldierInfo>();
-				for (short num = 0; num < packet.i16CaptainCount; num += 1)
+				List<NkSoldierInfo> captains = new List<NkSoldierInfo>();
+				for (short i = 0; i < packet.i16CaptainCount; i += 1)
 				{
-					GS_CAPTAIN_LIST_DATA packet2 = kDeserializePacket.GetPacket<GS_CAPTAIN_LIST_DATA>();
-					long num2 = PublicMethod.GetCurTime() - packet2.i64LastAssist;
-					if (num2 >= 86400L)
+					GS_CAPTAIN_LIST_DATA captainData = kDeserializePacket.GetPacket<GS_CAPTAIN_LIST_DATA>();
+					long sinceLastAssist = PublicMethod.GetCurTime() - captainData.i64LastAssist;
+					if (sinceLastAssist >= 86400L)
 					{
-						NkSoldierInfo nkSoldierInfo = new NkSoldierInfo();
-						nkSoldierInfo.SetCharKind(packet2.i32CharKind);
-						nkSoldierInfo.SetSolID(packet2.i64CaptainID);
-						nkSoldierInfo.SetLevel(packet2.i16Level);
-						nkSoldierInfo.SetRank(packet2.i8Rank);
-						nkSoldierInfo.SetEnhanceLevel((byte)packet2.i32Enhance);
-						nkSoldierInfo.SetFriendPersonID(packet2.i64PersonID);
-						nkSoldierInfo.SetBattleSkillData(0, packet2.i32Skill1Unique, packet2.i32Skill1Level);
-						nkSoldierInfo.SetBattleSkillData(1, packet2.i32Skill2Unique, packet2.i32Skill2Level);
-						list.Add(nkSoldierInfo);
+						NkSoldierInfo soldier = new NkSoldierInfo();
+						soldier.SetCharKind(captainData.i32CharKind);
+						soldier.SetSolID(captainData.i64CaptainID);
+						soldier.SetLevel(captainData.i16Level);
+						soldier.SetRank(captainData.i8Rank);
+						soldier.SetEnhanceLevel((byte)captainData.i32Enhance);
+						soldier.SetFriendPersonID(captainData.i64PersonID);
+						soldier.SetBattleSkillData(0, captainData.i32Skill1Unique, captainData.i32Skill1Level);
+						soldier.SetBattleSkillData(1, captainData.i32Skill2Unique, captainData.i32Skill2Level);
+						captains.Add(soldier);
 					}
 				}
-				bool flag = packet.i16CaptainCount > 0 && list.Count == 0;
+				bool onCooldown = packet.i16CaptainCount > 0 && captains.Count == 0;
 				bool isEmpty = packet.i16CaptainCount == 0;
-				battle_Control_Dlg_UGUI.OnShowAssistSoldierList(list, isEmpty, flag, packet.i32Cost);
+				battleControlDlg.OnShowAssistSoldierList(captains, isEmpty, onCooldown, packet.i32Cost);
 			}
 			else
 			{
-				battle_Control_Dlg_UGUI.OnShowAssistSoldierList(null, true, false, 0);
+				battleControlDlg.OnShowAssistSoldierList(null, true, false, 0);
 			}
 		}
 
 		public static void GS_RESOURCE_SQUADINFO_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_RESOURCE_SQUADINFO_ACK packet = kDeserializePacket.GetPacket<GS_RESOURCE_SQUADINFO_ACK>();
-			PopupResourceNodeDlg_UGUI popupResourceNodeDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) as PopupResourceNodeDlg_UGUI;
-			if (popupResourceNodeDlg_UGUI != null)
+			PopupResourceNodeDlg_UGUI popupResourceNodeDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.POPUP_RESOURCE_NODE_DLG) as PopupResourceNodeDlg_UGUI;
+			if (popupResourceNodeDlg != null)
 			{
-				popupResourceNodeDlg_UGUI.SetSquadData(packet);
-				popupResourceNodeDlg_UGUI.Show();
-				popupResourceNodeDlg_UGUI.SlideIn();
+				popupResourceNodeDlg.SetSquadData(packet);
+				popupResourceNodeDlg.Show();
+				popupResourceNodeDlg.SlideIn();
 			}
 		}
 
@@ -403,10 +403,10 @@ namespace PROTOCOL
 		public static void GS_DOT_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_DOT_NFY packet = kDeserializePacket.GetPacket<GS_DOT_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
-			if (charByBUID != null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+			if (battleChar != null)
 			{
-				charByBUID.ReceivingDoT = (packet.i8ReceiveDot == 1);
+				battleChar.ReceivingDoT = (packet.i8ReceiveDot == 1);
 			}
 			Battle.BATTLE.ReceivingPreTurnDoT = (packet.i8ReceiveDot == 2);
 		}
@@ -414,10 +414,10 @@ namespace PROTOCOL
 		public static void GS_STEAL_AP_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_STEAL_AP_NFY packet = kDeserializePacket.GetPacket<GS_STEAL_AP_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
-			if (charByBUID != null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+			if (battleChar != null)
 			{
-				charByBUID.StealingAP = true;
+				battleChar.StealingAP = true;
 			}
 		}
 
@@ -426,24 +426,24 @@ namespace PROTOCOL
 			GS_DISBAND_GUILD_NFY packet = kDeserializePacket.GetPacket<GS_DISBAND_GUILD_NFY>();
 			if (packet.i8Result == 0)
 			{
-				string str = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("6015");
-				string str2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("6016");
-				string message = str + " " + NrTSingleton<NewGuildManager>.Instance.GetGuildName() + " " + str2;
+				string prefix = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("6015");
+				string suffix = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("6016");
+				string message = prefix + " " + NrTSingleton<NewGuildManager>.Instance.GetGuildName() + " " + suffix;
 				Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.IMPORTANT_MESSAGE);
 				NrTSingleton<NewGuildManager>.Instance.Clear();
 				NrTSingleton<NewGuildManager>.Instance.ClearDlg();
 				NrTSingleton<NewGuildManager>.Instance.Leave();
-				NrCharUser nrCharUser = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
-				nrCharUser.SetUserGuildName(string.Empty, 0L, 0L);
-				Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-				if (main_HUD_Dlg_UGUI != null)
+				NrCharUser myChar = (NrCharUser)NrTSingleton<NkCharManager>.Instance.GetChar(1);
+				myChar.SetUserGuildName(string.Empty, 0L, 0L);
+				Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+				if (mainHudDlg != null)
 				{
-					main_HUD_Dlg_UGUI.UpdatePlayerData();
+					mainHudDlg.UpdatePlayerData();
 				}
-				ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-				if (clanDlg_UGUI != null)
+				ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+				if (clanDlg != null)
 				{
-					clanDlg_UGUI.Close();
+					clanDlg.Close();
 				}
 			}
 		}
@@ -451,20 +451,20 @@ namespace PROTOCOL
 		public static void GS_COUNTER_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_COUNTER_NFY packet = kDeserializePacket.GetPacket<GS_COUNTER_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
-			if (charByBUID != null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+			if (battleChar != null)
 			{
-				charByBUID.PlayCounterVFX();
+				battleChar.PlayCounterVFX();
 			}
 		}
 
 		public static void GS_BEGIN_ATTACK_ANIM_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BEGIN_ATTACK_ANIM_NFY packet = kDeserializePacket.GetPacket<GS_BEGIN_ATTACK_ANIM_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
-			if (charByBUID != null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+			if (battleChar != null)
 			{
-				charByBUID.SetCanBeginAttack(true);
+				battleChar.SetCanBeginAttack(true);
 			}
 		}
 
@@ -479,63 +479,63 @@ namespace PROTOCOL
 			using (new Ts.ScopeProfile("Size"))
 			{
 			}
-			NrCharBase charByPersonID = NrTSingleton<NkCharManager>.Instance.GetCharByPersonID(packet.SenderPersonID);
-			string text = TKString.NEWString(packet.SenderName);
-			string text2 = TKString.NEWString(packet.Msg);
+			NrCharBase sender = NrTSingleton<NkCharManager>.Instance.GetCharByPersonID(packet.SenderPersonID);
+			string senderName = TKString.NEWString(packet.SenderName);
+			string msg = TKString.NEWString(packet.Msg);
 			string chatNameStr = string.Empty;
 			switch ((CHAT_TYPE)packet.ChatType)
 			{
 			case CHAT_TYPE.NUM:
-				NrTSingleton<WhisperManager>.Instance.PushText(packet.RoomUnique, text, packet.SenderPersonID, text2, packet.Color, false);
+				NrTSingleton<WhisperManager>.Instance.PushText(packet.RoomUnique, senderName, packet.SenderPersonID, msg, packet.Color, false);
 				{
-					ChatDlg_UGUI chatDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG) as ChatDlg_UGUI;
-					if (chatDlg_UGUI != null)
+					ChatDlg_UGUI chatDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG) as ChatDlg_UGUI;
+					if (chatDlg != null)
 					{
-						chatDlg_UGUI.WhisperRefresh(packet.RoomUnique);
+						chatDlg.WhisperRefresh(packet.RoomUnique);
 					}
 					break;
 				}
 			case CHAT_TYPE.NPC:
-				ChatManager.NPCTellChat(text2);
+				ChatManager.NPCTellChat(msg);
 				break;
 			case CHAT_TYPE.GUILD:
 			case CHAT_TYPE.GUILD_SYSTEM:
 			case CHAT_TYPE.GUILD_JOINED:
 			case CHAT_TYPE.GUILD_LEFT:
-				chatNameStr = ChatManager.GetChatNameStr(text, true);
-				NrTSingleton<ChatManager>.Instance.PushClanMsg((CHAT_TYPE)packet.ChatType, chatNameStr, packet.SenderPersonID, text2);
+				chatNameStr = ChatManager.GetChatNameStr(senderName, true);
+				NrTSingleton<ChatManager>.Instance.PushClanMsg((CHAT_TYPE)packet.ChatType, chatNameStr, packet.SenderPersonID, msg);
 				if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo != null && packet.SenderPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
 				{
-					NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)packet.ChatType, eChatRoomType.eChatRoomType_CLAN, text2.Length, -1L);
+					NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)packet.ChatType, eChatRoomType.eChatRoomType_CLAN, msg.Length, -1L);
 				}
 				{
-					ChatDlg_UGUI chatDlg_UGUI2 = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG) as ChatDlg_UGUI;
-					if (chatDlg_UGUI2 != null)
+					ChatDlg_UGUI chatDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG) as ChatDlg_UGUI;
+					if (chatDlg != null)
 					{
-						chatDlg_UGUI2.ClanRefresh();
+						chatDlg.ClanRefresh();
 					}
 					break;
 				}
 			case CHAT_TYPE.NTGUILD:
-				Main_UI_SystemMessage_UGUI.ADDMessage(text2, SYSTEM_MESSAGE_TYPE.GUILD_NOTICE_MESSAGE);
-				NrTSingleton<ChatManager>.Instance.PushSystemMsg("GUILD", text2, "303");
+				Main_UI_SystemMessage_UGUI.ADDMessage(msg, SYSTEM_MESSAGE_TYPE.GUILD_NOTICE_MESSAGE);
+				NrTSingleton<ChatManager>.Instance.PushSystemMsg("GUILD", msg, "303");
 				break;
 			default:
-				chatNameStr = ChatManager.GetChatNameStr(text, true);
-				NrTSingleton<ChatManager>.Instance.PushMsg((CHAT_TYPE)packet.ChatType, chatNameStr, packet.SenderPersonID, text2);
+				chatNameStr = ChatManager.GetChatNameStr(senderName, true);
+				NrTSingleton<ChatManager>.Instance.PushMsg((CHAT_TYPE)packet.ChatType, chatNameStr, packet.SenderPersonID, msg);
 				if (NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo != null && packet.SenderPersonID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
 				{
-					NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)packet.ChatType, eChatRoomType.eChatRoomType_GLOBAL, text2.Length, -1L);
+					NrTSingleton<Analytics>.Instance.SendChatAnalytics((CHAT_TYPE)packet.ChatType, eChatRoomType.eChatRoomType_GLOBAL, msg.Length, -1L);
 				}
 				{
-					ChatDlg_UGUI chatDlg_UGUI3 = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG) as ChatDlg_UGUI;
-					if (chatDlg_UGUI3 != null)
+					ChatDlg_UGUI chatDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CHAT_DLG) as ChatDlg_UGUI;
+					if (chatDlg != null)
 					{
-						chatDlg_UGUI3.GlobalRefresh();
+						chatDlg.GlobalRefresh();
 					}
-					if (packet.SenderPersonID > 0L && charByPersonID != null)
+					if (packet.SenderPersonID > 0L && sender != null)
 					{
-						NrTSingleton<ChatManager>.Instance.PushCharChat(charByPersonID, text2, (CHAT_TYPE)packet.ChatType);
+						NrTSingleton<ChatManager>.Instance.PushCharChat(sender, msg, (CHAT_TYPE)packet.ChatType);
 					}
 					break;
 				}
