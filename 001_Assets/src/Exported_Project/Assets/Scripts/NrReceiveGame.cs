@@ -30,57 +30,57 @@ namespace PROTOCOL
 				ITEM_MALL_ITEM item = NrTSingleton<ItemMallItemManager>.Instance.GetItem(packet.m_MallIndex);
 				if (item != null)
 				{
-					string text = TKString.NEWString(packet.strGiftCharName);
-					if (text != string.Empty)
+					string giftCharName = TKString.NEWString(packet.strGiftCharName);
+					if (giftCharName != string.Empty)
 					{
-						string format = string.Empty;
-						NrTSingleton<CTextParser>.Instance.ReplaceParam(ref format, new object[]
+						string message = string.Empty;
+						NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 						{
 							NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("706"),
 							"targetname",
-							text,
+							giftCharName,
 							"Product",
 							NrTSingleton<NrTextMgr>.Instance.GetTextFromItem(item.m_strTextName)
 						});
-						Main_UI_SystemMessage_UGUI.ADDMessage(format);
+						Main_UI_SystemMessage_UGUI.ADDMessage(message);
 					}
 					else
 					{
-						Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = (Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG);
-						if (main_HUD_Dlg_UGUI != null)
+						Main_HUD_Dlg_UGUI mainHudDlg = (Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG);
+						if (mainHudDlg != null)
 						{
-							main_HUD_Dlg_UGUI.ShowStartPackButton(false);
-							main_HUD_Dlg_UGUI.SetValuePackButton();
+							mainHudDlg.ShowStartPackButton(false);
+							mainHudDlg.SetValuePackButton();
 						}
-						Shop_Main_Dlg_UGUI shop_Main_Dlg_UGUI = (Shop_Main_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_MAIN_DLG);
-						Shop_Confirm_Purchase_Bundle_UGUI shop_Confirm_Purchase_Bundle_UGUI = (Shop_Confirm_Purchase_Bundle_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG);
-						if (shop_Confirm_Purchase_Bundle_UGUI != null)
+						Shop_Main_Dlg_UGUI shopMainDlg = (Shop_Main_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_MAIN_DLG);
+						Shop_Confirm_Purchase_Bundle_UGUI bundleConfirmDlg = (Shop_Confirm_Purchase_Bundle_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_CONFIRM_PURCHASE_BUNDLE_DLG);
+						if (bundleConfirmDlg != null)
 						{
-							shop_Confirm_Purchase_Bundle_UGUI.ShowReceivedLoot();
-							if (shop_Main_Dlg_UGUI != null)
+							bundleConfirmDlg.ShowReceivedLoot();
+							if (shopMainDlg != null)
 							{
-								shop_Main_Dlg_UGUI.RefreshShop();
+								shopMainDlg.RefreshShop();
 							}
 						}
-						else if (shop_Main_Dlg_UGUI != null)
+						else if (shopMainDlg != null)
 						{
-							shop_Main_Dlg_UGUI.ShowReceivedLoot();
+							shopMainDlg.ShowReceivedLoot();
 						}
-						Shop_LowCurrency_UGUI shop_LowCurrency_UGUI = (Shop_LowCurrency_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG);
-						if (shop_LowCurrency_UGUI != null)
+						Shop_LowCurrency_UGUI lowCurrencyDlg = (Shop_LowCurrency_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_LOWCURRENCY_DLG);
+						if (lowCurrencyDlg != null)
 						{
-							shop_LowCurrency_UGUI.ShowReceivedLoot();
+							lowCurrencyDlg.ShowReceivedLoot();
 						}
 					}
 					if (item.m_nMoneyType != 1)
 					{
-						PurchaseRequest purchaseRequestInfo = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
-						if (purchaseRequestInfo != null && purchaseRequestInfo.m_purchaseType == ePurchaseType.ePurchaseType_IAP && !purchaseRequestInfo.m_usesCash)
+						PurchaseRequest purchaseRequest = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
+						if (purchaseRequest != null && purchaseRequest.m_purchaseType == ePurchaseType.ePurchaseType_IAP && !purchaseRequest.m_usesCash)
 						{
-							NrTSingleton<Analytics>.Instance.SendIAPEconSinkEvent(purchaseRequestInfo);
+							NrTSingleton<Analytics>.Instance.SendIAPEconSinkEvent(purchaseRequest);
 							NrTSingleton<StateTracker>.Instance.PopPurchaseRequest();
 							string categoryId = "shop_purchase";
-							if (purchaseRequestInfo.m_currencyItemUnique == 70001L)
+							if (purchaseRequest.m_currencyItemUnique == 70001L)
 							{
 								categoryId = "depot_shop_purchase";
 							}
@@ -100,73 +100,73 @@ namespace PROTOCOL
 								placement = "unknown";
 								break;
 							}
-							List<LOOT_TABLE_AMOUNT_INFO> source = NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[item.m_nLootTableUnique];
-							foreach (LOOT_TABLE_AMOUNT_INFO current in source)
+							List<LOOT_TABLE_AMOUNT_INFO> amounts = NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[item.m_nLootTableUnique];
+							foreach (LOOT_TABLE_AMOUNT_INFO amount in amounts)
 							{
-								if (current.i8ItemType == 1)
+								if (amount.i8ItemType == 1)
 								{
-									NrTSingleton<Analytics>.Instance.SendIAPEconEvent((int)current.i64ItemId, current.i32Amount, purchaseRequestInfo.m_purchaseTarget, categoryId, placement);
+									NrTSingleton<Analytics>.Instance.SendIAPEconEvent((int)amount.i64ItemId, amount.i32Amount, purchaseRequest.m_purchaseTarget, categoryId, placement);
 								}
 								else
 								{
-									NrTSingleton<Analytics>.Instance.SendIAPShardEconEvent((int)current.i64ItemId, current.i32Amount, purchaseRequestInfo.m_purchaseTarget, categoryId, placement);
+									NrTSingleton<Analytics>.Instance.SendIAPShardEconEvent((int)amount.i64ItemId, amount.i32Amount, purchaseRequest.m_purchaseTarget, categoryId, placement);
 								}
 							}
 						}
 					}
 					if (item.m_nMoneyType == 1)
 					{
-						PurchaseRequest purchaseRequestInfo2 = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
-						if (purchaseRequestInfo2 != null && purchaseRequestInfo2.m_purchaseType == ePurchaseType.ePurchaseType_IAP && purchaseRequestInfo2.m_usesCash)
+						PurchaseRequest purchaseRequest = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
+						if (purchaseRequest != null && purchaseRequest.m_purchaseType == ePurchaseType.ePurchaseType_IAP && purchaseRequest.m_usesCash)
 						{
 							string storeId = "store_id";
 							storeId = "google_play";
-							string placement2 = "shop";
+							string placement = "shop";
 							switch (NrTSingleton<StateTracker>.Instance.GetShopPurchaseSource())
 							{
 							case eShopPurchaseSource.eShopPurchaseSource_MAIN_HUD:
-								placement2 = "main_hud";
+								placement = "main_hud";
 								break;
 							case eShopPurchaseSource.eShopPurchaseSource_MINI_SHOP:
-								placement2 = "mini_shop";
+								placement = "mini_shop";
 								break;
 							case eShopPurchaseSource.eShopPurchaseSource_SHOP:
-								placement2 = "shop";
+								placement = "shop";
 								break;
 							default:
-								placement2 = "unknown";
+								placement = "unknown";
 								break;
 							}
-							string text2 = TKString.NEWString(packet.strTransactionID);
-							NrTSingleton<Analytics>.Instance.SendIAPPurchaseEvent(purchaseRequestInfo2, (!(text2 != string.Empty)) ? "invalid_shop_receipt" : text2, placement2);
+							string transactionId = TKString.NEWString(packet.strTransactionID);
+							NrTSingleton<Analytics>.Instance.SendIAPPurchaseEvent(purchaseRequest, (!(transactionId != string.Empty)) ? "invalid_shop_receipt" : transactionId, placement);
 							NrTSingleton<StateTracker>.Instance.PopPurchaseRequest();
-							List<LOOT_TABLE_AMOUNT_INFO> source2 = NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[item.m_nLootTableUnique];
-							foreach (LOOT_TABLE_AMOUNT_INFO current2 in source2)
+							List<LOOT_TABLE_AMOUNT_INFO> amounts = NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[item.m_nLootTableUnique];
+							foreach (LOOT_TABLE_AMOUNT_INFO amount in amounts)
 							{
-								if (current2.i8ItemType == 1)
+								if (amount.i8ItemType == 1)
 								{
-									NrTSingleton<Analytics>.Instance.SendIAPEconEvent((int)current2.i64ItemId, current2.i32Amount, purchaseRequestInfo2.m_purchaseTarget, "in_app_purchase", placement2);
+									NrTSingleton<Analytics>.Instance.SendIAPEconEvent((int)amount.i64ItemId, amount.i32Amount, purchaseRequest.m_purchaseTarget, "in_app_purchase", placement);
 								}
 								else
 								{
-									NrTSingleton<Analytics>.Instance.SendIAPShardEconEvent((int)current2.i64ItemId, current2.i32Amount, purchaseRequestInfo2.m_purchaseTarget, "in_app_purchase", placement2);
+									NrTSingleton<Analytics>.Instance.SendIAPShardEconEvent((int)amount.i64ItemId, amount.i32Amount, purchaseRequest.m_purchaseTarget, "in_app_purchase", placement);
 								}
 							}
 						}
 						if (BillingManager.eBillingType == BillingManager.eBillingManager_Type.BillingManager_Google)
 						{
-							BillingManager_Google billingManager_Google = BillingManager_Google.Instance.GetComponent<BillingManager_Google>();
-							if (billingManager_Google != null)
+							BillingManager_Google googleBilling = BillingManager_Google.Instance.GetComponent<BillingManager_Google>();
+							if (googleBilling != null)
 							{
-								billingManager_Google.ConsumeProduct(item.GetStoreItem());
+								googleBilling.ConsumeProduct(item.GetStoreItem());
 							}
 						}
 						else if (BillingManager.eBillingType == BillingManager.eBillingManager_Type.BillingManager_TStore)
 						{
-							BillingManager_TStore billingManager_TStore = BillingManager_TStore.Instance.GetComponent<BillingManager_TStore>();
-							if (billingManager_TStore != null)
+							BillingManager_TStore tStoreBilling = BillingManager_TStore.Instance.GetComponent<BillingManager_TStore>();
+							if (tStoreBilling != null)
 							{
-								billingManager_TStore.ClearData();
+								tStoreBilling.ClearData();
 							}
 						}
 						if (PlayerPrefs.GetString(NrPrefsKey.SHOP_PRODUCT_ID).Equals(packet.m_MallIndex.ToString()))
@@ -177,32 +177,32 @@ namespace PROTOCOL
 					}
 					if (packet.m_MallIndex == 5001L)
 					{
-						Shop_Purchase_Starter_UGUI shop_Purchase_Starter_UGUI = (Shop_Purchase_Starter_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_PURCHASE_STARTER_DLG);
+						Shop_Purchase_Starter_UGUI starterDlg = (Shop_Purchase_Starter_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.SHOP_PURCHASE_STARTER_DLG);
 					}
 				}
 			}
 			else
 			{
-				PurchaseRequest purchaseRequestInfo3 = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
-				if (purchaseRequestInfo3 != null && purchaseRequestInfo3.m_purchaseType == ePurchaseType.ePurchaseType_IAP)
+				PurchaseRequest purchaseRequest = NrTSingleton<StateTracker>.Instance.GetPurchaseRequestInfo();
+				if (purchaseRequest != null && purchaseRequest.m_purchaseType == ePurchaseType.ePurchaseType_IAP)
 				{
 					NrTSingleton<StateTracker>.Instance.PopPurchaseRequest();
 				}
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("211"));
 				if (BillingManager.eBillingType == BillingManager.eBillingManager_Type.BillingManager_Google)
 				{
-					BillingManager_Google billingManager_Google2 = BillingManager_Google.Instance.GetComponent<BillingManager_Google>();
-					if (billingManager_Google2 != null && billingManager_Google2.m_RecoveryItem != null)
+					BillingManager_Google googleBilling = BillingManager_Google.Instance.GetComponent<BillingManager_Google>();
+					if (googleBilling != null && googleBilling.m_RecoveryItem != null)
 					{
-						billingManager_Google2.ConsumeProduct();
+						googleBilling.ConsumeProduct();
 					}
 				}
 				else if (BillingManager.eBillingType == BillingManager.eBillingManager_Type.BillingManager_TStore)
 				{
-					BillingManager_TStore billingManager_TStore2 = BillingManager_TStore.Instance.GetComponent<BillingManager_TStore>();
-					if (billingManager_TStore2 != null)
+					BillingManager_TStore tStoreBilling = BillingManager_TStore.Instance.GetComponent<BillingManager_TStore>();
+					if (tStoreBilling != null)
 					{
-						billingManager_TStore2.ClearData();
+						tStoreBilling.ClearData();
 					}
 				}
 			}
@@ -214,10 +214,10 @@ namespace PROTOCOL
 			GS_ITEMMALL_NEXT_PAWN_CYCLE_ACK packet = kDeserializePacket.GetPacket<GS_ITEMMALL_NEXT_PAWN_CYCLE_ACK>();
 			if (packet.i32Result == 0)
 			{
-				Shop_Main_Dlg_UGUI shop_Main_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_MAIN_DLG) as Shop_Main_Dlg_UGUI;
-				if (shop_Main_Dlg_UGUI != null)
+				Shop_Main_Dlg_UGUI shopMainDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_MAIN_DLG) as Shop_Main_Dlg_UGUI;
+				if (shopMainDlg != null)
 				{
-					shop_Main_Dlg_UGUI.RefreshPawnShop();
+					shopMainDlg.RefreshPawnShop();
 				}
 			}
 		}
@@ -232,15 +232,15 @@ namespace PROTOCOL
 		{
 			GS_ITEM_DURATION_NFY packet = kDeserializePacket.GetPacket<GS_ITEM_DURATION_NFY>();
 			ITEM_MALL_ITEM item = NrTSingleton<ItemMallItemManager>.Instance.GetItem(packet.i64ItemIdx);
-			ITEMMALL_DURATION_INFO iTEMMALL_DURATION_INFO = new ITEMMALL_DURATION_INFO();
-			iTEMMALL_DURATION_INFO.i32LootTableUnique = (int)item.m_nLootTableUnique;
-			iTEMMALL_DURATION_INFO.i64EndTime = packet.i64EndTime;
-			NrTSingleton<ItemMallItemManager>.Instance.m_enabledDurationItems.Add(iTEMMALL_DURATION_INFO);
-			Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = (Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG);
-			if (main_HUD_Dlg_UGUI != null)
+			ITEMMALL_DURATION_INFO durationInfo = new ITEMMALL_DURATION_INFO();
+			durationInfo.i32LootTableUnique = (int)item.m_nLootTableUnique;
+			durationInfo.i64EndTime = packet.i64EndTime;
+			NrTSingleton<ItemMallItemManager>.Instance.m_enabledDurationItems.Add(durationInfo);
+			Main_HUD_Dlg_UGUI mainHudDlg = (Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG);
+			if (mainHudDlg != null)
 			{
-				main_HUD_Dlg_UGUI.ShowStartPackButton(false);
-				main_HUD_Dlg_UGUI.SetValuePackButton();
+				mainHudDlg.ShowStartPackButton(false);
+				mainHudDlg.SetValuePackButton();
 			}
 		}
 
@@ -250,8 +250,8 @@ namespace PROTOCOL
 			NrTSingleton<ItemMallItemManager>.Instance.ClearItemMallData();
 			for (int i = 0; i < (int)packet.i16Count; i++)
 			{
-				ITEMMALL_DATA packet2 = kDeserializePacket.GetPacket<ITEMMALL_DATA>();
-				NrTSingleton<ItemMallItemManager>.Instance.AddItemMallData(packet2);
+				ITEMMALL_DATA mallData = kDeserializePacket.GetPacket<ITEMMALL_DATA>();
+				NrTSingleton<ItemMallItemManager>.Instance.AddItemMallData(mallData);
 			}
 			if (packet.i8Login == 1)
 			{
@@ -259,14 +259,14 @@ namespace PROTOCOL
 			}
 			for (int i = 0; i < (int)packet.i16BuyCount; i++)
 			{
-				ITEMMALLBUYCOUNT_INFO packet3 = kDeserializePacket.GetPacket<ITEMMALLBUYCOUNT_INFO>();
-				NrTSingleton<ItemMallItemManager>.Instance.AddItemMallBuyCountInfo(packet3.i64ItemMallID, packet3.i32BuyCount);
+				ITEMMALLBUYCOUNT_INFO buyCountInfo = kDeserializePacket.GetPacket<ITEMMALLBUYCOUNT_INFO>();
+				NrTSingleton<ItemMallItemManager>.Instance.AddItemMallBuyCountInfo(buyCountInfo.i64ItemMallID, buyCountInfo.i32BuyCount);
 			}
-			Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = (Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG);
-			if (main_HUD_Dlg_UGUI != null)
+			Main_HUD_Dlg_UGUI mainHudDlg = (Main_HUD_Dlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG);
+			if (mainHudDlg != null)
 			{
-				main_HUD_Dlg_UGUI.ShowStartPackButton(false);
-				main_HUD_Dlg_UGUI.SetValuePackButton();
+				mainHudDlg.ShowStartPackButton(false);
+				mainHudDlg.SetValuePackButton();
 			}
 		}
 
@@ -279,16 +279,16 @@ namespace PROTOCOL
 			}
 			for (int i = 0; i < packet.i32NumItems; i++)
 			{
-				LOOT_TABLE_AMOUNT_INFO packet2 = kDeserializePacket.GetPacket<LOOT_TABLE_AMOUNT_INFO>();
+				LOOT_TABLE_AMOUNT_INFO amountInfo = kDeserializePacket.GetPacket<LOOT_TABLE_AMOUNT_INFO>();
 				if (packet.i32NumItems == 1)
 				{
-					NrTSingleton<ItemMallItemManager>.Instance.GetItemByLootTableUnique(packet.i64LootTableUnique).m_nItemAmount = packet2.i32Amount;
+					NrTSingleton<ItemMallItemManager>.Instance.GetItemByLootTableUnique(packet.i64LootTableUnique).m_nItemAmount = amountInfo.i32Amount;
 				}
 				if (!NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts.ContainsKey(packet.i64LootTableUnique))
 				{
 					NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[packet.i64LootTableUnique] = new List<LOOT_TABLE_AMOUNT_INFO>();
 				}
-				NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[packet.i64LootTableUnique].Add(packet2);
+				NrTSingleton<ItemMallItemManager>.Instance.m_ItemMallAmounts[packet.i64LootTableUnique].Add(amountInfo);
 			}
 		}
 
@@ -297,10 +297,10 @@ namespace PROTOCOL
 			GS_ITEMMALL_PAWN_RESET_ACK packet = kDeserializePacket.GetPacket<GS_ITEMMALL_PAWN_RESET_ACK>();
 			NrTSingleton<ItemMallItemManager>.Instance.m_pawnTimer = packet.i64ResetTimer;
 			NrTSingleton<ItemMallItemManager>.Instance.m_pawnGroup = (int)packet.i16CurrGroup;
-			Shop_Main_Dlg_UGUI shop_Main_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_MAIN_DLG) as Shop_Main_Dlg_UGUI;
-			if (shop_Main_Dlg_UGUI != null)
+			Shop_Main_Dlg_UGUI shopMainDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.SHOP_MAIN_DLG) as Shop_Main_Dlg_UGUI;
+			if (shopMainDlg != null)
 			{
-				shop_Main_Dlg_UGUI.RefreshPawnShop();
+				shopMainDlg.RefreshPawnShop();
 			}
 		}
 
@@ -314,12 +314,12 @@ namespace PROTOCOL
 				{
 					PRICING_TABLE_INFO pricingTableInfo = NrTSingleton<NrBaseTableManager>.Instance.GetPricingTableInfo(item.m_nPriceTableID);
 					int buyCount = NrTSingleton<ItemMallItemManager>.Instance.GetBuyCount(item.m_Idx);
-					long num = item.m_nPrice;
+					long price = item.m_nPrice;
 					if (pricingTableInfo != null)
 					{
-						num = pricingTableInfo.GetPriceByLevelIndex(buyCount);
+						price = pricingTableInfo.GetPriceByLevelIndex(buyCount);
 					}
-					double num2 = (double)num * 0.01;
+					double num2 = (double)price * 0.01;
 				}
 			}
 		}
@@ -336,58 +336,58 @@ namespace PROTOCOL
 			{
 				for (int i = 0; i < packet.nDataCount; i++)
 				{
-					CHARACTER_SUBDATA packet2 = kDeserializePacket.GetPacket<CHARACTER_SUBDATA>();
-					myCharInfo.SetCharSubData((int)packet2.nSubDataType, packet2.nSubDataValue);
-					if (packet2.nSubDataType == 2)
+					CHARACTER_SUBDATA subData = kDeserializePacket.GetPacket<CHARACTER_SUBDATA>();
+					myCharInfo.SetCharSubData((int)subData.nSubDataType, subData.nSubDataValue);
+					if (subData.nSubDataType == 2)
 					{
 						NrTSingleton<NkLocalPushManager>.Instance.SetPush(eLOCAL_PUSH_TYPE.eLOCAL_PUSH_ENERGY_FULL_COMPLETE, 0L);
 					}
-					else if (packet2.nSubDataType >= 8 && packet2.nSubDataType < 17)
+					else if (subData.nSubDataType >= 8 && subData.nSubDataType < 17)
 					{
-						myCharInfo.SetCharSubData((int)packet2.nSubDataType, packet2.nSubDataValue);
+						myCharInfo.SetCharSubData((int)subData.nSubDataType, subData.nSubDataValue);
 					}
-					else if (packet2.nSubDataType == 28)
+					else if (subData.nSubDataType == 28)
 					{
-						myCharInfo.SetSubData_Warning((int)packet2.nSubDataType, packet2.nSubDataValue);
+						myCharInfo.SetSubData_Warning((int)subData.nSubDataType, subData.nSubDataValue);
 					}
-					else if (packet2.nSubDataType == 49)
+					else if (subData.nSubDataType == 49)
 					{
-						myCharInfo.SetCharSubData((int)packet2.nSubDataType, packet2.nSubDataValue);
-						Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-						if (main_HUD_Dlg_UGUI != null)
+						myCharInfo.SetCharSubData((int)subData.nSubDataType, subData.nSubDataValue);
+						Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+						if (mainHudDlg != null)
 						{
-							main_HUD_Dlg_UGUI.UpdateShieldTime();
+							mainHudDlg.UpdateShieldTime();
 						}
 					}
-					else if (packet2.nSubDataType == 63)
+					else if (subData.nSubDataType == 63)
 					{
-						myCharInfo.SetCharSubData((int)packet2.nSubDataType, packet2.nSubDataValue);
-						PlayerVaultDlg_UGUI playerVaultDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_VAULT_DLG) as PlayerVaultDlg_UGUI;
+						myCharInfo.SetCharSubData((int)subData.nSubDataType, subData.nSubDataValue);
+						PlayerVaultDlg_UGUI playerVaultDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_VAULT_DLG) as PlayerVaultDlg_UGUI;
 					}
-					else if ((packet2.nSubDataType >= 52 && packet2.nSubDataType <= 56) || (packet2.nSubDataType >= 75 && packet2.nSubDataType <= 79))
+					else if ((subData.nSubDataType >= 52 && subData.nSubDataType <= 56) || (subData.nSubDataType >= 75 && subData.nSubDataType <= 79))
 					{
-						WarehouseDlg_UGUI warehouseDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.WAREHOUSE_DLG) as WarehouseDlg_UGUI;
-						if (warehouseDlg_UGUI != null)
+						WarehouseDlg_UGUI warehouseDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.WAREHOUSE_DLG) as WarehouseDlg_UGUI;
+						if (warehouseDlg != null)
 						{
-							warehouseDlg_UGUI.RefreshCollectionData();
+							warehouseDlg.RefreshCollectionData();
 						}
-						PlayerWalletDlg_UGUI playerWalletDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_WALLET_DLG) as PlayerWalletDlg_UGUI;
-						if (playerWalletDlg_UGUI != null)
+						PlayerWalletDlg_UGUI playerWalletDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_WALLET_DLG) as PlayerWalletDlg_UGUI;
+						if (playerWalletDlg != null)
 						{
-							playerWalletDlg_UGUI.RefreshResourcesInWarehouse();
+							playerWalletDlg.RefreshResourcesInWarehouse();
 						}
 					}
-					else if (packet2.nSubDataType == 68)
+					else if (subData.nSubDataType == 68)
 					{
-						WarehouseDlg_UGUI warehouseDlg_UGUI2 = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.WAREHOUSE_DLG) as WarehouseDlg_UGUI;
-						if (warehouseDlg_UGUI2 != null)
+						WarehouseDlg_UGUI warehouseDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.WAREHOUSE_DLG) as WarehouseDlg_UGUI;
+						if (warehouseDlg != null)
 						{
-							warehouseDlg_UGUI2.RefreshLevelAndProtection();
+							warehouseDlg.RefreshLevelAndProtection();
 						}
-						WarehouseUpgradeDlg_UGUI warehouseUpgradeDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.WAREHOUSE_UPGRADE_DLG) as WarehouseUpgradeDlg_UGUI;
-						if (warehouseUpgradeDlg_UGUI != null)
+						WarehouseUpgradeDlg_UGUI warehouseUpgradeDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.WAREHOUSE_UPGRADE_DLG) as WarehouseUpgradeDlg_UGUI;
+						if (warehouseUpgradeDlg != null)
 						{
-							warehouseUpgradeDlg_UGUI.OnUpgradeSuccess();
+							warehouseUpgradeDlg.OnUpgradeSuccess();
 						}
 					}
 				}
@@ -402,8 +402,8 @@ namespace PROTOCOL
 			{
                 for (int i = 0; i < packet.nCount; i++)
                 {
-                    CHAR_DETAIL_INFO packet2 = kDeserializePacket.GetPacket<CHAR_DETAIL_INFO>();
-                    myCharInfo.SetCharDetail((int)packet2.nType, packet2.nValue);
+                    CHAR_DETAIL_INFO detail = kDeserializePacket.GetPacket<CHAR_DETAIL_INFO>();
+                    myCharInfo.SetCharDetail((int)detail.nType, detail.nValue);
                 }
             }
         }
@@ -416,8 +416,8 @@ namespace PROTOCOL
 			{
 				for (int i = 0; i < packet.nCount; i++)
 				{
-					CHAR_MONTHDATA_INFO packet2 = kDeserializePacket.GetPacket<CHAR_MONTHDATA_INFO>();
-					myCharInfo.SetCharMonthData((int)packet2.nType, packet2.nValue);
+					CHAR_MONTHDATA_INFO monthData = kDeserializePacket.GetPacket<CHAR_MONTHDATA_INFO>();
+					myCharInfo.SetCharMonthData((int)monthData.nType, monthData.nValue);
 				}
 			}
 		}
@@ -425,45 +425,45 @@ namespace PROTOCOL
 		public static void GS_CHAR_ACTIVITY_UPDATE_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_CHAR_ACTIVITY_UPDATE_NFY packet = kDeserializePacket.GetPacket<GS_CHAR_ACTIVITY_UPDATE_NFY>();
-			Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-			if (main_HUD_Dlg_UGUI != null)
+			Main_HUD_Dlg_UGUI mainHudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+			if (mainHudDlg != null)
 			{
-				main_HUD_Dlg_UGUI.UpdateEnergy();
+				mainHudDlg.UpdateEnergy();
 			}
-			CampaignDlg_UGUI campaignDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CAMPAIGN_DLG) as CampaignDlg_UGUI;
-			if (campaignDlg_UGUI != null)
+			CampaignDlg_UGUI campaignDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CAMPAIGN_DLG) as CampaignDlg_UGUI;
+			if (campaignDlg != null)
 			{
-				campaignDlg_UGUI.UpdateEnergy();
+				campaignDlg.UpdateEnergy();
 			}
-			MissionDlg_UGUI missionDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MISSION_DLG) as MissionDlg_UGUI;
-			if (missionDlg_UGUI != null)
+			MissionDlg_UGUI missionDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MISSION_DLG) as MissionDlg_UGUI;
+			if (missionDlg != null)
 			{
-				missionDlg_UGUI.UpdateResources();
+				missionDlg.UpdateResources();
 			}
-			MissionFindDlg_UGUI missionFindDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MISSION_FIND_DLG) as MissionFindDlg_UGUI;
-			if (missionFindDlg_UGUI != null)
+			MissionFindDlg_UGUI missionFindDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MISSION_FIND_DLG) as MissionFindDlg_UGUI;
+			if (missionFindDlg != null)
 			{
-				missionFindDlg_UGUI.UpdateEnergy();
+				missionFindDlg.UpdateEnergy();
 			}
-			ProfileEnemyDlg_UGUI profileEnemyDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
-			if (profileEnemyDlg_UGUI != null)
+			ProfileEnemyDlg_UGUI profileEnemyDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
+			if (profileEnemyDlg != null)
 			{
-				profileEnemyDlg_UGUI.UpdateEnergy();
+				profileEnemyDlg.UpdateEnergy();
 			}
-			Battle_SimulationDlg_UGUI battle_SimulationDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
-			if (battle_SimulationDlg_UGUI != null)
+			Battle_SimulationDlg_UGUI simulationDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
+			if (simulationDlg != null)
 			{
-				battle_SimulationDlg_UGUI.UpdateResources();
+				simulationDlg.UpdateResources();
 			}
-			BattleLoadoutDlg_UGUI battleLoadoutDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
-			if (battleLoadoutDlg_UGUI != null)
+			BattleLoadoutDlg_UGUI battleLoadoutDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+			if (battleLoadoutDlg != null)
 			{
-				battleLoadoutDlg_UGUI.UpdateEnergy();
+				battleLoadoutDlg.UpdateEnergy();
 			}
-			CampaignRetryDlg_UGUI campaignRetryDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CAMPAIGN_RETRY_DLG) as CampaignRetryDlg_UGUI;
-			if (campaignRetryDlg_UGUI != null)
+			CampaignRetryDlg_UGUI campaignRetryDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CAMPAIGN_RETRY_DLG) as CampaignRetryDlg_UGUI;
+			if (campaignRetryDlg != null)
 			{
-				campaignRetryDlg_UGUI.UpdateEnergy();
+				campaignRetryDlg.UpdateEnergy();
 			}
 		}
 			
@@ -496,8 +496,8 @@ namespace PROTOCOL
 			long exp = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetExp();
 			if (exp != -1L)
 			{
-				long num = packet.i64PlyerXP;
-				NrTSingleton<Analytics>.Instance.SendPlayerExp(num, exp);
+				long newExp = packet.i64PlyerXP;
+				NrTSingleton<Analytics>.Instance.SendPlayerExp(newExp, exp);
 			}
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.UpdatePlayerLevelAndXP(packet.i32PlayerLevel, packet.i64PlyerXP);
 		}
@@ -509,13 +509,13 @@ namespace PROTOCOL
 			int maxPVEEnergy = (int)NrTSingleton<NkLevelManager>.Instance.GetMaxPVEEnergy("PLAYER", packet.i32CurLevel);
 			int maxPVPEnergy = (int)NrTSingleton<NkLevelManager>.Instance.GetMaxPVPEnergy("PLAYER", packet.i32CurLevel);
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.UpdateEnergy();
-			List<GS_BATTLE_REWARD_ITEM> list = new List<GS_BATTLE_REWARD_ITEM>();
+			List<GS_BATTLE_REWARD_ITEM> rewards = new List<GS_BATTLE_REWARD_ITEM>();
 			for (int i = 0; i < packet.i32NumRewards; i++)
 			{
-				list.Add(kDeserializePacket.GetPacket<GS_BATTLE_REWARD_ITEM>());
+				rewards.Add(kDeserializePacket.GetPacket<GS_BATTLE_REWARD_ITEM>());
 			}
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.PlayerLevel = (short)packet.i32CurLevel;
-			NrTSingleton<LevelUpStorageManager>.Instance.PushLevelUp(packet.i32PrevLevel, packet.i32CurLevel, list);
+			NrTSingleton<LevelUpStorageManager>.Instance.PushLevelUp(packet.i32PrevLevel, packet.i32CurLevel, rewards);
 			s_playerLevelUp.Invoke();
 		}
 
@@ -526,24 +526,24 @@ namespace PROTOCOL
 		public static void GS_CHAR_FINDPATH_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_CHAR_FINDPATH_ACK packet = kDeserializePacket.GetPacket<GS_CHAR_FINDPATH_ACK>();
-			NrCharBase charByCharUnique = NrTSingleton<NkCharManager>.Instance.GetCharByCharUnique(packet.CharUnique);
-			if (charByCharUnique == null)
+			NrCharBase character = NrTSingleton<NkCharManager>.Instance.GetCharByCharUnique(packet.CharUnique);
+			if (character == null)
 			{
 				return;
 			}
-			charByCharUnique.m_kCharMove.ClearPath();
+			character.m_kCharMove.ClearPath();
 			for (int i = 0; i < packet.PathCount; i++)
 			{
-				GS_CHAR_PATH packet2 = kDeserializePacket.GetPacket<GS_CHAR_PATH>();
-				charByCharUnique.m_kCharMove.AddPath(new Vector3(packet2.Pos.x, packet2.Pos.y, packet2.Pos.z));
+				GS_CHAR_PATH path = kDeserializePacket.GetPacket<GS_CHAR_PATH>();
+				character.m_kCharMove.AddPath(new Vector3(path.Pos.x, path.Pos.y, path.Pos.z));
 			}
 			if (!NrTSingleton<NkClientLogic>.Instance.IsMovable())
 			{
-				charByCharUnique.m_kCharMove.MoveStop(false, false);
+				character.m_kCharMove.MoveStop(false, false);
 			}
 			else
 			{
-				charByCharUnique.m_kCharMove.ProcessCharMove(true);
+				character.m_kCharMove.ProcessCharMove(true);
 			}
 		}
 
