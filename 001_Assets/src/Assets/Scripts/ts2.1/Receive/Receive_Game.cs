@@ -50,7 +50,7 @@ namespace PROTOCOL
 
 			NrReceiveGame.m_kDicReceivePacketFunction = new Dictionary<int, ReceivePaketFunction>();
 			Type typeGameID = typeof(eGAME_PACKET_ID);
-			Type typeWorldID = typeof(NrReceiveGame);
+			Type typeReceiveGame = typeof(NrReceiveGame);
 			Type typeDelegate = typeof(ReceivePaketFunction);
 			Type[] argsType = new Type[]
 			{
@@ -59,15 +59,15 @@ namespace PROTOCOL
 			foreach (int value in Enum.GetValues(typeGameID))
 			{
 				string name = Enum.GetName(typeGameID, value);
-				MethodInfo methodInfo1 = typeWorldID.GetMethod(name, argsType);
-				if (methodInfo1 == null)
+				MethodInfo methodInfo = typeReceiveGame.GetMethod(name, argsType);
+				if (methodInfo == null)
 				{
 					continue;
 				}
-				Delegate d = Delegate.CreateDelegate(typeDelegate, methodInfo1);
-				if (d != null)
+				Delegate handler = Delegate.CreateDelegate(typeDelegate, methodInfo);
+				if (handler != null)
 				{
-					NrReceiveGame.m_kDicReceivePacketFunction.Add(value, (ReceivePaketFunction)d);
+					NrReceiveGame.m_kDicReceivePacketFunction.Add(value, (ReceivePaketFunction)handler);
 				}
 			}
 			Debug.LogWarning("Total Registered Function Count : " + NrReceiveGame.m_kDicReceivePacketFunction.Count);
@@ -80,10 +80,10 @@ namespace PROTOCOL
 			{
 				if (NrReceiveGame.m_kDicReceivePacketFunction.ContainsKey(header.type))
 				{
-					ReceivePaketFunction receivePaketFunction = NrReceiveGame.m_kDicReceivePacketFunction[header.type];
-					NkDeserializePacket nkDeserializePacket = new NkDeserializePacket(btBuffer, index);
-					receivePaketFunction.Invoke(nkDeserializePacket);
-					result = nkDeserializePacket.TotalReadByte;
+					ReceivePaketFunction handler = NrReceiveGame.m_kDicReceivePacketFunction[header.type];
+					NkDeserializePacket deserializer = new NkDeserializePacket(btBuffer, index);
+					handler.Invoke(deserializer);
+					result = deserializer.TotalReadByte;
 				}
 				else
 				{
@@ -96,13 +96,13 @@ namespace PROTOCOL
 				MethodInfo method = typeof(NrReceiveGame).GetMethod(name);
 				if (method != null)
 				{
-					NkDeserializePacket nkDeserializePacket2 = new NkDeserializePacket(btBuffer, index);
+					NkDeserializePacket deserializer = new NkDeserializePacket(btBuffer, index);
 					object[] parameters = new object[]
 					{
-						nkDeserializePacket2
+						deserializer
 					};
 					method.Invoke(null, parameters);
-					result = nkDeserializePacket2.TotalReadByte;
+					result = deserializer.TotalReadByte;
 				}
 				else
 				{
@@ -115,10 +115,10 @@ namespace PROTOCOL
 		public static string ExtendedTrim(string source)
 		{
 			string text = source;
-			int num = text.IndexOf('\0');
-			if (num > -1)
+			int nullIndex = text.IndexOf('\0');
+			if (nullIndex > -1)
 			{
-				text = source.Substring(0, num + 1);
+				text = source.Substring(0, nullIndex + 1);
 			}
 			return text.TrimEnd(new char[1]).Trim();
 		}
@@ -132,11 +132,11 @@ namespace PROTOCOL
 		{
 			DateTime now = default(DateTime);
 			now = new DateTime();
-			DateTime dateTime = new DateTime(1970, 1, 1, 9, 0, 0);
+			DateTime dueDate = new DateTime(1970, 1, 1, 9, 0, 0);
 			now = DateTime.Now;
-			dateTime = dateTime.AddSeconds((double)_time);
-			Debug.Log("LateTimeDateTime :" + dateTime);
-			long result = (dateTime.Ticks - now.Ticks) / 10000000L;
+			dueDate = dueDate.AddSeconds((double)_time);
+			Debug.Log("LateTimeDateTime :" + dueDate);
+			long result = (dueDate.Ticks - now.Ticks) / 10000000L;
 			return result;
 		}
 
@@ -156,21 +156,21 @@ namespace PROTOCOL
 			}
 			else if (packet.i16CurMemberNum > 0)
 			{
-				BaronNode_SetRosterDlg_UGUI baronNode_SetRosterDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_SET_ROSTER_DLG) as BaronNode_SetRosterDlg_UGUI;
-				if (baronNode_SetRosterDlg_UGUI != null)
+				BaronNode_SetRosterDlg_UGUI setRosterDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_SET_ROSTER_DLG) as BaronNode_SetRosterDlg_UGUI;
+				if (setRosterDlg != null)
 				{
 					string territoryName = new string(packet.szTerritoryName);
 					territoryName = territoryName.TrimEnd(new char[1]);
-					baronNode_SetRosterDlg_UGUI.SetBaronNodeInfo(packet.i64BaronNodeID, territoryName);
-					BARONNODE_NEWGUILDMEMBER_INFO p;
+					setRosterDlg.SetBaronNodeInfo(packet.i64BaronNodeID, territoryName);
+					BARONNODE_NEWGUILDMEMBER_INFO member;
 					for (int i = 0; i < (int)packet.i16CurMemberNum; i++)
 					{
-						p = kDeserializePacket.GetPacket<BARONNODE_NEWGUILDMEMBER_INFO>();
-						baronNode_SetRosterDlg_UGUI.AddPlayer(p);
+						member = kDeserializePacket.GetPacket<BARONNODE_NEWGUILDMEMBER_INFO>();
+						setRosterDlg.AddPlayer(member);
 					}
-					baronNode_SetRosterDlg_UGUI.Refresh();
+					setRosterDlg.Refresh();
 					bool isStartingBaronNodeChallenge = packet.i8IsStartingBaronNodeChallenge == 1;
-					baronNode_SetRosterDlg_UGUI.SetIsStartingBaronNodeChallenge(isStartingBaronNodeChallenge);
+					setRosterDlg.SetIsStartingBaronNodeChallenge(isStartingBaronNodeChallenge);
 				}
 			}
 		}
@@ -183,42 +183,42 @@ namespace PROTOCOL
 		public static void GS_BARONNODE_BATTLEFIELD_INFO_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BARONNODE_BATTLEFIELD_INFO_ACK packet = kDeserializePacket.GetPacket<GS_BARONNODE_BATTLEFIELD_INFO_ACK>();
-			BaronNode_BattlefieldDlg_UGUI baronNode_BattlefieldDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_DLG) as BaronNode_BattlefieldDlg_UGUI;
-			if (baronNode_BattlefieldDlg_UGUI != null)
+			BaronNode_BattlefieldDlg_UGUI battlefieldDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_DLG) as BaronNode_BattlefieldDlg_UGUI;
+			if (battlefieldDlg != null)
 			{
 				string challengerGuildName = new string(packet.strChallengerGuildName);
 				string ownerGuildName = new string(packet.strOwnerGuildName);
-				baronNode_BattlefieldDlg_UGUI.SetChallengeInfo(packet.i64BaronNodeID, packet.i64ChallengerGuildID, challengerGuildName, packet.i64OwnerGuildID, ownerGuildName, packet.i64ChallengeCreatedTimestamp);
+				battlefieldDlg.SetChallengeInfo(packet.i64BaronNodeID, packet.i64ChallengerGuildID, challengerGuildName, packet.i64OwnerGuildID, ownerGuildName, packet.i64ChallengeCreatedTimestamp);
 				for (int i = 0; i < (int)packet.i8ChallengerCount; i++)
 				{
-					BARONNODE_BATTLEFIELD_PLAYER_INFO playerInfo = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_PLAYER_INFO>();
-					baronNode_BattlefieldDlg_UGUI.AddChallengerInfo(playerInfo);
+					BARONNODE_BATTLEFIELD_PLAYER_INFO challengerInfo = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_PLAYER_INFO>();
+					battlefieldDlg.AddChallengerInfo(challengerInfo);
 				}
 				for (int j = 0; j < (int)packet.i8OwnerCount; j++)
 				{
-					BARONNODE_BATTLEFIELD_PLAYER_INFO playerInfo2 = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_PLAYER_INFO>();
-					baronNode_BattlefieldDlg_UGUI.AddOwnerInfo(playerInfo2);
+					BARONNODE_BATTLEFIELD_PLAYER_INFO ownerInfo = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_PLAYER_INFO>();
+					battlefieldDlg.AddOwnerInfo(ownerInfo);
 				}
-				baronNode_BattlefieldDlg_UGUI.Refresh();
+				battlefieldDlg.Refresh();
 			}
 		}
 
 		public static void GS_BARONNODE_BATTLEFIELD_FULL_STATS_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BARONNODE_BATTLEFIELD_FULL_STATS_ACK packet = kDeserializePacket.GetPacket<GS_BARONNODE_BATTLEFIELD_FULL_STATS_ACK>();
-			BaronNode_Battlefield_FullStatsDlg_UGUI baronNode_Battlefield_FullStatsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_FULL_STATS_DLG) as BaronNode_Battlefield_FullStatsDlg_UGUI;
-			if (baronNode_Battlefield_FullStatsDlg_UGUI != null)
+			BaronNode_Battlefield_FullStatsDlg_UGUI fullStatsDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_FULL_STATS_DLG) as BaronNode_Battlefield_FullStatsDlg_UGUI;
+			if (fullStatsDlg != null)
 			{
-				baronNode_Battlefield_FullStatsDlg_UGUI.SetStats(packet);
+				fullStatsDlg.SetStats(packet);
 				for (int i = 0; i < (int)packet.i8ChallengerRecentAttacksCount; i++)
 				{
-					BARONNODE_BATTLEFIELD_ATTACK_INFO attackInfo = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_ATTACK_INFO>();
-					baronNode_Battlefield_FullStatsDlg_UGUI.AddChallengerRecentAttack(i, attackInfo);
+					BARONNODE_BATTLEFIELD_ATTACK_INFO challengerAttack = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_ATTACK_INFO>();
+					fullStatsDlg.AddChallengerRecentAttack(i, challengerAttack);
 				}
 				for (int j = 0; j < (int)packet.i8OwnerRecentAttacksCount; j++)
 				{
-					BARONNODE_BATTLEFIELD_ATTACK_INFO attackInfo2 = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_ATTACK_INFO>();
-					baronNode_Battlefield_FullStatsDlg_UGUI.AddOwnerRecentAttack(j, attackInfo2);
+					BARONNODE_BATTLEFIELD_ATTACK_INFO ownerAttack = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_ATTACK_INFO>();
+					fullStatsDlg.AddOwnerRecentAttack(j, ownerAttack);
 				}
 			}
 		}
@@ -226,26 +226,26 @@ namespace PROTOCOL
 		public static void GS_BARONNODE_BATTLEFIELD_PLAYER_STATS_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BARONNODE_BATTLEFIELD_PLAYER_STATS_ACK packet = kDeserializePacket.GetPacket<GS_BARONNODE_BATTLEFIELD_PLAYER_STATS_ACK>();
-			BaronNode_Battlefield_PlayerDlg_UGUI baronNode_Battlefield_PlayerDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_PLAYER_DLG) as BaronNode_Battlefield_PlayerDlg_UGUI;
-			if (baronNode_Battlefield_PlayerDlg_UGUI != null)
+			BaronNode_Battlefield_PlayerDlg_UGUI playerDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_PLAYER_DLG) as BaronNode_Battlefield_PlayerDlg_UGUI;
+			if (playerDlg != null)
 			{
-				BaronNode_Battlefield_PlayerResultsDlg_UGUI baronNode_Battlefield_PlayerResultsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_PLAYER_RESULTS_DLG) as BaronNode_Battlefield_PlayerResultsDlg_UGUI;
-				if (baronNode_Battlefield_PlayerResultsDlg_UGUI != null)
+				BaronNode_Battlefield_PlayerResultsDlg_UGUI playerResultsDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLEFIELD_PLAYER_RESULTS_DLG) as BaronNode_Battlefield_PlayerResultsDlg_UGUI;
+				if (playerResultsDlg != null)
 				{
-					BARONNODE_BATTLEFIELD_PLAYER_INFO playerInfo = baronNode_Battlefield_PlayerDlg_UGUI.GetPlayerInfo();
-					string playerTeamString = baronNode_Battlefield_PlayerDlg_UGUI.GetPlayerTeamString();
-					baronNode_Battlefield_PlayerResultsDlg_UGUI.SetPlayerInfo(playerInfo, playerTeamString);
+					BARONNODE_BATTLEFIELD_PLAYER_INFO playerInfo = playerDlg.GetPlayerInfo();
+					string playerTeamString = playerDlg.GetPlayerTeamString();
+					playerResultsDlg.SetPlayerInfo(playerInfo, playerTeamString);
 					for (int i = 0; i < (int)packet.i8AttacksCount; i++)
 					{
 						BARONNODE_BATTLEFIELD_ATTACK_INFO attackInfo = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_ATTACK_INFO>();
-						baronNode_Battlefield_PlayerResultsDlg_UGUI.AddAttack(i, attackInfo);
+						playerResultsDlg.AddAttack(i, attackInfo);
 					}
 					for (int j = 0; j < (int)packet.i8DefensesCount; j++)
 					{
 						BARONNODE_BATTLEFIELD_ATTACK_INFO defenseInfo = kDeserializePacket.GetPacket<BARONNODE_BATTLEFIELD_ATTACK_INFO>();
-						baronNode_Battlefield_PlayerResultsDlg_UGUI.AddDefense(defenseInfo);
+						playerResultsDlg.AddDefense(defenseInfo);
 					}
-					baronNode_Battlefield_PlayerResultsDlg_UGUI.Refresh();
+					playerResultsDlg.Refresh();
 				}
 			}
 		}
@@ -257,18 +257,18 @@ namespace PROTOCOL
 			{
 				if (packet.i8IsOccupiedChallenge == 1)
 				{
-					BaronNode_SetRosterDlg_UGUI baronNode_SetRosterDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BARONNODE_SET_ROSTER_DLG) as BaronNode_SetRosterDlg_UGUI;
-					if (baronNode_SetRosterDlg_UGUI != null)
+					BaronNode_SetRosterDlg_UGUI setRosterDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BARONNODE_SET_ROSTER_DLG) as BaronNode_SetRosterDlg_UGUI;
+					if (setRosterDlg != null)
 					{
-						baronNode_SetRosterDlg_UGUI.OnRecvOccupiedChallengeStartAck();
+						setRosterDlg.OnRecvOccupiedChallengeStartAck();
 					}
 				}
 				else
 				{
-					GS_NEWGUILD_BOSS_OPENROOM_REQ gs_NEWGUILD_BOSS_OPENROOM_REQ = new GS_NEWGUILD_BOSS_OPENROOM_REQ();
-					gs_NEWGUILD_BOSS_OPENROOM_REQ.i64BaronNodeID = packet.i64BaronNodeID;
-					gs_NEWGUILD_BOSS_OPENROOM_REQ.i16Floor = 1;
-					SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_BOSS_OPENROOM_REQ, gs_NEWGUILD_BOSS_OPENROOM_REQ);
+					GS_NEWGUILD_BOSS_OPENROOM_REQ req = new GS_NEWGUILD_BOSS_OPENROOM_REQ();
+					req.i64BaronNodeID = packet.i64BaronNodeID;
+					req.i16Floor = 1;
+					SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_BOSS_OPENROOM_REQ, req);
 				}
 			}
 			else if (packet.i32Result == -15)
@@ -300,12 +300,12 @@ namespace PROTOCOL
 		public static void GS_BARONNODE_CHALLENGE_END_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BARONNODE_CHALLENGE_END_NFY packet = kDeserializePacket.GetPacket<GS_BARONNODE_CHALLENGE_END_NFY>();
-			BaronNode_Challenge_SidepanelDlg_UGUI baronNode_Challenge_SidepanelDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_CHALLENGE_SIDEPANEL_DLG) as BaronNode_Challenge_SidepanelDlg_UGUI;
-			baronNode_Challenge_SidepanelDlg_UGUI.ConfigureForChallengeEnd(packet);
+			BaronNode_Challenge_SidepanelDlg_UGUI sidepanelDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_CHALLENGE_SIDEPANEL_DLG) as BaronNode_Challenge_SidepanelDlg_UGUI;
+			sidepanelDlg.ConfigureForChallengeEnd(packet);
 			if (!Scene.IsCurScene(Scene.Type.BARONNODE))
 			{
-				baronNode_Challenge_SidepanelDlg_UGUI.Hide();
-				baronNode_Challenge_SidepanelDlg_UGUI.ChangeSceneDestroy = false;
+				sidepanelDlg.Hide();
+				sidepanelDlg.ChangeSceneDestroy = false;
 			}
 		}
 
@@ -314,10 +314,10 @@ namespace PROTOCOL
 			GS_BARONNODE_LEADER_ROSTER_OPT_OUT_ACK packet = kDeserializePacket.GetPacket<GS_BARONNODE_LEADER_ROSTER_OPT_OUT_ACK>();
 			if (packet.i32Result == 0)
 			{
-				BaronNode_SetRosterDlg_UGUI baronNode_SetRosterDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BARONNODE_SET_ROSTER_DLG) as BaronNode_SetRosterDlg_UGUI;
-				if (baronNode_SetRosterDlg_UGUI != null)
+				BaronNode_SetRosterDlg_UGUI setRosterDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BARONNODE_SET_ROSTER_DLG) as BaronNode_SetRosterDlg_UGUI;
+				if (setRosterDlg != null)
 				{
-					baronNode_SetRosterDlg_UGUI.OnRecvLeaderRosterOptOutAck();
+					setRosterDlg.OnRecvLeaderRosterOptOutAck();
 				}
 			}
 			else
@@ -333,8 +333,8 @@ namespace PROTOCOL
 			GS_BASE_ENTITY_NFY packet = kDeserializePacket.GetPacket<GS_BASE_ENTITY_NFY>();
 			for (int i = 0; i < (int)packet.nEntityCount; i++)
 			{
-				global::GAME.BASE_ENTITY_INFO packet2 = kDeserializePacket.GetPacket<global::GAME.BASE_ENTITY_INFO>();
-				baseEntityList.AddEntityInfo(packet2);
+				global::GAME.BASE_ENTITY_INFO entityInfo = kDeserializePacket.GetPacket<global::GAME.BASE_ENTITY_INFO>();
+				baseEntityList.AddEntityInfo(entityInfo);
 			}
 		}
 
@@ -354,10 +354,10 @@ namespace PROTOCOL
 					}
 				}
 			}
-			PlayerVaultDlg_UGUI playerVaultDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_VAULT_DLG) as PlayerVaultDlg_UGUI;
-			if (playerVaultDlg_UGUI != null)
+			PlayerVaultDlg_UGUI playerVaultDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_VAULT_DLG) as PlayerVaultDlg_UGUI;
+			if (playerVaultDlg != null)
 			{
-				playerVaultDlg_UGUI.OnVaultUpgradeAck(packet);
+				playerVaultDlg.OnVaultUpgradeAck(packet);
 			}
 		}
 
@@ -387,13 +387,13 @@ namespace PROTOCOL
 		public static void GS_BATTLE_SOLDIER_LIST_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BATTLE_SOLDIER_LIST_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_SOLDIER_LIST_NFY>();
-			BATTLE_SOLDIER_INFO[] array = new BATTLE_SOLDIER_INFO[packet.NumSoldiers];
+			BATTLE_SOLDIER_INFO[] soldiers = new BATTLE_SOLDIER_INFO[packet.NumSoldiers];
 			for (int i = 0; i < (int)packet.NumSoldiers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<BATTLE_SOLDIER_INFO>();
+				soldiers[i] = kDeserializePacket.GetPacket<BATTLE_SOLDIER_INFO>();
 			}
 			Battle.BATTLE.m_nBattleContinueCount = packet.nContinueBattleCount;
-			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(array);
+			Battle.BATTLE.GS_BATTLE_SOLDIER_LIST_NFY(soldiers);
 		}
 
 		public static void GS_BATTLE_CHAR_POS_NFY(NkDeserializePacket kDeserializePacket)
@@ -405,8 +405,8 @@ namespace PROTOCOL
 		public static void GS_BF_MOVE_POS_LIST_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BF_MOVE_POS_LIST_NFY packet = kDeserializePacket.GetPacket<GS_BF_MOVE_POS_LIST_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID((short)packet.iFromBFCharUnique);
-			if (charByBUID == null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID((short)packet.iFromBFCharUnique);
+			if (battleChar == null)
 			{
 				return;
 			}
@@ -414,13 +414,13 @@ namespace PROTOCOL
 			{
 				return;
 			}
-			charByBUID.MovePath = null;
-			GS_CHAR_PATH[] array = new GS_CHAR_PATH[packet.iMovePosCount];
+			battleChar.MovePath = null;
+			GS_CHAR_PATH[] movePath = new GS_CHAR_PATH[packet.iMovePosCount];
 			for (int i = 0; i < (int)packet.iMovePosCount; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<GS_CHAR_PATH>();
+				movePath[i] = kDeserializePacket.GetPacket<GS_CHAR_PATH>();
 			}
-			charByBUID.MovePath = array;
+			battleChar.MovePath = movePath;
 			Battle.BATTLE.GS_BF_MOVE_POS_LIST_NFY(packet);
 		}
 
@@ -433,11 +433,11 @@ namespace PROTOCOL
 		public static void GS_BF_CHARINFO_LIST_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BF_CHARINFO_LIST_NFY packet = kDeserializePacket.GetPacket<GS_BF_CHARINFO_LIST_NFY>();
-			int num = (int)packet.iNumCharInfo;
-			for (int i = 0; i < num; i++)
+			int charInfoCount = (int)packet.iNumCharInfo;
+			for (int i = 0; i < charInfoCount; i++)
 			{
-				GS_BF_CHARINFO_NFY packet2 = kDeserializePacket.GetPacket<GS_BF_CHARINFO_NFY>();
-				Battle.BATTLE.DoGS_BF_CHARINFO_NFY(packet2);
+				GS_BF_CHARINFO_NFY charInfo = kDeserializePacket.GetPacket<GS_BF_CHARINFO_NFY>();
+				Battle.BATTLE.DoGS_BF_CHARINFO_NFY(charInfo);
 			}
 		}
 
@@ -455,12 +455,12 @@ namespace PROTOCOL
 		{
 			GS_BF_TURNINFO_NFY packet = kDeserializePacket.GetPacket<GS_BF_TURNINFO_NFY>();
 			Battle.BATTLE.m_TurnActivePower = null;
-			GS_BF_TURN_ACTIVE_POWER[] array = new GS_BF_TURN_ACTIVE_POWER[packet.m_nTurnActivePowerNum];
-			for (short num = 0; num < (short)packet.m_nTurnActivePowerNum; num += (short)1)
+			GS_BF_TURN_ACTIVE_POWER[] activePowers = new GS_BF_TURN_ACTIVE_POWER[packet.m_nTurnActivePowerNum];
+			for (short i = 0; i < (short)packet.m_nTurnActivePowerNum; i += (short)1)
 			{
-				array[(int)num] = kDeserializePacket.GetPacket<GS_BF_TURN_ACTIVE_POWER>();
+				activePowers[(int)i] = kDeserializePacket.GetPacket<GS_BF_TURN_ACTIVE_POWER>();
 			}
-			Battle.BATTLE.m_TurnActivePower = array;
+			Battle.BATTLE.m_TurnActivePower = activePowers;
 			Battle.BATTLE.GS_BF_TURNINFO_NFY(packet);
 		}
 
@@ -471,18 +471,18 @@ namespace PROTOCOL
 		public static void GS_BATTLE_BATTLESKILL_ATB_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BATTLE_BATTLESKILL_ATB_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_BATTLESKILL_ATB_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
-			if (charByBUID == null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+			if (battleChar == null)
 			{
 				return;
 			}
 			bool flag = false;
-			if (charByBUID.IsBattleCharATB(1024))
+			if (battleChar.IsBattleCharATB(1024))
 			{
 				flag = true;
 			}
-			charByBUID.SetBattleSkillCharATB(packet.i32BattleSkillCharATB);
-			if (flag && !charByBUID.IsBattleCharATB(1024) && charByBUID.IsCharKindATB(128L))
+			battleChar.SetBattleSkillCharATB(packet.i32BattleSkillCharATB);
+			if (flag && !battleChar.IsBattleCharATB(1024) && battleChar.IsCharKindATB(128L))
 			{
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("579"), SYSTEM_MESSAGE_TYPE.RED_SYSTEM_MESSAGE);
 			}
@@ -491,8 +491,8 @@ namespace PROTOCOL
 		public static void GS_BATTLE_BOSS_AGGRO_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BATTLE_BOSS_AGGRO_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_BOSS_AGGRO_NFY>();
-			NkBattleChar charByBUID = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
-			if (charByBUID == null)
+			NkBattleChar battleChar = NrTSingleton<NkBattleCharManager>.Instance.GetCharByBUID(packet.i16BUID);
+			if (battleChar == null)
 			{
 				return;
 			}
@@ -503,11 +503,11 @@ namespace PROTOCOL
 			GS_BATTLE_ANGERLY_POINT_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_ANGERLY_POINT_NFY>();
 			if (packet.i32AngerlyPoint >= 0 && !Battle.Replay)
 			{
-				Battle_Control_Dlg_UGUI battle_Control_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
-				if (battle_Control_Dlg_UGUI != null)
+				Battle_Control_Dlg_UGUI battleControlDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
+				if (battleControlDlg != null)
 				{
-					battle_Control_Dlg_UGUI.SetAP(packet.i32AngerlyPoint);
-					battle_Control_Dlg_UGUI.UpdateBattleSkillData();
+					battleControlDlg.SetAP(packet.i32AngerlyPoint);
+					battleControlDlg.UpdateBattleSkillData();
 				}
 			}
 		}
@@ -520,12 +520,12 @@ namespace PROTOCOL
 		public static void GS_BATTLE_SERVER_ERROR_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BATTLE_SERVER_ERROR_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_SERVER_ERROR_NFY>();
-			PacketClientOrder nrHelpMsg = new PacketClientOrder("GS_BATTLE_SERVER_ERROR_NFY", packet);
+			PacketClientOrder order = new PacketClientOrder("GS_BATTLE_SERVER_ERROR_NFY", packet);
 			if (Battle.BATTLE == null)
 			{
 				return;
 			}
-			Battle.BATTLE.InPacket(nrHelpMsg);
+			Battle.BATTLE.InPacket(order);
 		}
 
 		public static void GS_BF_TURN_STATE_NFY(NkDeserializePacket kDeserializePacket)
@@ -537,14 +537,14 @@ namespace PROTOCOL
 		public static void GS_BATTLE_CONTINUE_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			GS_BATTLE_CONTINUE_ACK packet = kDeserializePacket.GetPacket<GS_BATTLE_CONTINUE_ACK>();
-			NrMyCharInfo nrMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-			if (nrMyCharInfo == null)
+			NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+			if (myCharInfo == null)
 			{
 				return;
 			}
-			if ((byte)nrMyCharInfo.GetBattleContinueType() != packet.i8Mode)
+			if ((byte)myCharInfo.GetBattleContinueType() != packet.i8Mode)
 			{
-				nrMyCharInfo.SetBattleContinueType((E_BATTLE_CONTINUE_TYPE)packet.i8Mode);
+				myCharInfo.SetBattleContinueType((E_BATTLE_CONTINUE_TYPE)packet.i8Mode);
 				if (packet.i8Mode == 0)
 				{
 					Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("361"), SYSTEM_MESSAGE_TYPE.WHITE_SYSTEM_MESSAGE);
