@@ -25,11 +25,11 @@ namespace PROTOCOL
                 Battle.IsBaseRaid = false;
                 Debug.Log("GS_BATTLE_OPEN_ACK : " + ((eRESULT)packet.Result).ToString());
             }
-            bool flag = true;
+            bool failed = true;
             switch (packet.Result)
             {
                 case 0:
-                    flag = false;
+                    failed = false;
                     if (NrTSingleton<NkBattleReplayManager>.Instance.SaveReplay && !NrTSingleton<NkBattleReplayManager>.Instance.IsReplay)
                     {
                         BaseNet_Game.GetInstance().m_bSavePacket = true;
@@ -49,14 +49,14 @@ namespace PROTOCOL
                     break;
                 case 42:
                     {
-                        string textFromNotify = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("200");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("200");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         break;
                     }
                 case 43:
                     {
-                        string textFromNotify2 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("324");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify2, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("324");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         break;
                     }
                 case 45:
@@ -64,52 +64,52 @@ namespace PROTOCOL
                     break;
                 case 29:
                     {
-                        string textFromNotify3 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("288");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify3, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("288");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         break;
                     }
                 case 68:
                     {
-                        string textFromNotify4 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("335");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify4, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("335");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         break;
                     }
                 case 44:
                     {
-                        string textFromNotify5 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("279");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify5, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("279");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         Debug.LogError("Scenario is not loaded");
                         break;
                     }
                 case 8:
                     {
-                        string textFromNotify6 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("488");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify6, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("488");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         break;
                     }
                 case 1:
                     break;
                 case 47:
                     {
-                        string textFromNotify7 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("725");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify7, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("725");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         Protocol_Item.Audit_Sol_Unequip();
                         break;
                     }
                 case 48:
                     {
-                        string textFromNotify8 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("734");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify8, SYSTEM_MESSAGE_TYPE.NORMAL);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("734");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.NORMAL);
                         break;
                     }
                 default:
                     {
-                        string textFromNotify9 = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("279");
-                        Main_UI_SystemMessage_UGUI.ADDMessage(textFromNotify9, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
+                        string message = NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("279");
+                        Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                         break;
                     }
             }
-            if (flag)
+            if (failed)
             {
                 NrTSingleton<StateTracker>.Instance.PopBattleRequest();
                 NrTSingleton<StateTracker>.Instance.PopActivityInstanceID();
@@ -136,43 +136,43 @@ namespace PROTOCOL
             {
                 return;
             }
-            GameObject gameObject = GameObject.Find("UI Camera");
-            if (gameObject != null)
+            GameObject uiCameraObject = GameObject.Find("UI Camera");
+            if (uiCameraObject != null)
             {
-                Camera componentInChildren = gameObject.GetComponentInChildren<Camera>();
-                if (componentInChildren != null && !componentInChildren.enabled)
+                Camera uiCamera = uiCameraObject.GetComponentInChildren<Camera>();
+                if (uiCamera != null && !uiCamera.enabled)
                 {
-                    componentInChildren.enabled = true;
+                    uiCamera.enabled = true;
                 }
             }
             if (Battle.BATTLE != null)
             {
                 Battle.BATTLE.Stop = true;
             }
-            Battle_VictoryDefeatDlg_UGUI battle_VictoryDefeatDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
-            if (battle_VictoryDefeatDlg_UGUI == null)
+            Battle_VictoryDefeatDlg_UGUI victoryDefeatDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
+            if (victoryDefeatDlg == null)
             {
                 return;
             }
-            battle_VictoryDefeatDlg_UGUI.SetBasicData(packet);
+            victoryDefeatDlg.SetBasicData(packet);
             for (int i = 0; i < (int)packet.NumSoldiers; i++)
             {
-                GS_BATTLE_RESULT_SOLDIER packet2 = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_SOLDIER>();
-                battle_VictoryDefeatDlg_UGUI.AddSolData(packet2);
+                GS_BATTLE_RESULT_SOLDIER soldierResult = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_SOLDIER>();
+                victoryDefeatDlg.AddSolData(soldierResult);
             }
             for (int j = 0; j < (int)packet.NumItems; j++)
             {
-                GS_BATTLE_REWARD_ITEM packet3 = kDeserializePacket.GetPacket<GS_BATTLE_REWARD_ITEM>();
-                battle_VictoryDefeatDlg_UGUI.AddItemData(packet3);
+                GS_BATTLE_REWARD_ITEM rewardItem = kDeserializePacket.GetPacket<GS_BATTLE_REWARD_ITEM>();
+                victoryDefeatDlg.AddItemData(rewardItem);
 
             }
             if (packet.bIsResourceNode)
             {
-                battle_VictoryDefeatDlg_UGUI.ConfigureForNodePVE();
+                victoryDefeatDlg.ConfigureForNodePVE();
             }
             else
             {
-                battle_VictoryDefeatDlg_UGUI.ConfigureForScavengePVE();
+                victoryDefeatDlg.ConfigureForScavengePVE();
             }
             s_battleEndedEvent.Invoke(packet.i8WinAlly);
         }
@@ -200,23 +200,23 @@ namespace PROTOCOL
             {
                 return;
             }
-            GameObject gameObject = GameObject.Find("UI Camera");
-            if (gameObject != null)
+            GameObject uiCameraObject = GameObject.Find("UI Camera");
+            if (uiCameraObject != null)
             {
-                Camera componentInChildren = gameObject.GetComponentInChildren<Camera>();
-                if (componentInChildren != null && !componentInChildren.enabled)
+                Camera uiCamera = uiCameraObject.GetComponentInChildren<Camera>();
+                if (uiCamera != null && !uiCamera.enabled)
                 {
-                    componentInChildren.enabled = true;
+                    uiCamera.enabled = true;
                 }
             }
-            Battle_SimulationDlg_UGUI battle_SimulationDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
-            battle_SimulationDlg_UGUI.ClearRewards();
+            Battle_SimulationDlg_UGUI simulationDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
+            simulationDlg.ClearRewards();
             for (int i = 0; i < (int)packet.NumItems; i++)
             {
-                GS_BATTLE_REWARD_ITEM packet2 = kDeserializePacket.GetPacket<GS_BATTLE_REWARD_ITEM>();
-                battle_SimulationDlg_UGUI.AddItemData(packet2);
+                GS_BATTLE_REWARD_ITEM rewardItem = kDeserializePacket.GetPacket<GS_BATTLE_REWARD_ITEM>();
+                simulationDlg.AddItemData(rewardItem);
             }
-            battle_SimulationDlg_UGUI.ShowRewards();
+            simulationDlg.ShowRewards();
         }
 
         public static void GS_BATTLE_HORDEHUNT_RESULT_NFY(NkDeserializePacket kDeserializePacket)
@@ -227,13 +227,13 @@ namespace PROTOCOL
             {
                 return;
             }
-            GameObject gameObject = GameObject.Find("UI Camera");
-            if (gameObject != null)
+            GameObject uiCameraObject = GameObject.Find("UI Camera");
+            if (uiCameraObject != null)
             {
-                Camera componentInChildren = gameObject.GetComponentInChildren<Camera>();
-                if (componentInChildren != null && !componentInChildren.enabled)
+                Camera uiCamera = uiCameraObject.GetComponentInChildren<Camera>();
+                if (uiCamera != null && !uiCamera.enabled)
                 {
-                    componentInChildren.enabled = true;
+                    uiCamera.enabled = true;
                 }
             }
             if (Battle.BATTLE == null)
@@ -246,14 +246,14 @@ namespace PROTOCOL
             }
             for (int i = 0; i < (int)packet.NumSoldiers; i++)
             {
-                GS_BATTLE_RESULT_SOLDIER packet2 = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_SOLDIER>();
+                GS_BATTLE_RESULT_SOLDIER soldierResult = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_SOLDIER>();
             }
             for (int j = 0; j < (int)packet.NumItems; j++)
             {
-                GS_BATTLE_RESULT_ITEM packet3 = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_ITEM>();
+                GS_BATTLE_RESULT_ITEM itemResult = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_ITEM>();
             }
-            Battle_VictoryDefeatDlg_UGUI battle_VictoryDefeatDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
-            if (battle_VictoryDefeatDlg_UGUI == null)
+            Battle_VictoryDefeatDlg_UGUI victoryDefeatDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
+            if (victoryDefeatDlg == null)
             {
                 return;
             }
@@ -262,32 +262,32 @@ namespace PROTOCOL
         public static void GS_BATTLE_GUILDBOSS_RESULT_NFY(NkDeserializePacket kDeserializePacket)
         {
             GS_BATTLE_GUILDBOSS_RESULT_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_GUILDBOSS_RESULT_NFY>();
-            GS_BATTLE_RESULT_BARON_CONTRIB[] array = new GS_BATTLE_RESULT_BARON_CONTRIB[(int)packet.NumContribPlayers];
+            GS_BATTLE_RESULT_BARON_CONTRIB[] contributions = new GS_BATTLE_RESULT_BARON_CONTRIB[(int)packet.NumContribPlayers];
             for (int i = 0; i < (int)packet.NumContribPlayers; i++)
             {
-                array[i] = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_BARON_CONTRIB>();
+                contributions[i] = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_BARON_CONTRIB>();
             }
             for (int j = 0; j < (int)packet.NumSoldiers; j++)
             {
-                GS_BATTLE_RESULT_SOLDIER packet2 = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_SOLDIER>();
+                GS_BATTLE_RESULT_SOLDIER soldierResult = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_SOLDIER>();
             }
             for (int k = 0; k < (int)packet.NumItems; k++)
             {
-                GS_BATTLE_RESULT_ITEM packet3 = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_ITEM>();
+                GS_BATTLE_RESULT_ITEM itemResult = kDeserializePacket.GetPacket<GS_BATTLE_RESULT_ITEM>();
             }
             if (Battle.BATTLE == null)
             {
                 return;
             }
-            BaronNode_BattleResultDlg_UGUI baronNode_BattleResultDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLE_RESULTS_DLG) as BaronNode_BattleResultDlg_UGUI;
-            if (baronNode_BattleResultDlg_UGUI == null)
+            BaronNode_BattleResultDlg_UGUI battleResultDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BARONNODE_BATTLE_RESULTS_DLG) as BaronNode_BattleResultDlg_UGUI;
+            if (battleResultDlg == null)
             {
                 return;
             }
-            baronNode_BattleResultDlg_UGUI.SetBasicData(packet, array);
-            baronNode_BattleResultDlg_UGUI.Hide();
-            Battle_VictoryDefeatDlg_UGUI battle_VictoryDefeatDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
-            if (battle_VictoryDefeatDlg_UGUI == null)
+            battleResultDlg.SetBasicData(packet, contributions);
+            battleResultDlg.Hide();
+            Battle_VictoryDefeatDlg_UGUI victoryDefeatDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
+            if (victoryDefeatDlg == null)
             {
                 return;
             }
@@ -311,16 +311,16 @@ namespace PROTOCOL
         public static void GS_BATTLE_CHANGE_POS_LIST_NFY(NkDeserializePacket kDeserializePacket)
         {
             GS_BATTLE_CHANGE_POS_LIST_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_CHANGE_POS_LIST_NFY>();
-            GS_BATTLE_CHANGE_POS[] array = new GS_BATTLE_CHANGE_POS[packet.nCount];
+            GS_BATTLE_CHANGE_POS[] changePositions = new GS_BATTLE_CHANGE_POS[packet.nCount];
             for (int i = 0; i < packet.nCount; i++)
             {
-                array[i] = kDeserializePacket.GetPacket<GS_BATTLE_CHANGE_POS>();
+                changePositions[i] = kDeserializePacket.GetPacket<GS_BATTLE_CHANGE_POS>();
             }
             if (Battle.BATTLE == null)
             {
                 return;
             }
-            Battle.BATTLE.GS_BATTLE_CHANGE_POS_LIST_NFY(array);
+            Battle.BATTLE.GS_BATTLE_CHANGE_POS_LIST_NFY(changePositions);
         }
 
         public static void GS_BATTLE_RESTART_NFY(NkDeserializePacket kDeserializePacket)
@@ -336,15 +336,15 @@ namespace PROTOCOL
         public static void GS_BATTLE_AUTO_ACK(NkDeserializePacket kDeserializePacket)
         {
             GS_BATTLE_AUTO_ACK packet = kDeserializePacket.GetPacket<GS_BATTLE_AUTO_ACK>();
-            NrMyCharInfo m_kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-            if (m_kMyCharInfo == null)
+            NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
+            if (myCharInfo == null)
             {
                 return;
             }
-            if ((byte)m_kMyCharInfo.GetAutoBattle() != packet.i8Mode)
+            if ((byte)myCharInfo.GetAutoBattle() != packet.i8Mode)
             {
                 NrTSingleton<Analytics>.Instance.SendBattleInteractionEvent(eBattleInteractionType.eBattleInteractionType_AUTO_BATTLE, ((E_BF_AUTO_TYPE)packet.i8Mode).ToString());
-                m_kMyCharInfo.SetAutoBattle((E_BF_AUTO_TYPE)packet.i8Mode);
+                myCharInfo.SetAutoBattle((E_BF_AUTO_TYPE)packet.i8Mode);
                 if (Battle.BATTLE != null && !Battle.BATTLE.Stop)
                 {
                     if (packet.i8Mode == 0)
@@ -355,15 +355,15 @@ namespace PROTOCOL
                     {
                         Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("523"), SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
                     }
-                    Battle_Control_Dlg_UGUI battle_Control_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
-                    if (battle_Control_Dlg_UGUI != null)
+                    Battle_Control_Dlg_UGUI battleControlDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
+                    if (battleControlDlg != null)
                     {
-                        battle_Control_Dlg_UGUI.AutoBattleAck((E_BF_AUTO_TYPE)packet.i8Mode);
+                        battleControlDlg.AutoBattleAck((E_BF_AUTO_TYPE)packet.i8Mode);
                     }
                     Battle.BATTLE.ShowIndicators();
                 }
                 // Turn off the macro if autobattle has been turned off.
-                if (NrTSingleton<NkBabelMacroManager>.Instance.IsMacro() && (byte)m_kMyCharInfo.GetAutoBattle() == 0)
+                if (NrTSingleton<NkBabelMacroManager>.Instance.IsMacro() && (byte)myCharInfo.GetAutoBattle() == 0)
                 {
                     NrTSingleton<NkBabelMacroManager>.Instance.SetStatus(eBABEL_MACRO_STATUS.eBABEL_MACRO_STATUS_NONE, 0f);
                 }
@@ -379,7 +379,7 @@ namespace PROTOCOL
         public static void GS_BATTLE_FIGHT_ALLOW_ACK(NkDeserializePacket kDeserializePacket)
         {
             GS_BATTLE_FIGHT_ALLOW_ACK packet = kDeserializePacket.GetPacket<GS_BATTLE_FIGHT_ALLOW_ACK>();
-            string text = TKString.NEWString(packet.szCharName);
+            string charName = TKString.NEWString(packet.szCharName);
             if (NrTSingleton<NkCharManager>.Instance.IsMySameCharUnique(packet.nCharUnique))
             {
                 string msg = string.Empty;
@@ -387,20 +387,20 @@ namespace PROTOCOL
                 {
                     NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("689"),
                     "Charname",
-                    text
+                    charName
                 });
                 Main_UI_SystemMessage_UGUI.ADDMessage(msg, SYSTEM_MESSAGE_TYPE.NORMAL);
             }
             else
             {
-                MsgBoxDlg_UGUI msgBoxDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
-                string textFromMessageBox = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("22");
+                MsgBoxDlg_UGUI msgBox = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
+                string title = NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("22");
                 string strBuf = string.Empty;
                 NrTSingleton<CTextParser>.Instance.ReplaceParam(ref strBuf, new object[]
                 {
                     NrTSingleton<NrTextMgr>.Instance.GetTextFromMessageBox("17"),
                     "charname",
-                    text,
+                    charName,
                     "level",
                     packet.nLevel.ToString()
                 });
@@ -410,8 +410,8 @@ namespace PROTOCOL
                     nPersonID = packet.nPersonID
                 };
                 NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-                msgBoxDlg_UGUI.SetMsg(new YesDelegate(myCharInfo.OnFightOK), (object)yesObject, new NoDelegate(myCharInfo.OnFightCancel), (object)yesObject, textFromMessageBox, strBuf, eMsgType.YES_NO);
-                msgBoxDlg_UGUI.AutoCloseTime = Time.time + 10f;
+                msgBox.SetMsg(new YesDelegate(myCharInfo.OnFightOK), (object)yesObject, new NoDelegate(myCharInfo.OnFightCancel), (object)yesObject, title, strBuf, eMsgType.YES_NO);
+                msgBox.AutoCloseTime = Time.time + 10f;
             }
         }
 
@@ -475,13 +475,13 @@ namespace PROTOCOL
                 {
                     return;
                 }
-                int num = (int)instance.GetValue(eBATTLE_CONSTANT.eBATTLE_CONSTANT_MAX_REVIVE_SOLDIER_COUNT);
+                int maxReviveCount = (int)instance.GetValue(eBATTLE_CONSTANT.eBATTLE_CONSTANT_MAX_REVIVE_SOLDIER_COUNT);
                 string msg = string.Empty;
                 NrTSingleton<CTextParser>.Instance.ReplaceParam(ref msg, new object[]
                 {
                     NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("530"),
                     "count",
-                    num.ToString()
+                    maxReviveCount.ToString()
                 });
                 Main_UI_SystemMessage_UGUI.ADDMessage(msg, SYSTEM_MESSAGE_TYPE.INFO_SYSTEM);
             }
@@ -498,22 +498,22 @@ namespace PROTOCOL
         public static void GS_BATTLE_RECONNECTINFO_NFY(NkDeserializePacket kDeserializePacket)
         {
             GS_BATTLE_RECONNECTINFO_NFY packet = kDeserializePacket.GetPacket<GS_BATTLE_RECONNECTINFO_NFY>();
-            BATTLE_SOLDIER_INFO[] array = new BATTLE_SOLDIER_INFO[(int)packet.nSolCount];
+            BATTLE_SOLDIER_INFO[] soldiers = new BATTLE_SOLDIER_INFO[(int)packet.nSolCount];
             for (sbyte b = 0; b < packet.nSolCount; b += 1)
             {
-                array[(int)b] = kDeserializePacket.GetPacket<BATTLE_SOLDIER_INFO>();
+                soldiers[(int)b] = kDeserializePacket.GetPacket<BATTLE_SOLDIER_INFO>();
             }
-            GS_BATTLE_RECONNECT_SOLDIERINFO[] array2 = new GS_BATTLE_RECONNECT_SOLDIERINFO[(int)packet.nTurnStateCount];
+            GS_BATTLE_RECONNECT_SOLDIERINFO[] turnStates = new GS_BATTLE_RECONNECT_SOLDIERINFO[(int)packet.nTurnStateCount];
             for (sbyte b2 = 0; b2 < packet.nTurnStateCount; b2 += 1)
             {
-                array2[(int)b2] = kDeserializePacket.GetPacket<GS_BATTLE_RECONNECT_SOLDIERINFO>();
+                turnStates[(int)b2] = kDeserializePacket.GetPacket<GS_BATTLE_RECONNECT_SOLDIERINFO>();
             }
             if (Battle.BATTLE == null)
             {
                 return;
             }
-            Battle.BATTLE.BATTLE_RECONNECT_PROCESS(array);
-            Battle.BATTLE.BATTLE_RECONNECT_PROCESS(array2);
+            Battle.BATTLE.BATTLE_RECONNECT_PROCESS(soldiers);
+            Battle.BATTLE.BATTLE_RECONNECT_PROCESS(turnStates);
             if (packet.m_nChangeCount >= 0)
             {
                 Battle.BATTLE.ChangeSolCount = (int)packet.m_nChangeCount;
@@ -533,10 +533,10 @@ namespace PROTOCOL
             {
                 return;
             }
-            Battle_Control_Dlg_UGUI battle_Control_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
-            if (battle_Control_Dlg_UGUI != null)
+            Battle_Control_Dlg_UGUI battleControlDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_CONTROL_DLG) as Battle_Control_Dlg_UGUI;
+            if (battleControlDlg != null)
             {
-                battle_Control_Dlg_UGUI.SetAP((int)packet.nAngryPoint);
+                battleControlDlg.SetAP((int)packet.nAngryPoint);
             }
         }
 
@@ -558,11 +558,11 @@ namespace PROTOCOL
             GS_BATTLE_BASESWAP_ACK packet = kDeserializePacket.GetPacket<GS_BATTLE_BASESWAP_ACK>();
             if (packet.nChoice == 1)
             {
-                Battle_VictoryDefeatDlg_UGUI battle_VictoryDefeatDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
-                if (battle_VictoryDefeatDlg_UGUI != null)
+                Battle_VictoryDefeatDlg_UGUI victoryDefeatDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_VICTORY_DEFEAT_DLG) as Battle_VictoryDefeatDlg_UGUI;
+                if (victoryDefeatDlg != null)
                 {
                     NrTSingleton<Analytics>.Instance.SendActivityMessage(eActivityType.eActivityType_MOVE_BASE);
-                    battle_VictoryDefeatDlg_UGUI.SwapComplete();
+                    victoryDefeatDlg.SwapComplete();
                 }
             }
         }
