@@ -14,28 +14,28 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_ACHIEVEMENT_LOOT_DATA_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_ACHIEVEMENT_LOOT_DATA_ACK>();
 			long i64AchievementID = packet.i64AchievementID;
-			ACHIEVEMENT_LOOT achievement_LOOT = new ACHIEVEMENT_LOOT();
-			achievement_LOOT.m_i64AchievementId = i64AchievementID;
+			ACHIEVEMENT_LOOT loot = new ACHIEVEMENT_LOOT();
+			loot.m_i64AchievementId = i64AchievementID;
 			for (int i = 0; i < (int)packet.i16NumRewardItems; i++)
 			{
-				ACHIEVEMENT_REWARD_ITEM packet2 = kDeserializePacket.GetPacket<ACHIEVEMENT_REWARD_ITEM>();
-				achievement_LOOT.m_rewardItems.Add(packet2);
+				ACHIEVEMENT_REWARD_ITEM rewardItem = kDeserializePacket.GetPacket<ACHIEVEMENT_REWARD_ITEM>();
+				loot.m_rewardItems.Add(rewardItem);
 			}
 			for (int j = 0; j < (int)packet.i16NumRewardSoldiers; j++)
 			{
-				ACHIEVEMENT_REWARD_SOLDIER packet3 = kDeserializePacket.GetPacket<ACHIEVEMENT_REWARD_SOLDIER>();
-				achievement_LOOT.m_rewardSoldiers.Add(packet3);
+				ACHIEVEMENT_REWARD_SOLDIER rewardSoldier = kDeserializePacket.GetPacket<ACHIEVEMENT_REWARD_SOLDIER>();
+				loot.m_rewardSoldiers.Add(rewardSoldier);
 			}
 			for (int k = 0; k < (int)packet.i16NumRewardPatches; k++)
 			{
-				ACHIEVEMENT_REWARD_PATCH packet4 = kDeserializePacket.GetPacket<ACHIEVEMENT_REWARD_PATCH>();
-				achievement_LOOT.m_rewardPatches.Add(packet4);
+				ACHIEVEMENT_REWARD_PATCH rewardPatch = kDeserializePacket.GetPacket<ACHIEVEMENT_REWARD_PATCH>();
+				loot.m_rewardPatches.Add(rewardPatch);
 			}
-			NrTSingleton<AchievementManager>.Instance.AddAchievementLoot(achievement_LOOT);
-			AchievementsDlg_UGUI achievementsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_DLG) as AchievementsDlg_UGUI;
-			if (achievementsDlg_UGUI != null)
+			NrTSingleton<AchievementManager>.Instance.AddAchievementLoot(loot);
+			AchievementsDlg_UGUI achievementsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_DLG) as AchievementsDlg_UGUI;
+			if (achievementsDlg != null)
 			{
-				achievementsDlg_UGUI.PopulateSpoils(i64AchievementID);
+				achievementsDlg.PopulateSpoils(i64AchievementID);
 			}
 		}
 
@@ -46,21 +46,21 @@ namespace PROTOCOL
 			byte i8NumAchievements = packet.i8NumAchievements;
 			long i64DailyAchievementStartTime = packet.i64DailyAchievementStartTime;
 			long i64DailyAchievementEndTime = packet.i64DailyAchievementEndTime;
-			List<long> list = new List<long>();
+			List<long> achievementIds = new List<long>();
 			for (byte b = 0; b < i8NumAchievements; b += 1)
 			{
-				DAILY_ACHIEVEMENT_INFO packet2 = kDeserializePacket.GetPacket<DAILY_ACHIEVEMENT_INFO>();
-				list.Add(packet2.i64AchievementId);
+				DAILY_ACHIEVEMENT_INFO achievementInfo = kDeserializePacket.GetPacket<DAILY_ACHIEVEMENT_INFO>();
+				achievementIds.Add(achievementInfo.i64AchievementId);
 			}
-			NrTSingleton<AchievementManager>.Instance.SetDailyAchievementInfo(list, i64DailyAchievementStartTime, i64DailyAchievementEndTime);
-			AchievementsDlg_UGUI achievementsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_DLG) as AchievementsDlg_UGUI;
-			if (achievementsDlg_UGUI == null)
+			NrTSingleton<AchievementManager>.Instance.SetDailyAchievementInfo(achievementIds, i64DailyAchievementStartTime, i64DailyAchievementEndTime);
+			AchievementsDlg_UGUI achievementsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.ACHIEVEMENT_DLG) as AchievementsDlg_UGUI;
+			if (achievementsDlg == null)
 			{
 				return;
 			}
-			if (achievementsDlg_UGUI.CurrentAchievementKind() == eAchievementType.AT_DAILY)
+			if (achievementsDlg.CurrentAchievementKind() == eAchievementType.AT_DAILY)
 			{
-				achievementsDlg_UGUI.RefreshAchievements();
+				achievementsDlg.RefreshAchievements();
 			}
 		}
 
@@ -70,8 +70,8 @@ namespace PROTOCOL
 			PROTOCOL.GAME.GS_STATS_NFY packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_STATS_NFY>();
 			for (int i = 0; i < packet.StatsInProgress; i++)
 			{
-				STATS_TRACKER packet2 = kDeserializePacket.GetPacket<STATS_TRACKER>();
-				NrTSingleton<StatManager>.Instance.SetCount(packet2.i64StatsID, packet2.i64ParamTrigger0, packet2.i64ParamTrigger1, packet2.i64DailyValue, packet2.i64StatTrackingEndTime);
+				STATS_TRACKER statTracker = kDeserializePacket.GetPacket<STATS_TRACKER>();
+				NrTSingleton<StatManager>.Instance.SetCount(statTracker.i64StatsID, statTracker.i64ParamTrigger0, statTracker.i64ParamTrigger1, statTracker.i64DailyValue, statTracker.i64StatTrackingEndTime);
 			}
 		}
 
@@ -79,15 +79,15 @@ namespace PROTOCOL
 		public static void GS_MOTD_DATA_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			PROTOCOL.GAME.GS_MOTD_DATA_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_MOTD_DATA_ACK>();
-			MOTD_DATA[] array = new MOTD_DATA[(int)packet.i8MessageCount];
+			MOTD_DATA[] messages = new MOTD_DATA[(int)packet.i8MessageCount];
 			for (int i = 0; i < (int)packet.i8MessageCount; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<MOTD_DATA>();
+				messages[i] = kDeserializePacket.GetPacket<MOTD_DATA>();
 			}
-			MOTDMainDlg_UGUI motdmainDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MOTD_MAIN_DLG) as MOTDMainDlg_UGUI;
-			if (motdmainDlg_UGUI != null)
+			MOTDMainDlg_UGUI motdMainDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MOTD_MAIN_DLG) as MOTDMainDlg_UGUI;
+			if (motdMainDlg != null)
 			{
-				motdmainDlg_UGUI.SetMessages(array, packet.bIsAuctionAvailable, packet.bIsLeaderboardOver);
+				motdMainDlg.SetMessages(messages, packet.bIsAuctionAvailable, packet.bIsLeaderboardOver);
 			}
 		}
 
@@ -101,10 +101,10 @@ namespace PROTOCOL
 		public static void GS_LEADERBOARD_TIME_LEFT_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_TIME_LEFT_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_TIME_LEFT_ACK>();
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetTimeLeft(packet.i64GlobalSecondsLeft, packet.i64DistrictSecondsLeft, packet.i64ClanSecondsLeft);
+				leaderboardsDlg.SetTimeLeft(packet.i64GlobalSecondsLeft, packet.i64DistrictSecondsLeft, packet.i64ClanSecondsLeft);
 			}
 		}
 
@@ -113,15 +113,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_PLAYER_OVERALL_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_PLAYER_OVERALL_ACK>();
 			int i32TotalPlayers = packet.i32TotalPlayers;
-			LEADERBOARD_PLAYER_DATA[] array = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
 			for (int i = 0; i < i32TotalPlayers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
+				players[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetPlayerOverall(packet.i32TotalPlayers, ref array);
+				leaderboardsDlg.SetPlayerOverall(packet.i32TotalPlayers, ref players);
 			}
 		}
 
@@ -136,15 +136,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_PLAYER_BASE_RAIDS_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_PLAYER_BASE_RAIDS_ACK>();
 			int i32TotalPlayers = packet.i32TotalPlayers;
-			LEADERBOARD_PLAYER_DATA[] array = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
 			for (int i = 0; i < i32TotalPlayers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
+				players[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetPlayerBaseRaids(packet.i32TotalPlayers, ref array);
+				leaderboardsDlg.SetPlayerBaseRaids(packet.i32TotalPlayers, ref players);
 			}
 		}
 
@@ -153,15 +153,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_FRIEND_OVERALL_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_FRIEND_OVERALL_ACK>();
 			int i32TotalPlayers = packet.i32TotalPlayers;
-			LEADERBOARD_PLAYER_DATA[] array = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
 			for (int i = 0; i < i32TotalPlayers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
+				players[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetFriendOverall(packet.i32TotalPlayers, ref array);
+				leaderboardsDlg.SetFriendOverall(packet.i32TotalPlayers, ref players);
 			}
 		}
 
@@ -170,15 +170,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_FRIEND_BASE_RAIDS_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_FRIEND_BASE_RAIDS_ACK>();
 			int i32TotalPlayers = packet.i32TotalPlayers;
-			LEADERBOARD_PLAYER_DATA[] array = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
 			for (int i = 0; i < i32TotalPlayers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
+				players[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetFriendBaseRaids(packet.i32TotalPlayers, ref array);
+				leaderboardsDlg.SetFriendBaseRaids(packet.i32TotalPlayers, ref players);
 			}
 		}
 
@@ -187,15 +187,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_DISTRICT_OVERALL_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_DISTRICT_OVERALL_ACK>();
 			int i32TotalPlayers = packet.i32TotalPlayers;
-			LEADERBOARD_PLAYER_DATA[] array = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
 			for (int i = 0; i < i32TotalPlayers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
+				players[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetDistrictOverall(packet.i32TotalPlayers, ref array);
+				leaderboardsDlg.SetDistrictOverall(packet.i32TotalPlayers, ref players);
 			}
 		}
 
@@ -204,15 +204,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_DISTRICT_BASE_RAIDS_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_DISTRICT_BASE_RAIDS_ACK>();
 			int i32TotalPlayers = packet.i32TotalPlayers;
-			LEADERBOARD_PLAYER_DATA[] array = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
+			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[i32TotalPlayers];
 			for (int i = 0; i < i32TotalPlayers; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
+				players[i] = kDeserializePacket.GetPacket<LEADERBOARD_PLAYER_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetDistrictBaseRaids(packet.i32TotalPlayers, ref array);
+				leaderboardsDlg.SetDistrictBaseRaids(packet.i32TotalPlayers, ref players);
 			}
 		}
 
@@ -221,15 +221,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_CLAN_OVERALL_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_CLAN_OVERALL_ACK>();
 			int i32TotalClans = packet.i32TotalClans;
-			LEADERBOARD_CLAN_DATA[] array = new LEADERBOARD_CLAN_DATA[i32TotalClans];
+			LEADERBOARD_CLAN_DATA[] clans = new LEADERBOARD_CLAN_DATA[i32TotalClans];
 			for (int i = 0; i < i32TotalClans; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_CLAN_DATA>();
+				clans[i] = kDeserializePacket.GetPacket<LEADERBOARD_CLAN_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetClanOverall(packet.i32TotalClans, ref array);
+				leaderboardsDlg.SetClanOverall(packet.i32TotalClans, ref clans);
 			}
 		}
 
@@ -244,15 +244,15 @@ namespace PROTOCOL
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_CLAN_BASE_RAIDS_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_CLAN_BASE_RAIDS_ACK>();
 			int i32TotalClans = packet.i32TotalClans;
-			LEADERBOARD_CLAN_DATA[] array = new LEADERBOARD_CLAN_DATA[i32TotalClans];
+			LEADERBOARD_CLAN_DATA[] clans = new LEADERBOARD_CLAN_DATA[i32TotalClans];
 			for (int i = 0; i < i32TotalClans; i++)
 			{
-				array[i] = kDeserializePacket.GetPacket<LEADERBOARD_CLAN_DATA>();
+				clans[i] = kDeserializePacket.GetPacket<LEADERBOARD_CLAN_DATA>();
 			}
-			LeaderboardsDlg_UGUI leaderboardsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
-			if (leaderboardsDlg_UGUI != null)
+			LeaderboardsDlg_UGUI leaderboardsDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.LEADERBOARDS_DLG) as LeaderboardsDlg_UGUI;
+			if (leaderboardsDlg != null)
 			{
-				leaderboardsDlg_UGUI.SetClanBaseRaids(packet.i32TotalClans, ref array);
+				leaderboardsDlg.SetClanBaseRaids(packet.i32TotalClans, ref clans);
 			}
 		}
 
@@ -266,10 +266,10 @@ namespace PROTOCOL
 		public static void GS_LEADERBOARD_MOTD_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			PROTOCOL.GAME.GS_LEADERBOARD_MOTD_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_MOTD_ACK>();
-			MOTDMainDlg_UGUI motdmainDlg_UGUI = (MOTDMainDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MOTD_MAIN_DLG);
-			if (motdmainDlg_UGUI != null)
+			MOTDMainDlg_UGUI motdMainDlg = (MOTDMainDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MOTD_MAIN_DLG);
+			if (motdMainDlg != null)
 			{
-				motdmainDlg_UGUI.SetLeaderboardData(packet);
+				motdMainDlg.SetLeaderboardData(packet);
 			}
 		}
 
@@ -279,8 +279,8 @@ namespace PROTOCOL
 			PROTOCOL.GAME.GS_LEADERBOARD_REWARD_INFO_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_LEADERBOARD_REWARD_INFO_ACK>();
 			for (int i = 0; i < packet.i32NumItems; i++)
 			{
-				LOOT_TABLE_AMOUNT_INFO packet2 = kDeserializePacket.GetPacket<LOOT_TABLE_AMOUNT_INFO>();
-				NrTSingleton<LeaderboardManager>.Instance.AddLootTableValues(packet.i64LootTableUnique, packet2);
+				LOOT_TABLE_AMOUNT_INFO amountInfo = kDeserializePacket.GetPacket<LOOT_TABLE_AMOUNT_INFO>();
+				NrTSingleton<LeaderboardManager>.Instance.AddLootTableValues(packet.i64LootTableUnique, amountInfo);
 			}
 		}
 
@@ -288,20 +288,20 @@ namespace PROTOCOL
 		public static void GS_MODIFY_LOOT_STATUS_NFY(NkDeserializePacket kDeserializePacket)
 		{
 			PROTOCOL.GAME.GS_MODIFY_LOOT_STATUS_NFY packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_MODIFY_LOOT_STATUS_NFY>();
-			Battle_SimulationDlg_UGUI battle_SimulationDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
-			if (battle_SimulationDlg_UGUI != null)
+			Battle_SimulationDlg_UGUI simulationDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_SIMULATION_POPUP_DLG) as Battle_SimulationDlg_UGUI;
+			if (simulationDlg != null)
 			{
-				battle_SimulationDlg_UGUI.ModifyLootItemStatus(packet.i32LootTableUnique, packet.i64LootItemUnique, packet.i16LootType, packet.i8ClaimAvailable, packet.i32PriceOfRefresh);
+				simulationDlg.ModifyLootItemStatus(packet.i32LootTableUnique, packet.i64LootItemUnique, packet.i16LootType, packet.i8ClaimAvailable, packet.i32PriceOfRefresh);
 			}
-			MissionDlg_UGUI missionDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MISSION_DLG) as MissionDlg_UGUI;
-			if (missionDlg_UGUI != null)
+			MissionDlg_UGUI missionDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MISSION_DLG) as MissionDlg_UGUI;
+			if (missionDlg != null)
 			{
-				missionDlg_UGUI.ModifyLootItemStatus(packet.i32LootTableUnique, packet.i64LootItemUnique, packet.i16LootType, packet.i8ClaimAvailable, packet.i32PriceOfRefresh);
+				missionDlg.ModifyLootItemStatus(packet.i32LootTableUnique, packet.i64LootItemUnique, packet.i16LootType, packet.i8ClaimAvailable, packet.i32PriceOfRefresh);
 			}
-			CampaignDlg_UGUI campaignDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CAMPAIGN_DLG) as CampaignDlg_UGUI;
-			if (campaignDlg_UGUI != null)
+			CampaignDlg_UGUI campaignDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CAMPAIGN_DLG) as CampaignDlg_UGUI;
+			if (campaignDlg != null)
 			{
-				campaignDlg_UGUI.ModifyLootItemStatus(packet.i32LootTableUnique, packet.i64LootItemUnique, packet.i16LootType, packet.i8ClaimAvailable, packet.i32PriceOfRefresh);
+				campaignDlg.ModifyLootItemStatus(packet.i32LootTableUnique, packet.i64LootItemUnique, packet.i16LootType, packet.i8ClaimAvailable, packet.i32PriceOfRefresh);
 			}
 		}
 
@@ -320,10 +320,10 @@ namespace PROTOCOL
 		private static void OpenRaidBattle(byte i8Mode, byte ui8PvPEnergyCost, long opponentId, int opponentSquadPower, int opponentELO)
 		{
 			eSQUAD_TYPE squadType = eSQUAD_TYPE.eSQUAD_TYPE_ATTACK;
-			BattleLoadoutDlg_UGUI battleLoadoutDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
-			if (battleLoadoutDlg_UGUI != null)
+			BattleLoadoutDlg_UGUI battleLoadoutDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+			if (battleLoadoutDlg != null)
 			{
-				squadType = battleLoadoutDlg_UGUI.GetSelectedSquadType();
+				squadType = battleLoadoutDlg.GetSelectedSquadType();
 			}
 			SquadManager squadManager = new SquadManager();
 			squadManager.Init();
@@ -351,10 +351,10 @@ namespace PROTOCOL
 			{
 				if (packet.i8Mode == 0 || packet.i8Mode == 3 || packet.i8Mode == 2)
 				{
-					BattleLoadoutDlg_UGUI battleLoadoutDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
-					if (battleLoadoutDlg_UGUI != null)
+					BattleLoadoutDlg_UGUI battleLoadoutDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+					if (battleLoadoutDlg != null)
 					{
-						battleLoadoutDlg_UGUI.SetUpRaidBattle(() => NrReceiveGame.OpenRaidBattle(packet.i8Mode, packet.ui8PvPEnergyCost, packet.i64DesiredTargetPersonID, packet.i32OpponentSquadPower, packet.i32OpponentELO), packet.i8FriendlyBattle, packet.i32StealableSoftCurrency, packet.i32StealableResource1, packet.i32StealableResource2, packet.i32StealableResource3, packet.i32StealableResource4, packet.i32StealableResource5, packet.i32WinELORank, packet.i32LoseELORank, packet.ui8PvPEnergyCost, packet.i32OpponentELO, packet.i32OpponentSquadPower, (eCharRPSType)packet.i8OpponentSquadRPS, (int)packet.i32OpponentSquadSize);
+						battleLoadoutDlg.SetUpRaidBattle(() => NrReceiveGame.OpenRaidBattle(packet.i8Mode, packet.ui8PvPEnergyCost, packet.i64DesiredTargetPersonID, packet.i32OpponentSquadPower, packet.i32OpponentELO), packet.i8FriendlyBattle, packet.i32StealableSoftCurrency, packet.i32StealableResource1, packet.i32StealableResource2, packet.i32StealableResource3, packet.i32StealableResource4, packet.i32StealableResource5, packet.i32WinELORank, packet.i32LoseELORank, packet.ui8PvPEnergyCost, packet.i32OpponentELO, packet.i32OpponentSquadPower, (eCharRPSType)packet.i8OpponentSquadRPS, (int)packet.i32OpponentSquadSize);
 					}
 				}
 				else if (packet.i8Mode == 4)
@@ -387,35 +387,35 @@ namespace PROTOCOL
 			}
 			else if (packet.i32Result == -30)
 			{
-				string text = string.Empty;
-				long charSubData = myCharInfo.GetCharSubData(eCHAR_SUBDATA.INFINITY_BATTLE_INVALID_TIME);
+				string message = string.Empty;
+				long invalidUntil = myCharInfo.GetCharSubData(eCHAR_SUBDATA.INFINITY_BATTLE_INVALID_TIME);
 				long curTime = PublicMethod.GetCurTime();
-				if (curTime < charSubData)
+				if (curTime < invalidUntil)
 				{
-					long time_value_sec = charSubData - curTime;
-					string value = PublicMethod.ConvertTime(time_value_sec);
-					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+					long remainingSec = invalidUntil - curTime;
+					string timeString = PublicMethod.ConvertTime(remainingSec);
+					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 					{
 						NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("136"),
 						"timestring",
-						value
+						timeString
 					});
-					Main_UI_SystemMessage_UGUI.ADDMessage(text, SYSTEM_MESSAGE_TYPE.INGAME_NOTIFY);
+					Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INGAME_NOTIFY);
 				}
 			}
 			else if (packet.i32Result == -40)
 			{
-				int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.INFINITYBATTLE_ENTER_MIN_LEVEL);
-				if (myCharInfo.GetLevel() < value2)
+				int minLevel = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.INFINITYBATTLE_ENTER_MIN_LEVEL);
+				if (myCharInfo.GetLevel() < minLevel)
 				{
-					string text2 = string.Empty;
-					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text2, new object[]
+					string message = string.Empty;
+					NrTSingleton<CTextParser>.Instance.ReplaceParam(ref message, new object[]
 					{
 						NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("129"),
 						"level",
-						value2
+						minLevel
 					});
-					Main_UI_SystemMessage_UGUI.ADDMessage(text2, SYSTEM_MESSAGE_TYPE.INGAME_NOTIFY);
+					Main_UI_SystemMessage_UGUI.ADDMessage(message, SYSTEM_MESSAGE_TYPE.INGAME_NOTIFY);
 				}
 			}
 			else if (packet.i32Result == -60)
@@ -443,10 +443,10 @@ namespace PROTOCOL
 				Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("120"), SYSTEM_MESSAGE_TYPE.INGAME_NOTIFY);
 			}
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.InfiBattleCharLevel = 0;
-			PVP_Hunt_MinigameDlg_UGUI pvp_Hunt_MinigameDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PVP_HUNT_MINIGAME_DLG) as PVP_Hunt_MinigameDlg_UGUI;
-			if (pvp_Hunt_MinigameDlg_UGUI != null)
+			PVP_Hunt_MinigameDlg_UGUI huntMinigameDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PVP_HUNT_MINIGAME_DLG) as PVP_Hunt_MinigameDlg_UGUI;
+			if (huntMinigameDlg != null)
 			{
-				pvp_Hunt_MinigameDlg_UGUI.ResumeCountdownTime();
+				huntMinigameDlg.ResumeCountdownTime();
 			}
 		}
 
@@ -454,10 +454,10 @@ namespace PROTOCOL
 		public static void GS_INFIBATTLE_MATCHMAKING_GET_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			PROTOCOL.GAME.GS_INFIBATTLE_MATCHMAKING_GET_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_INFIBATTLE_MATCHMAKING_GET_ACK>();
-			MatchmakingDlg_UGUI matchmakingDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
-			if (matchmakingDlg_UGUI != null)
+			MatchmakingDlg_UGUI matchmakingDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
+			if (matchmakingDlg != null)
 			{
-				matchmakingDlg_UGUI.SetOpponentInfo(packet.i64OpponentPersonID1, packet.i64OpponentPersonID2, packet.i64OpponentPersonID3);
+				matchmakingDlg.SetOpponentInfo(packet.i64OpponentPersonID1, packet.i64OpponentPersonID2, packet.i64OpponentPersonID3);
 			}
 		}
 
@@ -465,10 +465,10 @@ namespace PROTOCOL
 		public static void GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK(NkDeserializePacket kDeserializePacket)
 		{
 			PROTOCOL.GAME.GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK packet = kDeserializePacket.GetPacket<PROTOCOL.GAME.GS_INFIBATTLE_MATCHMAKING_REFRESH_ACK>();
-			MatchmakingDlg_UGUI matchmakingDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
-			if (matchmakingDlg_UGUI != null)
+			MatchmakingDlg_UGUI matchmakingDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MATCHMAKING_DLG) as MatchmakingDlg_UGUI;
+			if (matchmakingDlg != null)
 			{
-				matchmakingDlg_UGUI.Refresh(packet.i64OpponentPersonID1, packet.i64OpponentPersonID2, packet.i64OpponentPersonID3);
+				matchmakingDlg.Refresh(packet.i64OpponentPersonID1, packet.i64OpponentPersonID2, packet.i64OpponentPersonID3);
 			}
 		}
 
