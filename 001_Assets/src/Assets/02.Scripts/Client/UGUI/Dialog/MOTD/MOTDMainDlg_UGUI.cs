@@ -381,9 +381,9 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 		}
 		if (m_auctionRoomIdx >= 0)
 		{
-			GS_GACHA_AUCTION_LEAVE_NFY gS_GACHA_AUCTION_LEAVE_NFY = new GS_GACHA_AUCTION_LEAVE_NFY();
-			gS_GACHA_AUCTION_LEAVE_NFY.i32AuctionRoomIdx = m_auctionRoomIdx;
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_AUCTION_LEAVE_NFY, gS_GACHA_AUCTION_LEAVE_NFY);
+			GS_GACHA_AUCTION_LEAVE_NFY nfy = new GS_GACHA_AUCTION_LEAVE_NFY();
+			nfy.i32AuctionRoomIdx = m_auctionRoomIdx;
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_AUCTION_LEAVE_NFY, nfy);
 		}
 	}
 
@@ -401,26 +401,26 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 
 	private void UpdateAuctionData(int currBid)
 	{
-		int num = CalculateAuctionLevel(currBid);
+		int auctionLevel = CalculateAuctionLevel(currBid);
 		if (m_goAuctionImage != null)
 		{
-			URLTexture_UGUI uRLTexture_UGUI = m_goAuctionImage.AddComponent<URLTexture_UGUI>();
-			if (uRLTexture_UGUI != null)
+			URLTexture_UGUI urlTexture = m_goAuctionImage.AddComponent<URLTexture_UGUI>();
+			if (urlTexture != null)
 			{
-				uRLTexture_UGUI.LoadImage(new string(m_auctionInfos[num].szImageURL), FinishImgStatic);
+				urlTexture.LoadImage(new string(m_auctionInfos[auctionLevel].szImageURL), FinishImgStatic);
 			}
 		}
 		if (m_txtAuctionTitle != null)
 		{
-			m_txtAuctionTitle.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromGachaAuction(m_auctionInfos[num].titleCode);
+			m_txtAuctionTitle.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromGachaAuction(m_auctionInfos[auctionLevel].titleCode);
 		}
 		if (m_txtAuctionDesc != null)
 		{
-			m_txtAuctionDesc.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromGachaAuction(m_auctionInfos[num].descCode);
+			m_txtAuctionDesc.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromGachaAuction(m_auctionInfos[auctionLevel].descCode);
 		}
 		if (m_txtAuctionLongDesc != null)
 		{
-			m_txtAuctionLongDesc.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromGachaAuction(m_auctionInfos[num].contentsDescLongCode).Replace("\\n", "\n");
+			m_txtAuctionLongDesc.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromGachaAuction(m_auctionInfos[auctionLevel].contentsDescLongCode).Replace("\\n", "\n");
 		}
 		if (m_txtAuctionCurrBid != null)
 		{
@@ -454,36 +454,36 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 		m_dataArray = new List<MOTD_DATA>();
 		if (isAuctionAvailable)
 		{
-			MOTD_DATA mOTD_DATA = new MOTD_DATA();
-			mOTD_DATA.i8Priority = 0;
-			mOTD_DATA.i8Type = 3;
-			m_dataArray.Add(mOTD_DATA);
-			GS_GACHA_AUCTION_ENTER_REQ gS_GACHA_AUCTION_ENTER_REQ = new GS_GACHA_AUCTION_ENTER_REQ();
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_AUCTION_ENTER_REQ, gS_GACHA_AUCTION_ENTER_REQ);
+			MOTD_DATA auctionData = new MOTD_DATA();
+			auctionData.i8Priority = 0;
+			auctionData.i8Type = 3;
+			m_dataArray.Add(auctionData);
+			GS_GACHA_AUCTION_ENTER_REQ auctionReq = new GS_GACHA_AUCTION_ENTER_REQ();
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_AUCTION_ENTER_REQ, auctionReq);
 		}
 		if (isLeaderboardOver)
 		{
-			MOTD_DATA mOTD_DATA2 = new MOTD_DATA();
-			mOTD_DATA2.i8Priority = 1;
-			mOTD_DATA2.i8Type = 6;
-			m_dataArray.Add(mOTD_DATA2);
-			GS_LEADERBOARD_MOTD_REQ gS_LEADERBOARD_MOTD_REQ = new GS_LEADERBOARD_MOTD_REQ();
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_LEADERBOARD_MOTD_REQ, gS_LEADERBOARD_MOTD_REQ);
+			MOTD_DATA leaderboardData = new MOTD_DATA();
+			leaderboardData.i8Priority = 1;
+			leaderboardData.i8Type = 6;
+			m_dataArray.Add(leaderboardData);
+			GS_LEADERBOARD_MOTD_REQ leaderboardReq = new GS_LEADERBOARD_MOTD_REQ();
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_LEADERBOARD_MOTD_REQ, leaderboardReq);
 		}
 		m_dataArray.AddRange(dataArray);
 		if (m_dataArray.Count < MAX_PAGES)
 		{
-			MOTD_DATA mOTD_DATA3 = new MOTD_DATA();
-			mOTD_DATA3.i8Priority = 100;
-			mOTD_DATA3.i8Type = 4;
+			MOTD_DATA spotlightData = new MOTD_DATA();
+			spotlightData.i8Priority = 100;
+			spotlightData.i8Type = 4;
 			if (string.IsNullOrEmpty(m_randomSpotlightChar))
 			{
 				m_randomSpotlightChar = GetRandomSpotlightChar();
 			}
 			if (!string.IsNullOrEmpty(m_randomSpotlightChar))
 			{
-				Array.Copy(m_randomSpotlightChar.ToCharArray(), mOTD_DATA3.szParamLarge, m_randomSpotlightChar.Length);
-				m_dataArray.Add(mOTD_DATA3);
+				Array.Copy(m_randomSpotlightChar.ToCharArray(), spotlightData.szParamLarge, m_randomSpotlightChar.Length);
+				m_dataArray.Add(spotlightData);
 			}
 		}
 		MOTDComparer comparer = new MOTDComparer();
@@ -524,41 +524,41 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 	private string GetRandomSpotlightChar()
 	{
 		string result = null;
-		HashSet<int> hashSet = new HashSet<int>();
-		NrCharKindInfo[] m_kCharKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.m_kCharKindInfo;
-		int num = 4000;
-		for (int i = num; i < m_kCharKindInfo.Length; i++)
+		HashSet<int> charKinds = new HashSet<int>();
+		NrCharKindInfo[] charKindInfos = NrTSingleton<NrCharKindInfoManager>.Instance.m_kCharKindInfo;
+		int firstCharKind = 4000;
+		for (int i = firstCharKind; i < charKindInfos.Length; i++)
 		{
-			if (m_kCharKindInfo[i] == null)
+			if (charKindInfos[i] == null)
 			{
 				continue;
 			}
-			int charKindByCode = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindByCode(m_kCharKindInfo[i].GetCode());
-			if (m_kCharKindInfo[i].IsATB(2L) && charKindByCode >= num && !hashSet.Contains(charKindByCode))
+			int charKindByCode = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindByCode(charKindInfos[i].GetCode());
+			if (charKindInfos[i].IsATB(2L) && charKindByCode >= firstCharKind && !charKinds.Contains(charKindByCode))
 			{
-				hashSet.Add(charKindByCode);
+				charKinds.Add(charKindByCode);
 			}
 		}
-		List<int> list = new List<int>(hashSet);
-		for (int j = num; j < m_kCharKindInfo.Length; j++)
+		List<int> unownedCharKinds = new List<int>(charKinds);
+		for (int j = firstCharKind; j < charKindInfos.Length; j++)
 		{
-			if (m_kCharKindInfo[j] != null)
+			if (charKindInfos[j] != null)
 			{
 				byte codexValue;
-				int charKindByCode2 = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindByCode(m_kCharKindInfo[j].GetCode());
-				bool codexValueForChar = NrTSingleton<NkCharManager>.Instance.m_kCodexData.GetCodexValueForChar(m_kCharKindInfo[j].GetCharKind(), out codexValue);
-				if (codexValueForChar && list.Contains(charKindByCode2))
+				int charKindByCode2 = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindByCode(charKindInfos[j].GetCode());
+				bool codexValueForChar = NrTSingleton<NkCharManager>.Instance.m_kCodexData.GetCodexValueForChar(charKindInfos[j].GetCharKind(), out codexValue);
+				if (codexValueForChar && unownedCharKinds.Contains(charKindByCode2))
 				{
-					list.Remove(charKindByCode2);
+					unownedCharKinds.Remove(charKindByCode2);
 				}
 			}
 		}
-		if (list.Count == 0)
+		if (unownedCharKinds.Count == 0)
 		{
 			return string.Empty;
 		}
-		int index = UnityEngine.Random.Range(0, list.Count);
-		result = list[index].ToString();
+		int index = UnityEngine.Random.Range(0, unownedCharKinds.Count);
+		result = unownedCharKinds[index].ToString();
 		return result;
 	}
 
@@ -566,10 +566,10 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 	{
 		if (m_goCrossPromoImage != null)
 		{
-			URLTexture_UGUI uRLTexture_UGUI = m_goCrossPromoImage.AddComponent<URLTexture_UGUI>();
-			if (uRLTexture_UGUI != null)
+			URLTexture_UGUI urlTexture = m_goCrossPromoImage.AddComponent<URLTexture_UGUI>();
+			if (urlTexture != null)
 			{
-				uRLTexture_UGUI.LoadImage(new string(data.szParamLarge), FinishImgStatic);
+				urlTexture.LoadImage(new string(data.szParamLarge), FinishImgStatic);
 			}
 			StartImgStatic();
 		}
@@ -579,10 +579,10 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 	{
 		if (m_goSaleImage != null)
 		{
-			URLTexture_UGUI uRLTexture_UGUI = m_goSaleImage.AddComponent<URLTexture_UGUI>();
-			if (uRLTexture_UGUI != null)
+			URLTexture_UGUI urlTexture = m_goSaleImage.AddComponent<URLTexture_UGUI>();
+			if (urlTexture != null)
 			{
-				uRLTexture_UGUI.LoadImage(new string(data.szParamLarge), FinishImgStatic);
+				urlTexture.LoadImage(new string(data.szParamLarge), FinishImgStatic);
 			}
 			StartImgStatic();
 		}
@@ -652,8 +652,8 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 		m_txtSurvWeapDesc.text = nkSoldierInfo.GetCharKindInfo().GetDetail();
 		m_imgSurvWeapTypeIcon.sprite = SpriteSheetCommon.GetClassSprite(nkSoldierInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE);
 		m_txtSurvWeapType.text = GetClassName(nkSoldierInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE);
-		ItemTexture_UGUI itemTexture_UGUI = m_goSurvWeapPortrait.AddComponent<ItemTexture_UGUI>();
-		itemTexture_UGUI.SetSolImageTexture(eCharImageType.SMALL, nkSoldierInfo.GetCharKind(), nkSoldierInfo.GetRank());
+		ItemTexture_UGUI portraitTexture = m_goSurvWeapPortrait.AddComponent<ItemTexture_UGUI>();
+		portraitTexture.SetSolImageTexture(eCharImageType.SMALL, nkSoldierInfo.GetCharKind(), nkSoldierInfo.GetRank());
 		m_txtSurvAtk.text = nkSoldierInfo.ComputeATK().ToString();
 		m_txtSurvDef.text = nkSoldierInfo.ComputeDEF().ToString();
 		m_txtSurvHP.text = nkSoldierInfo.ComputeHP().ToString();
@@ -664,26 +664,26 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 
 	public static string GetClassName(string classCode)
 	{
-		string text = string.Empty;
+		string textKey = string.Empty;
 		switch (classCode)
 		{
 		case "CLS_GZ_TANK":
-			text = "32019";
+			textKey = "32019";
 			break;
 		case "CLS_GZ_FIGHTER":
-			text = "32018";
+			textKey = "32018";
 			break;
 		case "CLS_GZ_SUPPORT":
-			text = "32020";
+			textKey = "32020";
 			break;
 		case "CLS_GZ_SPECIALIST":
-			text = "32021";
+			textKey = "32021";
 			break;
 		default:
-			text = string.Empty;
+			textKey = string.Empty;
 			break;
 		}
-		return NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(text);
+		return NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(textKey);
 	}
 
 	private void OnLoadedSurvivor(GameObject loadedSurvivorObj, SurvivorPositioningSetCharInfo batchSetCharInfo)
@@ -702,31 +702,31 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 
 	private void OnLoadCrate(ref TsBundle.IDownloadedItem wItem, object obj)
 	{
-		GameObject gameObject = obj as GameObject;
-		if (gameObject == null)
+		GameObject survivorObj = obj as GameObject;
+		if (survivorObj == null)
 		{
 			return;
 		}
-		GameObject gameObject2 = wItem.mainAsset as GameObject;
-		if (gameObject2 == null)
+		GameObject cratePrefab = wItem.mainAsset as GameObject;
+		if (cratePrefab == null)
 		{
 			return;
 		}
-		GameObject gameObject3 = UnityEngine.Object.Instantiate(gameObject2);
-		gameObject3.layer = LayerMask.NameToLayer("SURVIVOR_VIEWER");
-		NkUtil.SetAllChildLayer(gameObject3, LayerMask.NameToLayer("SURVIVOR_VIEWER"));
+		GameObject crate = UnityEngine.Object.Instantiate(cratePrefab);
+		crate.layer = LayerMask.NameToLayer("SURVIVOR_VIEWER");
+		NkUtil.SetAllChildLayer(crate, LayerMask.NameToLayer("SURVIVOR_VIEWER"));
 		if (TsPlatform.IsMobile && TsPlatform.IsEditor)
 		{
-			NrTSingleton<NkClientLogic>.Instance.SetEditorShaderConvert(ref gameObject3);
+			NrTSingleton<NkClientLogic>.Instance.SetEditorShaderConvert(ref crate);
 		}
-		Transform parent = gameObject.transform;
-		Quaternion localRotation = gameObject.transform.localRotation;
-		gameObject3.transform.parent = parent;
-		gameObject3.transform.localPosition = CubeOffset;
-		gameObject3.transform.localRotation = localRotation;
-		gameObject3.transform.localScale = CubeScale;
+		Transform parent = survivorObj.transform;
+		Quaternion localRotation = survivorObj.transform.localRotation;
+		crate.transform.parent = parent;
+		crate.transform.localPosition = CubeOffset;
+		crate.transform.localRotation = localRotation;
+		crate.transform.localScale = CubeScale;
 		Vector3 viewObjOffset = new Vector3(0f, 0.3f, 0f);
-		m_viewerCanvas.SetViewObject(gameObject, viewObjOffset, 2f);
+		m_viewerCanvas.SetViewObject(survivorObj, viewObjOffset, 2f);
 		m_viewerCanvas.PlayAnimation("BStay1");
 	}
 
@@ -757,19 +757,19 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 
 	private void SetPage(int index)
 	{
-		bool flag = false;
+		bool keepStatic = false;
 		m_currPageIdx = index;
 		SetPagePips(index);
 		HideAllPages();
 		switch ((GAME.eMOTD_TYPE)m_dataArray[index].i8Type)
 		{
 		case GAME.eMOTD_TYPE.CrossPromo:
-			flag = true;
+			keepStatic = true;
 			m_goCrossPromoPage.SetActive(true);
 			m_txtPageName.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMOTD("2");
 			break;
 		case GAME.eMOTD_TYPE.Sale:
-			flag = true;
+			keepStatic = true;
 			m_goSalePage.SetActive(true);
 			m_txtPageName.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMOTD("3");
 			break;
@@ -778,7 +778,7 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 			m_txtPageName.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMOTD("4");
 			break;
 		case GAME.eMOTD_TYPE.Auction:
-			flag = true;
+			keepStatic = true;
 			m_goAuctionPage.SetActive(true);
 			m_txtPageName.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMOTD("5");
 			break;
@@ -795,7 +795,7 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 			m_viewerCanvas.Show();
 			break;
 		case GAME.eMOTD_TYPE.Leaderboard:
-			flag = true;
+			keepStatic = true;
 			m_goLeaderboardsPage.SetActive(true);
 			m_txtPageName.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromMOTD("9");
 			break;
@@ -816,7 +816,7 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 		{
 			m_btnArrowRight.gameObject.SetActive(true);
 		}
-		if (!flag)
+		if (!keepStatic)
 		{
 			FinishImgStatic(isSuccessful: true);
 		}
@@ -906,30 +906,30 @@ public class MOTDMainDlg_UGUI : Form_UGUI
 	{
 		PlaySoundClick();
 		Close();
-		GS_GACHA_AUCTION_ENTER_REQ gS_GACHA_AUCTION_ENTER_REQ = new GS_GACHA_AUCTION_ENTER_REQ();
-		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_AUCTION_ENTER_REQ, gS_GACHA_AUCTION_ENTER_REQ);
+		GS_GACHA_AUCTION_ENTER_REQ req = new GS_GACHA_AUCTION_ENTER_REQ();
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_AUCTION_ENTER_REQ, req);
 	}
 
 	private void OnClickGotoGacha()
 	{
 		PlaySoundClick();
-		GS_GACHA_INFO_REQ gS_GACHA_INFO_REQ = new GS_GACHA_INFO_REQ();
-		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_INFO_REQ, gS_GACHA_INFO_REQ);
-		GS_GACHA_EVENT_INFO_REQ gS_GACHA_EVENT_INFO_REQ = new GS_GACHA_EVENT_INFO_REQ();
-		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_EVENT_INFO_REQ, gS_GACHA_EVENT_INFO_REQ);
+		GS_GACHA_INFO_REQ gachaInfoReq = new GS_GACHA_INFO_REQ();
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_INFO_REQ, gachaInfoReq);
+		GS_GACHA_EVENT_INFO_REQ eventInfoReq = new GS_GACHA_EVENT_INFO_REQ();
+		SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_GACHA_EVENT_INFO_REQ, eventInfoReq);
 	}
 
 	private void OnSwipe(Vector2 moveVec)
 	{
-		float num = m_lastSwipePosX - m_srSwipeRect.transform.GetChild(0).localPosition.x;
+		float swipeDelta = m_lastSwipePosX - m_srSwipeRect.transform.GetChild(0).localPosition.x;
 		m_lastSwipePosX = m_srSwipeRect.transform.GetChild(0).localPosition.x;
 		if (!(m_swipeTimer > 0f) && !m_viewerCanvas.HasCurrentInput())
 		{
-			if (num <= 0f)
+			if (swipeDelta <= 0f)
 			{
 				OnClickArrowLeft();
 			}
-			else if (num > 0f)
+			else if (swipeDelta > 0f)
 			{
 				OnClickArrowRight();
 			}
