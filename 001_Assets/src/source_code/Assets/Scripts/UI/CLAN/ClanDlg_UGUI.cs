@@ -150,14 +150,14 @@ public class ClanDlg_UGUI : Form_UGUI
 		this.m_DistrictBreakdown.Clear();
 		for (int i = 0; i < NrTSingleton<NewGuildManager>.Instance.GetMemberCount(); i++)
 		{
-			NewGuildMember memberInfoFromIndex = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
-			if (this.m_DistrictBreakdown.ContainsKey(memberInfoFromIndex.GetTerritoryID()))
+			NewGuildMember member = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
+			if (this.m_DistrictBreakdown.ContainsKey(member.GetTerritoryID()))
 			{
-				this.m_DistrictBreakdown[memberInfoFromIndex.GetTerritoryID()].territoryPopulation++;
+				this.m_DistrictBreakdown[member.GetTerritoryID()].territoryPopulation++;
 			}
 			else
 			{
-				this.m_DistrictBreakdown.Add(memberInfoFromIndex.GetTerritoryID(), new ClanDlg_UGUI.ClanTerritoryInfo(memberInfoFromIndex.GetTerritoryID(), memberInfoFromIndex.GetTerritoryName(), 1));
+				this.m_DistrictBreakdown.Add(member.GetTerritoryID(), new ClanDlg_UGUI.ClanTerritoryInfo(member.GetTerritoryID(), member.GetTerritoryName(), 1));
 			}
 		}
 	}
@@ -167,14 +167,14 @@ public class ClanDlg_UGUI : Form_UGUI
 		this.m_DistrictBreakdown.Clear();
 		for (int i = 0; i < this.m_memberList.Count; i++)
 		{
-			long i64TerritoryID = this.m_memberList[i].i64TerritoryID;
-			if (this.m_DistrictBreakdown.ContainsKey(i64TerritoryID))
+			long territoryId = this.m_memberList[i].i64TerritoryID;
+			if (this.m_DistrictBreakdown.ContainsKey(territoryId))
 			{
-				this.m_DistrictBreakdown[i64TerritoryID].territoryPopulation++;
+				this.m_DistrictBreakdown[territoryId].territoryPopulation++;
 			}
 			else
 			{
-				this.m_DistrictBreakdown.Add(i64TerritoryID, new ClanDlg_UGUI.ClanTerritoryInfo(i64TerritoryID, new string(this.m_memberList[i].strTerritoryName), 1));
+				this.m_DistrictBreakdown.Add(territoryId, new ClanDlg_UGUI.ClanTerritoryInfo(territoryId, new string(this.m_memberList[i].strTerritoryName), 1));
 			}
 		}
 	}
@@ -212,8 +212,8 @@ public class ClanDlg_UGUI : Form_UGUI
 		{
 			this.m_control.m_imgClanSigil.color = CommonDefine.GUI_COLOR_CLAN_SIGIL[(int)guildFlag.GetDecalColor()];
 		}
-		bool flag = NrTSingleton<NewGuildManager>.Instance.IsMaster(NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID);
-		if (flag)
+		bool isMaster = NrTSingleton<NewGuildManager>.Instance.IsMaster(NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID);
+		if (isMaster)
 		{
 			this.m_control.m_btnLeave.gameObject.SetActive(false);
 			this.m_control.m_btnDisband.gameObject.SetActive(true);
@@ -299,7 +299,7 @@ public class ClanDlg_UGUI : Form_UGUI
 
 	private void SetSelectedTab(ClanDlg_UGUI.ListTab tab)
 	{
-		ClanDlg_UGUI.ListTab currentTab = this.m_currentTab;
+		ClanDlg_UGUI.ListTab previousTab = this.m_currentTab;
 		this.m_currentTab = tab;
 		switch (tab)
 		{
@@ -339,7 +339,7 @@ public class ClanDlg_UGUI : Form_UGUI
 			this.RefreshPendingList();
 			break;
 		}
-		if (currentTab != this.m_currentTab)
+		if (previousTab != this.m_currentTab)
 		{
 			NrTSingleton<StateTracker>.Instance.PushScreenView(eScreenViewType.eScreenViewType_SYNDICATE_DETAIL, this.m_currentTab.ToString());
 		}
@@ -374,35 +374,35 @@ public class ClanDlg_UGUI : Form_UGUI
 		}
 		for (int i = 0; i < memberCount; i++)
 		{
-			NewGuildMember newGuildMember = null;
-			newGuildMember = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
-			if (newGuildMember != null)
+			NewGuildMember member = null;
+			member = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
+			if (member != null)
 			{
-				this.m_totalOVR += newGuildMember.GetGangPower();
-				this.m_totalELO += newGuildMember.GetELO();
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objPlayerTemplate);
-				gameObject.transform.SetParent(this.m_control.m_objPlayerTemplate.transform.parent);
-				gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-				gameObject.SetActive(true);
-				long personID = newGuildMember.GetPersonID();
-				gameObject.GetComponent<Button>().onClick.AddListener(delegate
+				this.m_totalOVR += member.GetGangPower();
+				this.m_totalELO += member.GetELO();
+				GameObject memberRow = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objPlayerTemplate);
+				memberRow.transform.SetParent(this.m_control.m_objPlayerTemplate.transform.parent);
+				memberRow.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+				memberRow.SetActive(true);
+				long personID = member.GetPersonID();
+				memberRow.GetComponent<Button>().onClick.AddListener(delegate
 				{
 					this.OnClickInfo(personID);
 				});
-				Text component = gameObject.transform.Find("player/content/player_txt").GetComponent<Text>();
-				component.text = newGuildMember.GetCharName();
-				Text component2 = gameObject.transform.Find("player/content/district").GetComponent<Text>();
-				component2.text = newGuildMember.GetTerritoryName();
-				Text component3 = gameObject.transform.Find("exp/lvl").GetComponent<Text>();
-				component3.text = TextHelper.Display(newGuildMember.GetLevel());
-				Text component4 = gameObject.transform.Find("status/player_txt").GetComponent<Text>();
-				component4.text = newGuildMember.GetRankText();
-				GameObject gameObject2 = gameObject.transform.Find("status/online_Txt").gameObject;
-				GameObject gameObject3 = gameObject.transform.Find("status/offline_txt").gameObject;
-				gameObject2.SetActive(false);
-				gameObject3.SetActive(false);
-				Text component5 = gameObject.transform.Find("contribution_txt").GetComponent<Text>();
-				component5.text = newGuildMember.GetContribute().ToString();
+				Text nameText = memberRow.transform.Find("player/content/player_txt").GetComponent<Text>();
+				nameText.text = member.GetCharName();
+				Text districtText = memberRow.transform.Find("player/content/district").GetComponent<Text>();
+				districtText.text = member.GetTerritoryName();
+				Text levelText = memberRow.transform.Find("exp/lvl").GetComponent<Text>();
+				levelText.text = TextHelper.Display(member.GetLevel());
+				Text rankText = memberRow.transform.Find("status/player_txt").GetComponent<Text>();
+				rankText.text = member.GetRankText();
+				GameObject onlineLabel = memberRow.transform.Find("status/online_Txt").gameObject;
+				GameObject offlineLabel = memberRow.transform.Find("status/offline_txt").gameObject;
+				onlineLabel.SetActive(false);
+				offlineLabel.SetActive(false);
+				Text contributionText = memberRow.transform.Find("contribution_txt").GetComponent<Text>();
+				contributionText.text = member.GetContribute().ToString();
 			}
 		}
 		this.m_control.m_txtPowerValue.text = this.m_totalOVR.ToString();
@@ -423,34 +423,34 @@ public class ClanDlg_UGUI : Form_UGUI
 		}
 		for (int i = 0; i < count; i++)
 		{
-			NewGuildMember newGuildMember = new NewGuildMember(this.m_memberList[i]);
-			if (newGuildMember != null)
+			NewGuildMember member = new NewGuildMember(this.m_memberList[i]);
+			if (member != null)
 			{
-				this.m_totalOVR += newGuildMember.GetGangPower();
-				this.m_totalELO += newGuildMember.GetELO();
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objPlayerTemplate);
-				gameObject.transform.SetParent(this.m_control.m_objPlayerTemplate.transform.parent);
-				gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-				gameObject.SetActive(true);
-				long personID = newGuildMember.GetPersonID();
-				gameObject.GetComponent<Button>().onClick.AddListener(delegate
+				this.m_totalOVR += member.GetGangPower();
+				this.m_totalELO += member.GetELO();
+				GameObject memberRow = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objPlayerTemplate);
+				memberRow.transform.SetParent(this.m_control.m_objPlayerTemplate.transform.parent);
+				memberRow.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+				memberRow.SetActive(true);
+				long personID = member.GetPersonID();
+				memberRow.GetComponent<Button>().onClick.AddListener(delegate
 				{
 					this.OnClickInfo(personID);
 				});
-				Text component = gameObject.transform.Find("player/content/player_txt").GetComponent<Text>();
-				component.text = newGuildMember.GetCharName();
-				Text component2 = gameObject.transform.Find("player/content/district").GetComponent<Text>();
-				component2.text = newGuildMember.GetTerritoryName();
-				Text component3 = gameObject.transform.Find("exp/lvl").GetComponent<Text>();
-				component3.text = TextHelper.Display(newGuildMember.GetLevel());
-				Text component4 = gameObject.transform.Find("status/player_txt").GetComponent<Text>();
-				component4.text = newGuildMember.GetRankText();
-				GameObject gameObject2 = gameObject.transform.Find("status/online_Txt").gameObject;
-				GameObject gameObject3 = gameObject.transform.Find("status/offline_txt").gameObject;
-				gameObject2.SetActive(false);
-				gameObject3.SetActive(false);
-				Text component5 = gameObject.transform.Find("contribution_txt").GetComponent<Text>();
-				component5.text = newGuildMember.GetContribute().ToString();
+				Text nameText = memberRow.transform.Find("player/content/player_txt").GetComponent<Text>();
+				nameText.text = member.GetCharName();
+				Text districtText = memberRow.transform.Find("player/content/district").GetComponent<Text>();
+				districtText.text = member.GetTerritoryName();
+				Text levelText = memberRow.transform.Find("exp/lvl").GetComponent<Text>();
+				levelText.text = TextHelper.Display(member.GetLevel());
+				Text rankText = memberRow.transform.Find("status/player_txt").GetComponent<Text>();
+				rankText.text = member.GetRankText();
+				GameObject onlineLabel = memberRow.transform.Find("status/online_Txt").gameObject;
+				GameObject offlineLabel = memberRow.transform.Find("status/offline_txt").gameObject;
+				onlineLabel.SetActive(false);
+				offlineLabel.SetActive(false);
+				Text contributionText = memberRow.transform.Find("contribution_txt").GetComponent<Text>();
+				contributionText.text = member.GetContribute().ToString();
 			}
 		}
 		this.m_control.m_txtPowerValue.text = this.m_totalOVR.ToString();
@@ -466,28 +466,28 @@ public class ClanDlg_UGUI : Form_UGUI
 				UnityEngine.Object.Destroy(transform.gameObject);
 			}
 		}
-		foreach (ClanDlg_UGUI.ClanTerritoryInfo current in this.m_DistrictBreakdown.Values)
+		foreach (ClanDlg_UGUI.ClanTerritoryInfo territoryInfo in this.m_DistrictBreakdown.Values)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objDistrictTemplate);
-			gameObject.transform.SetParent(this.m_control.m_objDistrictTemplate.transform.parent);
-			gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-			gameObject.SetActive(true);
-			DalvovioButton component = gameObject.GetComponent<DalvovioButton>();
-			if (component != null)
+			GameObject districtRow = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objDistrictTemplate);
+			districtRow.transform.SetParent(this.m_control.m_objDistrictTemplate.transform.parent);
+			districtRow.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+			districtRow.SetActive(true);
+			DalvovioButton districtButton = districtRow.GetComponent<DalvovioButton>();
+			if (districtButton != null)
 			{
-				long territoryId = current.territoryID;
-				component.onClick.RemoveAllListeners();
-				component.onClick.AddListener(delegate
+				long territoryId = territoryInfo.territoryID;
+				districtButton.onClick.RemoveAllListeners();
+				districtButton.onClick.AddListener(delegate
 				{
 					this.OnClickDistrictDetails(territoryId);
 				});
 			}
-			Text component2 = gameObject.transform.Find("player_txt").GetComponent<Text>();
-			component2.text = current.territoryName.ToUpper();
-			Text component3 = gameObject.transform.Find("members_txt").GetComponent<Text>();
-			component3.text = current.territoryPopulation.ToString();
-			Text component4 = gameObject.transform.Find("depots_txt").GetComponent<Text>();
-			component4.gameObject.SetActive(false);
+			Text nameText = districtRow.transform.Find("player_txt").GetComponent<Text>();
+			nameText.text = territoryInfo.territoryName.ToUpper();
+			Text membersText = districtRow.transform.Find("members_txt").GetComponent<Text>();
+			membersText.text = territoryInfo.territoryPopulation.ToString();
+			Text depotsText = districtRow.transform.Find("depots_txt").GetComponent<Text>();
+			depotsText.gameObject.SetActive(false);
 		}
 	}
 
@@ -503,28 +503,28 @@ public class ClanDlg_UGUI : Form_UGUI
 		}
 		for (int i = 0; i < applicantCount; i++)
 		{
-			NewGuildApplicant applicantInfoFromIndex = NrTSingleton<NewGuildManager>.Instance.GetApplicantInfoFromIndex(i);
-			if (applicantInfoFromIndex != null)
+			NewGuildApplicant applicant = NrTSingleton<NewGuildManager>.Instance.GetApplicantInfoFromIndex(i);
+			if (applicant != null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objPendingTemplate);
-				if (null != gameObject)
+				GameObject applicantRow = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objPendingTemplate);
+				if (null != applicantRow)
 				{
-					gameObject.transform.SetParent(this.m_control.m_objPendingTemplate.transform.parent);
-					gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
-					gameObject.SetActive(true);
-					gameObject.transform.Find("exp/lvl").GetComponent<Text>().text = applicantInfoFromIndex.GetLevel().ToString();
-					gameObject.transform.Find("player/content/player_txt").GetComponent<Text>().text = applicantInfoFromIndex.GetCharName().ToUpper();
-					gameObject.transform.Find("player/content/district").GetComponent<Text>().text = applicantInfoFromIndex.GetTerritoryName();
-					long personId = applicantInfoFromIndex.GetPersonID();
-					gameObject.transform.GetComponent<Button>().onClick.AddListener(delegate
+					applicantRow.transform.SetParent(this.m_control.m_objPendingTemplate.transform.parent);
+					applicantRow.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+					applicantRow.SetActive(true);
+					applicantRow.transform.Find("exp/lvl").GetComponent<Text>().text = applicant.GetLevel().ToString();
+					applicantRow.transform.Find("player/content/player_txt").GetComponent<Text>().text = applicant.GetCharName().ToUpper();
+					applicantRow.transform.Find("player/content/district").GetComponent<Text>().text = applicant.GetTerritoryName();
+					long personId = applicant.GetPersonID();
+					applicantRow.transform.GetComponent<Button>().onClick.AddListener(delegate
 					{
 						this.OnClickInfo(personId);
 					});
-					gameObject.transform.Find("player/btn_no").GetComponent<Button>().onClick.AddListener(delegate
+					applicantRow.transform.Find("player/btn_no").GetComponent<Button>().onClick.AddListener(delegate
 					{
 						this.OnClickReject(personId);
 					});
-					gameObject.transform.Find("player/btn_yes").GetComponent<Button>().onClick.AddListener(delegate
+					applicantRow.transform.Find("player/btn_yes").GetComponent<Button>().onClick.AddListener(delegate
 					{
 						this.OnClickAccept(personId);
 					});
@@ -559,34 +559,34 @@ public class ClanDlg_UGUI : Form_UGUI
 
 	private void OnClickSettings()
 	{
-		ClanInputFieldDlg_UGUI clanInputFieldDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CLAN_INPUT_DLG) as ClanInputFieldDlg_UGUI;
-		if (clanInputFieldDlg_UGUI != null)
+		ClanInputFieldDlg_UGUI inputDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CLAN_INPUT_DLG) as ClanInputFieldDlg_UGUI;
+		if (inputDlg != null)
 		{
-			clanInputFieldDlg_UGUI.SetMode(ClanInputFieldDlg_UGUI.CLAN_INPUT_FIELD_DLG_MODE.EDIT_CLAN, 0L);
+			inputDlg.SetMode(ClanInputFieldDlg_UGUI.CLAN_INPUT_FIELD_DLG_MODE.EDIT_CLAN, 0L);
 		}
 	}
 
 	private void OnClickReject(long nPersonId)
 	{
 		Debug.Log("CLANS: rejecting " + nPersonId);
-		NewGuildApplicant applicantInfoFromPersonID = NrTSingleton<NewGuildManager>.Instance.GetApplicantInfoFromPersonID(nPersonId);
-		if (applicantInfoFromPersonID == null)
+		NewGuildApplicant applicant = NrTSingleton<NewGuildManager>.Instance.GetApplicantInfoFromPersonID(nPersonId);
+		if (applicant == null)
 		{
 			return;
 		}
 		Debug.Log("CLANS: found " + nPersonId);
-		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ gS_NEWGUILD_MEMBER_JOIN_REQ = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ();
-		gS_NEWGUILD_MEMBER_JOIN_REQ.bApprove = false;
-		gS_NEWGUILD_MEMBER_JOIN_REQ.i64PersonID_NewMember = applicantInfoFromPersonID.GetPersonID();
-		gS_NEWGUILD_MEMBER_JOIN_REQ.i16Level = applicantInfoFromPersonID.GetLevel();
-		TKString.StringChar(applicantInfoFromPersonID.GetCharName(), ref gS_NEWGUILD_MEMBER_JOIN_REQ.strName_NewMember);
-		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_REQ, gS_NEWGUILD_MEMBER_JOIN_REQ);
+		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ req = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ();
+		req.bApprove = false;
+		req.i64PersonID_NewMember = applicant.GetPersonID();
+		req.i16Level = applicant.GetLevel();
+		TKString.StringChar(applicant.GetCharName(), ref req.strName_NewMember);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_REQ, req);
 	}
 
 	private void OnClickAccept(long nPersonId)
 	{
-		NewGuildApplicant applicantInfoFromPersonID = NrTSingleton<NewGuildManager>.Instance.GetApplicantInfoFromPersonID(nPersonId);
-		if (applicantInfoFromPersonID == null)
+		NewGuildApplicant applicant = NrTSingleton<NewGuildManager>.Instance.GetApplicantInfoFromPersonID(nPersonId);
+		if (applicant == null)
 		{
 			return;
 		}
@@ -595,48 +595,48 @@ public class ClanDlg_UGUI : Form_UGUI
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("316"), SYSTEM_MESSAGE_TYPE.QUEST_MESSAGE);
 			return;
 		}
-		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ gS_NEWGUILD_MEMBER_JOIN_REQ = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ();
-		gS_NEWGUILD_MEMBER_JOIN_REQ.bApprove = true;
-		gS_NEWGUILD_MEMBER_JOIN_REQ.i64PersonID_NewMember = applicantInfoFromPersonID.GetPersonID();
-		gS_NEWGUILD_MEMBER_JOIN_REQ.i16Level = applicantInfoFromPersonID.GetLevel();
-		TKString.StringChar(applicantInfoFromPersonID.GetCharName(), ref gS_NEWGUILD_MEMBER_JOIN_REQ.strName_NewMember);
-		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_REQ, gS_NEWGUILD_MEMBER_JOIN_REQ);
+		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ req = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_JOIN_REQ();
+		req.bApprove = true;
+		req.i64PersonID_NewMember = applicant.GetPersonID();
+		req.i16Level = applicant.GetLevel();
+		TKString.StringChar(applicant.GetCharName(), ref req.strName_NewMember);
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_JOIN_REQ, req);
 	}
 
 	private void OnClickInfo(long personID)
 	{
 		if (personID == NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID)
 		{
-			ProfileYoursDlg_UGUI profileYoursDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PROFILE_YOURS_DLG) as ProfileYoursDlg_UGUI;
+			ProfileYoursDlg_UGUI profileDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PROFILE_YOURS_DLG) as ProfileYoursDlg_UGUI;
 		}
 		else
 		{
-			ProfileEnemyDlg_UGUI profileEnemyDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
-			if (profileEnemyDlg_UGUI != null)
+			ProfileEnemyDlg_UGUI profileDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PROFILE_ENEMY_DLG) as ProfileEnemyDlg_UGUI;
+			if (profileDlg != null)
 			{
-				profileEnemyDlg_UGUI.Setup((int)personID, ProfileEnemyDlg_UGUI.PlayerDlgEntryPoint.UI, null);
+				profileDlg.Setup((int)personID, ProfileEnemyDlg_UGUI.PlayerDlgEntryPoint.UI, null);
 			}
 		}
 	}
 
 	private void OnClickDistrictDetails(long territoryID)
 	{
-		TerritoryInfoDlg_UGUI territoryInfoDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.TERRITORY_INFO_DLG) as TerritoryInfoDlg_UGUI;
-		if (territoryInfoDlg_UGUI != null)
+		TerritoryInfoDlg_UGUI infoDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.TERRITORY_INFO_DLG) as TerritoryInfoDlg_UGUI;
+		if (infoDlg != null)
 		{
-			territoryInfoDlg_UGUI.RequestTerritoryInfoByTerritoryID(territoryID);
+			infoDlg.RequestTerritoryInfoByTerritoryID(territoryID);
 		}
 	}
 
 	private void OnClickRequest(NewGuildMember memberInfo)
 	{
-		MailSendDlg_UGUI mailSendDlg_UGUI = (MailSendDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
-		if (mailSendDlg_UGUI != null)
+		MailSendDlg_UGUI mailDlg = (MailSendDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
+		if (mailDlg != null)
 		{
-			mailSendDlg_UGUI.ShowOnClose(G_ID_UGUI.MAIL_MESSAGE_DLG);
-			mailSendDlg_UGUI.SetRecipient(memberInfo.GetCharName());
-			mailSendDlg_UGUI.SetDefaultMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("20200"));
-			mailSendDlg_UGUI.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.REQUEST);
+			mailDlg.ShowOnClose(G_ID_UGUI.MAIL_MESSAGE_DLG);
+			mailDlg.SetRecipient(memberInfo.GetCharName());
+			mailDlg.SetDefaultMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("20200"));
+			mailDlg.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.REQUEST);
 		}
 	}
 
@@ -646,9 +646,9 @@ public class ClanDlg_UGUI : Form_UGUI
 		{
 			return;
 		}
-		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_APPLY_REQ gS_NEWGUILD_MEMBER_APPLY_REQ = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_APPLY_REQ();
-		gS_NEWGUILD_MEMBER_APPLY_REQ.i64GuildID = this.m_nClanId;
-		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_APPLY_REQ, gS_NEWGUILD_MEMBER_APPLY_REQ);
+		PROTOCOL.GAME.GS_NEWGUILD_MEMBER_APPLY_REQ req = new PROTOCOL.GAME.GS_NEWGUILD_MEMBER_APPLY_REQ();
+		req.i64GuildID = this.m_nClanId;
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_APPLY_REQ, req);
 	}
 
 	private void LeaveClan(object obj)
@@ -658,16 +658,16 @@ public class ClanDlg_UGUI : Form_UGUI
 
 	private void OnClickLeave()
 	{
-		MsgBoxDlg_UGUI msgBoxDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
-		msgBoxDlg_UGUI.SetMsg(new YesDelegate(this.LeaveClan), null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19973"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19974"), eMsgType.MB_OK_CANCEL);
+		MsgBoxDlg_UGUI msgBox = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
+		msgBox.SetMsg(new YesDelegate(this.LeaveClan), null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19973"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19974"), eMsgType.MB_OK_CANCEL);
 	}
 
 	private void OnClickSendMail()
 	{
-		MailSendDlg_UGUI mailSendDlg_UGUI = (MailSendDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
-		if (mailSendDlg_UGUI != null)
+		MailSendDlg_UGUI mailDlg = (MailSendDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
+		if (mailDlg != null)
 		{
-			mailSendDlg_UGUI.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.CLAN);
+			mailDlg.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.CLAN);
 		}
 	}
 
@@ -686,9 +686,9 @@ public class ClanDlg_UGUI : Form_UGUI
 
 	private void OnClickEmblem()
 	{
-		PROTOCOL.GAME.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ = new PROTOCOL.GAME.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ();
-		gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
-		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ, gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ);
+		PROTOCOL.GAME.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ req = new PROTOCOL.GAME.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ();
+		req.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
+		PROTOCOL.SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ, req);
 	}
 
 	public void SetClanInfo(PROTOCOL.GAME.GS_NEWGUILD_DETAILINFO_ACK GuildInfo, List<PROTOCOL.NEWGUILDMEMBER_INFO> MemberList)
@@ -784,8 +784,8 @@ public class ClanDlg_UGUI : Form_UGUI
 			}
 			if (ack.ui8DecalID >= 1 && ack.ui8DecalID <= 10)
 			{
-				string name2 = string.Format("SoC_clanicon_{0}", ack.ui8DecalID.ToString());
-				this.m_control.m_imgClanSigil.sprite = NrTSingleton<SpriteSheetManager>.Instance.GetSprite(name2, SpriteSheetManager.SourceFile.SoC_Texture_Atlas_Art_2048);
+				string name = string.Format("SoC_clanicon_{0}", ack.ui8DecalID.ToString());
+				this.m_control.m_imgClanSigil.sprite = NrTSingleton<SpriteSheetManager>.Instance.GetSprite(name, SpriteSheetManager.SourceFile.SoC_Texture_Atlas_Art_2048);
 			}
 			if ((int)ack.ui8DecalColorID < 11)
 			{
@@ -802,10 +802,10 @@ public class ClanDlg_UGUI : Form_UGUI
 	private new void CloseAll()
 	{
 		this.Close();
-		ClanListDlg_UGUI clanListDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_LIST_DLG) as ClanListDlg_UGUI;
-		if (clanListDlg_UGUI != null)
+		ClanListDlg_UGUI clanListDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_LIST_DLG) as ClanListDlg_UGUI;
+		if (clanListDlg != null)
 		{
-			clanListDlg_UGUI.Close();
+			clanListDlg.Close();
 		}
 	}
 
@@ -818,10 +818,10 @@ public class ClanDlg_UGUI : Form_UGUI
 	public override void Close()
 	{
 		base.Close();
-		Main_HUD_Dlg_UGUI main_HUD_Dlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
-		if (main_HUD_Dlg_UGUI != null)
+		Main_HUD_Dlg_UGUI hudDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.MAIN_HUD_DLG) as Main_HUD_Dlg_UGUI;
+		if (hudDlg != null)
 		{
-			main_HUD_Dlg_UGUI.ReturnFromDlg();
+			hudDlg.ReturnFromDlg();
 		}
 	}
 }
