@@ -315,9 +315,9 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 		m_btnClose.onClick.AddListener(delegate
 		{
 			PauseCountdownTime();
-			GS_INFIBATTLE_MATCH_REQ gS_INFIBATTLE_MATCH_REQ = new GS_INFIBATTLE_MATCH_REQ();
-			gS_INFIBATTLE_MATCH_REQ.i8Mode = 5;
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_MATCH_REQ, gS_INFIBATTLE_MATCH_REQ);
+			GS_INFIBATTLE_MATCH_REQ req = new GS_INFIBATTLE_MATCH_REQ();
+			req.i8Mode = 5;
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_MATCH_REQ, req);
 			Close();
 		});
 		m_btnNewTarget.onClick.AddListener(delegate
@@ -325,9 +325,9 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 			if (!m_hasMatchTimerExpired)
 			{
 				PauseCountdownTime();
-				GS_INFIBATTLE_MATCH_REQ gS_INFIBATTLE_MATCH_REQ = new GS_INFIBATTLE_MATCH_REQ();
-				gS_INFIBATTLE_MATCH_REQ.i8Mode = 1;
-				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_MATCH_REQ, gS_INFIBATTLE_MATCH_REQ);
+				GS_INFIBATTLE_MATCH_REQ req = new GS_INFIBATTLE_MATCH_REQ();
+				req.i8Mode = 1;
+				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_MATCH_REQ, req);
 			}
 		});
 		m_btnAttackTarget.onClick.AddListener(delegate
@@ -351,10 +351,10 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_REVEAL_ALL_MATCH_CARDS_REQ, body);
 			m_btnRevealAll.gameObject.SetActive(false);
 		});
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_TARGET_COST);
-		m_txtNewTargetCost.text = value.ToString();
-		int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_REVEAL_COST);
-		m_txtRevealAllCost.text = value2.ToString();
+		int newTargetCost = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_TARGET_COST);
+		m_txtNewTargetCost.text = newTargetCost.ToString();
+		int revealAllCost = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_REVEAL_COST);
+		m_txtRevealAllCost.text = revealAllCost.ToString();
 	}
 
 	public void SetTargetMainInfo(string strCharName, string strClanName, short level)
@@ -366,25 +366,25 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 
 	private void SetMyResources()
 	{
-		int num = NkUserInventory.GetInstance().Get_First_ItemCnt(70000);
-		m_txtOwnedGold.text = TextHelper.Display(num);
-		int num2 = 15000;
-		num = NkUserInventory.GetInstance().Get_First_ItemCnt(78007);
-		m_txtOwnedFood.text = TextHelper.Display(num);
-		m_slidFood.value = (float)num / (float)num2;
-		int num3 = 18000;
-		num = NkUserInventory.GetInstance().Get_First_ItemCnt(40003);
-		m_txtOwnedGrain.text = TextHelper.Display(num);
-		m_slidGrain.value = (float)num / (float)num3;
-		num = NkUserInventory.GetInstance().Get_First_ItemCnt(40002);
-		m_txtOwnedOre.text = TextHelper.Display(num);
-		m_slidOre.value = (float)num / (float)num3;
-		num = NkUserInventory.GetInstance().Get_First_ItemCnt(40004);
-		m_txtOwnedRoots.text = TextHelper.Display(num);
-		m_slidRoots.value = (float)num / (float)num3;
-		num = NkUserInventory.GetInstance().Get_First_ItemCnt(40005);
-		m_txtOwnedDarkMatter.text = TextHelper.Display(num);
-		m_slidDarkMatter.value = (float)num / (float)num3;
+		int itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(70000);
+		m_txtOwnedGold.text = TextHelper.Display(itemCount);
+		int maxFood = 15000;
+		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(78007);
+		m_txtOwnedFood.text = TextHelper.Display(itemCount);
+		m_slidFood.value = (float)itemCount / (float)maxFood;
+		int maxResource = 18000;
+		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(40003);
+		m_txtOwnedGrain.text = TextHelper.Display(itemCount);
+		m_slidGrain.value = (float)itemCount / (float)maxResource;
+		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(40002);
+		m_txtOwnedOre.text = TextHelper.Display(itemCount);
+		m_slidOre.value = (float)itemCount / (float)maxResource;
+		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(40004);
+		m_txtOwnedRoots.text = TextHelper.Display(itemCount);
+		m_slidRoots.value = (float)itemCount / (float)maxResource;
+		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(40005);
+		m_txtOwnedDarkMatter.text = TextHelper.Display(itemCount);
+		m_slidDarkMatter.value = (float)itemCount / (float)maxResource;
 	}
 
 	private void PauseCountdownTime()
@@ -400,8 +400,8 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 	private void ResetCountdownTime()
 	{
 		m_timeAtLastReset = Time.realtimeSinceStartup;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_TIMEOUT);
-		m_matchCountdownSecs = value;
+		int timeout = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_TIMEOUT);
+		m_matchCountdownSecs = timeout;
 	}
 
 	private void UpdateCountdownTime()
@@ -409,14 +409,14 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 		if (!m_hasMatchTimerExpired && !m_isCountdownPaused)
 		{
 			float realtimeSinceStartup = Time.realtimeSinceStartup;
-			float num = realtimeSinceStartup - m_timeAtLastReset;
-			float num2 = Mathf.Max(0f, m_matchCountdownSecs - num);
-			m_txtTime.text = Mathf.CeilToInt(num2).ToString();
-			if (num2 <= AUTO_ATTACK_TIME_IS_CLOSE_SECS)
+			float elapsed = realtimeSinceStartup - m_timeAtLastReset;
+			float secsLeft = Mathf.Max(0f, m_matchCountdownSecs - elapsed);
+			m_txtTime.text = Mathf.CeilToInt(secsLeft).ToString();
+			if (secsLeft <= AUTO_ATTACK_TIME_IS_CLOSE_SECS)
 			{
 				m_txtTime.color = AUTO_ATTACK_TIME_IS_CLOSE_COLOR;
 			}
-			if (num2 <= 0f)
+			if (secsLeft <= 0f)
 			{
 				m_hasMatchTimerExpired = true;
 				if (Scene.IsCurScene(Scene.Type.INFINITY_BATTLE))
@@ -441,11 +441,11 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 
 	private void SetCardFlipData(int index)
 	{
-		PVPMatchCardData pVPMatchCardData = new PVPMatchCardData();
-		GameObject gameObject = m_goCards.transform.GetChild(index).gameObject;
-		pVPMatchCardData.objCard = gameObject;
-		pVPMatchCardData.btnFlip = gameObject.GetComponent<Button>();
-		Transform[] componentsInChildren = gameObject.GetComponentsInChildren<Transform>(true);
+		PVPMatchCardData cardData = new PVPMatchCardData();
+		GameObject card = m_goCards.transform.GetChild(index).gameObject;
+		cardData.objCard = card;
+		cardData.btnFlip = card.GetComponent<Button>();
+		Transform[] componentsInChildren = card.GetComponentsInChildren<Transform>(true);
 		foreach (Transform transform in componentsInChildren)
 		{
 			string name = transform.name;
@@ -477,84 +477,84 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 															{
 																if (name == "icon_dm")
 																{
-																	pVPMatchCardData.imgDarkMatter = transform.GetComponent<Image>();
+																	cardData.imgDarkMatter = transform.GetComponent<Image>();
 																}
 																continue;
 															}
-															pVPMatchCardData.imgRoots = transform.GetComponent<Image>();
+															cardData.imgRoots = transform.GetComponent<Image>();
 														}
 														else
 														{
-															pVPMatchCardData.imgOre = transform.GetComponent<Image>();
+															cardData.imgOre = transform.GetComponent<Image>();
 														}
 														continue;
 													}
-													pVPMatchCardData.imgGrain = transform.GetComponent<Image>();
+													cardData.imgGrain = transform.GetComponent<Image>();
 												}
 												else
 												{
-													pVPMatchCardData.imgWood = transform.GetComponent<Image>();
+													cardData.imgWood = transform.GetComponent<Image>();
 												}
 												continue;
 											}
-											pVPMatchCardData.imgFood = transform.GetComponent<Image>();
+											cardData.imgFood = transform.GetComponent<Image>();
 										}
 										else
 										{
-											pVPMatchCardData.imgDefense = transform.GetComponent<Image>();
+											cardData.imgDefense = transform.GetComponent<Image>();
 										}
 										continue;
 									}
-									pVPMatchCardData.imgAttack = transform.GetComponent<Image>();
+									cardData.imgAttack = transform.GetComponent<Image>();
 								}
 								else
 								{
-									pVPMatchCardData.txtAmount = transform.GetComponent<Text>();
+									cardData.txtAmount = transform.GetComponent<Text>();
 								}
 								continue;
 							}
-							pVPMatchCardData.txtLabel = transform.GetComponent<Text>();
+							cardData.txtLabel = transform.GetComponent<Text>();
 						}
 						else
 						{
-							pVPMatchCardData.txtHCCost = transform.GetComponent<Text>();
+							cardData.txtHCCost = transform.GetComponent<Text>();
 						}
 						continue;
 					}
-					pVPMatchCardData.btnHCCost = transform.GetComponent<Button>();
+					cardData.btnHCCost = transform.GetComponent<Button>();
 				}
 				else
 				{
-					pVPMatchCardData.animCardFlip = transform.GetComponent<Animator>();
+					cardData.animCardFlip = transform.GetComponent<Animator>();
 				}
 			}
 		}
-		if (pVPMatchCardData.btnFlip != null)
+		if (cardData.btnFlip != null)
 		{
 			int clickIndex = index;
-			pVPMatchCardData.btnFlip.onClick.AddListener(delegate
+			cardData.btnFlip.onClick.AddListener(delegate
 			{
 				OnClickFlipCard(clickIndex);
 			});
 		}
-		if (pVPMatchCardData.btnHCCost != null)
+		if (cardData.btnHCCost != null)
 		{
-			int clickIndex2 = index;
-			pVPMatchCardData.btnHCCost.onClick.AddListener(delegate
+			int clickIndex = index;
+			cardData.btnHCCost.onClick.AddListener(delegate
 			{
-				OnClickFlipCard(clickIndex2);
+				OnClickFlipCard(clickIndex);
 			});
 		}
-		if (pVPMatchCardData.txtHCCost != null)
+		if (cardData.txtHCCost != null)
 		{
-			int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_CARD_CASH_COST);
-			pVPMatchCardData.txtHCCost.text = value.ToString();
+			int cardCost = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_CARD_CASH_COST);
+			cardData.txtHCCost.text = cardCost.ToString();
 		}
-		m_cardDataArray[index] = pVPMatchCardData;
-		int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
-		if (index < value2)
+		m_cardDataArray[index] = cardData;
+		int freeReveals = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
+		if (index < freeReveals)
 		{
-			pVPMatchCardData.txtHCCost.gameObject.transform.parent.gameObject.SetActive(false);
+			cardData.txtHCCost.gameObject.transform.parent.gameObject.SetActive(false);
 		}
 	}
 
@@ -562,8 +562,8 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 	{
 		if (m_numCardsFlipped == 0)
 		{
-			int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
-			if (value >= 1)
+			int freeReveals = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
+			if (freeReveals >= 1)
 			{
 				OnClickFlipCard(0);
 			}
@@ -576,8 +576,8 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 		{
 			return;
 		}
-		PVPMatchCardData pVPMatchCardData = m_cardDataArray[cardIndex];
-		if (pVPMatchCardData.isFlipped)
+		PVPMatchCardData cardData = m_cardDataArray[cardIndex];
+		if (cardData.isFlipped)
 		{
 			return;
 		}
@@ -603,25 +603,25 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 
 	public void DoFlipCard(int cardIndex, int matchInfoType, int amount)
 	{
-		PVPMatchCardData pVPMatchCardData = m_cardDataArray[cardIndex];
-		pVPMatchCardData.animCardFlip.enabled = true;
-		pVPMatchCardData.txtHCCost.gameObject.transform.parent.gameObject.SetActive(false);
-		pVPMatchCardData.isFlipped = true;
-		pVPMatchCardData.txtAmount.text = TextHelper.Display(amount);
-		pVPMatchCardData.txtLabel.text = GetCardLabel(matchInfoType);
-		RefreshCardIcons(matchInfoType, pVPMatchCardData);
+		PVPMatchCardData cardData = m_cardDataArray[cardIndex];
+		cardData.animCardFlip.enabled = true;
+		cardData.txtHCCost.gameObject.transform.parent.gameObject.SetActive(false);
+		cardData.isFlipped = true;
+		cardData.txtAmount.text = TextHelper.Display(amount);
+		cardData.txtLabel.text = GetCardLabel(matchInfoType);
+		RefreshCardIcons(matchInfoType, cardData);
 		m_currCardFlipIndex = -1;
 		m_numCardsFlipped++;
-		int value = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
-		if (m_numCardsFlipped < value)
+		int freeReveals = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_FREE_REVEALS);
+		if (m_numCardsFlipped < freeReveals)
 		{
 			OnClickFlipCard(m_numCardsFlipped);
 		}
-		if (m_numCardsFlipped > value)
+		if (m_numCardsFlipped > freeReveals)
 		{
-			int value2 = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_CARD_CASH_COST);
-			int num = GetNumRemainingCards() * value2;
-			m_txtRevealAllCost.text = num.ToString();
+			int cardCost = COMMON_CONSTANT_Manager.GetInstance().GetValue(eCOMMON_CONSTANT.PVP_HUNT_MATCH_CARD_CASH_COST);
+			int revealAllCost = GetNumRemainingCards() * cardCost;
+			m_txtRevealAllCost.text = revealAllCost.ToString();
 		}
 		if (GetNumRemainingCards() == 0)
 		{
@@ -631,14 +631,14 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 
 	public bool IsCardFlipped(int cardIndex)
 	{
-		PVPMatchCardData pVPMatchCardData = m_cardDataArray[cardIndex];
-		return pVPMatchCardData.isFlipped;
+		PVPMatchCardData cardData = m_cardDataArray[cardIndex];
+		return cardData.isFlipped;
 	}
 
 	private string GetCardLabel(int matchInfoType)
 	{
-		ePVP_MATCH_INFO ePVP_MATCH_INFO = (ePVP_MATCH_INFO)matchInfoType;
-		switch (ePVP_MATCH_INFO)
+		ePVP_MATCH_INFO matchInfo = (ePVP_MATCH_INFO)matchInfoType;
+		switch (matchInfo)
 		{
 		case ePVP_MATCH_INFO.PVP_MATCH_INFO_ATK:
 			return NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99004");
@@ -659,8 +659,8 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 		cardData.imgOre.enabled = false;
 		cardData.imgRoots.enabled = false;
 		cardData.imgDarkMatter.enabled = false;
-		ePVP_MATCH_INFO ePVP_MATCH_INFO = (ePVP_MATCH_INFO)matchInfoType;
-		switch (ePVP_MATCH_INFO)
+		ePVP_MATCH_INFO matchInfo = (ePVP_MATCH_INFO)matchInfoType;
+		switch (matchInfo)
 		{
 		case ePVP_MATCH_INFO.PVP_MATCH_INFO_ATK:
 			cardData.imgAttack.enabled = true;
