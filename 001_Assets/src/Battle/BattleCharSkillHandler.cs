@@ -62,19 +62,19 @@ public class BattleCharSkillHandler
 			if (bsdata.m_nSkillUnique > 0)
 			{
 				bsdata.m_nTurnCountdown--;
-				bool flag = false;
+				bool expired = false;
 				if (bsdata.m_pParamBehavior != null)
 				{
 					if ((bsdata.m_pParamBehavior.m_nTurnBehavior == 1 && bsdata.m_nTurnCountdown < 1) || (bsdata.m_pParamBehavior.m_nTurnBehavior == 2 && bsdata.m_nTurnCountdown < -1) || (bsdata.m_pParamBehavior.m_nTurnBehavior == 0 && bsdata.m_nTurnCountdown < 0))
 					{
-						flag = true;
+						expired = true;
 					}
 				}
 				else
 				{
-					flag = (bsdata.m_nTurnCountdown < 0);
+					expired = (bsdata.m_nTurnCountdown < 0);
 				}
-				if (flag)
+				if (expired)
 				{
 					this.DeactivateSkill(bsdata.m_nSkillUnique, bsdata.m_pStatParam.m_nParam);
 				}
@@ -91,9 +91,9 @@ public class BattleCharSkillHandler
 
 	public float CalcSkillParamMod(BSData skill)
 	{
-		NkSoldierInfo soldierInfo = skill.m_pCaster.GetSoldierInfo();
-		NkSoldierInfo soldierInfo2 = skill.m_pTarget.GetSoldierInfo();
-		float num = 1f / BATTLE_CONSTANT_Manager.GetInstance().GetValue(eBATTLE_CONSTANT.ATT_DEF_SCALING_CONSTANT);
+		NkSoldierInfo casterInfo = skill.m_pCaster.GetSoldierInfo();
+		NkSoldierInfo targetInfo = skill.m_pTarget.GetSoldierInfo();
+		float exponent = 1f / BATTLE_CONSTANT_Manager.GetInstance().GetValue(eBATTLE_CONSTANT.ATT_DEF_SCALING_CONSTANT);
 		float result = 1f;
 		switch ((eBATTLESKILL_DETAIL_CODE)skill.m_pStatParam.m_nParam)
 		{
@@ -105,11 +105,11 @@ public class BattleCharSkillHandler
 		case eBATTLESKILL_DETAIL_CODE.PHYS_MULTI_DAMAGE:
 		case eBATTLESKILL_DETAIL_CODE.AUTOHEAL_ABSORB:
 		case eBATTLESKILL_DETAIL_CODE.CONVERT_ABL_TO_HP:
-			result = Mathf.Pow((float)soldierInfo.ComputeATK() / (float)soldierInfo2.ComputeDEF(), num);
+			result = Mathf.Pow((float)casterInfo.ComputeATK() / (float)targetInfo.ComputeDEF(), exponent);
 			break;
 		case eBATTLESKILL_DETAIL_CODE.PERCENT_PHYS_HP_DAMAGE:
 		case eBATTLESKILL_DETAIL_CODE.PERCENT_PHYS_ABL_DAMAGE:
-			result = soldierInfo2.GetMaxHP() / 100f;
+			result = targetInfo.GetMaxHP() / 100f;
 			break;
 		case eBATTLESKILL_DETAIL_CODE.ABL_DAMAGE:
 		case eBATTLESKILL_DETAIL_CODE.ABL_MULTI_DAMAGE:
@@ -140,7 +140,7 @@ public class BattleCharSkillHandler
 		case eBATTLESKILL_DETAIL_CODE.CHAIN_DAMAGE:
 		case eBATTLESKILL_DETAIL_CODE.SPLASH_DAMAGE:
 		case eBATTLESKILL_DETAIL_CODE.EXPLODE_DAMAGE:
-			result = Mathf.Pow((float)soldierInfo.ComputeABLPWR() / (float)soldierInfo2.ComputeABLDEF(), num);
+			result = Mathf.Pow((float)casterInfo.ComputeABLPWR() / (float)targetInfo.ComputeABLDEF(), exponent);
 			break;
 		}
 		return result;
@@ -164,21 +164,21 @@ public class BattleCharSkillHandler
 			{
 				continue;
 			}
-			BSData empty = this.FindEmptyDataSlot(nSkillUnique, abilityStat);
-			if (empty != null)
+			BSData slot = this.FindEmptyDataSlot(nSkillUnique, abilityStat);
+			if (slot != null)
 			{
-				empty.Set(this.m_pBattleChar.GetBUID(), nSkillUnique, pCaster, this.m_pBattleChar, abilityStat, turnCount[i]);
-				PROTOCOL.GAME.BATTLESKILL_DATA battleSkillDataByUnique = pCaster.GetBattleSkillDataByUnique(nSkillUnique);
-				if (battleSkillDataByUnique != null)
+				slot.Set(this.m_pBattleChar.GetBUID(), nSkillUnique, pCaster, this.m_pBattleChar, abilityStat, turnCount[i]);
+				PROTOCOL.GAME.BATTLESKILL_DATA skillData = pCaster.GetBattleSkillDataByUnique(nSkillUnique);
+				if (skillData != null)
 				{
-					int num = abilityStat.CalcValue(battleSkillDataByUnique.BattleSkillLevel, pCaster.GetSoldierInfo().GetPromoType());
+					int usedValue = abilityStat.CalcValue(skillData.BattleSkillLevel, pCaster.GetSoldierInfo().GetPromoType());
 					if (abilityStat.m_bUseCombatCalc)
 					{
-						num = (int)((float)num * this.CalcSkillParamMod(empty));
+						usedValue = (int)((float)usedValue * this.CalcSkillParamMod(slot));
 					}
-					empty.m_fUsedValue = (float)num;
+					slot.m_fUsedValue = (float)usedValue;
 				}
-				this.ActivateParam(empty, isCrit);
+				this.ActivateParam(slot, isCrit);
 			}
 			else
 			{
@@ -248,9 +248,9 @@ public class BattleCharSkillHandler
 		{
 			if (this.m_vTauntedTargets[j].m_SkillHandler.m_pTaunter == this.m_pBattleChar)
 			{
-				BSData bsdata2 = this.m_vTauntedTargets[j].m_SkillHandler.FindBSData(61, this.m_pBattleChar.GetBUID());
-				bsdata2.m_pTarget.m_SkillHandler.DeactivateParam(bsdata2);
-				bsdata2.Init();
+				BSData tauntedData = this.m_vTauntedTargets[j].m_SkillHandler.FindBSData(61, this.m_pBattleChar.GetBUID());
+				tauntedData.m_pTarget.m_SkillHandler.DeactivateParam(tauntedData);
+				tauntedData.Init();
 			}
 		}
 		this.m_vTauntedTargets.Clear();
@@ -258,19 +258,19 @@ public class BattleCharSkillHandler
 		{
 			if (this.m_vCharmedTargets[k].m_SkillHandler.m_pCharmer == this.m_pBattleChar)
 			{
-				BSData bsdata3 = this.m_vCharmedTargets[k].m_SkillHandler.FindBSData(62, this.m_pBattleChar.GetBUID());
-				bsdata3.m_pTarget.m_SkillHandler.DeactivateParam(bsdata3);
-				bsdata3.Init();
+				BSData charmedData = this.m_vCharmedTargets[k].m_SkillHandler.FindBSData(62, this.m_pBattleChar.GetBUID());
+				charmedData.m_pTarget.m_SkillHandler.DeactivateParam(charmedData);
+				charmedData.Init();
 			}
 		}
 		this.m_vCharmedTargets.Clear();
 		for (int l = 0; l < this.m_vGuardedTargets.Count; l++)
 		{
-			BSData bsdata4 = this.m_vGuardedTargets[l].m_SkillHandler.FindBSData(64, this.m_pBattleChar.GetBUID());
-			if (bsdata4 != null)
+			BSData guardedData = this.m_vGuardedTargets[l].m_SkillHandler.FindBSData(64, this.m_pBattleChar.GetBUID());
+			if (guardedData != null)
 			{
-				this.m_vGuardedTargets[l].m_SkillHandler.DeactivateParam(bsdata4);
-				bsdata4.Init();
+				this.m_vGuardedTargets[l].m_SkillHandler.DeactivateParam(guardedData);
+				guardedData.Init();
 			}
 		}
 		this.m_vGuardedTargets.Clear();
@@ -342,9 +342,9 @@ public class BattleCharSkillHandler
 
 	private void AddTaunted(NkBattleChar pTarget)
 	{
-		foreach (NkBattleChar nkBattleChar in this.m_vTauntedTargets)
+		foreach (NkBattleChar taunted in this.m_vTauntedTargets)
 		{
-			if (nkBattleChar == pTarget)
+			if (taunted == pTarget)
 			{
 				return;
 			}
@@ -366,9 +366,9 @@ public class BattleCharSkillHandler
 
 	private void AddCharmed(NkBattleChar pTarget)
 	{
-		foreach (NkBattleChar nkBattleChar in this.m_vCharmedTargets)
+		foreach (NkBattleChar charmed in this.m_vCharmedTargets)
 		{
-			if (nkBattleChar == pTarget)
+			if (charmed == pTarget)
 			{
 				return;
 			}
@@ -395,8 +395,8 @@ public class BattleCharSkillHandler
 		{
 			return false;
 		}
-		int battleSkillIndexByUnique = this.m_pBattleChar.GetBattleSkillIndexByUnique(skillUnique);
-		return battleSkillIndexByUnique != -1 && this.m_vCooldowns[battleSkillIndexByUnique] != 0;
+		int skillIndex = this.m_pBattleChar.GetBattleSkillIndexByUnique(skillUnique);
+		return skillIndex != -1 && this.m_vCooldowns[skillIndex] != 0;
 	}
 
 	public void ResetSkillCooldown(int skillUnique)
@@ -410,10 +410,10 @@ public class BattleCharSkillHandler
 				{
 					return;
 				}
-				int battleSkillIndexByUnique = this.m_pBattleChar.GetBattleSkillIndexByUnique(skillUnique);
-				if (battleSkillIndexByUnique != -1 && abilityInfo.m_nCooldown > 0 && !this.m_pBattleChar.PerformingPuppetSkill)
+				int skillIndex = this.m_pBattleChar.GetBattleSkillIndexByUnique(skillUnique);
+				if (skillIndex != -1 && abilityInfo.m_nCooldown > 0 && !this.m_pBattleChar.PerformingPuppetSkill)
 				{
-					this.m_vCooldowns[battleSkillIndexByUnique] = abilityInfo.m_nCooldown + 1;
+					this.m_vCooldowns[skillIndex] = abilityInfo.m_nCooldown + 1;
 				}
 			}
 			else
@@ -430,12 +430,12 @@ public class BattleCharSkillHandler
 			ABILITY_INFO abilityInfo = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(skillUnique);
 			if (abilityInfo != null)
 			{
-				int battleSkillIndexByUnique = this.m_pBattleChar.GetBattleSkillIndexByUnique(skillUnique);
-				if (battleSkillIndexByUnique == -1)
+				int skillIndex = this.m_pBattleChar.GetBattleSkillIndexByUnique(skillUnique);
+				if (skillIndex == -1)
 				{
 					return -1;
 				}
-				return this.m_vCooldowns[battleSkillIndexByUnique];
+				return this.m_vCooldowns[skillIndex];
 			}
 		}
 		return 0;
