@@ -172,42 +172,42 @@ public class SurvivorSatelliteTruck_UGUI : Form_UGUI
 
 	private void SetupEventBannerItemEvent(GS_GACHA_EVENT_INFO eventInfo)
 	{
-		GameObject gameObject = NrTSingleton<FormsManager_UGUI>.Instance.CreateUIFromResource("Mobile/DLG_UGUI/Shop/Satellite Event Banner", this.GetLayer());
-		gameObject.transform.SetParent(this.goEventBanner.transform, false);
-		Text text = null;
-		GameObject gameObject2 = null;
-		Transform[] componentsInChildren = gameObject.GetComponentsInChildren<Transform>(true);
+		GameObject banner = NrTSingleton<FormsManager_UGUI>.Instance.CreateUIFromResource("Mobile/DLG_UGUI/Shop/Satellite Event Banner", this.GetLayer());
+		banner.transform.SetParent(this.goEventBanner.transform, false);
+		Text amountText = null;
+		GameObject imageObj = null;
+		Transform[] componentsInChildren = banner.GetComponentsInChildren<Transform>(true);
 		foreach (Transform transform in componentsInChildren)
 		{
 			if (transform.name != null)
 			{
 				if (transform.name == "txt_amount")
 				{
-					text = transform.GetComponent<Text>();
+					amountText = transform.GetComponent<Text>();
 				}
 				else if (transform.name == "source")
 				{
-					gameObject2 = transform.gameObject;
+					imageObj = transform.gameObject;
 				}
 			}
 		}
-		if (text != null)
+		if (amountText != null)
 		{
 			if (eventInfo.i32MaxTally == eventInfo.i32CurrTally)
 			{
-				text.text = "This event is over!";
+				amountText.text = "This event is over!";
 			}
 			else
 			{
-				text.text = string.Format("{0}/{1} Left!", eventInfo.i32MaxTally - eventInfo.i32CurrTally, eventInfo.i32MaxTally);
+				amountText.text = string.Format("{0}/{1} Left!", eventInfo.i32MaxTally - eventInfo.i32CurrTally, eventInfo.i32MaxTally);
 			}
 		}
-		if (gameObject2 != null)
+		if (imageObj != null)
 		{
-			URLTexture_UGUI urltexture_UGUI = gameObject2.AddComponent<URLTexture_UGUI>();
-			if (urltexture_UGUI != null)
+			URLTexture_UGUI urlTexture = imageObj.AddComponent<URLTexture_UGUI>();
+			if (urlTexture != null)
 			{
-				urltexture_UGUI.LoadImage(new string(eventInfo.szImageURL), new URLTexture_UGUI.TextureLoadedDelegate(this.FinishImgStatic));
+				urlTexture.LoadImage(new string(eventInfo.szImageURL), new URLTexture_UGUI.TextureLoadedDelegate(this.FinishImgStatic));
 			}
 		}
 	}
@@ -251,9 +251,9 @@ public class SurvivorSatelliteTruck_UGUI : Form_UGUI
 
 	public void OnClickGoldSurvivor()
 	{
-		GS_GACHA_DATA_REQ gs_GACHA_DATA_REQ = new GS_GACHA_DATA_REQ();
-		gs_GACHA_DATA_REQ.i32PoolID = 1;
-		SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_GACHA_DATA_REQ, gs_GACHA_DATA_REQ);
+		GS_GACHA_DATA_REQ req = new GS_GACHA_DATA_REQ();
+		req.i32PoolID = 1;
+		SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_GACHA_DATA_REQ, req);
 	}
 
 	public void OnClickSilverBoth()
