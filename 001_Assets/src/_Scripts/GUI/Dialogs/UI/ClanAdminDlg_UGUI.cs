@@ -227,98 +227,98 @@ public class ClanAdminDlg_UGUI : Form_UGUI
 	private void SearchForPlayer(object obj)
 	{
 		string szCharName = obj as string;
-		GS_MULTIPLE_CHAR_SEARCH_REQ gS_MULTIPLE_CHAR_SEARCH_REQ = new GS_MULTIPLE_CHAR_SEARCH_REQ();
-		TKString.StringChar(szCharName.ToLower(), ref gS_MULTIPLE_CHAR_SEARCH_REQ.szCharName);
-		SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_MULTIPLE_CHAR_SEARCH_REQ, gS_MULTIPLE_CHAR_SEARCH_REQ);
+		GS_MULTIPLE_CHAR_SEARCH_REQ req = new GS_MULTIPLE_CHAR_SEARCH_REQ();
+		TKString.StringChar(szCharName.ToLower(), ref req.szCharName);
+		SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_MULTIPLE_CHAR_SEARCH_REQ, req);
 	}
 
 	private void OnClickInvite()
 	{
-		GenericSearchDlg_UGUI genericSearchDlg_UGUI = (GenericSearchDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
-		if (genericSearchDlg_UGUI != null)
+		GenericSearchDlg_UGUI searchDlg = (GenericSearchDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
+		if (searchDlg != null)
 		{
-			genericSearchDlg_UGUI.SetData(SearchForPlayer, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19962"), G_ID_UGUI.CLAN_ADMIN_DLG);
+			searchDlg.SetData(SearchForPlayer, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19962"), G_ID_UGUI.CLAN_ADMIN_DLG);
 		}
 	}
 
 	private void ViewPlayerProfileByID(object obj)
 	{
-		GenericSelectionInfo genericSelectionInfo = obj as GenericSelectionInfo;
+		GenericSelectionInfo selectionInfo = obj as GenericSelectionInfo;
 	}
 
 	public void SetCharacterList(int charCount, ref GAME.CHAR_SEARCH_INFO[] charInfo)
 	{
 		if (charCount > 0)
 		{
-			GenericPlayerListDlg_UGUI genericPlayerListDlg_UGUI = (GenericPlayerListDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.GENERIC_PLAYER_LIST_DLG);
-			if (genericPlayerListDlg_UGUI != null)
+			GenericPlayerListDlg_UGUI playerListDlg = (GenericPlayerListDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.GENERIC_PLAYER_LIST_DLG);
+			if (playerListDlg != null)
 			{
-				GenericPlayerInfo[] array = new GenericPlayerInfo[charCount];
+				GenericPlayerInfo[] playerInfos = new GenericPlayerInfo[charCount];
 				for (int i = 0; i < charCount; i++)
 				{
-					array[i] = new GenericPlayerInfo();
-					array[i].i64PersonID = charInfo[i].i64CharPersonID;
-					array[i].i32CharLevel = charInfo[i].i32CharLevel;
-					array[i].sCharName = TKString.NEWString(charInfo[i].szCharName);
-					array[i].sClanName = TKString.NEWString(charInfo[i].szGuildName);
-					array[i].ui8ClanRank = charInfo[i].ui8GuildRank;
-					array[i].ui8ClanFrameID = charInfo[i].ui8GuildFrameID;
-					array[i].ui8ClanFrameColorID = charInfo[i].ui8GuildFrameColorID;
-					array[i].ui8ClanBackgroundID = charInfo[i].ui8GuildBackgroundID;
-					array[i].ui8ClanBackgroundPriColorID = charInfo[i].ui8GuildBackgroundPrimaryColorID;
-					array[i].ui8ClanBackgroundSecColorID = charInfo[i].ui8GuildBackgroundSecondaryColorID;
-					array[i].ui8ClanDecalID = charInfo[i].ui8GuildDecalID;
-					array[i].ui8ClanDecalColorID = charInfo[i].ui8GuildDecalColorID;
+					playerInfos[i] = new GenericPlayerInfo();
+					playerInfos[i].i64PersonID = charInfo[i].i64CharPersonID;
+					playerInfos[i].i32CharLevel = charInfo[i].i32CharLevel;
+					playerInfos[i].sCharName = TKString.NEWString(charInfo[i].szCharName);
+					playerInfos[i].sClanName = TKString.NEWString(charInfo[i].szGuildName);
+					playerInfos[i].ui8ClanRank = charInfo[i].ui8GuildRank;
+					playerInfos[i].ui8ClanFrameID = charInfo[i].ui8GuildFrameID;
+					playerInfos[i].ui8ClanFrameColorID = charInfo[i].ui8GuildFrameColorID;
+					playerInfos[i].ui8ClanBackgroundID = charInfo[i].ui8GuildBackgroundID;
+					playerInfos[i].ui8ClanBackgroundPriColorID = charInfo[i].ui8GuildBackgroundPrimaryColorID;
+					playerInfos[i].ui8ClanBackgroundSecColorID = charInfo[i].ui8GuildBackgroundSecondaryColorID;
+					playerInfos[i].ui8ClanDecalID = charInfo[i].ui8GuildDecalID;
+					playerInfos[i].ui8ClanDecalColorID = charInfo[i].ui8GuildDecalColorID;
 				}
-				genericPlayerListDlg_UGUI.OkEventImmediatelyClose = false;
-				genericPlayerListDlg_UGUI.SetData(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("20232"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19963"), ViewPlayerProfileByID, charCount, ref array, G_ID_UGUI.CLAN_ADMIN_DLG, false);
+				playerListDlg.OkEventImmediatelyClose = false;
+				playerListDlg.SetData(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("20232"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19963"), ViewPlayerProfileByID, charCount, ref playerInfos, G_ID_UGUI.CLAN_ADMIN_DLG, false);
 			}
 		}
 		else
 		{
-			GenericSearchDlg_UGUI genericSearchDlg_UGUI = (GenericSearchDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
-			if (genericSearchDlg_UGUI != null)
+			GenericSearchDlg_UGUI searchDlg = (GenericSearchDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.GENERIC_SEARCH_DLG);
+			if (searchDlg != null)
 			{
-				genericSearchDlg_UGUI.SetError(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("203093"));
+				searchDlg.SetError(NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("203093"));
 			}
 		}
 	}
 
 	private void OnClickApplications()
 	{
-		ClanRequestsDlg_UGUI clanRequestsDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CLAN_REQUESTS_DLG) as ClanRequestsDlg_UGUI;
+		ClanRequestsDlg_UGUI requestsDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.CLAN_REQUESTS_DLG) as ClanRequestsDlg_UGUI;
 	}
 
 	private void OnClickClanMail()
 	{
-		MailSendDlg_UGUI mailSendDlg_UGUI = (MailSendDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
-		if (mailSendDlg_UGUI != null)
+		MailSendDlg_UGUI mailDlg = (MailSendDlg_UGUI)NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MAIL_SEND_DLG);
+		if (mailDlg != null)
 		{
-			mailSendDlg_UGUI.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.CLAN);
+			mailDlg.SetMode(MailSendDlg_UGUI.eMAILSEND_MODE.CLAN);
 		}
 	}
 
 	private void OnClickEmblem()
 	{
-		GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ = new GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ();
-		gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
-		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ, gS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ);
+		GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ req = new GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ();
+		req.i64GuildID = NrTSingleton<NewGuildManager>.Instance.GetGuildID();
+		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_EMBLEM_UNLOCKS_GET_REQ, req);
 	}
 
 	private void OnClickLeave()
 	{
-		MsgBoxDlg_UGUI msgBoxDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
-		msgBoxDlg_UGUI.SetMsg(LeaveClan, null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19973"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19974"), eMsgType.YES_NO);
+		MsgBoxDlg_UGUI msgBox = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
+		msgBox.SetMsg(LeaveClan, null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19973"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19974"), eMsgType.YES_NO);
 	}
 
 	private void LeaveClan(object obj)
 	{
 		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_MEMBER_LEAVE_REQ);
 		Close();
-		ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-		if (clanDlg_UGUI != null)
+		ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+		if (clanDlg != null)
 		{
-			clanDlg_UGUI.Close();
+			clanDlg.Close();
 		}
 	}
 
@@ -326,8 +326,8 @@ public class ClanAdminDlg_UGUI : Form_UGUI
 	{
 		if (NrTSingleton<NewGuildManager>.Instance.IsMaster(NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.m_PersonID))
 		{
-			MsgBoxDlg_UGUI msgBoxDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
-			msgBoxDlg_UGUI.SetMsg(DisbandClan, null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19975"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19976"), eMsgType.YES_NO);
+			MsgBoxDlg_UGUI msgBox = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.MSGBOX_DLG) as MsgBoxDlg_UGUI;
+			msgBox.SetMsg(DisbandClan, null, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19975"), NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("19976"), eMsgType.YES_NO);
 		}
 	}
 
@@ -335,10 +335,10 @@ public class ClanAdminDlg_UGUI : Form_UGUI
 	{
 		SendPacket.GetInstance().SendObject((int)PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_NEWGUILD_DELETE_REQ);
 		Close();
-		ClanDlg_UGUI clanDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
-		if (clanDlg_UGUI != null)
+		ClanDlg_UGUI clanDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.CLAN_DLG) as ClanDlg_UGUI;
+		if (clanDlg != null)
 		{
-			clanDlg_UGUI.Close();
+			clanDlg.Close();
 		}
 	}
 
