@@ -370,11 +370,11 @@ public class TerritoryMap {
         bool pass = TagAssert(tag, "POLY");
 
         uint size = ReadU32();
-        int  num  = (int)ReadU32();
+        int  count  = (int)ReadU32();
 
 		switch (m_version){
 			case 2:
-				for(int i=0; i<num; i++){
+				for(int i=0; i<count; i++){
 					TerritoryBuildingObject building = new TerritoryBuildingObject();
 					
 					building.m_type = (byte)TerritoryBuildingObject.Building.POLY;
@@ -419,7 +419,7 @@ public class TerritoryMap {
 				}
 				break;
 			case 3:
-				for(int i=0; i<num; i++){
+				for(int i=0; i<count; i++){
 					TerritoryBuildingObject building = new TerritoryBuildingObject();
 					
 					int points = 3;
@@ -514,13 +514,13 @@ public class TerritoryMap {
 			case 2: {
 		        int count = (int)ReadU32();
 		        for (int i = 0; i < count; i++) {
-					List<ushort> list = new List<ushort>();
+					List<ushort> intersection = new List<ushort>();
 					for(int j=0; j<4; j++) {
 						int index = (int)ReadU32();
 						if(index < count)
-							list.Add((ushort)index);
+							intersection.Add((ushort)index);
 					}
-			        m_intersections.Add(list);
+			        m_intersections.Add(intersection);
 		        }
 		        break;
 			   }
@@ -528,12 +528,12 @@ public class TerritoryMap {
 		        int count = (int)ReadU16();
 		        for (int i = 0; i < count; i++) {
 					int c = (int)ReadU8();
-					List<ushort> list = new List<ushort>();
+					List<ushort> intersection = new List<ushort>();
 					while(c > 0) {
 						--c;
-						list.Add(ReadU16());
+						intersection.Add(ReadU16());
 					}
-			        m_intersections.Add(list);
+			        m_intersections.Add(intersection);
 		        }
 		        break;
 			   }
@@ -546,11 +546,11 @@ public class TerritoryMap {
         bool pass = TagAssert(tag, "BLDG");
 
         uint size = ReadU32();
-        int  num  = (int)ReadU32();
+        int  count  = (int)ReadU32();
 
         switch (m_version) {
             case 0:
-                for (int i = 0; i < num; i++) {
+                for (int i = 0; i < count; i++) {
                     TerritoryBuildingObject building = new TerritoryBuildingObject();
                     building.m_type = ReadU8();
                     building.m_seed = (int)ReadU32();
@@ -567,7 +567,7 @@ public class TerritoryMap {
                 }
                 break;
             case 1:
-                for (int i = 0; i < num; i++) {
+                for (int i = 0; i < count; i++) {
                     TerritoryBuildingObject building = new TerritoryBuildingObject();
                     building.m_type = ReadU8();
                     building.m_seed = (int)ReadU32();
@@ -583,7 +583,7 @@ public class TerritoryMap {
                 }
                 break;
             case 2:
-                for (int i = 0; i < num; i++) {
+                for (int i = 0; i < count; i++) {
                     TerritoryBuildingObject building = new TerritoryBuildingObject();
                     building.m_type = ReadU8();
                     building.m_seed = (int)ReadU32();
@@ -599,7 +599,7 @@ public class TerritoryMap {
                 }
                 return ReadPolyBuildings();
             case 3:
-                for (int i = 0; i < num; i++) {
+                for (int i = 0; i < count; i++) {
                     TerritoryBuildingObject building = new TerritoryBuildingObject();
                     building.m_type = ReadU8();
                     building.m_seed = (int)ReadU16();
@@ -721,8 +721,8 @@ public class TerritoryMap {
 					using( Stream s = zf.GetInputStream( zipEntry ) ) {
 						int size = (int)s.Length;
 						ret     = new byte[size];
-						int num = s.Read( ret, 0, size );
-						if ( num != size )
+						int bytesRead = s.Read( ret, 0, size );
+						if ( bytesRead != size )
 							throw new Exception( "file stream error" );
 					}
 				}
