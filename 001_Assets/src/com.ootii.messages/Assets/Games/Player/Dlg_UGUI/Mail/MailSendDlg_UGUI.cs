@@ -160,38 +160,38 @@ public class MailSendDlg_UGUI : Form_UGUI
     
     void SendMessage(object obj)
     {
-        PROTOCOL.GAME.GS_MAILBOX_SEND_REQ       kMailbox_Send_Req = new PROTOCOL.GAME.GS_MAILBOX_SEND_REQ();
+        PROTOCOL.GAME.GS_MAILBOX_SEND_REQ       req = new PROTOCOL.GAME.GS_MAILBOX_SEND_REQ();
         
-        TKString.StringChar(m_controls.m_txtPlayerName.text.ToLower(), ref kMailbox_Send_Req.szRecvCharName);
-        TKString.StringChar(m_controls.m_inputMessage.text, ref kMailbox_Send_Req.szComment);
+        TKString.StringChar(m_controls.m_txtPlayerName.text.ToLower(), ref req.szRecvCharName);
+        TKString.StringChar(m_controls.m_inputMessage.text, ref req.szComment);
 
-        kMailbox_Send_Req.nRecvType = (int)GAME.EmMAIL_RECV_TYPE.EMMAIL_REV_SINGLE;
-        kMailbox_Send_Req.i8Push = 0;
-        kMailbox_Send_Req.nMoney = 0;
-        kMailbox_Send_Req.nFee = (int)GAME.FixedData.MAIL_NORMAL_FEE;
-        kMailbox_Send_Req.nPosType = (int)GAME.EmPOSITION.POS_NULL;
-        kMailbox_Send_Req.sPosItem = -1;
+        req.nRecvType = (int)GAME.EmMAIL_RECV_TYPE.EMMAIL_REV_SINGLE;
+        req.i8Push = 0;
+        req.nMoney = 0;
+        req.nFee = (int)GAME.FixedData.MAIL_NORMAL_FEE;
+        req.nPosType = (int)GAME.EmPOSITION.POS_NULL;
+        req.sPosItem = -1;
         
-        PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_MAILBOX_SEND_REQ, kMailbox_Send_Req);
+        PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_MAILBOX_SEND_REQ, req);
 
         Close();
     }
         
     void SendClanMail(object obj)
     {
-        PROTOCOL.GAME.GS_MAILBOX_SEND_REQ       gs_mailbox_send_req = new PROTOCOL.GAME.GS_MAILBOX_SEND_REQ();
+        PROTOCOL.GAME.GS_MAILBOX_SEND_REQ       req = new PROTOCOL.GAME.GS_MAILBOX_SEND_REQ();
 
-        TKString.StringChar(m_controls.m_txtPlayerName.text.ToLower(), ref gs_mailbox_send_req.szRecvCharName);
-        TKString.StringChar(m_controls.m_inputMessage.text, ref gs_mailbox_send_req.szComment);
+        TKString.StringChar(m_controls.m_txtPlayerName.text.ToLower(), ref req.szRecvCharName);
+        TKString.StringChar(m_controls.m_inputMessage.text, ref req.szComment);
 
-        gs_mailbox_send_req.nRecvType = (int)GAME.EmMAIL_RECV_TYPE.EMMAIL_REV_GUILD;
-        gs_mailbox_send_req.i8Push = 0;
-        gs_mailbox_send_req.nMoney = 0;
-        gs_mailbox_send_req.nFee = 0;
-        gs_mailbox_send_req.nPosType = (int)GAME.EmPOSITION.POS_NULL;
-        gs_mailbox_send_req.sPosItem = -1;
+        req.nRecvType = (int)GAME.EmMAIL_RECV_TYPE.EMMAIL_REV_GUILD;
+        req.i8Push = 0;
+        req.nMoney = 0;
+        req.nFee = 0;
+        req.nPosType = (int)GAME.EmPOSITION.POS_NULL;
+        req.sPosItem = -1;
 
-        PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID)GAME.NkOpcode.GS_MAILBOX_SEND_REQ, gs_mailbox_send_req);
+        PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID)GAME.NkOpcode.GS_MAILBOX_SEND_REQ, req);
 
         Close();
     }
