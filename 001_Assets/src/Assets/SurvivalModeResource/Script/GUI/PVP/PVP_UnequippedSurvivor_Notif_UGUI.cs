@@ -39,12 +39,12 @@ public class PVP_UnequippedSurvivor_Notif_UGUI : Form_UGUI
 
 	public void SetUnequippedSolID(long unequippedSolID, bool bIsInScavengeSquad, bool bIsInPvPAttackSquad, bool bIsInPvPDefenseSquad, int numSquads)
 	{
-		NkSoldierInfo soldierInfoFromSolID = InfiBattleCommon.GetSoldierInfoFromSolID(unequippedSolID);
-		if (soldierInfoFromSolID == null)
+		NkSoldierInfo soldierInfo = InfiBattleCommon.GetSoldierInfoFromSolID(unequippedSolID);
+		if (soldierInfo == null)
 		{
 			return;
 		}
-		NrCharKindInfo charKindInfo = soldierInfoFromSolID.GetCharKindInfo();
+		NrCharKindInfo charKindInfo = soldierInfo.GetCharKindInfo();
 		if (charKindInfo == null)
 		{
 			return;
@@ -53,27 +53,27 @@ public class PVP_UnequippedSurvivor_Notif_UGUI : Form_UGUI
 		{
 			Close();
 		}
-		string empty = string.Empty;
+		string squadName = string.Empty;
 		if (numSquads > 1)
 		{
-			empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99453");
+			squadName = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99453");
 		}
 		else if (bIsInScavengeSquad)
 		{
-			empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99452");
+			squadName = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99452");
 		}
 		else if (bIsInPvPAttackSquad)
 		{
-			empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99451");
+			squadName = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99451");
 		}
 		else if (bIsInPvPDefenseSquad)
 		{
-			empty = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99450");
+			squadName = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99450");
 		}
-		CHARKIND_INFO cHARKIND_INFO = charKindInfo.GetCHARKIND_INFO();
-		string textFromCharInfo = NrTSingleton<NrTextMgr>.Instance.GetTextFromCharInfo(cHARKIND_INFO.TEXTKEY_NAME);
-		string empty2 = string.Empty;
-		NrTSingleton<CTextParser>.Instance.ReplaceParam(ref empty2, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99454"), "SurvivorName", textFromCharInfo, "SquadName", empty);
-		m_txtBody.text = empty2;
+		CHARKIND_INFO kindInfo = charKindInfo.GetCHARKIND_INFO();
+		string survivorName = NrTSingleton<NrTextMgr>.Instance.GetTextFromCharInfo(kindInfo.TEXTKEY_NAME);
+		string bodyText = string.Empty;
+		NrTSingleton<CTextParser>.Instance.ReplaceParam(ref bodyText, NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99454"), "SurvivorName", survivorName, "SquadName", squadName);
+		m_txtBody.text = bodyText;
 	}
 }
