@@ -23,134 +23,134 @@ public class CheatSelectorDlg_UGUI : Form_UGUI
 		this.m_control.m_objToggleTemplate.SetActive(false);
 		foreach (Transform item in this.m_control.m_objButtonTemplate.transform.parent)
 		{
-			Transform transform = item;
-			if (transform.gameObject != this.m_control.m_objButtonTemplate && transform.gameObject != this.m_control.m_objToggleTemplate)
+			Transform child = item;
+			if (child.gameObject != this.m_control.m_objButtonTemplate && child.gameObject != this.m_control.m_objToggleTemplate)
 			{
-				UnityEngine.Object.Destroy(transform.gameObject);
+				UnityEngine.Object.Destroy(child.gameObject);
 			}
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject.SetActive(true);
-		gameObject.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheat));
-		gameObject.transform.Find("btn_txt").GetComponent<Text>().text = "SOLDIERS";
-		GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject2.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject2.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject2.SetActive(true);
-		gameObject2.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatShard));
-		gameObject2.transform.Find("btn_txt").GetComponent<Text>().text = "SOLDIER SHARDS";
-		GameObject gameObject3 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject3.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject3.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject3.SetActive(true);
-		gameObject3.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatPatch));
-		gameObject3.transform.Find("btn_txt").GetComponent<Text>().text = "PATCHES";
-		GameObject gameObject4 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject4.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject4.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject4.SetActive(true);
-		gameObject4.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatEnhancement));
-		gameObject4.transform.Find("btn_txt").GetComponent<Text>().text = "ENHANCEMENTS";
-		GameObject gameObject5 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject5.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject5.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject5.SetActive(true);
-		gameObject5.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatMission));
-		gameObject5.transform.Find("btn_txt").GetComponent<Text>().text = "MISSIONS";
-		GameObject gameObject6 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject6.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject6.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject6.SetActive(true);
-		gameObject6.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatMap));
-		gameObject6.transform.Find("btn_txt").GetComponent<Text>().text = "BATTLE MAPS";
-		GameObject gameObject7 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject7.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject7.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject7.SetActive(true);
-		gameObject7.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatSoldierEnhance));
-		gameObject7.transform.Find("btn_txt").GetComponent<Text>().text = "SOLDIER ENHANCE";
-		GameObject gameObject8 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
-		gameObject8.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject8.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject8.SetActive(true);
-		gameObject8.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickExecutions));
-		gameObject8.transform.Find("btn_txt").GetComponent<Text>().text = "EXECUTIONS ON/OFF";
+		GameObject soldiersButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		soldiersButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		soldiersButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		soldiersButton.SetActive(true);
+		soldiersButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheat));
+		soldiersButton.transform.Find("btn_txt").GetComponent<Text>().text = "SOLDIERS";
+		GameObject shardsButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		shardsButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		shardsButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		shardsButton.SetActive(true);
+		shardsButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatShard));
+		shardsButton.transform.Find("btn_txt").GetComponent<Text>().text = "SOLDIER SHARDS";
+		GameObject patchesButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		patchesButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		patchesButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		patchesButton.SetActive(true);
+		patchesButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatPatch));
+		patchesButton.transform.Find("btn_txt").GetComponent<Text>().text = "PATCHES";
+		GameObject enhancementsButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		enhancementsButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		enhancementsButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		enhancementsButton.SetActive(true);
+		enhancementsButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatEnhancement));
+		enhancementsButton.transform.Find("btn_txt").GetComponent<Text>().text = "ENHANCEMENTS";
+		GameObject missionsButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		missionsButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		missionsButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		missionsButton.SetActive(true);
+		missionsButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatMission));
+		missionsButton.transform.Find("btn_txt").GetComponent<Text>().text = "MISSIONS";
+		GameObject mapsButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		mapsButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		mapsButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		mapsButton.SetActive(true);
+		mapsButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatMap));
+		mapsButton.transform.Find("btn_txt").GetComponent<Text>().text = "BATTLE MAPS";
+		GameObject soldierEnhanceButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		soldierEnhanceButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		soldierEnhanceButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		soldierEnhanceButton.SetActive(true);
+		soldierEnhanceButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatSoldierEnhance));
+		soldierEnhanceButton.transform.Find("btn_txt").GetComponent<Text>().text = "SOLDIER ENHANCE";
+		GameObject executionsToggle = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
+		executionsToggle.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		executionsToggle.transform.localScale = new Vector3(1f, 1f, 1f);
+		executionsToggle.SetActive(true);
+		executionsToggle.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickExecutions));
+		executionsToggle.transform.Find("btn_txt").GetComponent<Text>().text = "EXECUTIONS ON/OFF";
 		if (CheatSelectorDlg_UGUI.m_ExecutionsEnabled)
 		{
-			gameObject8.transform.GetComponent<Toggle>().isOn = true;
+			executionsToggle.transform.GetComponent<Toggle>().isOn = true;
 		}
-		GameObject gameObject9 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
-		gameObject9.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject9.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject9.SetActive(true);
-		gameObject9.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickBattlePlates));
-		gameObject9.transform.Find("btn_txt").GetComponent<Text>().text = "BATTLE PLATES ON/OFF";
+		GameObject platesToggle = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
+		platesToggle.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		platesToggle.transform.localScale = new Vector3(1f, 1f, 1f);
+		platesToggle.SetActive(true);
+		platesToggle.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickBattlePlates));
+		platesToggle.transform.Find("btn_txt").GetComponent<Text>().text = "BATTLE PLATES ON/OFF";
 		if (Battle.IsPlateOverride)
 		{
-			gameObject9.transform.GetComponent<Toggle>().isOn = true;
+			platesToggle.transform.GetComponent<Toggle>().isOn = true;
 		}
-		GameObject gameObject10 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
-		gameObject10.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject10.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject10.SetActive(true);
-		gameObject10.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickUIOff));
-		gameObject10.transform.Find("btn_txt").GetComponent<Text>().text = "ABILITY UI ON/OFF";
+		GameObject uiOffToggle = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
+		uiOffToggle.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		uiOffToggle.transform.localScale = new Vector3(1f, 1f, 1f);
+		uiOffToggle.SetActive(true);
+		uiOffToggle.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickUIOff));
+		uiOffToggle.transform.Find("btn_txt").GetComponent<Text>().text = "ABILITY UI ON/OFF";
 		if (CheatSelectorDlg_UGUI.m_UIOff)
 		{
-			gameObject10.transform.GetComponent<Toggle>().isOn = true;
+			uiOffToggle.transform.GetComponent<Toggle>().isOn = true;
 		}
-		GameObject gameObject11 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject11.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
-		gameObject11.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject11.SetActive(true);
-		gameObject11.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatLevelUp));
-		gameObject11.transform.Find("btn_txt").GetComponent<Text>().text = "Level Up";
-		GameObject gameObject12 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
-		gameObject12.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject12.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject12.SetActive(true);
-		gameObject12.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickFPS));
-		gameObject12.transform.Find("btn_txt").GetComponent<Text>().text = "FPS INDICATOR ON/OFF";
+		GameObject levelUpButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		levelUpButton.transform.SetParent(this.m_control.m_objButtonTemplate.transform.parent);
+		levelUpButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		levelUpButton.SetActive(true);
+		levelUpButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCheatLevelUp));
+		levelUpButton.transform.Find("btn_txt").GetComponent<Text>().text = "Level Up";
+		GameObject fpsToggle = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
+		fpsToggle.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		fpsToggle.transform.localScale = new Vector3(1f, 1f, 1f);
+		fpsToggle.SetActive(true);
+		fpsToggle.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickFPS));
+		fpsToggle.transform.Find("btn_txt").GetComponent<Text>().text = "FPS INDICATOR ON/OFF";
 		if (NmMainFrameWork.showFPS)
 		{
-			gameObject12.transform.GetComponent<Toggle>().isOn = true;
+			fpsToggle.transform.GetComponent<Toggle>().isOn = true;
 		}
-		GameObject gameObject13 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
-		gameObject13.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject13.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject13.SetActive(true);
-		gameObject13.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickShowDownloadList));
-		gameObject13.transform.Find("btn_txt").GetComponent<Text>().text = "SHOW DOWNLOAD LIST ON/OFF";
+		GameObject downloadListToggle = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objToggleTemplate);
+		downloadListToggle.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		downloadListToggle.transform.localScale = new Vector3(1f, 1f, 1f);
+		downloadListToggle.SetActive(true);
+		downloadListToggle.transform.GetComponent<Toggle>().onValueChanged.AddListener(new UnityEngine.Events.UnityAction<bool>(this.OnClickShowDownloadList));
+		downloadListToggle.transform.Find("btn_txt").GetComponent<Text>().text = "SHOW DOWNLOAD LIST ON/OFF";
 		if (NmMainFrameWork.m_showFilesBeingDownloaded)
 		{
-			gameObject13.transform.GetComponent<Toggle>().isOn = true;
+			downloadListToggle.transform.GetComponent<Toggle>().isOn = true;
 		}
-		GameObject gameObject14 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject14.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject14.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject14.SetActive(true);
-		gameObject14.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickDefaultAI));
-		gameObject14.transform.Find("btn_txt").GetComponent<Text>().text = "Default AI";
-		GameObject gameObject15 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject15.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject15.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject15.SetActive(true);
-		gameObject15.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickForceAISkill1));
-		gameObject15.transform.Find("btn_txt").GetComponent<Text>().text = "Force AI Skill 1";
-		GameObject gameObject16 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject16.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject16.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject16.SetActive(true);
-		gameObject16.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickForceAISkill2));
-		gameObject16.transform.Find("btn_txt").GetComponent<Text>().text = "Force AI Skill 2";
-		GameObject gameObject17 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
-		gameObject17.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
-		gameObject17.transform.localScale = new Vector3(1f, 1f, 1f);
-		gameObject17.SetActive(true);
-		gameObject17.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCharacterChecker));
-		gameObject17.transform.Find("btn_txt").GetComponent<Text>().text = "Character Checker";
+		GameObject defaultAIButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		defaultAIButton.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		defaultAIButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		defaultAIButton.SetActive(true);
+		defaultAIButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickDefaultAI));
+		defaultAIButton.transform.Find("btn_txt").GetComponent<Text>().text = "Default AI";
+		GameObject aiSkill1Button = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		aiSkill1Button.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		aiSkill1Button.transform.localScale = new Vector3(1f, 1f, 1f);
+		aiSkill1Button.SetActive(true);
+		aiSkill1Button.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickForceAISkill1));
+		aiSkill1Button.transform.Find("btn_txt").GetComponent<Text>().text = "Force AI Skill 1";
+		GameObject aiSkill2Button = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		aiSkill2Button.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		aiSkill2Button.transform.localScale = new Vector3(1f, 1f, 1f);
+		aiSkill2Button.SetActive(true);
+		aiSkill2Button.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickForceAISkill2));
+		aiSkill2Button.transform.Find("btn_txt").GetComponent<Text>().text = "Force AI Skill 2";
+		GameObject characterCheckerButton = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objButtonTemplate);
+		characterCheckerButton.transform.SetParent(this.m_control.m_objToggleTemplate.transform.parent);
+		characterCheckerButton.transform.localScale = new Vector3(1f, 1f, 1f);
+		characterCheckerButton.SetActive(true);
+		characterCheckerButton.transform.GetComponent<Button>().onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnClickCharacterChecker));
+		characterCheckerButton.transform.Find("btn_txt").GetComponent<Text>().text = "Character Checker";
 	}
 
 	private void OnClickClose()
@@ -195,9 +195,9 @@ public class CheatSelectorDlg_UGUI : Form_UGUI
 
 	private void OnClickExecutions(bool isOn)
 	{
-		PROTOCOL.GAME.GS_EXECUTION_OVERRIDE_NFY gS_EXECUTION_OVERRIDE_NFY = new PROTOCOL.GAME.GS_EXECUTION_OVERRIDE_NFY();
-		gS_EXECUTION_OVERRIDE_NFY.i8ForceExecutions = (byte)(isOn ? 1 : 0);
-		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_EXECUTION_OVERRIDE_NFY, gS_EXECUTION_OVERRIDE_NFY);
+		PROTOCOL.GAME.GS_EXECUTION_OVERRIDE_NFY nfy = new PROTOCOL.GAME.GS_EXECUTION_OVERRIDE_NFY();
+		nfy.i8ForceExecutions = (byte)(isOn ? 1 : 0);
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_EXECUTION_OVERRIDE_NFY, nfy);
 		CheatSelectorDlg_UGUI.m_ExecutionsEnabled = isOn;
 	}
 
@@ -229,23 +229,23 @@ public class CheatSelectorDlg_UGUI : Form_UGUI
 
 	private void OnClickDefaultAI()
 	{
-		PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY gS_FORCE_AI_SKILL_NFY = new PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY();
-		gS_FORCE_AI_SKILL_NFY.i8SkillSlot = 0;
-		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FORCE_AI_SKILL_NFY, gS_FORCE_AI_SKILL_NFY);
+		PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY nfy = new PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY();
+		nfy.i8SkillSlot = 0;
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FORCE_AI_SKILL_NFY, nfy);
 	}
 
 	private void OnClickForceAISkill1()
 	{
-		PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY gS_FORCE_AI_SKILL_NFY = new PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY();
-		gS_FORCE_AI_SKILL_NFY.i8SkillSlot = 1;
-		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FORCE_AI_SKILL_NFY, gS_FORCE_AI_SKILL_NFY);
+		PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY nfy = new PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY();
+		nfy.i8SkillSlot = 1;
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FORCE_AI_SKILL_NFY, nfy);
 	}
 
 	private void OnClickForceAISkill2()
 	{
-		PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY gS_FORCE_AI_SKILL_NFY = new PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY();
-		gS_FORCE_AI_SKILL_NFY.i8SkillSlot = 2;
-		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FORCE_AI_SKILL_NFY, gS_FORCE_AI_SKILL_NFY);
+		PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY nfy = new PROTOCOL.GAME.GS_FORCE_AI_SKILL_NFY();
+		nfy.i8SkillSlot = 2;
+		PROTOCOL.SendPacket.GetInstance().SendObject(PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_FORCE_AI_SKILL_NFY, nfy);
 	}
 
 	private void OnClickCharacterChecker()
