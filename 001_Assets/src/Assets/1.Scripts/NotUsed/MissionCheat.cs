@@ -81,8 +81,8 @@ public class MissionCheat_UGUI : Form_UGUI
   {
     for (int i = 0; i < this.m_vMissionInfo.Count; i++)
     {
-      GAME.SCAVENGE_MISSION_INFO sCAVENGE_MISSION_INFO = this.m_vMissionInfo[i];
-      if (sCAVENGE_MISSION_INFO.i32MissionID == missionID && sCAVENGE_MISSION_INFO.i32ChapterID == chapterID && sCAVENGE_MISSION_INFO.i32CategoryID == categoryID)
+      GAME.SCAVENGE_MISSION_INFO missionInfo = this.m_vMissionInfo[i];
+      if (missionInfo.i32MissionID == missionID && missionInfo.i32ChapterID == chapterID && missionInfo.i32CategoryID == categoryID)
       {
         return this.m_vMissionInfo[i];
       }
@@ -94,8 +94,8 @@ public class MissionCheat_UGUI : Form_UGUI
   {
     for (int i = 0; i < this.m_vMissionInfo.Count; i++)
     {
-      GAME.SCAVENGE_MISSION_INFO sCAVENGE_MISSION_INFO = this.m_vMissionInfo[i];
-      if (sCAVENGE_MISSION_INFO.i32MissionID == missionID && sCAVENGE_MISSION_INFO.i32ChapterID == chapterID && sCAVENGE_MISSION_INFO.i32CategoryID == categoryID)
+      GAME.SCAVENGE_MISSION_INFO missionInfo = this.m_vMissionInfo[i];
+      if (missionInfo.i32MissionID == missionID && missionInfo.i32ChapterID == chapterID && missionInfo.i32CategoryID == categoryID)
       {
         return this.m_vPotentialSpoils[i];
       }
@@ -107,8 +107,8 @@ public class MissionCheat_UGUI : Form_UGUI
   {
     for (int i = 0; i < this.m_vMissionInfo.Count; i++)
     {
-      GAME.SCAVENGE_MISSION_INFO sCAVENGE_MISSION_INFO = this.m_vMissionInfo[i];
-      if (sCAVENGE_MISSION_INFO.i32MissionID == missionID && sCAVENGE_MISSION_INFO.i32ChapterID == chapterID && sCAVENGE_MISSION_INFO.i32CategoryID == categoryID)
+      GAME.SCAVENGE_MISSION_INFO missionInfo = this.m_vMissionInfo[i];
+      if (missionInfo.i32MissionID == missionID && missionInfo.i32ChapterID == chapterID && missionInfo.i32CategoryID == categoryID)
       {
         return this.m_vLootTableInfoList[i];
       }
@@ -123,7 +123,7 @@ public class MissionCheat_UGUI : Form_UGUI
   public void SetupDlg(int _nCategoryID)
   {
     int nToggleSelectIndex = -1;
-    int num = -1;
+    int selectedIndex = -1;
     this.m_nCategoryID = _nCategoryID;
     for (int i = 0; i < this.m_vChaperObjects.Count; i++)
     {
@@ -133,41 +133,41 @@ public class MissionCheat_UGUI : Form_UGUI
     this.m_vChaperObjects.Clear();
     this.m_togChapterToggles.Clear();
     Category categoryInfo = MissionDataContainer.MissionDataInstance.m_campaign.GetCategoryInfo(_nCategoryID);
-    int num2 = 0;
-    int num3 = 0;
-    num2 = categoryInfo.m_chapters.Length;
-    int num4 = 0;
-    for (; num3 < num2; num3++)
+    int chapterCount = 0;
+    int slotIndex = 0;
+    chapterCount = categoryInfo.m_chapters.Length;
+    int chapterIndex = 0;
+    for (; slotIndex < chapterCount; slotIndex++)
     {
-      Chapter chapter2 = categoryInfo.m_chapters[num3].m_chapter;
-      if (chapter2 == null)
+      Chapter chapter = categoryInfo.m_chapters[slotIndex].m_chapter;
+      if (chapter == null)
       {
         continue;
       }
-      if (num4 == nToggleSelectIndex)
+      if (chapterIndex == nToggleSelectIndex)
       {
-        num = num4;
+        selectedIndex = chapterIndex;
       }
-      if (this.IsChapterUnlocked(_nCategoryID, num4))
+      if (this.IsChapterUnlocked(_nCategoryID, chapterIndex))
       {
         GameObject slot = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objExampleChapter);
-        this.SetupChapterSlot(slot, chapter2, num4);
+        this.SetupChapterSlot(slot, chapter, chapterIndex);
       }
       else
       {
         GameObject slot2 = UnityEngine.Object.Instantiate<GameObject>(this.m_control.m_objExampleChapter);
-        this.SetupChapterSlot(slot2, chapter2, num4);
+        this.SetupChapterSlot(slot2, chapter, chapterIndex);
       }
-      num4++;
+      chapterIndex++;
     }
     this.m_control.m_scrlChapters.enabled = (this.m_vChaperObjects.Count > 3);
     if (categoryInfo.m_chapters.Length > 0)
     {
-      if (num == -1)
+      if (selectedIndex == -1)
       {
-        num = 0;
+        selectedIndex = 0;
       }
-      this.SetupMissions(num);
+      this.SetupMissions(selectedIndex);
     }
   }
   private void SetupMissions(int chapterId)
@@ -204,16 +204,16 @@ public class MissionCheat_UGUI : Form_UGUI
     slot.transform.SetParent(this.m_objChapterPanel.transform, false);
     slot.SetActive(true);
     this.m_vChaperObjects.Add(slot);
-    Toggle component = slot.GetComponent<Toggle>();
-    Text component2 = slot.transform.FindChild("name/level_txt").GetComponent<Text>();
-    Text component3 = slot.transform.FindChild("name/mission_txt").GetComponent<Text>();
-    Text component4 = slot.transform.FindChild("progress_number/total/current").GetComponent<Text>();
-    Text component5 = slot.transform.FindChild("progress_number/total").GetComponent<Text>();
-    Slider component6 = slot.transform.FindChild("progress_bar").GetComponent<Slider>();
-    this.m_togChapterToggles.Add(component);
-    component2.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_tkName);
-    component3.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_tkDesc);
-    component.onValueChanged.AddListener(delegate (bool value)
+    Toggle toggle = slot.GetComponent<Toggle>();
+    Text levelText = slot.transform.FindChild("name/level_txt").GetComponent<Text>();
+    Text missionText = slot.transform.FindChild("name/mission_txt").GetComponent<Text>();
+    Text currentText = slot.transform.FindChild("progress_number/total/current").GetComponent<Text>();
+    Text totalText = slot.transform.FindChild("progress_number/total").GetComponent<Text>();
+    Slider progressBar = slot.transform.FindChild("progress_bar").GetComponent<Slider>();
+    this.m_togChapterToggles.Add(toggle);
+    levelText.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_tkName);
+    missionText.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_tkDesc);
+    toggle.onValueChanged.AddListener(delegate (bool value)
     {
         if (value)
         {
@@ -226,10 +226,10 @@ public class MissionCheat_UGUI : Form_UGUI
     slot.transform.SetParent(this.m_objChapterPanel.transform, false);
     slot.SetActive(true);
     this.m_vChaperObjects.Add(slot);
-    Button component = slot.GetComponent<Button>();
-    Text component2 = slot.transform.FindChild("level_txt").GetComponent<Text>();
-    component2.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_tkName);
-    component.onClick.AddListener(delegate
+    Button button = slot.GetComponent<Button>();
+    Text levelText = slot.transform.FindChild("level_txt").GetComponent<Text>();
+    levelText.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(info.m_tkName);
+    button.onClick.AddListener(delegate
     {
       Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("6002"), SYSTEM_MESSAGE_TYPE.NOTIFY_MSG);
     });
@@ -239,17 +239,17 @@ public class MissionCheat_UGUI : Form_UGUI
     slot.transform.SetParent(this.m_objMissionPanel.transform, false);
     slot.SetActive(true);
     this.m_vMissionObjects.Add(slot);
-    Button component = slot.GetComponent<Button>();
-    Text component2 = slot.transform.FindChild("name/mission_txt").GetComponent<Text>();
-    Text component3 = slot.transform.FindChild("name/level_txt").GetComponent<Text>();
-    Text component4 = slot.transform.FindChild("energy/pve_energy_txt").GetComponent<Text>();
-    Image component5 = slot.transform.FindChild("art").GetComponent<Image>();
+    Button button = slot.GetComponent<Button>();
+    Text missionText = slot.transform.FindChild("name/mission_txt").GetComponent<Text>();
+    Text levelText = slot.transform.FindChild("name/level_txt").GetComponent<Text>();
+    Text energyText = slot.transform.FindChild("energy/pve_energy_txt").GetComponent<Text>();
+    Image artImage = slot.transform.FindChild("art").GetComponent<Image>();
     RawImage rawImgPatch = slot.transform.FindChild("patch/img_patch").GetComponent<RawImage>();
-    component2.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(missionInfo.m_tkName);
-    component3.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(missionInfo.m_tkHeader);
-    component4.text = missionInfo.m_energyCost.ToString();
+    missionText.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(missionInfo.m_tkName);
+    levelText.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface(missionInfo.m_tkHeader);
+    energyText.text = missionInfo.m_energyCost.ToString();
     // Image
-    component5.sprite = SpriteSheetCommon.GetMissionBG(missionInfo.m_bgImage);
+    artImage.sprite = SpriteSheetCommon.GetMissionBG(missionInfo.m_bgImage);
     // Patch Image
 
     GameObject imgObject = rawImgPatch.gameObject;
@@ -261,7 +261,7 @@ public class MissionCheat_UGUI : Form_UGUI
     itemImage.SetPatchImageTexture(global::UnityForms.eCharImageType.GREAT, missionInfo.m_patchImg, false);
 
     // Update Mission
-    component.onClick.AddListener(delegate
+    button.onClick.AddListener(delegate
     {
         SendMissionUnlockCheat(m_nCategoryID, m_nChapterID, missionIndex);
     });
