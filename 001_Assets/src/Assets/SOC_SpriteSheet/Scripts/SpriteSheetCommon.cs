@@ -705,57 +705,57 @@ public class SpriteSheetCommon
 
 	public static void SetSpoilItemIcon(GameObject spoilGameObject, int itemUnique, int itemCount, string imageChildName, string gearPath, string rawImagePath, string soldierShardPath, string patchImagePath, string textPath, bool showText)
 	{
-		Transform transform = spoilGameObject.transform.FindChild(soldierShardPath);
-		if (transform != null)
+		Transform shardTransform = spoilGameObject.transform.FindChild(soldierShardPath);
+		if (shardTransform != null)
 		{
-			transform.gameObject.SetActive(false);
+			shardTransform.gameObject.SetActive(false);
 		}
-		Transform transform2 = spoilGameObject.transform.FindChild(rawImagePath);
-		if (transform2 != null)
+		Transform rawImageTransform = spoilGameObject.transform.FindChild(rawImagePath);
+		if (rawImageTransform != null)
 		{
-			transform2.gameObject.SetActive(false);
+			rawImageTransform.gameObject.SetActive(false);
 		}
-		Transform transform3 = spoilGameObject.transform.FindChild(patchImagePath);
-		if (transform3 != null)
+		Transform patchTransform = spoilGameObject.transform.FindChild(patchImagePath);
+		if (patchTransform != null)
 		{
-			transform3.gameObject.SetActive(false);
+			patchTransform.gameObject.SetActive(false);
 		}
-		Transform transform4 = spoilGameObject.transform.FindChild(imageChildName);
-		if (transform4 != null)
+		Transform imageTransform = spoilGameObject.transform.FindChild(imageChildName);
+		if (imageTransform != null)
 		{
-			Image component = transform4.GetComponent<Image>();
-			if (component != null)
+			Image image = imageTransform.GetComponent<Image>();
+			if (image != null)
 			{
 				ITEMINFO itemInfo = NrTSingleton<ItemManager>.Instance.GetItemInfo(itemUnique);
 				if (itemInfo != null)
 				{
-					component.enabled = true;
-					component.sprite = SpriteSheetCommon.GetLootSpriteByItemUnique(itemUnique);
-					if (component.sprite == null)
+					image.enabled = true;
+					image.sprite = SpriteSheetCommon.GetLootSpriteByItemUnique(itemUnique);
+					if (image.sprite == null)
 					{
-						if (transform2 != null)
+						if (rawImageTransform != null)
 						{
-							ItemTexture_UGUI component2 = transform2.GetComponent<ItemTexture_UGUI>();
-							if (component2 == null)
+							ItemTexture_UGUI itemTexture = rawImageTransform.GetComponent<ItemTexture_UGUI>();
+							if (itemTexture == null)
 							{
-								component2 = transform2.gameObject.AddComponent<ItemTexture_UGUI>();
+								itemTexture = rawImageTransform.gameObject.AddComponent<ItemTexture_UGUI>();
 							}
-							component2.SetTextureItem(itemUnique, eCharImageType.SMALL);
-							transform2.gameObject.SetActive(true);
-							transform4.gameObject.SetActive(false);
+							itemTexture.SetTextureItem(itemUnique, eCharImageType.SMALL);
+							rawImageTransform.gameObject.SetActive(true);
+							imageTransform.gameObject.SetActive(false);
 						}
 					}
 					else
 					{
-						transform4.gameObject.SetActive(true);
+						imageTransform.gameObject.SetActive(true);
 					}
-					Transform transform5 = spoilGameObject.transform.FindChild(textPath);
-					if (transform5 != null)
+					Transform textTransform = spoilGameObject.transform.FindChild(textPath);
+					if (textTransform != null)
 					{
-						Text component3 = transform5.GetComponent<Text>();
-						component3.text = itemCount.ToString();
-						component3.gameObject.SetActive(showText);
-						Transform parent = transform5.parent;
+						Text countText = textTransform.GetComponent<Text>();
+						countText.text = itemCount.ToString();
+						countText.gameObject.SetActive(showText);
+						Transform parent = textTransform.parent;
 						if (parent != null)
 						{
 							parent.gameObject.SetActive(showText);
@@ -764,26 +764,26 @@ public class SpriteSheetCommon
 				}
 				else
 				{
-					component.enabled = true;
-					component.sprite = SpriteSheetCommon.GetLootSpriteByItemUnique(itemUnique);
-					transform4.gameObject.SetActive(true);
-					Transform transform6 = spoilGameObject.transform.FindChild(textPath);
-					if (transform6 != null)
+					image.enabled = true;
+					image.sprite = SpriteSheetCommon.GetLootSpriteByItemUnique(itemUnique);
+					imageTransform.gameObject.SetActive(true);
+					Transform textTransform = spoilGameObject.transform.FindChild(textPath);
+					if (textTransform != null)
 					{
-						Text component4 = transform6.GetComponent<Text>();
-						component4.text = itemCount.ToString();
-						component4.gameObject.SetActive(showText);
-						Transform parent2 = transform6.parent;
-						if (parent2 != null)
+						Text countText = textTransform.GetComponent<Text>();
+						countText.text = itemCount.ToString();
+						countText.gameObject.SetActive(showText);
+						Transform parent = textTransform.parent;
+						if (parent != null)
 						{
-							parent2.gameObject.SetActive(showText);
+							parent.gameObject.SetActive(showText);
 						}
 					}
 				}
-				DalvovioButton component5 = spoilGameObject.GetComponent<DalvovioButton>();
-				if (component5 != null)
+				DalvovioButton spoilButton = spoilGameObject.GetComponent<DalvovioButton>();
+				if (spoilButton != null)
 				{
-					SpriteSheetCommon.SetUpItemTooltip(component5, itemUnique);
+					SpriteSheetCommon.SetUpItemTooltip(spoilButton, itemUnique);
 				}
 			}
 		}
@@ -799,24 +799,24 @@ public class SpriteSheetCommon
 		{
 			bool bShowClickDescription = subHeader != null && subHeader != string.Empty && descriptionText != null && descriptionText != string.Empty;
 			NrTSingleton<TooltipManager>.Instance.DisplayTooltip(header, subHeader, descriptionText, bShowClickDescription);
-			RectTransform component = spoilButton.GetComponent<RectTransform>();
+			RectTransform rectTransform = spoilButton.GetComponent<RectTransform>();
 			Vector2 sizeDelta = new Vector2(0f, 0f);
-			Vector3 localScale = component.localScale;
-			Transform transform = component.parent;
-			while (transform != null)
+			Vector3 localScale = rectTransform.localScale;
+			Transform ancestor = rectTransform.parent;
+			while (ancestor != null)
 			{
-				localScale.x *= transform.localScale.x;
-				localScale.y *= transform.localScale.y;
-				localScale.z *= transform.localScale.z;
-				transform = transform.parent;
+				localScale.x *= ancestor.localScale.x;
+				localScale.y *= ancestor.localScale.y;
+				localScale.z *= ancestor.localScale.z;
+				ancestor = ancestor.parent;
 			}
-			if (component != null)
+			if (rectTransform != null)
 			{
-				sizeDelta = component.rect.size;
+				sizeDelta = rectTransform.rect.size;
 				sizeDelta.x *= localScale.x;
 				sizeDelta.y *= localScale.y;
 			}
-			NrTSingleton<TooltipManager>.Instance.SetTooltipPos(component.position, sizeDelta, eTOOLTIP_OFFSET.eTOOLTIP_OFFSET_UP, false);
+			NrTSingleton<TooltipManager>.Instance.SetTooltipPos(rectTransform.position, sizeDelta, eTOOLTIP_OFFSET.eTOOLTIP_OFFSET_UP, false);
 		});
 	}
 
@@ -833,24 +833,24 @@ public class SpriteSheetCommon
 		{
 			bool bShowClickDescription = subHeader != null && subHeader != string.Empty && descriptionText != null && descriptionText != string.Empty;
 			NrTSingleton<TooltipManager>.Instance.DisplayTooltip(header, subHeader, descriptionText, bShowClickDescription);
-			RectTransform component = spoilButton.GetComponent<RectTransform>();
+			RectTransform rectTransform = spoilButton.GetComponent<RectTransform>();
 			Vector2 sizeDelta = new Vector2(0f, 0f);
-			Vector3 localScale = component.localScale;
-			Transform transform = component.parent;
-			while (transform != null)
+			Vector3 localScale = rectTransform.localScale;
+			Transform ancestor = rectTransform.parent;
+			while (ancestor != null)
 			{
-				localScale.x *= transform.localScale.x;
-				localScale.y *= transform.localScale.y;
-				localScale.z *= transform.localScale.z;
-				transform = transform.parent;
+				localScale.x *= ancestor.localScale.x;
+				localScale.y *= ancestor.localScale.y;
+				localScale.z *= ancestor.localScale.z;
+				ancestor = ancestor.parent;
 			}
-			if (component != null)
+			if (rectTransform != null)
 			{
-				sizeDelta = component.rect.size;
+				sizeDelta = rectTransform.rect.size;
 				sizeDelta.x *= localScale.x;
 				sizeDelta.y *= localScale.y;
 			}
-			NrTSingleton<TooltipManager>.Instance.SetTooltipPos(component.position, sizeDelta, eTOOLTIP_OFFSET.eTOOLTIP_OFFSET_UP, false);
+			NrTSingleton<TooltipManager>.Instance.SetTooltipPos(rectTransform.position, sizeDelta, eTOOLTIP_OFFSET.eTOOLTIP_OFFSET_UP, false);
 		});
 	}
 
@@ -867,102 +867,102 @@ public class SpriteSheetCommon
 		{
 			bool bShowClickDescription = subHeader != null && subHeader != string.Empty && descriptionText != null && descriptionText != string.Empty;
 			NrTSingleton<TooltipManager>.Instance.DisplayTooltip(header, subHeader, descriptionText, bShowClickDescription);
-			RectTransform component = spoilButton.GetComponent<RectTransform>();
+			RectTransform rectTransform = spoilButton.GetComponent<RectTransform>();
 			Vector2 sizeDelta = new Vector2(0f, 0f);
-			Vector3 localScale = component.localScale;
-			Transform transform = component.parent;
-			while (transform != null)
+			Vector3 localScale = rectTransform.localScale;
+			Transform ancestor = rectTransform.parent;
+			while (ancestor != null)
 			{
-				localScale.x *= transform.localScale.x;
-				localScale.y *= transform.localScale.y;
-				localScale.z *= transform.localScale.z;
-				transform = transform.parent;
+				localScale.x *= ancestor.localScale.x;
+				localScale.y *= ancestor.localScale.y;
+				localScale.z *= ancestor.localScale.z;
+				ancestor = ancestor.parent;
 			}
-			if (component != null)
+			if (rectTransform != null)
 			{
-				sizeDelta = component.rect.size;
+				sizeDelta = rectTransform.rect.size;
 				sizeDelta.x *= localScale.x;
 				sizeDelta.y *= localScale.y;
 			}
-			NrTSingleton<TooltipManager>.Instance.SetTooltipPos(component.position, sizeDelta, eTOOLTIP_OFFSET.eTOOLTIP_OFFSET_UP, false);
+			NrTSingleton<TooltipManager>.Instance.SetTooltipPos(rectTransform.position, sizeDelta, eTOOLTIP_OFFSET.eTOOLTIP_OFFSET_UP, false);
 		});
 	}
 
 	public static void SetSpoilPatch(GameObject spoilGameObject, int itemUnique, string textAmountPath, string imageChildName, string rawImagePath, string soldierShardPath, string patchImagePath)
 	{
-		Transform transform = spoilGameObject.transform.FindChild(soldierShardPath);
-		if (transform != null)
+		Transform shardTransform = spoilGameObject.transform.FindChild(soldierShardPath);
+		if (shardTransform != null)
 		{
-			transform.gameObject.SetActive(false);
+			shardTransform.gameObject.SetActive(false);
 		}
-		Transform transform2 = spoilGameObject.transform.FindChild(imageChildName);
-		if (transform2 != null)
+		Transform imageTransform = spoilGameObject.transform.FindChild(imageChildName);
+		if (imageTransform != null)
 		{
-			transform2.gameObject.SetActive(false);
+			imageTransform.gameObject.SetActive(false);
 		}
-		Transform transform3 = spoilGameObject.transform.FindChild(rawImagePath);
-		if (transform3 != null)
+		Transform rawImageTransform = spoilGameObject.transform.FindChild(rawImagePath);
+		if (rawImageTransform != null)
 		{
-			transform3.gameObject.SetActive(false);
+			rawImageTransform.gameObject.SetActive(false);
 		}
-		Transform transform4 = spoilGameObject.transform.FindChild(textAmountPath);
-		if (transform4 != null)
+		Transform amountTransform = spoilGameObject.transform.FindChild(textAmountPath);
+		if (amountTransform != null)
 		{
-			transform4.gameObject.SetActive(false);
-			Transform parent = transform4.parent;
+			amountTransform.gameObject.SetActive(false);
+			Transform parent = amountTransform.parent;
 			if (parent != null)
 			{
 				parent.gameObject.SetActive(false);
 			}
 		}
-		Transform transform5 = spoilGameObject.transform.FindChild(patchImagePath);
-		if (transform5 != null)
+		Transform patchTransform = spoilGameObject.transform.FindChild(patchImagePath);
+		if (patchTransform != null)
 		{
-			transform5.gameObject.SetActive(true);
-			Transform transform6 = transform5.FindChild("img");
-			GameObject gameObject = transform6.gameObject;
-			ItemTexture_UGUI itemTexture_UGUI = gameObject.GetComponent<ItemTexture_UGUI>();
-			if (itemTexture_UGUI == null)
+			patchTransform.gameObject.SetActive(true);
+			Transform imgTransform = patchTransform.FindChild("img");
+			GameObject imgObject = imgTransform.gameObject;
+			ItemTexture_UGUI itemTexture = imgObject.GetComponent<ItemTexture_UGUI>();
+			if (itemTexture == null)
 			{
-				itemTexture_UGUI = gameObject.AddComponent<ItemTexture_UGUI>();
+				itemTexture = imgObject.AddComponent<ItemTexture_UGUI>();
 			}
 			PATCH_INFO patchInfo = NrTSingleton<PatchManager>.Instance.GetPatchInfo(itemUnique);
-			itemTexture_UGUI.SetPatchImageTexture(eCharImageType.SMALL, patchInfo.ASSET_PATH, false);
-			gameObject.SetActive(true);
-			DalvovioButton component = spoilGameObject.GetComponent<DalvovioButton>();
-			if (component != null)
+			itemTexture.SetPatchImageTexture(eCharImageType.SMALL, patchInfo.ASSET_PATH, false);
+			imgObject.SetActive(true);
+			DalvovioButton spoilButton = spoilGameObject.GetComponent<DalvovioButton>();
+			if (spoilButton != null)
 			{
-				SpriteSheetCommon.SetUpPatchTooltip(component, itemUnique);
+				SpriteSheetCommon.SetUpPatchTooltip(spoilButton, itemUnique);
 			}
 		}
 	}
 
 	public static void SetSoldierShard(GameObject spoilGameObject, int soldierCharKind, int soldierShardAmount, string amountChildPath, string itemImagePath, string gearImagePath, string rawImagePath, string patchImagePath, string soldierShardPath, string soldierShardPortraitPath, bool showText, byte lootState)
 	{
-		Transform transform = spoilGameObject.transform.FindChild(itemImagePath);
-		if (transform != null)
+		Transform itemImageTransform = spoilGameObject.transform.FindChild(itemImagePath);
+		if (itemImageTransform != null)
 		{
-			GameObject gameObject = transform.gameObject;
-			if (gameObject != null)
+			GameObject itemImageObject = itemImageTransform.gameObject;
+			if (itemImageObject != null)
 			{
-				gameObject.SetActive(false);
+				itemImageObject.SetActive(false);
 			}
 		}
-		Transform transform2 = spoilGameObject.transform.FindChild(rawImagePath);
-		if (transform2 != null)
+		Transform rawImageTransform = spoilGameObject.transform.FindChild(rawImagePath);
+		if (rawImageTransform != null)
 		{
-			transform2.gameObject.SetActive(false);
+			rawImageTransform.gameObject.SetActive(false);
 		}
-		Transform transform3 = spoilGameObject.transform.Find(patchImagePath);
-		if (transform3 != null)
+		Transform patchTransform = spoilGameObject.transform.Find(patchImagePath);
+		if (patchTransform != null)
 		{
-			transform3.gameObject.SetActive(false);
+			patchTransform.gameObject.SetActive(false);
 		}
-		Transform transform4 = spoilGameObject.transform.FindChild(amountChildPath);
-		if (transform4 != null)
+		Transform amountTransform = spoilGameObject.transform.FindChild(amountChildPath);
+		if (amountTransform != null)
 		{
-			transform4.gameObject.SetActive(false);
-			Transform parent = transform4.parent;
+			amountTransform.gameObject.SetActive(false);
+			Transform parent = amountTransform.parent;
 			if (parent != null)
 			{
 				parent.gameObject.SetActive(false);
@@ -974,58 +974,58 @@ public class SpriteSheetCommon
 
 	public static void SetShardPortrait(GameObject spoilGameObject, string soldierShardPath, string soldierShardPortraitPath, int soldierCharKind, int soldierShardAmount, bool showText, byte lootState)
 	{
-		Transform transform = spoilGameObject.transform.FindChild(soldierShardPath);
-		if (transform != null)
+		Transform shardTransform = spoilGameObject.transform.FindChild(soldierShardPath);
+		if (shardTransform != null)
 		{
-			GameObject gameObject = transform.gameObject;
-			if (gameObject != null)
+			GameObject shardObject = shardTransform.gameObject;
+			if (shardObject != null)
 			{
-				gameObject.SetActive(true);
+				shardObject.SetActive(true);
 			}
-			Transform transform2 = spoilGameObject.transform.Find(soldierShardPortraitPath);
-			if (transform2 != null)
+			Transform portraitTransform = spoilGameObject.transform.Find(soldierShardPortraitPath);
+			if (portraitTransform != null)
 			{
-				ItemTexture_UGUI itemTexture_UGUI = transform2.GetComponent<ItemTexture_UGUI>();
-				if (itemTexture_UGUI == null)
+				ItemTexture_UGUI itemTexture = portraitTransform.GetComponent<ItemTexture_UGUI>();
+				if (itemTexture == null)
 				{
-					itemTexture_UGUI = transform2.gameObject.AddComponent<ItemTexture_UGUI>();
+					itemTexture = portraitTransform.gameObject.AddComponent<ItemTexture_UGUI>();
 				}
 				Color color = Color.white;
 				if (lootState != 0)
 				{
 					color = GAME.CommonDefine.GUI_COLOR_LOCKED;
 				}
-				RawImage component = transform2.GetComponent<RawImage>();
-				if (component != null)
+				RawImage portraitImage = portraitTransform.GetComponent<RawImage>();
+				if (portraitImage != null)
 				{
-					component.color = color;
+					portraitImage.color = color;
 				}
-				itemTexture_UGUI.SetSolImageTexture(eCharImageType.SMALL, soldierCharKind, 1, false, null);
-				Transform transform3 = gameObject.transform.FindChild("border");
-				if (transform3 != null)
+				itemTexture.SetSolImageTexture(eCharImageType.SMALL, soldierCharKind, 1, false, null);
+				Transform borderTransform = shardObject.transform.FindChild("border");
+				if (borderTransform != null)
 				{
-					Image component2 = transform3.GetComponent<Image>();
-					if (component2 != null)
+					Image borderImage = borderTransform.GetComponent<Image>();
+					if (borderImage != null)
 					{
-						component2.color = color;
+						borderImage.color = color;
 					}
 				}
-				if (itemTexture_UGUI != null)
+				if (itemTexture != null)
 				{
-					itemTexture_UGUI.SetColor(color);
+					itemTexture.SetColor(color);
 				}
-				Transform transform4 = gameObject.transform.FindChild("txt");
-				if (transform4 != null)
+				Transform amountTransform = shardObject.transform.FindChild("txt");
+				if (amountTransform != null)
 				{
-					Text component3 = transform4.GetComponent<Text>();
-					component3.text = soldierShardAmount.ToString();
-					component3.gameObject.SetActive(showText);
+					Text amountText = amountTransform.GetComponent<Text>();
+					amountText.text = soldierShardAmount.ToString();
+					amountText.gameObject.SetActive(showText);
 				}
 			}
-			DalvovioButton component4 = spoilGameObject.GetComponent<DalvovioButton>();
-			if (component4 != null)
+			DalvovioButton spoilButton = spoilGameObject.GetComponent<DalvovioButton>();
+			if (spoilButton != null)
 			{
-				SpriteSheetCommon.SetUpShardTooltip(component4, soldierCharKind);
+				SpriteSheetCommon.SetUpShardTooltip(spoilButton, soldierCharKind);
 			}
 		}
 	}
