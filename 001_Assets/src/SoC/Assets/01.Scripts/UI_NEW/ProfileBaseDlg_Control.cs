@@ -73,24 +73,24 @@ public class ProfileBaseDlg_Control : MonoBehaviour
 
 	public void SetupCommon(PROTOCOL.GAME.GS_CHAR_PROFILE_ACK ack)
 	{
-		string text = new string(ack.szCharName).TrimEnd(new char[1]);
-		string text2 = new string(ack.szClanName).TrimEnd(new char[1]);
-		string text3 = new string(ack.szTerritoryName).TrimEnd(new char[1]);
-		this.m_txtName.text = text;
+		string charName = new string(ack.szCharName).TrimEnd(new char[1]);
+		string clanName = new string(ack.szClanName).TrimEnd(new char[1]);
+		string territoryName = new string(ack.szTerritoryName).TrimEnd(new char[1]);
+		this.m_txtName.text = charName;
 		this.m_txtLevel.text = ack.i16CharLevel.ToString();
 		this.m_txtRaidRepValue.text = ack.i32ELO.ToString();
 		this.m_txtGangPowerValue.text = ack.i32GangPower.ToString();
 		this.m_txtDefenseSquadPower.text = ack.i32DefensePower.ToString();
 		this.m_txtRPS.text = TextHelper.GetTextFromRPS((GAME.eCharRPSType)ack.i32DefenseRPS);
-		this.m_txtDistrictName.text = text3;
-		int num = (int)ack.i32TerritoryLevel;
-		int num2 = (num == 0) ? (COMMON_CONSTANT_Manager.GetInstance().GetValue(GAME.eCOMMON_CONSTANT.TERRITORY_LEVEL_RANGE_STEP) - 1) : (num + 4);
-		this.m_txtDistrictLevel.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99011") + string.Format(" {0}-{1}", num, num2);
+		this.m_txtDistrictName.text = territoryName;
+		int territoryLevel = (int)ack.i32TerritoryLevel;
+		int maxLevel = (territoryLevel == 0) ? (COMMON_CONSTANT_Manager.GetInstance().GetValue(GAME.eCOMMON_CONSTANT.TERRITORY_LEVEL_RANGE_STEP) - 1) : (territoryLevel + 4);
+		this.m_txtDistrictLevel.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99011") + string.Format(" {0}-{1}", territoryLevel, maxLevel);
 		if (ack.i64GuildID > 0L)
 		{
 			this.m_objClan.SetActive(true);
 			this.m_objNoClan.SetActive(false);
-			this.m_txtClan.text = text2;
+			this.m_txtClan.text = clanName;
 			this.m_txtClanRank.text = NrTSingleton<NewGuildManager>.Instance.GetRankText((GAME.NewGuildDefine.eNEWGUILD_MEMBER_RANK)ack.i16ClanRank);
 			if ((int)ack.ui8GuildBackgroundPrimaryColorID < GAME.CommonDefine.GUI_COLOR_CLAN_BACKGROUND.Length)
 			{
@@ -112,7 +112,7 @@ public class ProfileBaseDlg_Control : MonoBehaviour
 			this.m_objNoClan.SetActive(true);
 		}
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(CharType.USER);
-		NkSoldierInfo soldierInfoFromSolID = charPersonInfo.GetSoldierInfoFromSolID(ack.i64CaptainSolID);
-		this.m_portSoldier.Setup(soldierInfoFromSolID);
+		NkSoldierInfo captainInfo = charPersonInfo.GetSoldierInfoFromSolID(ack.i64CaptainSolID);
+		this.m_portSoldier.Setup(captainInfo);
 	}
 }
