@@ -106,95 +106,95 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 	public override void SetComponent()
 	{
 		Transform[] componentsInChildren = this.Panel.GetComponentsInChildren<Transform>(true);
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			string name = transform.name;
+			string name = child.name;
 			switch (name)
 			{
 			case "x_button":
-				this.m_btnBack = transform.GetComponent<Button>();
+				this.m_btnBack = child.GetComponent<Button>();
 				break;
 			case "btn_accolades":
-				this.m_btnAccolades = transform.GetComponent<Button>();
+				this.m_btnAccolades = child.GetComponent<Button>();
 				break;
 			case "history_defeat":
-				this.m_goDefeatRecordTemplate = transform.gameObject;
+				this.m_goDefeatRecordTemplate = child.gameObject;
 				break;
 			case "history_victory":
-				this.m_goVictoryRecordTemplate = transform.gameObject;
+				this.m_goVictoryRecordTemplate = child.gameObject;
 				break;
 			case "label_noBattles":
-				this.m_lblNoBattles = transform.GetComponent<Text>();
+				this.m_lblNoBattles = child.GetComponent<Text>();
 				break;
 			case "ScrollView":
-				this.m_scrollView = transform.GetComponent<ScrollRect>();
+				this.m_scrollView = child.GetComponent<ScrollRect>();
 				break;
 			case "gradient_fade_top":
-				this.m_goScrollFadeTop = transform.gameObject;
+				this.m_goScrollFadeTop = child.gameObject;
 				break;
 			case "gradient_fade_bottom":
-				this.m_goScrollFadeBottom = transform.gameObject;
+				this.m_goScrollFadeBottom = child.gameObject;
 				break;
 			case "statistics":
 			{
-				this.m_goStatistics = transform.gameObject;
-				this.m_txtFirstBattle = transform.FindChild("Body/txt_footer").GetComponent<Text>();
+				this.m_goStatistics = child.gameObject;
+				this.m_txtFirstBattle = child.FindChild("Body/txt_footer").GetComponent<Text>();
 				break;
 			}
 			case "Raid Rank Region":
 			{
-				this.m_txtRegionRank = transform.FindChild("txt_region").GetComponent<Text>();
-				this.m_txtOverallRank = transform.FindChild("txt_overall").GetComponent<Text>();
+				this.m_txtRegionRank = child.FindChild("txt_region").GetComponent<Text>();
+				this.m_txtOverallRank = child.FindChild("txt_overall").GetComponent<Text>();
 				break;
 			}
 			case "Total Battles":
 			{
-				this.m_txtTotalBattles = transform.FindChild("txt_total").GetComponent<Text>();
-				this.m_txtBattleRatio = transform.FindChild("txt_ratio").GetComponent<Text>();
+				this.m_txtTotalBattles = child.FindChild("txt_total").GetComponent<Text>();
+				this.m_txtBattleRatio = child.FindChild("txt_ratio").GetComponent<Text>();
 				break;
 			}
 			case "Battle Victories":
 			{
-				this.m_txtAttackVictories = transform.FindChild("txt_atk").GetComponent<Text>();
-				this.m_txtDefenseVictories = transform.FindChild("txt_def").GetComponent<Text>();
+				this.m_txtAttackVictories = child.FindChild("txt_atk").GetComponent<Text>();
+				this.m_txtDefenseVictories = child.FindChild("txt_def").GetComponent<Text>();
 				break;
 			}
 			case "Kills":
 			{
-				this.m_txtSurvivorKills = transform.FindChild("txt_score").GetComponent<Text>();
+				this.m_txtSurvivorKills = child.FindChild("txt_score").GetComponent<Text>();
 				break;
 			}
 			case "Deaths":
 			{
-				this.m_txtSurvivorDeaths = transform.FindChild("txt_score").GetComponent<Text>();
+				this.m_txtSurvivorDeaths = child.FindChild("txt_score").GetComponent<Text>();
 				break;
 			}
 			case "Damage Taken":
 			{
-				this.m_txtMostDamageDealt = transform.FindChild("txt_score").GetComponent<Text>();
+				this.m_txtMostDamageDealt = child.FindChild("txt_score").GetComponent<Text>();
 				break;
 			}
 			case "Damage Received":
 			{
-				this.m_txtMostDamageTaken = transform.FindChild("txt_score").GetComponent<Text>();
+				this.m_txtMostDamageTaken = child.FindChild("txt_score").GetComponent<Text>();
 				break;
 			}
 			case "Most Kills":
 			{
-				this.m_goMostKillsSurvivor = transform.gameObject;
-				this.m_txtMostKillsSurvivorName = transform.FindChild("survivor_info_kills/txt_survivor").GetComponent<Text>();
-				this.m_txtMostKillsSurvivorLevel = transform.FindChild("survivor_kills/txt_lvl").GetComponent<Text>();
-				this.m_txtMostKillsSurvivorValue = transform.FindChild("txt_kills").GetComponent<Text>();
-				this.m_txtMostKillsSurvivorDateJoined = transform.FindChild("survivor_info_kills/txt_date").GetComponent<Text>();
+				this.m_goMostKillsSurvivor = child.gameObject;
+				this.m_txtMostKillsSurvivorName = child.FindChild("survivor_info_kills/txt_survivor").GetComponent<Text>();
+				this.m_txtMostKillsSurvivorLevel = child.FindChild("survivor_kills/txt_lvl").GetComponent<Text>();
+				this.m_txtMostKillsSurvivorValue = child.FindChild("txt_kills").GetComponent<Text>();
+				this.m_txtMostKillsSurvivorDateJoined = child.FindChild("survivor_info_kills/txt_date").GetComponent<Text>();
 				break;
 			}
 			case "Most Damage":
 			{
-				this.m_goMostDamageSurvivor = transform.gameObject;
-				this.m_txtMostDamageSurvivorName = transform.FindChild("survivor_info_dmg/txt_survivor").GetComponent<Text>();
-				this.m_txtMostDamageSurvivorLevel = transform.FindChild("survivor_dmg/txt_lvl").GetComponent<Text>();
-				this.m_txtMostDamageSurvivorValue = transform.FindChild("txt_dmg").GetComponent<Text>();
-				this.m_txtMostDamageSurvivorDateJoined = transform.FindChild("survivor_info_dmg/txt_date").GetComponent<Text>();
+				this.m_goMostDamageSurvivor = child.gameObject;
+				this.m_txtMostDamageSurvivorName = child.FindChild("survivor_info_dmg/txt_survivor").GetComponent<Text>();
+				this.m_txtMostDamageSurvivorLevel = child.FindChild("survivor_dmg/txt_lvl").GetComponent<Text>();
+				this.m_txtMostDamageSurvivorValue = child.FindChild("txt_dmg").GetComponent<Text>();
+				this.m_txtMostDamageSurvivorDateJoined = child.FindChild("survivor_info_dmg/txt_date").GetComponent<Text>();
 				break;
 			}
 			}
@@ -208,9 +208,9 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		this.m_btnAccolades.onClick.AddListener(delegate()
 		{
 			NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
-			GS_INFIBATTLE_ACCOLADES_GET_REQ gs_INFIBATTLE_ACCOLADES_GET_REQ = new GS_INFIBATTLE_ACCOLADES_GET_REQ();
-			gs_INFIBATTLE_ACCOLADES_GET_REQ.i64PersonID = charPersonInfo.GetPersonID();
-			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_ACCOLADES_GET_REQ, gs_INFIBATTLE_ACCOLADES_GET_REQ);
+			GS_INFIBATTLE_ACCOLADES_GET_REQ req = new GS_INFIBATTLE_ACCOLADES_GET_REQ();
+			req.i64PersonID = charPersonInfo.GetPersonID();
+			SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_ACCOLADES_GET_REQ, req);
 		});
 		if (this.m_scrollView != null && this.m_goScrollFadeTop != null && this.m_goScrollFadeBottom != null)
 		{
@@ -289,9 +289,9 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			this.m_txtMostKillsSurvivorName.text = mostKillsSoldier.GetName();
 			this.m_txtMostKillsSurvivorLevel.text = TextHelper.Display(mostKillsSoldier.GetLevel());
 			this.m_txtMostKillsSurvivorValue.text = TextHelper.Display(ACK.i32MostKillsValue);
-			DateTime dateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-			dateTime = dateTime.AddSeconds((double)ACK.i64MostKillsJoinedTimestamp);
-			this.m_txtMostKillsSurvivorDateJoined.text = dateTime.ToShortDateString();
+			DateTime joinedDate = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+			joinedDate = joinedDate.AddSeconds((double)ACK.i64MostKillsJoinedTimestamp);
+			this.m_txtMostKillsSurvivorDateJoined.text = joinedDate.ToShortDateString();
 		}
 		NkSoldierInfo mostDamageSoldier = charPersonInfo.GetSoldierInfoFromSolID(ACK.i64MostDamageSolID);
 		if (mostDamageSoldier != null)
@@ -300,9 +300,9 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			this.m_txtMostDamageSurvivorName.text = mostDamageSoldier.GetName();
 			this.m_txtMostDamageSurvivorLevel.text = TextHelper.Display(mostDamageSoldier.GetLevel());
 			this.m_txtMostDamageSurvivorValue.text = TextHelper.Display(ACK.i32MostDamageValue);
-			DateTime dateTime2 = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-			dateTime2 = dateTime2.AddSeconds((double)ACK.i64MostDamageJoinedTimestamp);
-			this.m_txtMostDamageSurvivorDateJoined.text = dateTime2.ToShortDateString();
+			DateTime joinedDate = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+			joinedDate = joinedDate.AddSeconds((double)ACK.i64MostDamageJoinedTimestamp);
+			this.m_txtMostDamageSurvivorDateJoined.text = joinedDate.ToShortDateString();
 		}
 	}
 
@@ -346,43 +346,43 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			Button btnResults = null;
 			GameObject goTimeLeft = null;
 			Transform[] componentsInChildren = goRecord.GetComponentsInChildren<Transform>(true);
-			foreach (Transform transform in componentsInChildren)
+			foreach (Transform child in componentsInChildren)
 			{
-				string name = transform.name;
+				string name = child.name;
 				switch (name)
 				{
 				case "txt_player_name":
-					txtPlayerName = transform.GetComponent<Text>();
+					txtPlayerName = child.GetComponent<Text>();
 					break;
 				case "txt_clan_name":
-					txtClanName = transform.GetComponent<Text>();
+					txtClanName = child.GetComponent<Text>();
 					break;
 				case "txt_lvl":
-					txtLevel = transform.GetComponent<Text>();
+					txtLevel = child.GetComponent<Text>();
 					break;
 				case "Ranking":
-					txtRating = transform.FindChild("txt_rating").GetComponent<Text>();
+					txtRating = child.FindChild("txt_rating").GetComponent<Text>();
 					break;
 				case "txt_attack":
-					txtResult = transform.GetComponent<Text>();
+					txtResult = child.GetComponent<Text>();
 					break;
 				case "txt_result":
-					txtResultType = transform.GetComponent<Text>();
+					txtResultType = child.GetComponent<Text>();
 					break;
 				case "txt_date":
-					txtDate = transform.GetComponent<Text>();
+					txtDate = child.GetComponent<Text>();
 					break;
 				case "btn_revenge":
-					btnRevenge = transform.GetComponent<Button>();
+					btnRevenge = child.GetComponent<Button>();
 					break;
 				case "btn_replay":
-					btnReplay = transform.GetComponent<Button>();
+					btnReplay = child.GetComponent<Button>();
 					break;
 				case "btn_results":
-					btnResults = transform.GetComponent<Button>();
+					btnResults = child.GetComponent<Button>();
 					break;
 				case "Time":
-					goTimeLeft = transform.gameObject;
+					goTimeLeft = child.gameObject;
 					break;
 				}
 			}
@@ -405,9 +405,9 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			this.SetTimeSinceBattle(infiBattleRecordInfo.i64BattleTime, txtDate);
 			btnRevenge.onClick.AddListener(delegate()
 			{
-				GS_INFIBATTLE_RETALIATION_INFO_GET_REQ gs_INFIBATTLE_RETALIATION_INFO_GET_REQ = new GS_INFIBATTLE_RETALIATION_INFO_GET_REQ();
-				gs_INFIBATTLE_RETALIATION_INFO_GET_REQ.i64InfinityBattleRecordID = infiBattleRecordInfo.i64InfinityBattleRecordID;
-				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_RETALIATION_INFO_GET_REQ, gs_INFIBATTLE_RETALIATION_INFO_GET_REQ);
+				GS_INFIBATTLE_RETALIATION_INFO_GET_REQ req = new GS_INFIBATTLE_RETALIATION_INFO_GET_REQ();
+				req.i64InfinityBattleRecordID = infiBattleRecordInfo.i64InfinityBattleRecordID;
+				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_RETALIATION_INFO_GET_REQ, req);
 			});
 			this.SetRetaliation(bIsAttacker, bIsWinner, infiBattleRecordInfo.i64InfinityBattleRecordID, infiBattleRecordInfo.i64BattleTime, btnRevenge, goTimeLeft, infiBattleRecordInfo.i8HasRetaliated);
 			btnReplay.onClick.AddListener(delegate()
@@ -417,9 +417,9 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			btnResults.onClick.AddListener(delegate()
 			{
 				this.m_currentRecord = infiBattleRecordInfo;
-				GS_INFIBATTLE_RECORD_SUBDATA_REQ gs_INFIBATTLE_RECORD_SUBDATA_REQ = new GS_INFIBATTLE_RECORD_SUBDATA_REQ();
-				gs_INFIBATTLE_RECORD_SUBDATA_REQ.i64InfinityBattleRecordID = infiBattleRecordInfo.i64InfinityBattleRecordID;
-				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_RECORD_SUBDATA_REQ, gs_INFIBATTLE_RECORD_SUBDATA_REQ);
+				GS_INFIBATTLE_RECORD_SUBDATA_REQ req = new GS_INFIBATTLE_RECORD_SUBDATA_REQ();
+				req.i64InfinityBattleRecordID = infiBattleRecordInfo.i64InfinityBattleRecordID;
+				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_RECORD_SUBDATA_REQ, req);
 			});
 		}
 		if (this.m_goScrollFadeTop != null && this.m_goScrollFadeBottom != null)
@@ -460,17 +460,17 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		long validSeconds = (long)(validHours * 3600);
 		if (!bIsAttacker && !bIsWinner && elapsed < validSeconds - 30L)
 		{
-			PVP_TauntDlg_UGUI pvp_TauntDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_TAUNT_DLG) as PVP_TauntDlg_UGUI;
-			if (pvp_TauntDlg_UGUI != null)
+			PVP_TauntDlg_UGUI tauntDlg = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_TAUNT_DLG) as PVP_TauntDlg_UGUI;
+			if (tauntDlg != null)
 			{
 				string taunter = new string(recordInfo.szAttackCharName);
 				taunter = taunter.TrimEnd(new char[1]);
-				pvp_TauntDlg_UGUI.SetTaunt(taunter, recordInfo.i32TauntCharKind, recordInfo.i8TauntSolGrade, recordInfo.i32TauntItemUnique);
+				tauntDlg.SetTaunt(taunter, recordInfo.i32TauntCharKind, recordInfo.i8TauntSolGrade, recordInfo.i32TauntItemUnique);
 				recordInfo.i8HasSeenTaunt = 1;
-				GS_INFIBATTLE_RECORD_TAUNT_SET_REQ gs_INFIBATTLE_RECORD_TAUNT_SET_REQ = new GS_INFIBATTLE_RECORD_TAUNT_SET_REQ();
-				gs_INFIBATTLE_RECORD_TAUNT_SET_REQ.i64InfinityBattleRecordID = recordInfo.i64InfinityBattleRecordID;
-				gs_INFIBATTLE_RECORD_TAUNT_SET_REQ.i8HasSeenTaunt = 1;
-				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_RECORD_TAUNT_SET_REQ, gs_INFIBATTLE_RECORD_TAUNT_SET_REQ);
+				GS_INFIBATTLE_RECORD_TAUNT_SET_REQ req = new GS_INFIBATTLE_RECORD_TAUNT_SET_REQ();
+				req.i64InfinityBattleRecordID = recordInfo.i64InfinityBattleRecordID;
+				req.i8HasSeenTaunt = 1;
+				SendPacket.GetInstance().SendObject(eGAME_PACKET_ID.GS_INFIBATTLE_RECORD_TAUNT_SET_REQ, req);
 			}
 			this.m_bWantsTaunt = false;
 		}
@@ -493,19 +493,19 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			Button btnRevenge = null;
 			GameObject goTimeLeft = null;
 			Transform[] componentsInChildren = goRecord.GetComponentsInChildren<Transform>(true);
-			foreach (Transform transform in componentsInChildren)
+			foreach (Transform child in componentsInChildren)
 			{
-				string name = transform.name;
+				string name = child.name;
 				switch (name)
 				{
 				case "txt_date":
-					txtDate = transform.GetComponent<Text>();
+					txtDate = child.GetComponent<Text>();
 					break;
 				case "btn_revenge":
-					btnRevenge = transform.GetComponent<Button>();
+					btnRevenge = child.GetComponent<Button>();
 					break;
 				case "Time":
-					goTimeLeft = transform.gameObject;
+					goTimeLeft = child.gameObject;
 					break;
 				}
 			}
@@ -541,8 +541,8 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 	{
 		if (bIsWinner)
 		{
-			InfiBattleDefine.eINFIBATTLE_VICTORY_TYPE eINFIBATTLE_VICTORY_TYPE = (InfiBattleDefine.eINFIBATTLE_VICTORY_TYPE)numSurvivingWaves;
-			switch (eINFIBATTLE_VICTORY_TYPE)
+			InfiBattleDefine.eINFIBATTLE_VICTORY_TYPE victoryType = (InfiBattleDefine.eINFIBATTLE_VICTORY_TYPE)numSurvivingWaves;
+			switch (victoryType)
 			{
 			case InfiBattleDefine.eINFIBATTLE_VICTORY_TYPE.INFIBATTLE_VICTORY_TYPE_DEFENDER_WAVE_2:
 				txtResultType.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99031");
@@ -557,8 +557,8 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		}
 		else
 		{
-			InfiBattleDefine.eINFIBATTLE_DEFEAT_TYPE eINFIBATTLE_DEFEAT_TYPE = (InfiBattleDefine.eINFIBATTLE_DEFEAT_TYPE)numSurvivingWaves;
-			switch (eINFIBATTLE_DEFEAT_TYPE)
+			InfiBattleDefine.eINFIBATTLE_DEFEAT_TYPE defeatType = (InfiBattleDefine.eINFIBATTLE_DEFEAT_TYPE)numSurvivingWaves;
+			switch (defeatType)
 			{
 			case InfiBattleDefine.eINFIBATTLE_DEFEAT_TYPE.INFIBATTLE_DEFEAT_TYPE_WAVE_4:
 				txtResultType.text = NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99028");
@@ -584,10 +584,10 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		long dayFromSec = PublicMethod.GetDayFromSec(elapsed);
 		long hourFromSec = PublicMethod.GetHourFromSec(elapsed);
 		long minuteFromSec = PublicMethod.GetMinuteFromSec(elapsed);
-		string text = string.Empty;
+		string timeText = string.Empty;
 		if (dayFromSec > 0L)
 		{
-			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref timeText, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99102"),
 				"DaysSinceBattle",
@@ -596,7 +596,7 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		}
 		else if (hourFromSec > 0L)
 		{
-			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref timeText, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99103"),
 				"HoursSinceBattle",
@@ -605,7 +605,7 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		}
 		else if (minuteFromSec > 0L)
 		{
-			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref timeText, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99104"),
 				"MinutesSinceBattle",
@@ -614,14 +614,14 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		}
 		else
 		{
-			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref text, new object[]
+			NrTSingleton<CTextParser>.Instance.ReplaceParam(ref timeText, new object[]
 			{
 				NrTSingleton<NrTextMgr>.Instance.GetTextFromInterface("99105"),
 				"SecondsSinceBattle",
 				elapsed.ToString()
 			});
 		}
-		txtDate.text = text;
+		txtDate.text = timeText;
 	}
 
 	private void SetRetaliation(bool bIsAttacker, bool bIsWinner, long nInfinityBattleRecordID, long nBattleTime, Button btnRevenge, GameObject goTimeLeft, byte i8HasRetaliated)
@@ -646,11 +646,11 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 			btnRevenge.gameObject.SetActive(true);
 			long validSeconds = validHours * 60L * 60L;
 			long remaining = validSeconds - elapsed;
-			long minuteFromSec = PublicMethod.GetMinuteFromSec(remaining);
-			long hourFromSec2 = PublicMethod.GetHourFromSec(remaining);
+			long remainingMinutes = PublicMethod.GetMinuteFromSec(remaining);
+			long remainingHours = PublicMethod.GetHourFromSec(remaining);
 			Text txtTimeLeft = goTimeLeft.transform.FindChild("txt_rating").GetComponent<Text>();
-			string leadingZero = (minuteFromSec >= 10L) ? string.Empty : "0";
-			txtTimeLeft.text = string.Format("{0}:{1}{2}", hourFromSec2, leadingZero, minuteFromSec);
+			string leadingZero = (remainingMinutes >= 10L) ? string.Empty : "0";
+			txtTimeLeft.text = string.Format("{0}:{1}{2}", remainingHours, leadingZero, remainingMinutes);
 			txtTimeLeft.gameObject.SetActive(true);
 		}
 		else
@@ -671,51 +671,51 @@ public class PVP_BattleRecordsDlg_UGUI : Form_UGUI
 		Image imgSpecialist = null;
 		Image imgTank = null;
 		Image[] imgRanks = new Image[6];
-		foreach (Transform transform in componentsInChildren)
+		foreach (Transform child in componentsInChildren)
 		{
-			string name = transform.name;
+			string name = child.name;
 			switch (name)
 			{
 			case "Portrait":
-				rawImage = transform.GetComponent<RawImage>();
+				rawImage = child.GetComponent<RawImage>();
 				break;
 			case "txt_lvl":
-				txtLevel = transform.GetComponent<Text>();
+				txtLevel = child.GetComponent<Text>();
 				break;
 			case "img_class_fighter":
-				imgFighter = transform.GetComponent<Image>();
+				imgFighter = child.GetComponent<Image>();
 				break;
 			case "img_class_support":
-				imgSupport = transform.GetComponent<Image>();
+				imgSupport = child.GetComponent<Image>();
 				break;
 			case "img_class_specialist":
-				imgSpecialist = transform.GetComponent<Image>();
+				imgSpecialist = child.GetComponent<Image>();
 				break;
 			case "img_class_tank":
-				imgTank = transform.GetComponent<Image>();
+				imgTank = child.GetComponent<Image>();
 				break;
 			case "img_rank1":
-				imgRanks[0] = transform.GetComponent<Image>();
+				imgRanks[0] = child.GetComponent<Image>();
 				break;
 			case "img_rank2":
-				imgRanks[1] = transform.GetComponent<Image>();
+				imgRanks[1] = child.GetComponent<Image>();
 				break;
 			case "img_rank3":
-				imgRanks[2] = transform.GetComponent<Image>();
+				imgRanks[2] = child.GetComponent<Image>();
 				break;
 			case "img_rank4":
-				imgRanks[3] = transform.GetComponent<Image>();
+				imgRanks[3] = child.GetComponent<Image>();
 				break;
 			case "img_rank5":
-				imgRanks[4] = transform.GetComponent<Image>();
+				imgRanks[4] = child.GetComponent<Image>();
 				break;
 			case "img_rank6":
-				imgRanks[5] = transform.GetComponent<Image>();
+				imgRanks[5] = child.GetComponent<Image>();
 				break;
 			}
 		}
-		ItemTexture_UGUI itemTexture_UGUI = rawImage.gameObject.AddComponent<ItemTexture_UGUI>();
-		if (itemTexture_UGUI.SetSolImageTexture(eCharImageType.SELECT, solInfo.GetCharKind(), (int)solInfo.GetRank(), false, delegate
+		ItemTexture_UGUI itemTexture = rawImage.gameObject.AddComponent<ItemTexture_UGUI>();
+		if (itemTexture.SetSolImageTexture(eCharImageType.SELECT, solInfo.GetCharKind(), (int)solInfo.GetRank(), false, delegate
 		{
 			rawImage.gameObject.SetActive(true);
 		}))
