@@ -557,8 +557,7 @@ public partial class SquadManager
 	public void Save()
 	{
 		m_bIsSaving = true;
-		bool flag = m_bCheckValidDefenseSquad && !m_bIsResourceNode && !m_bIsQuest && IsSquadEmpty(m_raidDefenseSquadMap);
-		if (flag)
+		if (m_bCheckValidDefenseSquad && !m_bIsResourceNode && !m_bIsQuest && IsSquadEmpty(m_raidDefenseSquadMap))
 		{
 			Main_UI_SystemMessage_UGUI.ADDMessage(NrTSingleton<NrTextMgr>.Instance.GetTextFromNotify("5711"), SYSTEM_MESSAGE_TYPE.IMPORTANT_SYSTEM_MESSAGE);
 			m_bIsSaving = false;
@@ -568,62 +567,51 @@ public partial class SquadManager
 			bool flag2 = false;
 			bool flag3 = NrTSingleton<StateTracker>.Instance.IsOnManageSquads();
 			bool flag4 = false;
-			bool flag5 = !m_bIsResourceNode && !m_bIsQuest;
-			if (flag5)
+			if (!m_bIsResourceNode && !m_bIsQuest)
 			{
-				bool flag6 = !IsSquadMapEqual(m_campaignSquadMap, m_originalCampaignSquadMap);
-				if (flag6)
+				if (!IsSquadMapEqual(m_campaignSquadMap, m_originalCampaignSquadMap))
 				{
 					SaveCampaignSquad();
 					flag2 = true;
-					bool flag7 = flag3;
-					if (flag7)
+					if (flag3)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_campaignSquadMap, GAME.eSQUAD_TYPE.CAMPAIGN);
 						flag4 = true;
 					}
 				}
-				bool flag8 = !IsSquadMapEqual(m_raidAttackSquadMap, m_originalRaidAttackSquadMap);
-				if (flag8)
+				if (!IsSquadMapEqual(m_raidAttackSquadMap, m_originalRaidAttackSquadMap))
 				{
 					SaveRaidAttackSquad();
-					bool flag9 = flag3;
-					if (flag9)
+					if (flag3)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_raidAttackSquadMap, GAME.eSQUAD_TYPE.RAID_ATTACK);
 						flag4 = true;
 					}
 				}
-				bool flag10 = !IsSquadMapEqual(m_raidDefenseSquadMap, m_originalRaidDefenseSquadMap);
-				if (flag10)
+				if (!IsSquadMapEqual(m_raidDefenseSquadMap, m_originalRaidDefenseSquadMap))
 				{
 					SaveRaidDefenseSquad();
-					bool flag11 = flag3;
-					if (flag11)
+					if (flag3)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_raidDefenseSquadMap, GAME.eSQUAD_TYPE.RAID_DEFENSE);
 						flag4 = true;
 					}
 				}
-				bool flag12 = !IsSquadMapEqual(m_questSquadMap, m_originalQuestSquadMap);
-				if (flag12)
+				if (!IsSquadMapEqual(m_questSquadMap, m_originalQuestSquadMap))
 				{
 					SaveQuestSquad();
-					bool flag13 = flag3;
-					if (flag13)
+					if (flag3)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_questSquadMap, GAME.eSQUAD_TYPE.QUEST);
 						flag4 = true;
 					}
 				}
 			}
-			bool flag14 = flag4;
-			if (flag14)
+			if (flag4)
 			{
 				NrTSingleton<Analytics>.Instance.SendActivityMessage(eActivityType.eActivityType_SAVE_SQUAD);
 			}
-			bool flag15 = !flag2;
-			if (flag15)
+			if (!flag2)
 			{
 				m_bIsSaving = false;
 				if (m_onSaveDoneCallback != null)
@@ -641,11 +629,9 @@ public partial class SquadManager
 
 	public void SendNextCampaignPosTypeRequest()
 	{
-		bool flag = !m_bIsSaving;
-		if (!flag)
+		if (m_bIsSaving)
 		{
-			bool flag2 = m_liBattlePosREQs.Count > 0;
-			if (flag2)
+			if (m_liBattlePosREQs.Count > 0)
 			{
 				PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ gS_SOLDIER_CHANGE_POSTYPE_REQ = m_liBattlePosREQs[0];
 				m_liBattlePosREQs.RemoveAt(0);
@@ -680,8 +666,7 @@ public partial class SquadManager
 				while (enumerator.MoveNext())
 				{
 					KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-					bool flag2 = current.Value != null && current.Value.GetSolID() > 0L;
-					if (flag2)
+					if (current.Value != null && current.Value.GetSolID() > 0L)
 					{
 						gS_SOLDIER_CHANGE_BATTLEPOS_REQ.SolID[num] = current.Value.GetSolID();
 						gS_SOLDIER_CHANGE_BATTLEPOS_REQ.BattlePos[num] = (byte)current.Key;
@@ -712,8 +697,7 @@ public partial class SquadManager
 				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 				bool flag = false;
 				NkSoldierInfo value = current.Value;
-				bool flag2 = value != null && value.GetSolID() > 0L;
-				if (flag2)
+				if (value != null && value.GetSolID() > 0L)
 				{
 					using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator2 = m_raidSquadMap.GetEnumerator())
 					{
@@ -721,16 +705,14 @@ public partial class SquadManager
 						{
 							KeyValuePair<int, NkSoldierInfo> current2 = enumerator2.Current;
 							NkSoldierInfo value2 = current2.Value;
-							bool flag3 = value2 != null && value2.GetSolID() == value.GetSolID();
-							if (flag3)
+							if (value2 != null && value2.GetSolID() == value.GetSolID())
 							{
 								flag = true;
 								break;
 							}
 						}
 					}
-					bool flag4 = !flag;
-					if (flag4)
+					if (!flag)
 					{
 						value.SetSolSubData((int)eSubData, 0L);
 					}
@@ -743,8 +725,7 @@ public partial class SquadManager
 			{
 				KeyValuePair<int, NkSoldierInfo> current3 = enumerator3.Current;
 				NkSoldierInfo value3 = current3.Value;
-				bool flag5 = value3 != null && value3.GetSolID() > 0L;
-				if (flag5)
+				if (value3 != null && value3.GetSolID() > 0L)
 				{
 					long val = current3.Key + 1;
 					value3.SetSolSubData((int)eSubData, val);
@@ -755,8 +736,7 @@ public partial class SquadManager
 		gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nMode = nMode;
 		gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nObjBatch = 0L;
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
-		bool flag6 = charPersonInfo == null;
-		if (flag6)
+		if (charPersonInfo == null)
 		{
 			return;
 		}
@@ -764,8 +744,7 @@ public partial class SquadManager
 		{
 			int num = 0;
 			NrSoldierList soldierList = charPersonInfo.GetSoldierList();
-			bool flag7 = soldierList == null;
-			if (flag7)
+			if (soldierList == null)
 			{
 				return;
 			}
@@ -776,8 +755,7 @@ public partial class SquadManager
 					while (enumerator4.MoveNext())
 					{
 						NkSoldierInfo current4 = enumerator4.Current;
-						bool flag8 = current4.GetSolSubData(eSubData) <= 0L;
-						if (!flag8)
+						if (!(current4.GetSolSubData(eSubData) <= 0L))
 						{
 							gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolID[num] = current4.GetSolID();
 							gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolSubData[num] = current4.GetSolSubData(eSubData);
@@ -786,8 +764,7 @@ public partial class SquadManager
 					}
 				}
 				NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
-				bool flag9 = readySolList == null;
-				if (flag9)
+				if (readySolList == null)
 				{
 					return;
 				}
@@ -798,8 +775,7 @@ public partial class SquadManager
 						while (enumerator5.MoveNext())
 						{
 							NkSoldierInfo current5 = enumerator5.Current;
-							bool flag10 = current5.GetSolSubData(eSubData) <= 0L;
-							if (!flag10)
+							if (!(current5.GetSolSubData(eSubData) <= 0L))
 							{
 								gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolID[num] = current5.GetSolID();
 								gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolSubData[num] = current5.GetSolSubData(eSubData);
@@ -807,8 +783,7 @@ public partial class SquadManager
 							}
 						}
 					}
-					bool flag11 = nMode == UPDATE_MODE_RAID_DEFENSE_SQUAD;
-					if (flag11)
+					if (nMode == UPDATE_MODE_RAID_DEFENSE_SQUAD)
 					{
 						NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 						gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nOVR = CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_DEFENSE);
@@ -824,8 +799,7 @@ public partial class SquadManager
 
 	private void SaveQuestSquad()
 	{
-		bool flag = m_bIsSaving;
-		if (flag)
+		if (m_bIsSaving)
 		{
 			m_originalQuestSquadMap = m_questSquadMap;
 		}
@@ -859,15 +833,13 @@ public partial class SquadManager
 		{
 			SurvivorScoreInfo survivorScoreInfo = survivorScores[i];
 			NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(survivorScoreInfo.charKind);
-			bool flag = charKindInfo.IsATB(576460752303423488L);
-			if (flag)
+			if (charKindInfo.IsATB(576460752303423488L))
 			{
 				num++;
 			}
 		}
 		Dictionary<int, int> dictionary = new Dictionary<int, int>();
-		bool flag2 = startPos == 0 && num > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-		if (flag2)
+		if (startPos == 0 && num > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
 			m_bIsDefStructLayout = true;
 			dictionary[1] = 8;
@@ -889,8 +861,7 @@ public partial class SquadManager
 		List<int> list = new List<int>();
 		for (int j = 0; j < 9; j++)
 		{
-			bool flag4 = !dictionary.ContainsValue(j);
-			if (flag4)
+			if (!dictionary.ContainsValue(j))
 			{
 				list.Add(j);
 			}
@@ -899,8 +870,7 @@ public partial class SquadManager
 		for (int k = 1; k <= maxSolCount; k++)
 		{
 			int num2 = dictionary[k];
-			bool flag5 = list.Count > 0 && DoesGridSquadHaveDebuff(num2);
-			if (flag5)
+			if (list.Count > 0 && DoesGridSquadHaveDebuff(num2))
 			{
 				dictionary[k] = list[0];
 				list.RemoveAt(0);
@@ -960,8 +930,7 @@ public partial class SquadManager
 		while (l <= 3)
 		{
 			int totalSolCount = GetTotalSolCount();
-			bool flag7 = totalSolCount >= maxSolCount;
-			if (flag7)
+			if (totalSolCount >= maxSolCount)
 			{
 				break;
 			}
@@ -971,31 +940,26 @@ public partial class SquadManager
 				string[] array = dictionary2[k];
 				string text = array[l];
 				bool flag10 = false;
-				bool flag11 = m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-				if (flag11)
+				if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 				{
 					int donatedSolCountFromScoreList = GetDonatedSolCountFromScoreList(survivorScores);
-					bool flag12 = donatedSolCountFromScoreList > 0 && k == maxSolCount;
-					if (flag12)
+					if (donatedSolCountFromScoreList > 0 && k == maxSolCount)
 					{
 						int startPosDonatedSolCount = GetStartPosDonatedSolCount(0);
 						int startPosDonatedSolCount2 = GetStartPosDonatedSolCount(1);
-						bool flag13 = startPos == 0 && startPosDonatedSolCount == 0;
-						if (flag13)
+						if (startPos == 0 && startPosDonatedSolCount == 0)
 						{
 							flag10 = true;
 						}
 						else
 						{
-							bool flag14 = startPos == 1 && startPosDonatedSolCount <= 1;
-							if (flag14)
+							if (startPos == 1 && startPosDonatedSolCount <= 1)
 							{
 								flag10 = true;
 							}
 							else
 							{
-								bool flag15 = startPos == 2 && startPosDonatedSolCount + startPosDonatedSolCount2 <= 2;
-								if (flag15)
+								if (startPos == 2 && startPosDonatedSolCount + startPosDonatedSolCount2 <= 2)
 								{
 									flag10 = true;
 								}
@@ -1003,16 +967,14 @@ public partial class SquadManager
 						}
 					}
 				}
-				bool flag16 = !IsGridSpotOccupied(startPos, num2);
-				if (flag16)
+				if (!IsGridSpotOccupied(startPos, num2))
 				{
 					TryToFillSpot(startPos, num2, text, survivorScores, flag10);
 				}
 			}
 			l++;
 		}
-		bool flag17 = startPos == 0 && num > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-		if (flag17)
+		if (startPos == 0 && num > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
 			TryToFillSpotWithDefStruct(startPos, 0, survivorScores);
 			TryToFillSpotWithDefStruct(startPos, 1, survivorScores);
@@ -1023,29 +985,25 @@ public partial class SquadManager
 	private void TryToFillSpot(int startPos, int gridPos, string classCode, List<SurvivorScoreInfo> survivorScores, bool bForceDonation)
 	{
 		SurvivorScoreInfo survivorScoreInfo = null;
-		bool flag = classCode == "CLS_GZ_FIGHTER";
-		if (flag)
+		if (classCode == "CLS_GZ_FIGHTER")
 		{
 			survivorScores.Sort(new Comparison<SurvivorScoreInfo>(CompareByFighterScoreDESC));
 		}
 		else
 		{
-			bool flag2 = classCode == "CLS_GZ_TANK";
-			if (flag2)
+			if (classCode == "CLS_GZ_TANK")
 			{
 				survivorScores.Sort(new Comparison<SurvivorScoreInfo>(CompareByTankScoreDESC));
 			}
 			else
 			{
-				bool flag3 = classCode == "CLS_GZ_SUPPORT";
-				if (flag3)
+				if (classCode == "CLS_GZ_SUPPORT")
 				{
 					survivorScores.Sort(new Comparison<SurvivorScoreInfo>(CompareBySupportScoreDESC));
 				}
 				else
 				{
-					bool flag4 = classCode == "CLS_GZ_SPECIALIST";
-					if (flag4)
+					if (classCode == "CLS_GZ_SPECIALIST")
 					{
 						survivorScores.Sort(new Comparison<SurvivorScoreInfo>(CompareBySpecialistScoreDESC));
 					}
@@ -1056,14 +1014,12 @@ public partial class SquadManager
 				}
 			}
 		}
-		bool flag5 = survivorScores.Count > 0;
-		if (flag5)
+		if (survivorScores.Count > 0)
 		{
 			survivorScoreInfo = survivorScores[0];
 			AddAutoFormationSurvivor(survivorScoreInfo.solID, survivorScoreInfo.charKind, startPos, gridPos, survivorScoreInfo.bIsDonated);
 		}
-		bool flag6 = survivorScoreInfo != null;
-		if (flag6)
+		if (survivorScoreInfo != null)
 		{
 			survivorScores.Remove(survivorScoreInfo);
 		}
@@ -1076,16 +1032,14 @@ public partial class SquadManager
 		{
 			SurvivorScoreInfo survivorScoreInfo2 = survivorScores[i];
 			NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(survivorScoreInfo2.charKind);
-			bool flag = charKindInfo.IsATB(576460752303423488L);
-			if (flag)
+			if (charKindInfo.IsATB(576460752303423488L))
 			{
 				survivorScoreInfo = survivorScoreInfo2;
 				AddAutoFormationSurvivor(survivorScoreInfo2.solID, survivorScoreInfo2.charKind, startPos, gridPos, false);
 				break;
 			}
 		}
-		bool flag2 = survivorScoreInfo != null;
-		if (flag2)
+		if (survivorScoreInfo != null)
 		{
 			survivorScores.Remove(survivorScoreInfo);
 		}
@@ -1093,35 +1047,29 @@ public partial class SquadManager
 
 	private void DoAutoFormationPostProcess(int startPos)
 	{
-		bool flag = startPos != 1 && startPos != 2;
-		if (!flag)
+		if (!(startPos != 1 && startPos != 2))
 		{
-			bool flag2 = m_selectedSquadType != GAME.eSQUAD_TYPE.RAID_ATTACK && m_selectedSquadType != GAME.eSQUAD_TYPE.RAID_DEFENSE;
-			if (!flag2)
+			if (!(m_selectedSquadType != GAME.eSQUAD_TYPE.RAID_ATTACK && m_selectedSquadType != GAME.eSQUAD_TYPE.RAID_DEFENSE))
 			{
 				bool flag3 = false;
 				int startPosSolCount = GetStartPosSolCount(0);
 				int startPosSolCount2 = GetStartPosSolCount(1);
 				int startPosSolCount3 = GetStartPosSolCount(startPos);
-				bool flag4 = startPosSolCount3 > 0;
-				if (!flag4)
+				if (!(startPosSolCount3 > 0))
 				{
-					bool flag5 = startPos == 1;
-					if (flag5)
+					if (startPos == 1)
 					{
 						flag3 = true;
 					}
 					else
 					{
-						bool flag6 = startPosSolCount2 <= 1;
-						if (flag6)
+						if (startPosSolCount2 <= 1)
 						{
 							flag3 = true;
 						}
 					}
 					Dictionary<int, int> dictionary = new Dictionary<int, int>();
-					bool flag7 = flag3 && m_bIsDefStructLayout && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-					if (flag7)
+					if (flag3 && m_bIsDefStructLayout && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 					{
 						dictionary[1] = 8;
 						dictionary[2] = 5;
@@ -1148,8 +1096,7 @@ public partial class SquadManager
 						2,
 						1
 					};
-					bool flag8 = flag3;
-					if (flag8)
+					if (flag3)
 					{
 						TryToBorrowSurvivor(0, startPos, dictionary, srcSpotStealPriority);
 					}
@@ -1165,15 +1112,13 @@ public partial class SquadManager
 	private void TryToBorrowSurvivor(int srcStartPos, int dstStartPos, Dictionary<int, int> srcSpotToGridPos, int[] spotStealPriority)
 	{
 		int startPosSolCount = GetStartPosSolCount(srcStartPos);
-		bool flag = startPosSolCount > 1;
-		if (flag)
+		if (startPosSolCount > 1)
 		{
 			for (int i = 0; i < spotStealPriority.Length; i++)
 			{
 				int key = spotStealPriority[i];
 				int num = srcSpotToGridPos[key];
-				bool flag2 = IsGridSpotOccupied(srcStartPos, num);
-				if (flag2)
+				if (IsGridSpotOccupied(srcStartPos, num))
 				{
 					int newGridPos = 0;
 					SwitchSurvivorPosition(srcStartPos, num, dstStartPos, newGridPos);
@@ -1233,26 +1178,21 @@ public partial class SquadManager
 
 	private bool DoesGridSquadHaveDebuff(int index)
 	{
-		bool flag = m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE;
-		if (flag)
+		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE)
 		{
-			bool flag2 = m_resourceNodeLayout <= 0L;
-			if (!flag2)
+			if (!(m_resourceNodeLayout <= 0L))
 			{
 				int num = MapGridIndexToUI(index);
 				long battlePlate = Battle.GetBattlePlate(m_resourceNodeLayout, index);
-				bool flag3 = num > -1 && battlePlate > 0L;
-				if (flag3)
+				if (num > -1 && battlePlate > 0L)
 				{
 					ABILITY_INFO abilityInfo = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo((int)battlePlate);
-					bool flag4 = abilityInfo != null && abilityInfo.m_vStats != null;
-					if (flag4)
+					if (abilityInfo != null && abilityInfo.m_vStats != null)
 					{
 						for (int i = 0; i < abilityInfo.m_vStats.Count; i++)
 						{
 							ABILITY_STAT aBILITY_STAT = abilityInfo.m_vStats[i];
-							bool flag5 = !aBILITY_STAT.IsPositiveParam();
-							if (flag5)
+							if (!aBILITY_STAT.IsPositiveParam())
 							{
 								return true;
 							}
@@ -1263,34 +1203,28 @@ public partial class SquadManager
 		}
 		else
 		{
-			bool flag6 = m_MissionInfo != null;
-			if (flag6)
+			if (m_MissionInfo != null)
 			{
 				Dictionary<short, int> dictionary = BASE_BATTLE_PLATE_Manager.GetInstance().GetPlateLayout((short)m_MissionInfo.m_plateLayoutID);
-				bool flag7 = dictionary != null;
-				if (flag7)
+				if (dictionary != null)
 				{
 					using (Dictionary<short, int>.Enumerator enumerator = dictionary.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
 							KeyValuePair<short, int> current = enumerator.Current;
-							bool flag8 = (int)current.Key != index;
-							if (!flag8)
+							if (!((int)current.Key != index))
 							{
 								int num2 = MapGridIndexToUI(current.Key);
-								bool flag9 = num2 > -1 && current.Value > 0;
-								if (flag9)
+								if (num2 > -1 && current.Value > 0)
 								{
 									ABILITY_INFO abilityInfo2 = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(current.Value);
-									bool flag10 = abilityInfo2 != null && abilityInfo2.m_vStats != null;
-									if (flag10)
+									if (abilityInfo2 != null && abilityInfo2.m_vStats != null)
 									{
 										for (int j = 0; j < abilityInfo2.m_vStats.Count; j++)
 										{
 											ABILITY_STAT aBILITY_STAT2 = abilityInfo2.m_vStats[j];
-											bool flag11 = !aBILITY_STAT2.IsPositiveParam();
-											if (flag11)
+											if (!aBILITY_STAT2.IsPositiveParam())
 											{
 												return true;
 											}
@@ -1312,8 +1246,7 @@ public partial class SquadManager
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			bool flag = survivorPlacementInfo.solID != 0L;
-			if (flag)
+			if (survivorPlacementInfo.solID != 0L)
 			{
 				num++;
 			}
@@ -1327,8 +1260,7 @@ public partial class SquadManager
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			bool flag = survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos;
-			if (flag)
+			if (survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos)
 			{
 				num++;
 			}
@@ -1342,8 +1274,7 @@ public partial class SquadManager
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			bool flag = survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos && survivorPlacementInfo.bIsDonated;
-			if (flag)
+			if (survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos && survivorPlacementInfo.bIsDonated)
 			{
 				num++;
 			}
@@ -1357,8 +1288,7 @@ public partial class SquadManager
 		for (int i = 0; i < survivorScores.Count; i++)
 		{
 			SurvivorScoreInfo survivorScoreInfo = survivorScores[i];
-			bool flag = survivorScoreInfo.solID != 0L && survivorScoreInfo.bIsDonated;
-			if (flag)
+			if (survivorScoreInfo.solID != 0L && survivorScoreInfo.bIsDonated)
 			{
 				num++;
 			}
@@ -1371,8 +1301,7 @@ public partial class SquadManager
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			bool flag = survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos && survivorPlacementInfo.gridPos == gridPos;
-			if (flag)
+			if (survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos && survivorPlacementInfo.gridPos == gridPos)
 			{
 				return true;
 			}
@@ -1385,8 +1314,7 @@ public partial class SquadManager
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			bool flag = survivorPlacementInfo.solID != 0L && survivorPlacementInfo.charKind == charKind;
-			if (flag)
+			if (survivorPlacementInfo.solID != 0L && survivorPlacementInfo.charKind == charKind)
 			{
 				return true;
 			}
@@ -1399,8 +1327,7 @@ public partial class SquadManager
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			bool flag = survivorPlacementInfo.startPos == prevStartPos && survivorPlacementInfo.gridPos == prevGridPos;
-			if (flag)
+			if (survivorPlacementInfo.startPos == prevStartPos && survivorPlacementInfo.gridPos == prevGridPos)
 			{
 				survivorPlacementInfo.startPos = newStartPos;
 				survivorPlacementInfo.gridPos = newGridPos;
@@ -1422,8 +1349,7 @@ public partial class SquadManager
 		else
 		{
 			NrSoldierList soldierList = charPersonInfo.GetSoldierList();
-			bool flag2 = soldierList == null;
-			if (flag2)
+			if (soldierList == null)
 			{
 				result = list;
 			}
@@ -1434,11 +1360,9 @@ public partial class SquadManager
 					while (enumerator.MoveNext())
 					{
 						NkSoldierInfo current = enumerator.Current;
-						bool flag3 = !current.IsValid() || current.IsLocked();
-						if (!flag3)
+						if (!(!current.IsValid() || current.IsLocked()))
 						{
-							bool flag4 = m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE;
-							if (!flag4)
+							if (!(m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE))
 							{
 								SurvivorScoreInfo survivorScoreInfo = new SurvivorScoreInfo();
 								survivorScoreInfo.solID = current.GetSolID();
@@ -1456,8 +1380,7 @@ public partial class SquadManager
 					}
 				}
 				NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
-				bool flag5 = readySolList == null;
-				if (flag5)
+				if (readySolList == null)
 				{
 					result = list;
 				}
@@ -1468,14 +1391,11 @@ public partial class SquadManager
 						while (enumerator2.MoveNext())
 						{
 							NkSoldierInfo current2 = enumerator2.Current;
-							bool flag6 = !current2.IsValid() || current2.IsLocked();
-							if (!flag6)
+							if (!(!current2.IsValid() || current2.IsLocked()))
 							{
-								bool flag7 = IsSoldierInOtherSquads(current2) && m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE;
-								if (!flag7)
+								if (!(IsSoldierInOtherSquads(current2) && m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE))
 								{
-									bool flag8 = (current2.GetSolPosType() == 9 || current2.GetSolPosType() == 8) && (m_selectedSquadType == GAME.eSQUAD_TYPE.CAMPAIGN || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE);
-									if (!flag8)
+									if (!((current2.GetSolPosType() == 9 || current2.GetSolPosType() == 8) && (m_selectedSquadType == GAME.eSQUAD_TYPE.CAMPAIGN || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)))
 									{
 										SurvivorScoreInfo survivorScoreInfo2 = new SurvivorScoreInfo();
 										survivorScoreInfo2.solID = current2.GetSolID();
@@ -1493,19 +1413,16 @@ public partial class SquadManager
 							}
 						}
 					}
-					bool flag9 = m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-					if (!flag9)
+					if (!(m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE))
 					{
 						int memberCount = NrTSingleton<NewGuildManager>.Instance.GetMemberCount();
 						for (int i = 0; i < memberCount; i++)
 						{
 							NewGuildMember memberInfoFromIndex = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
 							PROTOCOL.GAME.USER_NEWGUILDHELPSOL_INFO donatedSurvivor = memberInfoFromIndex.GetDonatedSurvivor();
-							bool flag10 = donatedSurvivor != null;
-							if (flag10)
+							if (donatedSurvivor != null)
 							{
-								bool flag11 = donatedSurvivor.nPersonID <= 0L;
-								if (!flag11)
+								if (!(donatedSurvivor.nPersonID <= 0L))
 								{
 								}
 							}
@@ -1543,8 +1460,7 @@ public partial class SquadManager
 		}
 		else
 		{
-			bool flag2 = classCode.Equals("CLS_GZ_TANK");
-			if (flag2)
+			if (classCode.Equals("CLS_GZ_TANK"))
 			{
 				int hP = NrTSingleton<StatInfo_Manager>.Instance.GetHP(charKind, rank, level, enhance);
 				int dEF2 = NrTSingleton<StatInfo_Manager>.Instance.GetDEF(charKind, rank, level, enhance);
@@ -1552,8 +1468,7 @@ public partial class SquadManager
 			}
 			else
 			{
-				bool flag3 = classCode.Equals("CLS_GZ_SUPPORT");
-				if (flag3)
+				if (classCode.Equals("CLS_GZ_SUPPORT"))
 				{
 					int aBLDEF = NrTSingleton<StatInfo_Manager>.Instance.GetABLDEF(charKind, rank, level, enhance);
 					int aBLPWR = NrTSingleton<StatInfo_Manager>.Instance.GetABLPWR(charKind, rank, level, enhance);
@@ -1561,8 +1476,7 @@ public partial class SquadManager
 				}
 				else
 				{
-					bool flag4 = classCode.Equals("CLS_GZ_SPECIALIST");
-					if (flag4)
+					if (classCode.Equals("CLS_GZ_SPECIALIST"))
 					{
 						int aTK2 = NrTSingleton<StatInfo_Manager>.Instance.GetATK(charKind, rank, level, enhance);
 						int aBLPWR2 = NrTSingleton<StatInfo_Manager>.Instance.GetABLPWR(charKind, rank, level, enhance);
@@ -1627,8 +1541,7 @@ public partial class SquadManager
 	public int GetPVPWaveSolCount(GAME.eSQUAD_TYPE squadType, int waveIndex)
 	{
 		int num = 0;
-		bool flag = squadType == GAME.eSQUAD_TYPE.RAID_ATTACK || squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-		if (flag)
+		if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK || squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
 			Dictionary<int, NkSoldierInfo> dictionary;
 			if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
@@ -1646,12 +1559,10 @@ public partial class SquadManager
 					KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 					NkSoldierInfo value = current.Value;
 					int num2 = ComputeWaveIndexForGridPos(current.Key);
-					bool flag2 = value != null && value.GetSolID() > 0L && num2 == waveIndex;
-					if (flag2)
+					if (value != null && value.GetSolID() > 0L && num2 == waveIndex)
 					{
 						NrCharKindInfo charKindInfo = value.GetCharKindInfo();
-						bool flag3 = charKindInfo != null && !charKindInfo.IsATB(576460752303423488L);
-						if (flag3)
+						if (charKindInfo != null && !charKindInfo.IsATB(576460752303423488L))
 						{
 							num++;
 						}
@@ -1693,12 +1604,10 @@ public partial class SquadManager
 				{
 					KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 					NkSoldierInfo value = current.Value;
-					bool flag = value != null && value.GetSolID() > 0L;
-					if (flag)
+					if (value != null && value.GetSolID() > 0L)
 					{
 						NrCharKindInfo charKindInfo = value.GetCharKindInfo();
-						bool flag2 = charKindInfo != null && charKindInfo.IsATB(576460752303423488L);
-						if (flag2)
+						if (charKindInfo != null && charKindInfo.IsATB(576460752303423488L))
 						{
 							num++;
 						}
@@ -1718,8 +1627,7 @@ public partial class SquadManager
 	public int GetMaxPVPWaveSolCount(int waveIndex)
 	{
 		int result = 0;
-		bool flag = m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-		if (flag)
+		if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
 			NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
 			int playerLevel = kMyCharInfo.PlayerLevel;
@@ -1749,36 +1657,31 @@ public partial class SquadManager
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
 		int num = 0;
 		Dictionary<int, NkSoldierInfo> dictionary = null;
-		bool flag = squadType == GAME.eSQUAD_TYPE.CAMPAIGN;
-		if (flag)
+		if (squadType == GAME.eSQUAD_TYPE.CAMPAIGN)
 		{
 			dictionary = m_campaignSquadMap;
 		}
 		else
 		{
-			bool flag2 = squadType == GAME.eSQUAD_TYPE.RAID_ATTACK;
-			if (flag2)
+			if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 			{
 				dictionary = m_raidAttackSquadMap;
 			}
 			else
 			{
-				bool flag3 = squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-				if (flag3)
+				if (squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 				{
 					dictionary = m_raidDefenseSquadMap;
 				}
 				else
 				{
-					bool flag4 = squadType == GAME.eSQUAD_TYPE.RESOURCE_NODE;
-					if (flag4)
+					if (squadType == GAME.eSQUAD_TYPE.RESOURCE_NODE)
 					{
 						dictionary = m_resourceNodeSquadMap;
 					}
 					else
 					{
-						bool flag5 = squadType == GAME.eSQUAD_TYPE.QUEST;
-						if (flag5)
+						if (squadType == GAME.eSQUAD_TYPE.QUEST)
 						{
 							dictionary = m_questSquadMap;
 						}
@@ -1792,8 +1695,7 @@ public partial class SquadManager
 			{
 				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 				NkSoldierInfo value = current.Value;
-				bool flag6 = value != null && value.GetSolID() > 0L;
-				if (flag6)
+				if (value != null && value.GetSolID() > 0L)
 				{
 					num++;
 				}
@@ -1807,36 +1709,31 @@ public partial class SquadManager
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
 		int num = 0;
 		Dictionary<int, NkSoldierInfo> dictionary = null;
-		bool flag = squadType == GAME.eSQUAD_TYPE.CAMPAIGN;
-		if (flag)
+		if (squadType == GAME.eSQUAD_TYPE.CAMPAIGN)
 		{
 			dictionary = m_campaignSquadMap;
 		}
 		else
 		{
-			bool flag2 = squadType == GAME.eSQUAD_TYPE.RAID_ATTACK;
-			if (flag2)
+			if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 			{
 				dictionary = m_raidAttackSquadMap;
 			}
 			else
 			{
-				bool flag3 = squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
-				if (flag3)
+				if (squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 				{
 					dictionary = m_raidDefenseSquadMap;
 				}
 				else
 				{
-					bool flag4 = squadType == GAME.eSQUAD_TYPE.RESOURCE_NODE;
-					if (flag4)
+					if (squadType == GAME.eSQUAD_TYPE.RESOURCE_NODE)
 					{
 						dictionary = m_resourceNodeSquadMap;
 					}
 					else
 					{
-						bool flag5 = squadType == GAME.eSQUAD_TYPE.QUEST;
-						if (flag5)
+						if (squadType == GAME.eSQUAD_TYPE.QUEST)
 						{
 							dictionary = m_questSquadMap;
 						}
@@ -1850,12 +1747,10 @@ public partial class SquadManager
 			{
 				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 				NkSoldierInfo value = current.Value;
-				bool flag6 = value != null && value.GetSolID() > 0L;
-				if (flag6)
+				if (value != null && value.GetSolID() > 0L)
 				{
 					NrCharKindInfo charKindInfo = value.GetCharKindInfo();
-					bool flag7 = charKindInfo != null && classCode.Equals(charKindInfo.GetCHARKIND_CLASSINFO().CLASSCODE);
-					if (flag7)
+					if (charKindInfo != null && classCode.Equals(charKindInfo.GetCHARKIND_CLASSINFO().CLASSCODE))
 					{
 						num++;
 					}
@@ -1897,8 +1792,7 @@ public partial class SquadManager
 			{
 				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 				NkSoldierInfo value = current.Value;
-				bool flag = value != null && value.GetSolID() > 0L;
-				if (flag)
+				if (value != null && value.GetSolID() > 0L)
 				{
 					num += value.ComputeCombatPower();
 				}
@@ -1919,18 +1813,15 @@ public partial class SquadManager
 			{
 				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 				NkSoldierInfo value = current.Value;
-				bool flag = value != null && value.GetSolID() > 0L;
-				if (flag)
+				if (value != null && value.GetSolID() > 0L)
 				{
-					bool flag2 = value.GetRPS() == GAME.eCharRPSType.ROCK;
-					if (flag2)
+					if (value.GetRPS() == GAME.eCharRPSType.ROCK)
 					{
 						num++;
 					}
 					else
 					{
-						bool flag3 = value.GetRPS() == GAME.eCharRPSType.SCISSORS;
-						if (flag3)
+						if (value.GetRPS() == GAME.eCharRPSType.SCISSORS)
 						{
 							num2++;
 						}
@@ -1950,15 +1841,13 @@ public partial class SquadManager
 		}
 		else
 		{
-			bool flag5 = num2 > num && num2 > num3;
-			if (flag5)
+			if (num2 > num && num2 > num3)
 			{
 				result = GAME.eCharRPSType.SCISSORS;
 			}
 			else
 			{
-				bool flag6 = num3 > num && num3 > num2;
-				if (flag6)
+				if (num3 > num && num3 > num2)
 				{
 					result = GAME.eCharRPSType.PAPER;
 				}
@@ -1981,15 +1870,13 @@ public partial class SquadManager
 		}
 		else
 		{
-			bool flag2 = a == null || b == null;
-			if (flag2)
+			if (a == null || b == null)
 			{
 				result = false;
 			}
 			else
 			{
-				bool flag3 = a.Count != b.Count;
-				if (flag3)
+				if (a.Count != b.Count)
 				{
 					result = false;
 				}
@@ -2003,21 +1890,17 @@ public partial class SquadManager
 							KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 							NkSoldierInfo value = current.Value;
 							NkSoldierInfo nkSoldierInfo;
-							bool flag4 = !b.TryGetValue(current.Key, out nkSoldierInfo);
-							if (flag4)
+							if (!b.TryGetValue(current.Key, out nkSoldierInfo))
 							{
 								return false;
 							}
-							bool flag5 = value != nkSoldierInfo;
-							if (flag5)
+							if (value != nkSoldierInfo)
 							{
-								bool flag6 = value == null || nkSoldierInfo == null;
-								if (flag6)
+								if (value == null || nkSoldierInfo == null)
 								{
 									return false;
 								}
-								bool flag7 = value.GetSolID() != nkSoldierInfo.GetSolID();
-								if (flag7)
+								if (value.GetSolID() != nkSoldierInfo.GetSolID())
 								{
 									return false;
 								}
@@ -2039,8 +1922,7 @@ public partial class SquadManager
 			{
 				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
 				NkSoldierInfo value = current.Value;
-				bool flag = value != null && value.IsValid() && value.GetSolID() > 0L && !value.IsLocked();
-				if (flag)
+				if (value != null && value.IsValid() && value.GetSolID() > 0L && !value.IsLocked())
 				{
 					return false;
 				}
