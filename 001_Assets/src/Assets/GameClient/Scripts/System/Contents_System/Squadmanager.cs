@@ -124,12 +124,12 @@ public partial class SquadManager
 	{
 		for (int i = 0; i < 9; i++)
 		{
-			int key = ComputeGridPosForWave(0, i);
-			int key2 = ComputeGridPosForWave(1, i);
-			int key3 = ComputeGridPosForWave(2, i);
-			m_raidAttackSquadMap[key] = null;
-			m_raidAttackSquadMap[key2] = null;
-			m_raidAttackSquadMap[key3] = null;
+			int wave0Pos = ComputeGridPosForWave(0, i);
+			int wave1Pos = ComputeGridPosForWave(1, i);
+			int wave2Pos = ComputeGridPosForWave(2, i);
+			m_raidAttackSquadMap[wave0Pos] = null;
+			m_raidAttackSquadMap[wave1Pos] = null;
+			m_raidAttackSquadMap[wave2Pos] = null;
 		}
 	}
 
@@ -137,12 +137,12 @@ public partial class SquadManager
 	{
 		for (int i = 0; i < 9; i++)
 		{
-			int key = ComputeGridPosForWave(0, i);
-			int key2 = ComputeGridPosForWave(1, i);
-			int key3 = ComputeGridPosForWave(2, i);
-			m_raidDefenseSquadMap[key] = null;
-			m_raidDefenseSquadMap[key2] = null;
-			m_raidDefenseSquadMap[key3] = null;
+			int wave0Pos = ComputeGridPosForWave(0, i);
+			int wave1Pos = ComputeGridPosForWave(1, i);
+			int wave2Pos = ComputeGridPosForWave(2, i);
+			m_raidDefenseSquadMap[wave0Pos] = null;
+			m_raidDefenseSquadMap[wave1Pos] = null;
+			m_raidDefenseSquadMap[wave2Pos] = null;
 		}
 	}
 
@@ -171,11 +171,11 @@ public partial class SquadManager
 		{
 			while (enumerator.MoveNext())
 			{
-				NkSoldierInfo current = enumerator.Current;
-				int battlePos = current.GetBattlePos();
+				NkSoldierInfo solInfo = enumerator.Current;
+				int battlePos = solInfo.GetBattlePos();
 				if (battlePos >= 0)
 				{
-					m_campaignSquadMap[battlePos] = current;
+					m_campaignSquadMap[battlePos] = solInfo;
 				}
 			}
 		}
@@ -191,28 +191,28 @@ public partial class SquadManager
 		{
 			while (enumerator.MoveNext())
 			{
-				NkSoldierInfo current = enumerator.Current;
-				long solSubData = current.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK);
-				int num = (int)solSubData;
-				num--;
-				if (num >= 0)
+				NkSoldierInfo solInfo = enumerator.Current;
+				long solSubData = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK);
+				int gridPos = (int)solSubData;
+				gridPos--;
+				if (gridPos >= 0)
 				{
-					m_raidAttackSquadMap[num] = current;
+					m_raidAttackSquadMap[gridPos] = solInfo;
 				}
 			}
 		}
 		NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
-		using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator enumerator2 = readySolList.GetList().Values.GetEnumerator())
+		using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator readyEnumerator = readySolList.GetList().Values.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (readyEnumerator.MoveNext())
 			{
-				NkSoldierInfo current2 = enumerator2.Current;
-				long solSubData2 = current2.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK);
-				int num2 = (int)solSubData2;
-				num2--;
-				if (num2 >= 0)
+				NkSoldierInfo readySolInfo = readyEnumerator.Current;
+				long solSubData2 = readySolInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK);
+				int readyGridPos = (int)solSubData2;
+				readyGridPos--;
+				if (readyGridPos >= 0)
 				{
-					m_raidAttackSquadMap[num2] = current2;
+					m_raidAttackSquadMap[readyGridPos] = readySolInfo;
 				}
 			}
 		}
@@ -228,28 +228,28 @@ public partial class SquadManager
 		{
 			while (enumerator.MoveNext())
 			{
-				NkSoldierInfo current = enumerator.Current;
-				long solSubData = current.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE);
-				int num = (int)solSubData;
-				num--;
-				if (num >= 0)
+				NkSoldierInfo solInfo = enumerator.Current;
+				long solSubData = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE);
+				int gridPos = (int)solSubData;
+				gridPos--;
+				if (gridPos >= 0)
 				{
-					m_raidDefenseSquadMap[num] = current;
+					m_raidDefenseSquadMap[gridPos] = solInfo;
 				}
 			}
 		}
 		NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
-		using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator enumerator2 = readySolList.GetList().Values.GetEnumerator())
+		using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator readyEnumerator = readySolList.GetList().Values.GetEnumerator())
 		{
-			while (enumerator2.MoveNext())
+			while (readyEnumerator.MoveNext())
 			{
-				NkSoldierInfo current2 = enumerator2.Current;
-				long solSubData2 = current2.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE);
-				int num2 = (int)solSubData2;
-				num2--;
-				if (num2 >= 0)
+				NkSoldierInfo readySolInfo = readyEnumerator.Current;
+				long solSubData2 = readySolInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE);
+				int readyGridPos = (int)solSubData2;
+				readyGridPos--;
+				if (readyGridPos >= 0)
 				{
-					m_raidDefenseSquadMap[num2] = current2;
+					m_raidDefenseSquadMap[readyGridPos] = readySolInfo;
 				}
 			}
 		}
@@ -264,13 +264,13 @@ public partial class SquadManager
 		{
 			while (enumerator.MoveNext())
 			{
-				NkSoldierInfo current = enumerator.Current;
-				long solSubData = current.GetSolSubData(GAME.eSOL_SUBDATA.QUEST);
-				int num = (int)solSubData;
-				num--;
-				if (num >= 0)
+				NkSoldierInfo solInfo = enumerator.Current;
+				long solSubData = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.QUEST);
+				int gridPos = (int)solSubData;
+				gridPos--;
+				if (gridPos >= 0)
 				{
-					m_questSquadMap[num] = current;
+					m_questSquadMap[gridPos] = solInfo;
 				}
 			}
 		}
@@ -301,35 +301,35 @@ public partial class SquadManager
 
 	private bool FindEmptyGridPos(ref int gridPos)
 	{
-		Dictionary<int, NkSoldierInfo> dictionary = null;
+		Dictionary<int, NkSoldierInfo> squadMap = null;
 		switch (m_selectedSquadType)
 		{
 		case GAME.eSQUAD_TYPE.CAMPAIGN:
-			dictionary = m_campaignSquadMap;
+			squadMap = m_campaignSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.RAID_ATTACK:
-			dictionary = m_raidAttackSquadMap;
+			squadMap = m_raidAttackSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.RAID_DEFENSE:
-			dictionary = m_raidDefenseSquadMap;
+			squadMap = m_raidDefenseSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.RESOURCE_NODE:
-			dictionary = m_resourceNodeSquadMap;
+			squadMap = m_resourceNodeSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.QUEST:
-			dictionary = m_questSquadMap;
+			squadMap = m_questSquadMap;
 			break;
 		default:
 			return false;
 		}
-		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = dictionary.GetEnumerator())
+		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				if (current.Value == null)
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				if (slot.Value == null)
 				{
-					gridPos = current.Key;
+					gridPos = slot.Key;
 					bool result = true;
 					return result;
 				}
@@ -401,23 +401,23 @@ public partial class SquadManager
 
 	public void RemoveSurvivorBySolID(long solID)
 	{
-		KeyValuePair<int, NkSoldierInfo> keyValuePair = default(KeyValuePair<int, NkSoldierInfo>);
-		if (FindEntryBySolID(solID, ref keyValuePair))
+		KeyValuePair<int, NkSoldierInfo> entry = default(KeyValuePair<int, NkSoldierInfo>);
+		if (FindEntryBySolID(solID, ref entry))
 		{
-			RemoveSurvivor(keyValuePair.Key);
+			RemoveSurvivor(entry.Key);
 		}
 	}
 
 	private bool FindEntryBySolID(long solID, ref KeyValuePair<int, NkSoldierInfo> entry)
 	{
-		Dictionary<int, NkSoldierInfo> dictionary = GetSquadMap(m_selectedSquadType);
-		if (dictionary != null)
+		Dictionary<int, NkSoldierInfo> squadMap = GetSquadMap(m_selectedSquadType);
+		if (squadMap != null)
 		{
-			foreach (KeyValuePair<int, NkSoldierInfo> current in dictionary)
+			foreach (KeyValuePair<int, NkSoldierInfo> slot in squadMap)
 			{
-				if (current.Value != null && current.Value.GetSolID() == solID)
+				if (slot.Value != null && slot.Value.GetSolID() == solID)
 				{
-					entry = current;
+					entry = slot;
 					return true;
 				}
 			}
@@ -427,42 +427,42 @@ public partial class SquadManager
 
 	private void RemoveAllSurvivors()
 	{
-		Dictionary<int, NkSoldierInfo> dictionary = null;
+		Dictionary<int, NkSoldierInfo> squadMap = null;
 		switch (m_selectedSquadType)
 		{
 		case GAME.eSQUAD_TYPE.CAMPAIGN:
-			dictionary = m_campaignSquadMap;
+			squadMap = m_campaignSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.RAID_ATTACK:
-			dictionary = m_raidAttackSquadMap;
+			squadMap = m_raidAttackSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.RAID_DEFENSE:
-			dictionary = m_raidDefenseSquadMap;
+			squadMap = m_raidDefenseSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.RESOURCE_NODE:
-			dictionary = m_resourceNodeSquadMap;
+			squadMap = m_resourceNodeSquadMap;
 			break;
 		case GAME.eSQUAD_TYPE.QUEST:
-			dictionary = m_questSquadMap;
+			squadMap = m_questSquadMap;
 			break;
 		}
-		List<int> list = new List<int>();
-		List<NkSoldierInfo> list2 = new List<NkSoldierInfo>();
-		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = dictionary.GetEnumerator())
+		List<int> gridPositions = new List<int>();
+		List<NkSoldierInfo> solInfos = new List<NkSoldierInfo>();
+		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				if (current.Value != null)
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				if (slot.Value != null)
 				{
-					list.Add(current.Key);
-					list2.Add(current.Value);
+					gridPositions.Add(slot.Key);
+					solInfos.Add(slot.Value);
 				}
 			}
 		}
-		for (int i = 0; i < list.Count; i++)
+		for (int i = 0; i < gridPositions.Count; i++)
 		{
-			int gridPos = list[i];
+			int gridPos = gridPositions[i];
 			RemoveSurvivor(gridPos);
 		}
 	}
@@ -525,10 +525,10 @@ public partial class SquadManager
 		{
 			while (enumerator.MoveNext())
 			{
-				NkSoldierInfo current = enumerator.Current;
-				if (current != null && current.GetSolID() == solID)
+				NkSoldierInfo solInfo = enumerator.Current;
+				if (solInfo != null && solInfo.GetSolID() == solID)
 				{
-					return current;
+					return solInfo;
 				}
 			}
 		}
@@ -542,11 +542,11 @@ public partial class SquadManager
 
 	public void AddChangeCampaignPosTypeRequest(long _lSolID, GAME.eSOL_POSTYPE _posType)
 	{
-		PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ gS_SOLDIER_CHANGE_POSTYPE_REQ = new PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ();
-		gS_SOLDIER_CHANGE_POSTYPE_REQ.SolID = _lSolID;
-		gS_SOLDIER_CHANGE_POSTYPE_REQ.SolPosType = (byte)_posType;
-		gS_SOLDIER_CHANGE_POSTYPE_REQ.MilitaryUnique = 0;
-		m_liBattlePosREQs.Add(gS_SOLDIER_CHANGE_POSTYPE_REQ);
+		PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ req = new PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ();
+		req.SolID = _lSolID;
+		req.SolPosType = (byte)_posType;
+		req.MilitaryUnique = 0;
+		m_liBattlePosREQs.Add(req);
 	}
 
 	public void SetSaveCallback(SquadManager.OnSaveDoneCallback callback)
@@ -564,54 +564,54 @@ public partial class SquadManager
 		}
 		else
 		{
-			bool flag2 = false;
-			bool flag3 = NrTSingleton<StateTracker>.Instance.IsOnManageSquads();
-			bool flag4 = false;
+			bool savingCampaign = false;
+			bool onManageSquads = NrTSingleton<StateTracker>.Instance.IsOnManageSquads();
+			bool sentSquadEquip = false;
 			if (!m_bIsResourceNode && !m_bIsQuest)
 			{
 				if (!IsSquadMapEqual(m_campaignSquadMap, m_originalCampaignSquadMap))
 				{
 					SaveCampaignSquad();
-					flag2 = true;
-					if (flag3)
+					savingCampaign = true;
+					if (onManageSquads)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_campaignSquadMap, GAME.eSQUAD_TYPE.CAMPAIGN);
-						flag4 = true;
+						sentSquadEquip = true;
 					}
 				}
 				if (!IsSquadMapEqual(m_raidAttackSquadMap, m_originalRaidAttackSquadMap))
 				{
 					SaveRaidAttackSquad();
-					if (flag3)
+					if (onManageSquads)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_raidAttackSquadMap, GAME.eSQUAD_TYPE.RAID_ATTACK);
-						flag4 = true;
+						sentSquadEquip = true;
 					}
 				}
 				if (!IsSquadMapEqual(m_raidDefenseSquadMap, m_originalRaidDefenseSquadMap))
 				{
 					SaveRaidDefenseSquad();
-					if (flag3)
+					if (onManageSquads)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_raidDefenseSquadMap, GAME.eSQUAD_TYPE.RAID_DEFENSE);
-						flag4 = true;
+						sentSquadEquip = true;
 					}
 				}
 				if (!IsSquadMapEqual(m_questSquadMap, m_originalQuestSquadMap))
 				{
 					SaveQuestSquad();
-					if (flag3)
+					if (onManageSquads)
 					{
 						NrTSingleton<Analytics>.Instance.SendSquadEquip(m_questSquadMap, GAME.eSQUAD_TYPE.QUEST);
-						flag4 = true;
+						sentSquadEquip = true;
 					}
 				}
 			}
-			if (flag4)
+			if (sentSquadEquip)
 			{
 				NrTSingleton<Analytics>.Instance.SendActivityMessage(eActivityType.eActivityType_SAVE_SQUAD);
 			}
-			if (!flag2)
+			if (!savingCampaign)
 			{
 				m_bIsSaving = false;
 				if (m_onSaveDoneCallback != null)
@@ -633,9 +633,9 @@ public partial class SquadManager
 		{
 			if (m_liBattlePosREQs.Count > 0)
 			{
-				PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ gS_SOLDIER_CHANGE_POSTYPE_REQ = m_liBattlePosREQs[0];
+				PROTOCOL.GAME.GS_SOLDIER_CHANGE_POSTYPE_REQ req = m_liBattlePosREQs[0];
 				m_liBattlePosREQs.RemoveAt(0);
-                PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIER_CHANGE_POSTYPE_REQ), gS_SOLDIER_CHANGE_POSTYPE_REQ);
+                PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIER_CHANGE_POSTYPE_REQ), req);
 			}
 			else
 			{
@@ -651,9 +651,9 @@ public partial class SquadManager
 
 	private void SendNewCampaignPositions()
 	{
-		PROTOCOL.GAME.GS_SOLDIER_CHANGE_BATTLEPOS_REQ gS_SOLDIER_CHANGE_BATTLEPOS_REQ = new PROTOCOL.GAME.GS_SOLDIER_CHANGE_BATTLEPOS_REQ();
-		gS_SOLDIER_CHANGE_BATTLEPOS_REQ.MilitaryUnique = 0;
-		int num = 0;
+		PROTOCOL.GAME.GS_SOLDIER_CHANGE_BATTLEPOS_REQ req = new PROTOCOL.GAME.GS_SOLDIER_CHANGE_BATTLEPOS_REQ();
+		req.MilitaryUnique = 0;
+		int solCount = 0;
 		NrMyCharInfo myCharInfo = NrTSingleton<NkCharManager>.Instance.GetMyCharInfo();
 		if (myCharInfo == null)
 		{
@@ -665,17 +665,17 @@ public partial class SquadManager
 			{
 				while (enumerator.MoveNext())
 				{
-					KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-					if (current.Value != null && current.Value.GetSolID() > 0L)
+					KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+					if (slot.Value != null && slot.Value.GetSolID() > 0L)
 					{
-						gS_SOLDIER_CHANGE_BATTLEPOS_REQ.SolID[num] = current.Value.GetSolID();
-						gS_SOLDIER_CHANGE_BATTLEPOS_REQ.BattlePos[num] = (byte)current.Key;
-						num++;
+						req.SolID[solCount] = slot.Value.GetSolID();
+						req.BattlePos[solCount] = (byte)slot.Key;
+						solCount++;
 					}
 				}
 			}
 		}
-        PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIER_CHANGE_BATTLEPOS_REQ), gS_SOLDIER_CHANGE_BATTLEPOS_REQ);
+        PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_SOLDIER_CHANGE_BATTLEPOS_REQ), req);
 	}
 
 	private void SaveRaidAttackSquad()
@@ -688,53 +688,53 @@ public partial class SquadManager
 		SaveRaidSquad(UPDATE_MODE_RAID_DEFENSE_SQUAD, GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE, m_raidDefenseSquadMap, m_originalRaidDefenseSquadMap);
 	}
 
-	private void SaveRaidSquad(byte nMode, GAME.eSOL_SUBDATA eSubData, Dictionary<int, NkSoldierInfo> m_raidSquadMap, Dictionary<int, NkSoldierInfo> m_originalRaidSquadMap)
+	private void SaveRaidSquad(byte nMode, GAME.eSOL_SUBDATA eSubData, Dictionary<int, NkSoldierInfo> squadMap, Dictionary<int, NkSoldierInfo> originalSquadMap)
 	{
-		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = m_originalRaidSquadMap.GetEnumerator())
+		using (Dictionary<int, NkSoldierInfo>.Enumerator originalEnumerator = originalSquadMap.GetEnumerator())
 		{
-			while (enumerator.MoveNext())
+			while (originalEnumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				bool flag = false;
-				NkSoldierInfo value = current.Value;
-				if (value != null && value.GetSolID() > 0L)
+				KeyValuePair<int, NkSoldierInfo> originalSlot = originalEnumerator.Current;
+				bool stillInSquad = false;
+				NkSoldierInfo originalSolInfo = originalSlot.Value;
+				if (originalSolInfo != null && originalSolInfo.GetSolID() > 0L)
 				{
-					using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator2 = m_raidSquadMap.GetEnumerator())
+					using (Dictionary<int, NkSoldierInfo>.Enumerator squadEnumerator = squadMap.GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (squadEnumerator.MoveNext())
 						{
-							KeyValuePair<int, NkSoldierInfo> current2 = enumerator2.Current;
-							NkSoldierInfo value2 = current2.Value;
-							if (value2 != null && value2.GetSolID() == value.GetSolID())
+							KeyValuePair<int, NkSoldierInfo> slot = squadEnumerator.Current;
+							NkSoldierInfo solInfo = slot.Value;
+							if (solInfo != null && solInfo.GetSolID() == originalSolInfo.GetSolID())
 							{
-								flag = true;
+								stillInSquad = true;
 								break;
 							}
 						}
 					}
-					if (!flag)
+					if (!stillInSquad)
 					{
-						value.SetSolSubData((int)eSubData, 0L);
+						originalSolInfo.SetSolSubData((int)eSubData, 0L);
 					}
 				}
 			}
 		}
-		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator3 = m_raidSquadMap.GetEnumerator())
+		using (Dictionary<int, NkSoldierInfo>.Enumerator squadEnumerator = squadMap.GetEnumerator())
 		{
-			while (enumerator3.MoveNext())
+			while (squadEnumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current3 = enumerator3.Current;
-				NkSoldierInfo value3 = current3.Value;
-				if (value3 != null && value3.GetSolID() > 0L)
+				KeyValuePair<int, NkSoldierInfo> slot = squadEnumerator.Current;
+				NkSoldierInfo solInfo = slot.Value;
+				if (solInfo != null && solInfo.GetSolID() > 0L)
 				{
-					long val = current3.Key + 1;
-					value3.SetSolSubData((int)eSubData, val);
+					long val = slot.Key + 1;
+					solInfo.SetSolSubData((int)eSubData, val);
 				}
 			}
 		}
-		PROTOCOL.GAME.GS_INFIBATTLE_SET_SOLMAKEUP_REQ gS_INFIBATTLE_SET_SOLMAKEUP_REQ = new PROTOCOL.GAME.GS_INFIBATTLE_SET_SOLMAKEUP_REQ();
-		gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nMode = nMode;
-		gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nObjBatch = 0L;
+		PROTOCOL.GAME.GS_INFIBATTLE_SET_SOLMAKEUP_REQ req = new PROTOCOL.GAME.GS_INFIBATTLE_SET_SOLMAKEUP_REQ();
+		req.m_nMode = nMode;
+		req.m_nObjBatch = 0L;
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
 		if (charPersonInfo == null)
 		{
@@ -742,7 +742,7 @@ public partial class SquadManager
 		}
 		else
 		{
-			int num = 0;
+			int solCount = 0;
 			NrSoldierList soldierList = charPersonInfo.GetSoldierList();
 			if (soldierList == null)
 			{
@@ -750,16 +750,16 @@ public partial class SquadManager
 			}
 			else
 			{
-				using (List<NkSoldierInfo>.Enumerator enumerator4 = soldierList.m_kSolInfo.GetEnumerator())
+				using (List<NkSoldierInfo>.Enumerator solEnumerator = soldierList.m_kSolInfo.GetEnumerator())
 				{
-					while (enumerator4.MoveNext())
+					while (solEnumerator.MoveNext())
 					{
-						NkSoldierInfo current4 = enumerator4.Current;
-						if (!(current4.GetSolSubData(eSubData) <= 0L))
+						NkSoldierInfo solInfo = solEnumerator.Current;
+						if (!(solInfo.GetSolSubData(eSubData) <= 0L))
 						{
-							gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolID[num] = current4.GetSolID();
-							gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolSubData[num] = current4.GetSolSubData(eSubData);
-							num++;
+							req.m_nSolID[solCount] = solInfo.GetSolID();
+							req.m_nSolSubData[solCount] = solInfo.GetSolSubData(eSubData);
+							solCount++;
 						}
 					}
 				}
@@ -770,28 +770,28 @@ public partial class SquadManager
 				}
 				else
 				{
-					using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator enumerator5 = readySolList.GetList().Values.GetEnumerator())
+					using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator readyEnumerator = readySolList.GetList().Values.GetEnumerator())
 					{
-						while (enumerator5.MoveNext())
+						while (readyEnumerator.MoveNext())
 						{
-							NkSoldierInfo current5 = enumerator5.Current;
-							if (!(current5.GetSolSubData(eSubData) <= 0L))
+							NkSoldierInfo readySolInfo = readyEnumerator.Current;
+							if (!(readySolInfo.GetSolSubData(eSubData) <= 0L))
 							{
-								gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolID[num] = current5.GetSolID();
-								gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nSolSubData[num] = current5.GetSolSubData(eSubData);
-								num++;
+								req.m_nSolID[solCount] = readySolInfo.GetSolID();
+								req.m_nSolSubData[solCount] = readySolInfo.GetSolSubData(eSubData);
+								solCount++;
 							}
 						}
 					}
 					if (nMode == UPDATE_MODE_RAID_DEFENSE_SQUAD)
 					{
 						NrMyCharInfo kMyCharInfo = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo;
-						gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nOVR = CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_DEFENSE);
-						gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nRPS = (int)CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_DEFENSE);
-						kMyCharInfo.SetCharSubData(GAME.eCHAR_SUBDATA.INFINITE_BATTLE_DEFENSE_OVR, (long)gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nOVR);
-						kMyCharInfo.SetCharSubData(GAME.eCHAR_SUBDATA.INFINITE_BATTLE_DEFENSE_RPS, (long)gS_INFIBATTLE_SET_SOLMAKEUP_REQ.m_nRPS);
+						req.m_nOVR = CalcSquadOVR(GAME.eSQUAD_TYPE.RAID_DEFENSE);
+						req.m_nRPS = (int)CalcSquadRPS(GAME.eSQUAD_TYPE.RAID_DEFENSE);
+						kMyCharInfo.SetCharSubData(GAME.eCHAR_SUBDATA.INFINITE_BATTLE_DEFENSE_OVR, (long)req.m_nOVR);
+						kMyCharInfo.SetCharSubData(GAME.eCHAR_SUBDATA.INFINITE_BATTLE_DEFENSE_RPS, (long)req.m_nRPS);
 					}
-                    PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_INFIBATTLE_SET_SOLMAKEUP_REQ), gS_INFIBATTLE_SET_SOLMAKEUP_REQ);
+                    PROTOCOL.SendPacket.GetInstance().SendObject((PROTOCOL.GAME.ID.eGAME_PACKET_ID.GS_INFIBATTLE_SET_SOLMAKEUP_REQ), req);
 				}
 			}
 		}
@@ -815,116 +815,116 @@ public partial class SquadManager
 		RemoveAllSurvivors();
 		InitGrid();
 		m_survivorPlacementList.Clear();
-		List<SurvivorScoreInfo> list = GenerateSortedSurvivorScoreList();
-		DoAutoFormationForStartPos(0, list);
+		List<SurvivorScoreInfo> survivorScores = GenerateSortedSurvivorScoreList();
+		DoAutoFormationForStartPos(0, survivorScores);
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
-			NkSoldierInfo infoFromSolID = charPersonInfo.GetSoldierInfoFromSolID(survivorPlacementInfo.solID);
+			NkSoldierInfo solInfo = charPersonInfo.GetSoldierInfoFromSolID(survivorPlacementInfo.solID);
 			int gridPos = ComputeGridPosForWave(survivorPlacementInfo.startPos, survivorPlacementInfo.gridPos);
-			AddSurvivor(infoFromSolID, gridPos);
+			AddSurvivor(solInfo, gridPos);
 		}
 	}
 
 	private void DoAutoFormationForStartPos(int startPos, List<SurvivorScoreInfo> survivorScores)
 	{
-		int num = 0;
+		int defStructCount = 0;
 		for (int i = 0; i < survivorScores.Count; i++)
 		{
 			SurvivorScoreInfo survivorScoreInfo = survivorScores[i];
 			NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(survivorScoreInfo.charKind);
 			if (charKindInfo.IsATB(576460752303423488L))
 			{
-				num++;
+				defStructCount++;
 			}
 		}
-		Dictionary<int, int> dictionary = new Dictionary<int, int>();
-		if (startPos == 0 && num > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
+		Dictionary<int, int> spotToGridPos = new Dictionary<int, int>();
+		if (startPos == 0 && defStructCount > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
 			m_bIsDefStructLayout = true;
-			dictionary[1] = 8;
-			dictionary[2] = 5;
-			dictionary[3] = 6;
-			dictionary[4] = 3;
-			dictionary[5] = 7;
-			dictionary[6] = 4;
+			spotToGridPos[1] = 8;
+			spotToGridPos[2] = 5;
+			spotToGridPos[3] = 6;
+			spotToGridPos[4] = 3;
+			spotToGridPos[5] = 7;
+			spotToGridPos[6] = 4;
 		}
 		else
 		{
-			dictionary[1] = 0;
-			dictionary[2] = 1;
-			dictionary[3] = 2;
-			dictionary[4] = 3;
-			dictionary[5] = 4;
-			dictionary[6] = 5;
+			spotToGridPos[1] = 0;
+			spotToGridPos[2] = 1;
+			spotToGridPos[3] = 2;
+			spotToGridPos[4] = 3;
+			spotToGridPos[5] = 4;
+			spotToGridPos[6] = 5;
 		}
-		List<int> list = new List<int>();
+		List<int> spareGridPositions = new List<int>();
 		for (int j = 0; j < 9; j++)
 		{
-			if (!dictionary.ContainsValue(j))
+			if (!spotToGridPos.ContainsValue(j))
 			{
-				list.Add(j);
+				spareGridPositions.Add(j);
 			}
 		}
 		int maxSolCount = GetMaxSolCount(m_selectedSquadType);
 		for (int k = 1; k <= maxSolCount; k++)
 		{
-			int num2 = dictionary[k];
-			if (list.Count > 0 && DoesGridSquadHaveDebuff(num2))
+			int gridPos = spotToGridPos[k];
+			if (spareGridPositions.Count > 0 && DoesGridSquadHaveDebuff(gridPos))
 			{
-				dictionary[k] = list[0];
-				list.RemoveAt(0);
+				spotToGridPos[k] = spareGridPositions[0];
+				spareGridPositions.RemoveAt(0);
 			}
 		}
-		Dictionary<int, string[]> dictionary2 = new Dictionary<int, string[]>();
-		string[] value = new string[]
+		Dictionary<int, string[]> classPriorityBySpot = new Dictionary<int, string[]>();
+		string[] classPriority = new string[]
 		{
 			"CLS_GZ_TANK",
 			"CLS_GZ_FIGHTER",
 			"CLS_GZ_SPECIALIST",
 			"CLS_GZ_SUPPORT"
 		};
-		dictionary2[1] = value;
-		value = new string[]
+		classPriorityBySpot[1] = classPriority;
+		classPriority = new string[]
 		{
 			"CLS_GZ_FIGHTER",
 			"CLS_GZ_SPECIALIST",
 			"CLS_GZ_SUPPORT",
 			"CLS_GZ_TANK"
 		};
-		dictionary2[2] = value;
-		value = new string[]
+		classPriorityBySpot[2] = classPriority;
+		classPriority = new string[]
 		{
 			"CLS_GZ_TANK",
 			"CLS_GZ_FIGHTER",
 			"CLS_GZ_SPECIALIST",
 			"CLS_GZ_SUPPORT"
 		};
-		dictionary2[3] = value;
-		value = new string[]
+		classPriorityBySpot[3] = classPriority;
+		classPriority = new string[]
 		{
 			"CLS_GZ_SUPPORT",
 			"CLS_GZ_SPECIALIST",
 			"CLS_GZ_FIGHTER",
 			"CLS_GZ_TANK"
 		};
-		dictionary2[4] = value;
-		value = new string[]
+		classPriorityBySpot[4] = classPriority;
+		classPriority = new string[]
 		{
 			"CLS_GZ_FIGHTER",
 			"CLS_GZ_SPECIALIST",
 			"CLS_GZ_SUPPORT",
 			"CLS_GZ_TANK"
 		};
-		dictionary2[5] = value;
-		value = new string[]
+		classPriorityBySpot[5] = classPriority;
+		classPriority = new string[]
 		{
 			"CLS_GZ_SPECIALIST",
 			"CLS_GZ_SUPPORT",
 			"CLS_GZ_FIGHTER",
 			"CLS_GZ_TANK"
 		};
-		dictionary2[6] = value;
+		classPriorityBySpot[6] = classPriority;
 		int l = 0;
 		int maxPVPWaveSolCount = GetMaxPVPWaveSolCount(startPos);
 		while (l <= 3)
@@ -936,10 +936,10 @@ public partial class SquadManager
 			}
 			for (int k = 1; k <= maxSolCount; k++)
 			{
-				int num2 = dictionary[k];
-				string[] array = dictionary2[k];
-				string text = array[l];
-				bool flag10 = false;
+				int gridPos = spotToGridPos[k];
+				string[] spotClassPriority = classPriorityBySpot[k];
+				string classCode = spotClassPriority[l];
+				bool forceDonation = false;
 				if (m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 				{
 					int donatedSolCountFromScoreList = GetDonatedSolCountFromScoreList(survivorScores);
@@ -949,32 +949,32 @@ public partial class SquadManager
 						int startPosDonatedSolCount2 = GetStartPosDonatedSolCount(1);
 						if (startPos == 0 && startPosDonatedSolCount == 0)
 						{
-							flag10 = true;
+							forceDonation = true;
 						}
 						else
 						{
 							if (startPos == 1 && startPosDonatedSolCount <= 1)
 							{
-								flag10 = true;
+								forceDonation = true;
 							}
 							else
 							{
 								if (startPos == 2 && startPosDonatedSolCount + startPosDonatedSolCount2 <= 2)
 								{
-									flag10 = true;
+									forceDonation = true;
 								}
 							}
 						}
 					}
 				}
-				if (!IsGridSpotOccupied(startPos, num2))
+				if (!IsGridSpotOccupied(startPos, gridPos))
 				{
-					TryToFillSpot(startPos, num2, text, survivorScores, flag10);
+					TryToFillSpot(startPos, gridPos, classCode, survivorScores, forceDonation);
 				}
 			}
 			l++;
 		}
-		if (startPos == 0 && num > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
+		if (startPos == 0 && defStructCount > 0 && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
 			TryToFillSpotWithDefStruct(startPos, 0, survivorScores);
 			TryToFillSpotWithDefStruct(startPos, 1, survivorScores);
@@ -1030,12 +1030,12 @@ public partial class SquadManager
 		SurvivorScoreInfo survivorScoreInfo = null;
 		for (int i = 0; i < survivorScores.Count; i++)
 		{
-			SurvivorScoreInfo survivorScoreInfo2 = survivorScores[i];
-			NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(survivorScoreInfo2.charKind);
+			SurvivorScoreInfo candidate = survivorScores[i];
+			NrCharKindInfo charKindInfo = NrTSingleton<NrCharKindInfoManager>.Instance.GetCharKindInfo(candidate.charKind);
 			if (charKindInfo.IsATB(576460752303423488L))
 			{
-				survivorScoreInfo = survivorScoreInfo2;
-				AddAutoFormationSurvivor(survivorScoreInfo2.solID, survivorScoreInfo2.charKind, startPos, gridPos, false);
+				survivorScoreInfo = candidate;
+				AddAutoFormationSurvivor(candidate.solID, candidate.charKind, startPos, gridPos, false);
 				break;
 			}
 		}
@@ -1051,7 +1051,7 @@ public partial class SquadManager
 		{
 			if (!(m_selectedSquadType != GAME.eSQUAD_TYPE.RAID_ATTACK && m_selectedSquadType != GAME.eSQUAD_TYPE.RAID_DEFENSE))
 			{
-				bool flag3 = false;
+				bool borrowFromFirstWave = false;
 				int startPosSolCount = GetStartPosSolCount(0);
 				int startPosSolCount2 = GetStartPosSolCount(1);
 				int startPosSolCount3 = GetStartPosSolCount(startPos);
@@ -1059,33 +1059,33 @@ public partial class SquadManager
 				{
 					if (startPos == 1)
 					{
-						flag3 = true;
+						borrowFromFirstWave = true;
 					}
 					else
 					{
 						if (startPosSolCount2 <= 1)
 						{
-							flag3 = true;
+							borrowFromFirstWave = true;
 						}
 					}
-					Dictionary<int, int> dictionary = new Dictionary<int, int>();
-					if (flag3 && m_bIsDefStructLayout && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
+					Dictionary<int, int> spotToGridPos = new Dictionary<int, int>();
+					if (borrowFromFirstWave && m_bIsDefStructLayout && m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 					{
-						dictionary[1] = 8;
-						dictionary[2] = 5;
-						dictionary[3] = 6;
-						dictionary[4] = 3;
-						dictionary[5] = 7;
-						dictionary[6] = 4;
+						spotToGridPos[1] = 8;
+						spotToGridPos[2] = 5;
+						spotToGridPos[3] = 6;
+						spotToGridPos[4] = 3;
+						spotToGridPos[5] = 7;
+						spotToGridPos[6] = 4;
 					}
 					else
 					{
-						dictionary[1] = 8;
-						dictionary[2] = 2;
-						dictionary[3] = 6;
-						dictionary[4] = 0;
-						dictionary[5] = 7;
-						dictionary[6] = 4;
+						spotToGridPos[1] = 8;
+						spotToGridPos[2] = 2;
+						spotToGridPos[3] = 6;
+						spotToGridPos[4] = 0;
+						spotToGridPos[5] = 7;
+						spotToGridPos[6] = 4;
 					}
 					int[] srcSpotStealPriority = new int[]
 					{
@@ -1096,13 +1096,13 @@ public partial class SquadManager
 						2,
 						1
 					};
-					if (flag3)
+					if (borrowFromFirstWave)
 					{
-						TryToBorrowSurvivor(0, startPos, dictionary, srcSpotStealPriority);
+						TryToBorrowSurvivor(0, startPos, spotToGridPos, srcSpotStealPriority);
 					}
 					else
 					{
-						TryToBorrowSurvivor(1, startPos, dictionary, srcSpotStealPriority);
+						TryToBorrowSurvivor(1, startPos, spotToGridPos, srcSpotStealPriority);
 					}
 				}
 			}
@@ -1116,12 +1116,12 @@ public partial class SquadManager
 		{
 			for (int i = 0; i < spotStealPriority.Length; i++)
 			{
-				int key = spotStealPriority[i];
-				int num = srcSpotToGridPos[key];
-				if (IsGridSpotOccupied(srcStartPos, num))
+				int spot = spotStealPriority[i];
+				int gridPos = srcSpotToGridPos[spot];
+				if (IsGridSpotOccupied(srcStartPos, gridPos))
 				{
 					int newGridPos = 0;
-					SwitchSurvivorPosition(srcStartPos, num, dstStartPos, newGridPos);
+					SwitchSurvivorPosition(srcStartPos, gridPos, dstStartPos, newGridPos);
 					break;
 				}
 			}
@@ -1151,7 +1151,7 @@ public partial class SquadManager
 
 	public int MapGridIndexToUI(int index)
 	{
-		int[] array = new int[]
+		int[] uiIndices = new int[]
 		{
 			2,
 			5,
@@ -1163,11 +1163,11 @@ public partial class SquadManager
 			3,
 			6
 		};
-		bool flag = index < 9;
+		bool inRange = index < 9;
 		int result;
-		if (flag)
+		if (inRange)
 		{
-			result = array[index];
+			result = uiIndices[index];
 		}
 		else
 		{
@@ -1182,17 +1182,17 @@ public partial class SquadManager
 		{
 			if (!(m_resourceNodeLayout <= 0L))
 			{
-				int num = MapGridIndexToUI(index);
+				int uiIndex = MapGridIndexToUI(index);
 				long battlePlate = Battle.GetBattlePlate(m_resourceNodeLayout, index);
-				if (num > -1 && battlePlate > 0L)
+				if (uiIndex > -1 && battlePlate > 0L)
 				{
 					ABILITY_INFO abilityInfo = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo((int)battlePlate);
 					if (abilityInfo != null && abilityInfo.m_vStats != null)
 					{
 						for (int i = 0; i < abilityInfo.m_vStats.Count; i++)
 						{
-							ABILITY_STAT aBILITY_STAT = abilityInfo.m_vStats[i];
-							if (!aBILITY_STAT.IsPositiveParam())
+							ABILITY_STAT stat = abilityInfo.m_vStats[i];
+							if (!stat.IsPositiveParam())
 							{
 								return true;
 							}
@@ -1205,26 +1205,26 @@ public partial class SquadManager
 		{
 			if (m_MissionInfo != null)
 			{
-				Dictionary<short, int> dictionary = BASE_BATTLE_PLATE_Manager.GetInstance().GetPlateLayout((short)m_MissionInfo.m_plateLayoutID);
-				if (dictionary != null)
+				Dictionary<short, int> plateLayout = BASE_BATTLE_PLATE_Manager.GetInstance().GetPlateLayout((short)m_MissionInfo.m_plateLayoutID);
+				if (plateLayout != null)
 				{
-					using (Dictionary<short, int>.Enumerator enumerator = dictionary.GetEnumerator())
+					using (Dictionary<short, int>.Enumerator enumerator = plateLayout.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
-							KeyValuePair<short, int> current = enumerator.Current;
-							if (!((int)current.Key != index))
+							KeyValuePair<short, int> plate = enumerator.Current;
+							if (!((int)plate.Key != index))
 							{
-								int num2 = MapGridIndexToUI(current.Key);
-								if (num2 > -1 && current.Value > 0)
+								int uiIndex = MapGridIndexToUI(plate.Key);
+								if (uiIndex > -1 && plate.Value > 0)
 								{
-									ABILITY_INFO abilityInfo2 = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(current.Value);
-									if (abilityInfo2 != null && abilityInfo2.m_vStats != null)
+									ABILITY_INFO abilityInfo = NrTSingleton<BattleSkill_Manager>.Instance.GetAbilityInfo(plate.Value);
+									if (abilityInfo != null && abilityInfo.m_vStats != null)
 									{
-										for (int j = 0; j < abilityInfo2.m_vStats.Count; j++)
+										for (int j = 0; j < abilityInfo.m_vStats.Count; j++)
 										{
-											ABILITY_STAT aBILITY_STAT2 = abilityInfo2.m_vStats[j];
-											if (!aBILITY_STAT2.IsPositiveParam())
+											ABILITY_STAT stat = abilityInfo.m_vStats[j];
+											if (!stat.IsPositiveParam())
 											{
 												return true;
 											}
@@ -1242,58 +1242,58 @@ public partial class SquadManager
 
 	private int GetTotalSolCount()
 	{
-		int num = 0;
+		int solCount = 0;
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
 			if (survivorPlacementInfo.solID != 0L)
 			{
-				num++;
+				solCount++;
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	private int GetStartPosSolCount(int startPos)
 	{
-		int num = 0;
+		int solCount = 0;
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
 			if (survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos)
 			{
-				num++;
+				solCount++;
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	private int GetStartPosDonatedSolCount(int startPos)
 	{
-		int num = 0;
+		int solCount = 0;
 		for (int i = 0; i < m_survivorPlacementList.Count; i++)
 		{
 			SurvivorPlacementInfo survivorPlacementInfo = m_survivorPlacementList[i];
 			if (survivorPlacementInfo.solID != 0L && survivorPlacementInfo.startPos == startPos && survivorPlacementInfo.bIsDonated)
 			{
-				num++;
+				solCount++;
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	private int GetDonatedSolCountFromScoreList(List<SurvivorScoreInfo> survivorScores)
 	{
-		int num = 0;
+		int solCount = 0;
 		for (int i = 0; i < survivorScores.Count; i++)
 		{
 			SurvivorScoreInfo survivorScoreInfo = survivorScores[i];
 			if (survivorScoreInfo.solID != 0L && survivorScoreInfo.bIsDonated)
 			{
-				num++;
+				solCount++;
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	private bool IsGridSpotOccupied(int startPos, int gridPos)
@@ -1338,20 +1338,20 @@ public partial class SquadManager
 
 	protected List<SurvivorScoreInfo> GenerateSortedSurvivorScoreList()
 	{
-		List<SurvivorScoreInfo> list = new List<SurvivorScoreInfo>();
+		List<SurvivorScoreInfo> survivorScores = new List<SurvivorScoreInfo>();
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
-		bool flag = charPersonInfo == null;
+		bool noPersonInfo = charPersonInfo == null;
 		List<SurvivorScoreInfo> result;
-		if (flag)
+		if (noPersonInfo)
 		{
-			result = list;
+			result = survivorScores;
 		}
 		else
 		{
 			NrSoldierList soldierList = charPersonInfo.GetSoldierList();
 			if (soldierList == null)
 			{
-				result = list;
+				result = survivorScores;
 			}
 			else
 			{
@@ -1359,22 +1359,22 @@ public partial class SquadManager
 				{
 					while (enumerator.MoveNext())
 					{
-						NkSoldierInfo current = enumerator.Current;
-						if (!(!current.IsValid() || current.IsLocked()))
+						NkSoldierInfo solInfo = enumerator.Current;
+						if (!(!solInfo.IsValid() || solInfo.IsLocked()))
 						{
 							if (!(m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE))
 							{
 								SurvivorScoreInfo survivorScoreInfo = new SurvivorScoreInfo();
-								survivorScoreInfo.solID = current.GetSolID();
-								survivorScoreInfo.charKind = current.GetCharKind();
-								survivorScoreInfo.classCode = current.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE;
+								survivorScoreInfo.solID = solInfo.GetSolID();
+								survivorScoreInfo.charKind = solInfo.GetCharKind();
+								survivorScoreInfo.classCode = solInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE;
 								survivorScoreInfo.bIsDonated = false;
-								survivorScoreInfo.relevantStatValue = GetRelevantStatValue(survivorScoreInfo.classCode, current.GetCharKind(), current.GetRank(), current.GetLevel(), current.GetEnhanceLevel());
-								survivorScoreInfo.fighterScore = GetRelevantStatValue("CLS_GZ_FIGHTER", current.GetCharKind(), current.GetRank(), current.GetLevel(), current.GetEnhanceLevel());
-								survivorScoreInfo.tankScore = GetRelevantStatValue("CLS_GZ_TANK", current.GetCharKind(), current.GetRank(), current.GetLevel(), current.GetEnhanceLevel());
-								survivorScoreInfo.supportScore = GetRelevantStatValue("CLS_GZ_SUPPORT", current.GetCharKind(), current.GetRank(), current.GetLevel(), current.GetEnhanceLevel());
-								survivorScoreInfo.specialistScore = GetRelevantStatValue("CLS_GZ_SPECIALIST", current.GetCharKind(), current.GetRank(), current.GetLevel(), current.GetEnhanceLevel());
-								list.Add(survivorScoreInfo);
+								survivorScoreInfo.relevantStatValue = GetRelevantStatValue(survivorScoreInfo.classCode, solInfo.GetCharKind(), solInfo.GetRank(), solInfo.GetLevel(), solInfo.GetEnhanceLevel());
+								survivorScoreInfo.fighterScore = GetRelevantStatValue("CLS_GZ_FIGHTER", solInfo.GetCharKind(), solInfo.GetRank(), solInfo.GetLevel(), solInfo.GetEnhanceLevel());
+								survivorScoreInfo.tankScore = GetRelevantStatValue("CLS_GZ_TANK", solInfo.GetCharKind(), solInfo.GetRank(), solInfo.GetLevel(), solInfo.GetEnhanceLevel());
+								survivorScoreInfo.supportScore = GetRelevantStatValue("CLS_GZ_SUPPORT", solInfo.GetCharKind(), solInfo.GetRank(), solInfo.GetLevel(), solInfo.GetEnhanceLevel());
+								survivorScoreInfo.specialistScore = GetRelevantStatValue("CLS_GZ_SPECIALIST", solInfo.GetCharKind(), solInfo.GetRank(), solInfo.GetLevel(), solInfo.GetEnhanceLevel());
+								survivorScores.Add(survivorScoreInfo);
 							}
 						}
 					}
@@ -1382,32 +1382,32 @@ public partial class SquadManager
 				NkReadySolList readySolList = NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList();
 				if (readySolList == null)
 				{
-					result = list;
+					result = survivorScores;
 				}
 				else
 				{
-					using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator enumerator2 = readySolList.GetList().Values.GetEnumerator())
+					using (Dictionary<long, NkSoldierInfo>.ValueCollection.Enumerator readyEnumerator = readySolList.GetList().Values.GetEnumerator())
 					{
-						while (enumerator2.MoveNext())
+						while (readyEnumerator.MoveNext())
 						{
-							NkSoldierInfo current2 = enumerator2.Current;
-							if (!(!current2.IsValid() || current2.IsLocked()))
+							NkSoldierInfo readySolInfo = readyEnumerator.Current;
+							if (!(!readySolInfo.IsValid() || readySolInfo.IsLocked()))
 							{
-								if (!(IsSoldierInOtherSquads(current2) && m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE))
+								if (!(IsSoldierInOtherSquads(readySolInfo) && m_selectedSquadType == GAME.eSQUAD_TYPE.RESOURCE_NODE))
 								{
-									if (!((current2.GetSolPosType() == 9 || current2.GetSolPosType() == 8) && (m_selectedSquadType == GAME.eSQUAD_TYPE.CAMPAIGN || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)))
+									if (!((readySolInfo.GetSolPosType() == 9 || readySolInfo.GetSolPosType() == 8) && (m_selectedSquadType == GAME.eSQUAD_TYPE.CAMPAIGN || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_ATTACK || m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)))
 									{
-										SurvivorScoreInfo survivorScoreInfo2 = new SurvivorScoreInfo();
-										survivorScoreInfo2.solID = current2.GetSolID();
-										survivorScoreInfo2.charKind = current2.GetCharKind();
-										survivorScoreInfo2.classCode = current2.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE;
-										survivorScoreInfo2.bIsDonated = false;
-										survivorScoreInfo2.relevantStatValue = GetRelevantStatValue(survivorScoreInfo2.classCode, current2.GetCharKind(), current2.GetRank(), current2.GetLevel(), current2.GetEnhanceLevel());
-										survivorScoreInfo2.fighterScore = GetRelevantStatValue("CLS_GZ_FIGHTER", current2.GetCharKind(), current2.GetRank(), current2.GetLevel(), current2.GetEnhanceLevel());
-										survivorScoreInfo2.tankScore = GetRelevantStatValue("CLS_GZ_TANK", current2.GetCharKind(), current2.GetRank(), current2.GetLevel(), current2.GetEnhanceLevel());
-										survivorScoreInfo2.supportScore = GetRelevantStatValue("CLS_GZ_SUPPORT", current2.GetCharKind(), current2.GetRank(), current2.GetLevel(), current2.GetEnhanceLevel());
-										survivorScoreInfo2.specialistScore = GetRelevantStatValue("CLS_GZ_SPECIALIST", current2.GetCharKind(), current2.GetRank(), current2.GetLevel(), current2.GetEnhanceLevel());
-										list.Add(survivorScoreInfo2);
+										SurvivorScoreInfo survivorScoreInfo = new SurvivorScoreInfo();
+										survivorScoreInfo.solID = readySolInfo.GetSolID();
+										survivorScoreInfo.charKind = readySolInfo.GetCharKind();
+										survivorScoreInfo.classCode = readySolInfo.GetCharKindInfo().GetCHARKIND_CLASSINFO().CLASSCODE;
+										survivorScoreInfo.bIsDonated = false;
+										survivorScoreInfo.relevantStatValue = GetRelevantStatValue(survivorScoreInfo.classCode, readySolInfo.GetCharKind(), readySolInfo.GetRank(), readySolInfo.GetLevel(), readySolInfo.GetEnhanceLevel());
+										survivorScoreInfo.fighterScore = GetRelevantStatValue("CLS_GZ_FIGHTER", readySolInfo.GetCharKind(), readySolInfo.GetRank(), readySolInfo.GetLevel(), readySolInfo.GetEnhanceLevel());
+										survivorScoreInfo.tankScore = GetRelevantStatValue("CLS_GZ_TANK", readySolInfo.GetCharKind(), readySolInfo.GetRank(), readySolInfo.GetLevel(), readySolInfo.GetEnhanceLevel());
+										survivorScoreInfo.supportScore = GetRelevantStatValue("CLS_GZ_SUPPORT", readySolInfo.GetCharKind(), readySolInfo.GetRank(), readySolInfo.GetLevel(), readySolInfo.GetEnhanceLevel());
+										survivorScoreInfo.specialistScore = GetRelevantStatValue("CLS_GZ_SPECIALIST", readySolInfo.GetCharKind(), readySolInfo.GetRank(), readySolInfo.GetLevel(), readySolInfo.GetEnhanceLevel());
+										survivorScores.Add(survivorScoreInfo);
 									}
 								}
 							}
@@ -1418,8 +1418,8 @@ public partial class SquadManager
 						int memberCount = NrTSingleton<NewGuildManager>.Instance.GetMemberCount();
 						for (int i = 0; i < memberCount; i++)
 						{
-							NewGuildMember memberInfoFromIndex = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
-							PROTOCOL.GAME.USER_NEWGUILDHELPSOL_INFO donatedSurvivor = memberInfoFromIndex.GetDonatedSurvivor();
+							NewGuildMember member = NrTSingleton<NewGuildManager>.Instance.GetMemberInfoFromIndex(i);
+							PROTOCOL.GAME.USER_NEWGUILDHELPSOL_INFO donatedSurvivor = member.GetDonatedSurvivor();
 							if (donatedSurvivor != null)
 							{
 								if (!(donatedSurvivor.nPersonID <= 0L))
@@ -1428,20 +1428,20 @@ public partial class SquadManager
 							}
 						}
 					}
-					long num = 0L;
-					for (int j = 0; j < list.Count; j++)
+					long totalStatValue = 0L;
+					for (int j = 0; j < survivorScores.Count; j++)
 					{
-						SurvivorScoreInfo survivorScoreInfo3 = list[j];
-						num += survivorScoreInfo3.relevantStatValue;
+						SurvivorScoreInfo survivorScoreInfo = survivorScores[j];
+						totalStatValue += survivorScoreInfo.relevantStatValue;
 					}
-					for (int k = 0; k < list.Count; k++)
+					for (int k = 0; k < survivorScores.Count; k++)
 					{
-						SurvivorScoreInfo survivorScoreInfo4 = list[k];
-						float num2 = (float)survivorScoreInfo4.relevantStatValue / (float)num;
-						survivorScoreInfo4.overallScore = 2f * num2;
+						SurvivorScoreInfo survivorScoreInfo = survivorScores[k];
+						float statShare = (float)survivorScoreInfo.relevantStatValue / (float)totalStatValue;
+						survivorScoreInfo.overallScore = 2f * statShare;
 					}
-					list.Sort(new Comparison<SurvivorScoreInfo>(CompareBySurvivorScoreDESC));
-					result = list;
+					survivorScores.Sort(new Comparison<SurvivorScoreInfo>(CompareBySurvivorScoreDESC));
+					result = survivorScores;
 				}
 			}
 		}
@@ -1450,37 +1450,37 @@ public partial class SquadManager
 
 	private int GetRelevantStatValue(string classCode, int charKind, int rank, int level, int enhance)
 	{
-		bool flag = classCode.Equals("CLS_GZ_FIGHTER");
+		bool isFighter = classCode.Equals("CLS_GZ_FIGHTER");
 		int result;
-		if (flag)
+		if (isFighter)
 		{
-			int aTK = NrTSingleton<StatInfo_Manager>.Instance.GetATK(charKind, rank, level, enhance);
-			int dEF = NrTSingleton<StatInfo_Manager>.Instance.GetDEF(charKind, rank, level, enhance);
-			result = aTK + dEF;
+			int atk = NrTSingleton<StatInfo_Manager>.Instance.GetATK(charKind, rank, level, enhance);
+			int def = NrTSingleton<StatInfo_Manager>.Instance.GetDEF(charKind, rank, level, enhance);
+			result = atk + def;
 		}
 		else
 		{
 			if (classCode.Equals("CLS_GZ_TANK"))
 			{
-				int hP = NrTSingleton<StatInfo_Manager>.Instance.GetHP(charKind, rank, level, enhance);
-				int dEF2 = NrTSingleton<StatInfo_Manager>.Instance.GetDEF(charKind, rank, level, enhance);
-				result = hP + dEF2;
+				int hp = NrTSingleton<StatInfo_Manager>.Instance.GetHP(charKind, rank, level, enhance);
+				int def = NrTSingleton<StatInfo_Manager>.Instance.GetDEF(charKind, rank, level, enhance);
+				result = hp + def;
 			}
 			else
 			{
 				if (classCode.Equals("CLS_GZ_SUPPORT"))
 				{
-					int aBLDEF = NrTSingleton<StatInfo_Manager>.Instance.GetABLDEF(charKind, rank, level, enhance);
-					int aBLPWR = NrTSingleton<StatInfo_Manager>.Instance.GetABLPWR(charKind, rank, level, enhance);
-					result = aBLDEF + aBLPWR;
+					int ablDef = NrTSingleton<StatInfo_Manager>.Instance.GetABLDEF(charKind, rank, level, enhance);
+					int ablPwr = NrTSingleton<StatInfo_Manager>.Instance.GetABLPWR(charKind, rank, level, enhance);
+					result = ablDef + ablPwr;
 				}
 				else
 				{
 					if (classCode.Equals("CLS_GZ_SPECIALIST"))
 					{
-						int aTK2 = NrTSingleton<StatInfo_Manager>.Instance.GetATK(charKind, rank, level, enhance);
-						int aBLPWR2 = NrTSingleton<StatInfo_Manager>.Instance.GetABLPWR(charKind, rank, level, enhance);
-						result = aTK2 + aBLPWR2;
+						int atk = NrTSingleton<StatInfo_Manager>.Instance.GetATK(charKind, rank, level, enhance);
+						int ablPwr = NrTSingleton<StatInfo_Manager>.Instance.GetABLPWR(charKind, rank, level, enhance);
+						result = atk + ablPwr;
 					}
 					else
 					{
@@ -1501,9 +1501,9 @@ public partial class SquadManager
 		}
 		else
 		{
-			long solSubData = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK);
-			long solSubData2 = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE);
-			result = (solSubData > 0L || solSubData2 > 0L || solInfo.GetSolPosType() == 9 || solInfo.GetSolPosType() == 8);
+			long attackSlot = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_ATTACK);
+			long defenseSlot = solInfo.GetSolSubData(GAME.eSOL_SUBDATA.INFINITE_BATTLE_DEFENSE);
+			result = (attackSlot > 0L || defenseSlot > 0L || solInfo.GetSolPosType() == 9 || solInfo.GetSolPosType() == 8);
 		}
 		return result;
 	}
@@ -1540,44 +1540,44 @@ public partial class SquadManager
 
 	public int GetPVPWaveSolCount(GAME.eSQUAD_TYPE squadType, int waveIndex)
 	{
-		int num = 0;
+		int solCount = 0;
 		if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK || squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 		{
-			Dictionary<int, NkSoldierInfo> dictionary;
+			Dictionary<int, NkSoldierInfo> squadMap;
 			if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 			{
-				dictionary = m_raidAttackSquadMap;
+				squadMap = m_raidAttackSquadMap;
 			}
 			else
 			{
-				dictionary = m_raidDefenseSquadMap;
+				squadMap = m_raidDefenseSquadMap;
 			}
-			using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = dictionary.GetEnumerator())
+			using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-					NkSoldierInfo value = current.Value;
-					int num2 = ComputeWaveIndexForGridPos(current.Key);
-					if (value != null && value.GetSolID() > 0L && num2 == waveIndex)
+					KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+					NkSoldierInfo solInfo = slot.Value;
+					int slotWaveIndex = ComputeWaveIndexForGridPos(slot.Key);
+					if (solInfo != null && solInfo.GetSolID() > 0L && slotWaveIndex == waveIndex)
 					{
-						NrCharKindInfo charKindInfo = value.GetCharKindInfo();
+						NrCharKindInfo charKindInfo = solInfo.GetCharKindInfo();
 						if (charKindInfo != null && !charKindInfo.IsATB(576460752303423488L))
 						{
-							num++;
+							solCount++;
 						}
 					}
 				}
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	public int GetMaxPVPDefensiveStructureCount()
 	{
-		bool flag = m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
+		bool isRaidDefense = m_selectedSquadType == GAME.eSQUAD_TYPE.RAID_DEFENSE;
 		int result;
-		if (flag)
+		if (isRaidDefense)
 		{
 			result = 3;
 		}
@@ -1597,24 +1597,24 @@ public partial class SquadManager
 		}
 		else
 		{
-			int num = 0;
+			int defStructCount = 0;
 			using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = m_raidDefenseSquadMap.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-					NkSoldierInfo value = current.Value;
-					if (value != null && value.GetSolID() > 0L)
+					KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+					NkSoldierInfo solInfo = slot.Value;
+					if (solInfo != null && solInfo.GetSolID() > 0L)
 					{
-						NrCharKindInfo charKindInfo = value.GetCharKindInfo();
+						NrCharKindInfo charKindInfo = solInfo.GetCharKindInfo();
 						if (charKindInfo != null && charKindInfo.IsATB(576460752303423488L))
 						{
-							num++;
+							defStructCount++;
 						}
 					}
 				}
 			}
-			result = num;
+			result = defStructCount;
 		}
 		return result;
 	}
@@ -1638,12 +1638,12 @@ public partial class SquadManager
 
 	public int GetMaxSolCount(GAME.eSQUAD_TYPE squadType)
 	{
-		BattleLoadoutDlg_UGUI battleLoadoutDlg_UGUI = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
-		bool flag = battleLoadoutDlg_UGUI != null;
+		BattleLoadoutDlg_UGUI loadoutDlg = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.BATTLE_LOADOUT_DLG) as BattleLoadoutDlg_UGUI;
+		bool dlgOpen = loadoutDlg != null;
 		int result;
-		if (flag)
+		if (dlgOpen)
 		{
-			result = battleLoadoutDlg_UGUI.GetMaxSolCount(squadType);
+			result = loadoutDlg.GetMaxSolCount(squadType);
 		}
 		else
 		{
@@ -1655,115 +1655,115 @@ public partial class SquadManager
 	private int GetSolCountBySquadType(GAME.eSQUAD_TYPE squadType)
 	{
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
-		int num = 0;
-		Dictionary<int, NkSoldierInfo> dictionary = null;
+		int solCount = 0;
+		Dictionary<int, NkSoldierInfo> squadMap = null;
 		if (squadType == GAME.eSQUAD_TYPE.CAMPAIGN)
 		{
-			dictionary = m_campaignSquadMap;
+			squadMap = m_campaignSquadMap;
 		}
 		else
 		{
 			if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 			{
-				dictionary = m_raidAttackSquadMap;
+				squadMap = m_raidAttackSquadMap;
 			}
 			else
 			{
 				if (squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 				{
-					dictionary = m_raidDefenseSquadMap;
+					squadMap = m_raidDefenseSquadMap;
 				}
 				else
 				{
 					if (squadType == GAME.eSQUAD_TYPE.RESOURCE_NODE)
 					{
-						dictionary = m_resourceNodeSquadMap;
+						squadMap = m_resourceNodeSquadMap;
 					}
 					else
 					{
 						if (squadType == GAME.eSQUAD_TYPE.QUEST)
 						{
-							dictionary = m_questSquadMap;
+							squadMap = m_questSquadMap;
 						}
 					}
 				}
 			}
 		}
-		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = dictionary.GetEnumerator())
+		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				NkSoldierInfo value = current.Value;
-				if (value != null && value.GetSolID() > 0L)
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				NkSoldierInfo solInfo = slot.Value;
+				if (solInfo != null && solInfo.GetSolID() > 0L)
 				{
-					num++;
+					solCount++;
 				}
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	public int GetSolCountByClassCode(GAME.eSQUAD_TYPE squadType, string classCode)
 	{
 		NrPersonInfoUser charPersonInfo = NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(1);
-		int num = 0;
-		Dictionary<int, NkSoldierInfo> dictionary = null;
+		int solCount = 0;
+		Dictionary<int, NkSoldierInfo> squadMap = null;
 		if (squadType == GAME.eSQUAD_TYPE.CAMPAIGN)
 		{
-			dictionary = m_campaignSquadMap;
+			squadMap = m_campaignSquadMap;
 		}
 		else
 		{
 			if (squadType == GAME.eSQUAD_TYPE.RAID_ATTACK)
 			{
-				dictionary = m_raidAttackSquadMap;
+				squadMap = m_raidAttackSquadMap;
 			}
 			else
 			{
 				if (squadType == GAME.eSQUAD_TYPE.RAID_DEFENSE)
 				{
-					dictionary = m_raidDefenseSquadMap;
+					squadMap = m_raidDefenseSquadMap;
 				}
 				else
 				{
 					if (squadType == GAME.eSQUAD_TYPE.RESOURCE_NODE)
 					{
-						dictionary = m_resourceNodeSquadMap;
+						squadMap = m_resourceNodeSquadMap;
 					}
 					else
 					{
 						if (squadType == GAME.eSQUAD_TYPE.QUEST)
 						{
-							dictionary = m_questSquadMap;
+							squadMap = m_questSquadMap;
 						}
 					}
 				}
 			}
 		}
-		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = dictionary.GetEnumerator())
+		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				NkSoldierInfo value = current.Value;
-				if (value != null && value.GetSolID() > 0L)
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				NkSoldierInfo solInfo = slot.Value;
+				if (solInfo != null && solInfo.GetSolID() > 0L)
 				{
-					NrCharKindInfo charKindInfo = value.GetCharKindInfo();
+					NrCharKindInfo charKindInfo = solInfo.GetCharKindInfo();
 					if (charKindInfo != null && classCode.Equals(charKindInfo.GetCHARKIND_CLASSINFO().CLASSCODE))
 					{
-						num++;
+						solCount++;
 					}
 				}
 			}
 		}
-		return num;
+		return solCount;
 	}
 
 	public void DoDragAndDrop(int srcIndex, int destIndex)
 	{
 		Dictionary<int, NkSoldierInfo> squadMap = GetSquadMap(m_selectedSquadType);
-		int[] array = new int[]
+		int[] gridPosByIndex = new int[]
 		{
 			6,
 			3,
@@ -1775,79 +1775,79 @@ public partial class SquadManager
 			5,
 			2
 		};
-		int num = array[srcIndex];
-		int num2 = array[destIndex];
-		NkSoldierInfo value = squadMap[num2];
-		squadMap[num2] = squadMap[num];
-		squadMap[num] = value;
+		int srcGridPos = gridPosByIndex[srcIndex];
+		int destGridPos = gridPosByIndex[destIndex];
+		NkSoldierInfo destSolInfo = squadMap[destGridPos];
+		squadMap[destGridPos] = squadMap[srcGridPos];
+		squadMap[srcGridPos] = destSolInfo;
 	}
 
 	public int CalcSquadOVR(GAME.eSQUAD_TYPE squadType)
 	{
-		int num = 0;
+		int ovr = 0;
 		Dictionary<int, NkSoldierInfo> squadMap = GetSquadMap(squadType);
 		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				NkSoldierInfo value = current.Value;
-				if (value != null && value.GetSolID() > 0L)
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				NkSoldierInfo solInfo = slot.Value;
+				if (solInfo != null && solInfo.GetSolID() > 0L)
 				{
-					num += value.ComputeCombatPower();
+					ovr += solInfo.ComputeCombatPower();
 				}
 			}
 		}
-		return num;
+		return ovr;
 	}
 
 	public GAME.eCharRPSType CalcSquadRPS(GAME.eSQUAD_TYPE squadType)
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		int rockCount = 0;
+		int scissorsCount = 0;
+		int paperCount = 0;
 		Dictionary<int, NkSoldierInfo> squadMap = GetSquadMap(squadType);
 		using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = squadMap.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				NkSoldierInfo value = current.Value;
-				if (value != null && value.GetSolID() > 0L)
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				NkSoldierInfo solInfo = slot.Value;
+				if (solInfo != null && solInfo.GetSolID() > 0L)
 				{
-					if (value.GetRPS() == GAME.eCharRPSType.ROCK)
+					if (solInfo.GetRPS() == GAME.eCharRPSType.ROCK)
 					{
-						num++;
+						rockCount++;
 					}
 					else
 					{
-						if (value.GetRPS() == GAME.eCharRPSType.SCISSORS)
+						if (solInfo.GetRPS() == GAME.eCharRPSType.SCISSORS)
 						{
-							num2++;
+							scissorsCount++;
 						}
 						else
 						{
-							num3++;
+							paperCount++;
 						}
 					}
 				}
 			}
 		}
-		bool flag4 = num > num2 && num > num3;
+		bool mostlyRock = rockCount > scissorsCount && rockCount > paperCount;
 		GAME.eCharRPSType result;
-		if (flag4)
+		if (mostlyRock)
 		{
 			result = GAME.eCharRPSType.ROCK;
 		}
 		else
 		{
-			if (num2 > num && num2 > num3)
+			if (scissorsCount > rockCount && scissorsCount > paperCount)
 			{
 				result = GAME.eCharRPSType.SCISSORS;
 			}
 			else
 			{
-				if (num3 > num && num3 > num2)
+				if (paperCount > rockCount && paperCount > scissorsCount)
 				{
 					result = GAME.eCharRPSType.PAPER;
 				}
@@ -1862,9 +1862,9 @@ public partial class SquadManager
 
 	private bool IsSquadMapEqual(Dictionary<int, NkSoldierInfo> a, Dictionary<int, NkSoldierInfo> b)
 	{
-		bool flag = a == b;
+		bool sameMap = a == b;
 		bool result;
-		if (flag)
+		if (sameMap)
 		{
 			result = true;
 		}
@@ -1882,25 +1882,25 @@ public partial class SquadManager
 				}
 				else
 				{
-					EqualityComparer<long> @default = EqualityComparer<long>.Default;
+					EqualityComparer<long> comparer = EqualityComparer<long>.Default;
 					using (Dictionary<int, NkSoldierInfo>.Enumerator enumerator = a.GetEnumerator())
 					{
 						while (enumerator.MoveNext())
 						{
-							KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-							NkSoldierInfo value = current.Value;
-							NkSoldierInfo nkSoldierInfo;
-							if (!b.TryGetValue(current.Key, out nkSoldierInfo))
+							KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+							NkSoldierInfo solInfo = slot.Value;
+							NkSoldierInfo otherSolInfo;
+							if (!b.TryGetValue(slot.Key, out otherSolInfo))
 							{
 								return false;
 							}
-							if (value != nkSoldierInfo)
+							if (solInfo != otherSolInfo)
 							{
-								if (value == null || nkSoldierInfo == null)
+								if (solInfo == null || otherSolInfo == null)
 								{
 									return false;
 								}
-								if (value.GetSolID() != nkSoldierInfo.GetSolID())
+								if (solInfo.GetSolID() != otherSolInfo.GetSolID())
 								{
 									return false;
 								}
@@ -1920,9 +1920,9 @@ public partial class SquadManager
 		{
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<int, NkSoldierInfo> current = enumerator.Current;
-				NkSoldierInfo value = current.Value;
-				if (value != null && value.IsValid() && value.GetSolID() > 0L && !value.IsLocked())
+				KeyValuePair<int, NkSoldierInfo> slot = enumerator.Current;
+				NkSoldierInfo solInfo = slot.Value;
+				if (solInfo != null && solInfo.IsValid() && solInfo.GetSolID() > 0L && !solInfo.IsLocked())
 				{
 					return false;
 				}
