@@ -3,7 +3,7 @@ using UnityEngine.Events;
 
 namespace PROTOCOL
 {
-	// The handler delegate and the event types of NrReceiveGame's event hub (its fields are in Receive_Game.cs).
+	// The handler delegate and the event types of NrReceiveGame's event hub (its fields are in NrReceiveGame_Core.cs).
 	internal partial class NrReceiveGame
 	{
 		public delegate void ReceivePaketFunction(NkDeserializePacket kDeserializePacket);

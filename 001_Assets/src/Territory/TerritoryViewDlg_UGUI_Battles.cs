@@ -1,6 +1,6 @@
 using PROTOCOL.GAME;
 
-// Battles in the district (needs PROTOCOL.NrReceiveGame.BattleStartQueue, Assets/Scripts/ts2.1/Receive/Receive_Game.cs).
+// Battles in the district (needs PROTOCOL.NrReceiveGame.BattleStartQueue, PROTOCOL/NrReceiveGame_Core.cs).
 public partial class TerritoryViewDlg_UGUI
 {
 	// a battle against the player's base has started and not ended (GS_WORLDMAP_TERRITORY_BATTLE_START/END_NFY)
