@@ -94,12 +94,23 @@ namespace Tests
 			Assert.Equal(77, req.i64PersonID);
 			Assert.Equal("77", TextAt(profile, "popup/settings/txt_player_id"));
 
+			// the captain, one of the player's own survivors, halfway from level 5 (750 exp) to level 6 (1750)
+			SOLDIER_INFO captain = new SOLDIER_INFO();
+			captain.SolID = 1001;
+			captain.CharKind = 101;
+			captain.Level = 5;
+			captain.Exp = 1250;
+			captain.Rank = 2;
+			captain.SolPosType = 1;
+			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(CharType.USER).SetSoldierInfo(0, captain);
+
 			GS_CHAR_PROFILE_ACK ack = new GS_CHAR_PROFILE_ACK();
 			ack.szCharName = "Rex".ToCharArray();
 			ack.szTerritoryName = "Harbor".ToCharArray();
 			ack.i16CharLevel = 12;
 			ack.i32ELO = 1450;
 			ack.i32TerritoryLevel = 5;
+			ack.i64CaptainSolID = 1001;
 			profile.OnProfileAck(ack);
 			Assert.Equal("Rex", TextAt(profile, "popup/profile/txt_name"));
 			Assert.Equal("1450", TextAt(profile, "popup/profile/txt_raid_rep"));
@@ -107,6 +118,7 @@ namespace Tests
 			Assert.Equal("Level 5-9", TextAt(profile, "popup/profile/txt_district_level"));
 			Assert.True(profile.Panel.transform.Find("popup/profile/no_clan").gameObject.activeSelf);
 			Assert.False(profile.Panel.transform.Find("popup/profile/clan").gameObject.activeSelf);
+			Assert.Equal(0.5f, profile.Panel.transform.Find("popup/profile/captain/sld_exp").GetComponent<Slider>().value, 3);
 		}
 
 		[Fact]

@@ -82,15 +82,15 @@ public class MSDlg_Soldier_Portrait_Control : MonoBehaviour
         }
 
         if ( m_sldExp != null ){
-            long prevExp = NrTSingleton<NkLevelManager>.Instance.GetExpSoldier( "PLAYER", solInfo.GetLevel() );
-            long nextExp = NrTSingleton<NkLevelManager>.Instance.GetNextExpSoldier( "PLAYER", solInfo.GetLevel() );
+            long prevExp = solInfo.GetCurBaseExp();
+            long nextExp = solInfo.GetNextExp();
 
             m_sldExp.maxValue = 1.0f;
             if ( nextExp <= 0 ) {
                 nextExp = 1;
             }
             
-            m_sldExp.value = (float)prevExp / (float)nextExp;
+            m_sldExp.value = (float)( solInfo.GetExp() - prevExp ) / Mathf.Max( 1f, (float)( nextExp - prevExp ) );
         }
     }
 }
