@@ -45,6 +45,7 @@ namespace Tests
 			NrTSingleton<NkCharManager>.Instance.m_kMyCharInfo.GetReadySolList().Clear();
 			NrTSingleton<NkBattleCharManager>.Instance.DeleteAll();
 			NrTSingleton<FormsManager_UGUI>.Instance.DeleteAll();
+			NkUserInventory.GetInstance().Clear();
 			PlayerLoop.Reset();
 			BaseNet_Game.GetInstance().Quit();
 			m_server.Stop();
@@ -228,7 +229,11 @@ namespace Tests
 		[Fact]
 		public void HuntFlipsTheFreeCardsAndAttackStartsTheRaid()
 		{
+			NkUserInventory.GetInstance().SetInfo(new GAME.ITEM { m_nItemUnique = 40001, m_nItemNum = 9000, m_nPosType = 1, m_nItemPos = 1 }, -1);
 			PVP_Hunt_MinigameDlg_UGUI hunt = NrTSingleton<FormsManager_UGUI>.Instance.LoadForm(G_ID_UGUI.PVP_HUNT_MINIGAME_DLG) as PVP_Hunt_MinigameDlg_UGUI;
+			// my wood (item 40001) shows as the other resources do
+			Assert.Equal(TextHelper.Display(9000), hunt.Panel.transform.Find("wood_txt_current").GetComponent<Text>().text);
+			Assert.Equal(0.5f, hunt.Panel.transform.Find("wood_resource_slider").GetComponent<Slider>().value);
 			Request<GS_INFIBATTLE_FLIP_MATCH_CARD_REQ>();
 			hunt.DoFlipCard(0, 1200);
 			Stopwatch watch = Stopwatch.StartNew();

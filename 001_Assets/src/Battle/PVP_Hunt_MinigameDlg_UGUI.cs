@@ -373,6 +373,9 @@ public class PVP_Hunt_MinigameDlg_UGUI : Form_UGUI
 		m_txtOwnedFood.text = TextHelper.Display(itemCount);
 		m_slidFood.value = (float)itemCount / (float)maxFood;
 		int maxResource = 18000;
+		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(40001);
+		m_txtOwnedWood.text = TextHelper.Display(itemCount);
+		m_slidWood.value = (float)itemCount / (float)maxResource;
 		itemCount = NkUserInventory.GetInstance().Get_First_ItemCnt(40003);
 		m_txtOwnedGrain.text = TextHelper.Display(itemCount);
 		m_slidGrain.value = (float)itemCount / (float)maxResource;
