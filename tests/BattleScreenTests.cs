@@ -371,6 +371,8 @@ namespace Tests
 			Assert.Equal(TextHelper.Display(500), reward.Panel.transform.Find("itemTemplate").GetComponentsInChildren<Text>(true).Single(t => t.name == "txt_amount").text);
 
 			Click(reward.Panel.transform);
+			// the reward (gold, item 70000) plays its own effect
+			Assert.True(reward.Panel.transform.Find("fx_ui_reward_gold").gameObject.activeSelf);
 			PlayerLoop.RunFrame(1.3f);
 			PlayerLoop.RunFrame(0.1f);
 			Assert.Null(Form<ContractMissionRewardDlg_UGUI>(G_ID_UGUI.CONTRACT_MISSION_REWARD_DLG));

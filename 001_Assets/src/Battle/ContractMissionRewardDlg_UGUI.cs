@@ -94,6 +94,31 @@ public class ContractMissionRewardDlg_UGUI : Form_UGUI
 
     private void PlayRewardEffect()
     {
+        switch (m_rewardItemUnique)
+        {
+            case 70000:
+                m_goRewardFx = m_goRewardFxGold;
+                break;
+            case 78007:
+                m_goRewardFx = m_goRewardFxFood;
+                break;
+            case 40001:
+                m_goRewardFx = m_goRewardFxWood;
+                break;
+            case 40003:
+                m_goRewardFx = m_goRewardFxGrain;
+                break;
+            case 40002:
+                m_goRewardFx = m_goRewardFxOre;
+                break;
+            case 40004:
+                m_goRewardFx = m_goRewardFxRoots;
+                break;
+            case 40005:
+                m_goRewardFx = m_goRewardFxDarkMatter;
+                break;
+        }
+
         if (m_goRewardFx != null)
             m_goRewardFx.SetActive(true);
     }
