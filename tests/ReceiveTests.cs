@@ -25,7 +25,12 @@ namespace Tests
 			"GS_PLAYER_LEVEL_UP_NFY i32PrevLevel=3 i32CurLevel=4\n" +
 			"on GS_FRIEND_APPLY_REQ\n" +
 			"# GS_CLOSE_SESSION_ACK: its packet class is CLOSE_SESSION_ACK (no fields), so the bare id, empty body\n" +
-			"132\n";
+			"132\n" +
+			"on EQUIP\n" +
+			"GS_SOLDIER_EQUIPITEM_NFY SolID=1001,1002,0,0,0,0 nItemCount=1,2,0,0,0,0\n" +
+			"+ ITEM m_nItemID=555 m_nItemUnique=8001 m_nItemNum=1 m_nPosType=6 m_nItemPos=3\n" +
+			"+ ITEM m_nItemID=556 m_nItemUnique=8001 m_nItemNum=1 m_nPosType=6 m_nItemPos=3\n" +
+			"+ ITEM m_nItemID=557 m_nItemUnique=8001 m_nItemNum=1 m_nPosType=6 m_nItemPos=5\n";
 
 		private readonly GameServerStandIn m_kServer;
 
@@ -90,6 +95,27 @@ namespace Tests
 			PlayerLoop.RunFrame();
 			Transform panel = NrTSingleton<FormsManager_UGUI>.Instance.GetForm(G_ID_UGUI.PLAYER_LEVELUP_DLG).Panel.transform;
 			Assert.Equal("4", panel.Find("level_txt").GetComponent<Text>().text);
+		}
+
+		// GS_SOLDIER_EQUIPITEM_NFY: each soldier gets the items counted for it, in the packet's order
+		[Fact]
+		public void SoldierEquipItem_PutsTheItemsOnTheirSoldiers()
+		{
+			NkCharManager chars = NrTSingleton<NkCharManager>.Instance;
+			chars.Init(false);
+			chars.SetMyChar(new GS_LOAD_CHAR_NFY { PersonID = 42 });
+			chars.SetChar(new NEW_MAKECHAR_INFO { PersonID = 42, CharUnique = 5, szCharName = "Rex".ToCharArray() }, false, false);
+			NrPersonInfoUser person = chars.GetCharPersonInfo(1);
+			person.SetSoldierInfo(0, new SOLDIER_INFO { SolID = 1001, CharKind = 101, Level = 5, Rank = 1, SolPosType = 1 });
+			person.SetSoldierInfo(1, new SOLDIER_INFO { SolID = 1002, CharKind = 102, Level = 3, Rank = 1, SolPosType = 1, SolPosIndex = 1 });
+			NkSoldierInfo max = person.GetSoldierInfoFromSolID(1001);
+			NkSoldierInfo anna = person.GetSoldierInfoFromSolID(1002);
+
+			m_kServer.SendToAll("EQUIP");
+			WaitFor(() => anna.IsItemReceiveData());
+			Assert.Equal(555, max.GetEquipItem(3).m_nItemID);
+			Assert.Equal(new[] { 556, 557 }, new[] { anna.GetEquipItem(3).m_nItemID, anna.GetEquipItem(5).m_nItemID });
+			Assert.Equal(8001, anna.GetEquipItem(5).m_nItemUnique);
 		}
 
 		// GS_CLOSE_SESSION_ACK quits the game connection

@@ -716,6 +716,7 @@ namespace PROTOCOL
 						{
 							break;
 						}
+						kSoldierInfo.SetItem(kItems[nIndex]);
 					}
 					
 					nCurIndex += kRecvPacket.nItemCount[i];
