@@ -336,13 +336,18 @@ namespace Tests
 			Assert.Null(achievements[2]);
 		}
 
-		// the squad steps on the squad screen (opened hidden, saved): auto set puts the leader in the first cell of the
-		// campaign squad, taking it out leaves the cell empty (saved: the leader back to the ready list), clear too
+		// the squad steps on the squad screen (opened hidden, saved): the stat check finds our 0 less than the player's one
+		// soldier and our 2 greater; auto set puts the leader in the first cell of the campaign squad, taking it out leaves
+		// the cell empty (saved: the leader back to the ready list), clear too
 		[Fact]
 		public void SquadActions_AutoSetFillsTheCampaignSquad_RemoveAndClearEmptyIt()
 		{
 			SquadManager.SQUAD_GRID_POS cell = SquadManager.SQUAD_GRID_POS.TOP_RIGHT;
 			Fsm fsm = new Fsm();
+			fsm.AddState("Fewer", new CheckPlayerStat { playerStatType = CheckPlayerStat.PlayerStats.SoldierCount, intValue = 0, lessThanEvent = Ev("Less"), greaterThanEvent = Ev("Greater") })
+				.AddTransition("Less", "More");
+			fsm.AddState("More", new CheckPlayerStat { playerStatType = CheckPlayerStat.PlayerStats.SoldierCount, intValue = 2, lessThanEvent = Ev("Less"), greaterThanEvent = Ev("Greater") })
+				.AddTransition("Greater", "Auto Set");
 			fsm.AddState("Auto Set", new AutoSetSquad()).AddTransition("FINISHED", "Filled");
 			fsm.AddState("Filled", new SurvivorFromSquadExists { pos = cell, existsEvent = Ev("Yes"), notExistsEvent = Ev("No") }).AddTransition("Yes", "Remove");
 			fsm.AddState("Remove", new RemoveSurvivorFromSquad { pos = cell }).AddTransition("FINISHED", "Removed");

@@ -581,10 +581,10 @@ namespace Dalvovio.Ftue.Actions
 			if ( 0 == valueCompared && equalEvent != null )
 				Fsm.Event(equalEvent);
 			
-			else if ( 0 > valueCompared && greaterThanEvent != null )
+			else if ( 0 < valueCompared && greaterThanEvent != null )
 				Fsm.Event(greaterThanEvent);
 			
-			else if ( 0 < valueCompared && lessThanEvent != null )
+			else if ( 0 > valueCompared && lessThanEvent != null )
 				Fsm.Event(lessThanEvent);
 			
 			else if ( 0 != valueCompared && notEqualEvent != null )
