@@ -44,6 +44,10 @@ namespace Tests
 			"+ SUPPLY_REPORT_RESOURCE_INFO i32PositionIndex=4 i32ResourceType=1 ui8NodeState=1 i32ResourceCollected=1500 i32PawnCoinsCollected=30\n" +
 			"+ SUPPLY_REPORT_RESOURCE_INFO i32PositionIndex=6 i32ResourceType=2 ui8NodeState=2 i32ResourceCollected=80\n" +
 			"+ SUPPLY_REPORT_RESOURCE_INFO i32PositionIndex=8 i32ResourceType=3 ui8NodeState=3\n" +
+			"on DEPOT_9_READY\n" +
+			"GS_WAREHOUSE_SUPPLY_REPORT_ACK i32NumResourceNodes=2\n" +
+			"+ SUPPLY_REPORT_RESOURCE_INFO i32PositionIndex=8 i32ResourceType=3 ui8NodeState=3\n" +
+			"+ SUPPLY_REPORT_RESOURCE_INFO i32PositionIndex=9 i32ResourceType=1 ui8NodeState=3\n" +
 			"on GS_INFIBATTLE_NOTIFS_GET_REQ\n" +
 			"GS_INFIBATTLE_NOTIFS_GET_ACK i32NumNotifs=1\n" +
 			"+ GS_MAILBOX_INFO i64MailID=51 i32MailType=20006 ui8IsNew=1\n" +
@@ -410,13 +414,17 @@ namespace Tests
 			Assert.True(Active(panel, "refresh/time_txt"));
 		}
 
-		// the report item watching a depot that is in the supply report but not ready (depot 4) asks again at its
+		// the report item watching a depot already shown (depot 8), with no other depot ready, asks again at its
 		// interval (2 s), not on every answer: 150 frames (5 s) bring a few requests
 		[Fact]
-		public void Dashboard_ReportItemWatchingADepotNotReady_AsksAtItsInterval()
+		public void Dashboard_ReportItemWithNoNewDepotReady_AsksAtItsInterval()
 		{
-			System.Reflection.FieldInfo watched = typeof(DashItemResourceReport).GetField("s_lastResourceReportIndex", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-			watched.SetValue(null, 4);
+			System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+			System.Reflection.FieldInfo watched = typeof(DashItemResourceReport).GetField("s_lastResourceReportIndex", statics);
+			System.Reflection.FieldInfo watchedState = typeof(DashItemResourceReport).GetField("s_lastResourceReportState", statics);
+			watched.SetValue(null, 8);
+			watchedState.SetValue(null, (int)eSupply_Report_Stat.SUPPLY_STAT_BLINK);
+			typeof(DashItemResourceReport).GetField("s_canEnable", statics).SetValue(null, false);
 			Dashboard();
 			for (int frame = 0; frame < 150; frame++)
 			{
@@ -426,15 +434,17 @@ namespace Tests
 			}
 			Assert.InRange(m_server.GetRequests().Count(r => r.Name == "GS_WAREHOUSE_SUPPLY_REPORT_REQ"), 2, 5);
 			watched.SetValue(null, -1);
+			watchedState.SetValue(null, -1);
 		}
 
-		// the dashboard asks for raids on the base and for the supply report: a new raid and a depot ready to claim show
-		// their items and the badge, as does the free crate once its cooldown is over; the node-attacked item stays off. The raid item asks
-		// for the battle logs, the report item opens the warehouse on its supply report
+		// the dashboard asks for raids on the base and for the supply report: a new raid and a depot ready to claim (listed
+		// after the depot watched, which is not ready) show their items and the badge, as does the free crate once its cooldown is over; the node-attacked item stays off. The raid item asks
+		// for the battle logs, the report item opens the warehouse on its supply report and goes off; another depot getting ready,
+		// listed after the one already shown, brings it back
 		[Fact]
 		public void Dashboard_RaidReportAndFreeCrate_AppearFromTheServersAnswers_AndTakeThePlayerToTheAction()
 		{
-			PlayerPrefs.SetInt("s_lastResourceReportIndexPrefString", 0);
+			PlayerPrefs.SetInt("s_lastResourceReportIndexPrefString", 4);
 			BlackMarketManager market = NrTSingleton<BlackMarketManager>.Instance;
 			market.Reset();
 			market.AddPoolInfo(new GACHA_POOL_INFO());
@@ -455,7 +465,10 @@ namespace Tests
 			Click(dashboard, "report");
 			Transform warehouse = WaitForPanel(G_ID_UGUI.WAREHOUSE_DLG);
 			Assert.True(Active(warehouse, "report"));
-			Assert.True(Request<GS_WAREHOUSE_SUPPLY_REPORT_REQ>("GS_WAREHOUSE_SUPPLY_REPORT_REQ", 2).bShouldDeleteLostOrDepleted);
+			WaitFor(() => Request<GS_WAREHOUSE_SUPPLY_REPORT_REQ>("GS_WAREHOUSE_SUPPLY_REPORT_REQ", 2).bShouldDeleteLostOrDepleted, "the report's request");
+			WaitFor(() => !dashboard.Find("report").gameObject.activeSelf, "the report item to go off");
+			m_server.SendToAll("DEPOT_9_READY");
+			WaitFor(() => dashboard.Find("report").gameObject.activeSelf, "the report item for depot 9");
 		}
 	}
 }

@@ -117,14 +117,13 @@ public class DashItemResourceReport : DashboardItem
                     s_canEnable = true;
 
                     NrTSingleton<DashboardSystem>.Instance.ForceUpdateDashboardItem(typeof(DashItemResourceReport));
-
+                    break;
                 }
                 else if (!readyToClaim)
                 {
                     s_canEnable = false;
                     NrTSingleton<DashboardSystem>.Instance.ForceUpdateDashboardItem(typeof(DashItemResourceReport));
                 }
-                break;
             }
             else if (readyToClaim && report.i32PositionIndex != LastResourceReportIndex) // If this is a different node
             {
