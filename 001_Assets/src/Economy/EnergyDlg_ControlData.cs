@@ -35,7 +35,7 @@ public class EnergyDlg_ControlData
 		long maxEnergy = chrInfo.m_nMaxPVEEnergy;
 		if (0 == maxEnergy && null != commonConstInstance)
 		{
-			maxEnergy = chrInfo.m_nMaxPVEEnergy;
+			maxEnergy = commonConstInstance.GetValue(GAME.eCOMMON_CONSTANT.FLD_MAX_PVE_ENERGY);
 		}
 		
 		long curEnergy = chrInfo.GetPVEEnergy();
@@ -45,7 +45,7 @@ public class EnergyDlg_ControlData
 
 			if (null != commonConstInstance)
 			{
-				timePerEnergy = commonConstInstance.GetValue(GAME.eCOMMON_CONSTANT.FLD_MAX_PVE_ENERGY) * 60.0f;
+				timePerEnergy = commonConstInstance.GetValue(GAME.eCOMMON_CONSTANT.RECHARGE_PVE_MINUTES) * 60.0f;
 			}
 			float recoveryTimeForFullEnergy = timePerEnergy * (maxEnergy - curEnergy - 1) + chrInfo.m_fCurrentPVERechargeTime;
 			return recoveryTimeForFullEnergy;
