@@ -10,6 +10,9 @@ public class UIImageBundleManager
 
 	const string BUNDLE_ROOT = "UI/Bundles/";
 
+	// the folder of each image size, by its first name: ToString may give any of a size's other names
+	static readonly string[] CHAR_FOLDERS = { "SMALL", "MIDDLE", "BIG" };
+
 	private Dictionary<string, Texture2D> m_textures = new Dictionary<string, Texture2D>();
 	private Dictionary<string, List<object>> m_references = new Dictionary<string, List<object>>();
 
@@ -68,12 +71,12 @@ public class UIImageBundleManager
 	// the folder of the character images of one size
 	public static string _ImagePath(eCharImageType type)
 	{
-		return BUNDLE_ROOT + "Char/" + type;
+		return BUNDLE_ROOT + "Char/" + CHAR_FOLDERS[(int)type];
 	}
 
 	public void RequestCharImage(string assetPath, eCharImageType type, ImageLoadedCallback callback)
 	{
-		Request("Char/" + type + "/", assetPath, callback);
+		Request("Char/" + CHAR_FOLDERS[(int)type] + "/", assetPath, callback);
 	}
 
 	public void RequestPatchImage(string assetPath, ImageLoadedCallback callback)
