@@ -83,8 +83,12 @@ namespace Tests
 			string step = "eLoginFunnelStep_" + Guid.NewGuid().ToString("N");
 			// the next event within the session's idle time keeps its session id (the first one starts a session)
 			PlayerPrefs.DeleteKey(NxAnalytics.Instance.PLAYER_PREF_LASET_EVENT_SENT);
+			long before = NxUtils.GetTimeInMilliseconds() / 1000;
 			NxSignal.reportCustomEvent("funnel_f", new Dictionary<string, object> { { "funnel_step", step }, { "instance_id", -1L } });
 			NxSignal.reportCustomEvent("funnel_f", new Dictionary<string, object> { { "funnel_step", step + "_next" }, { "instance_id", -1L } });
+			// the idle time is counted from the last event's second, kept whole
+			long last = long.Parse(PlayerPrefs.GetString(NxAnalytics.Instance.PLAYER_PREF_LASET_EVENT_SENT, "0"));
+			Assert.InRange(last, before, NxUtils.GetTimeInMilliseconds() / 1000);
 
 			JObject uploaded = Uploaded("fs", step);
 			Assert.NotNull(uploaded);

@@ -266,7 +266,7 @@ namespace Cyletix.UnityNxSignal
             long lastEvent = 0;
             if (PlayerPrefs.HasKey(PLAYER_PREF_LASET_EVENT_SENT))
             {
-                lastEvent = (long)PlayerPrefs.GetFloat(PLAYER_PREF_LASET_EVENT_SENT);
+                long.TryParse(PlayerPrefs.GetString(PLAYER_PREF_LASET_EVENT_SENT), out lastEvent);
             }
             long nowLong = NxUtils.GetTimeInMilliseconds() / 1000;
             if (nowLong - lastEvent > IDLE_TIME_FOR_SESSION_ID_CHANGE_MINUTES)
@@ -274,7 +274,7 @@ namespace Cyletix.UnityNxSignal
                 sessionId++;
                 PlayerPrefs.SetInt(PLAYER_PREF_SESSION_ID, sessionId);
             }
-            PlayerPrefs.SetFloat(PLAYER_PREF_LASET_EVENT_SENT, nowLong);
+            PlayerPrefs.SetString(PLAYER_PREF_LASET_EVENT_SENT, nowLong.ToString());
 
             messageWithDefaultValues.Add(JsonKeys.COMMON_PARAMETER_BATCH_OFFLINE, Application.internetReachability == NetworkReachability.NotReachable);
             messageWithDefaultValues.Add(JsonKeys.COMMON_PARAMETER_EVENT_TYPE, eventType);
