@@ -299,6 +299,9 @@ namespace Tests
 
 			Click(clan, "tabs/tab_districts");
 			Assert.Equal(new[] { "DOCKSIDE", "OLD MILL" }, Rows(clan, "districts/list", "district(Clone)").Select(d => d.Find("player_txt").GetComponent<Text>().text));
+			// a district's press selects its button, as any button's does
+			Click(clan, "districts/list/district(Clone)");
+			Assert.Equal(Rows(clan, "districts/list", "district(Clone)")[0].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 
 			// GS_NEWGUILD_NOTICE_SET_ACK
 			Guild.ChangeGuildNotice("New rules");
@@ -387,6 +390,8 @@ namespace Tests
 
 			Click(board, "range/tgl_clan");
 			Assert.Single(Requests("GS_LEADERBOARD_CLAN_BASE_RAIDS_REQ", 1));
+			// the press selects the toggle, as any toggle's does
+			Assert.Equal(board.Panel.transform.Find("range/tgl_clan").gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
 			// the district board's answer comes late, before the clan board's
 			LEADERBOARD_PLAYER_DATA[] players = new LEADERBOARD_PLAYER_DATA[1];
 			players[0] = new LEADERBOARD_PLAYER_DATA();

@@ -12,16 +12,18 @@ public class DalvovioButton : Button, IPointerDownHandler, IPointerUpHandler
 		m_createTooltip = createTooltip;
 	}
 
-	public void OnPointerDown(PointerEventData eventData)
+	public override void OnPointerDown(PointerEventData eventData)
 	{
+		base.OnPointerDown(eventData);
 		if (m_createTooltip != null)
 		{
 			NrTSingleton<TooltipManager>.Instance.SetCallback(m_createTooltip);
 		}
 	}
 
-	public void OnPointerUp(PointerEventData eventData)
+	public override void OnPointerUp(PointerEventData eventData)
 	{
+		base.OnPointerUp(eventData);
 		if (m_createTooltip != null)
 		{
 			NrTSingleton<TooltipManager>.Instance.CloseTooltip();
@@ -40,16 +42,18 @@ public class DalvovioToggle : Toggle, IPointerDownHandler, IPointerUpHandler
 		m_createTooltip = createTooltip;
 	}
 
-	public void OnPointerDown(PointerEventData eventData)
+	public override void OnPointerDown(PointerEventData eventData)
 	{
+		base.OnPointerDown(eventData);
 		if (m_createTooltip != null)
 		{
 			NrTSingleton<TooltipManager>.Instance.SetCallback(m_createTooltip);
 		}
 	}
 
-	public void OnPointerUp(PointerEventData eventData)
+	public override void OnPointerUp(PointerEventData eventData)
 	{
+		base.OnPointerUp(eventData);
 		if (m_createTooltip != null)
 		{
 			NrTSingleton<TooltipManager>.Instance.CloseTooltip();

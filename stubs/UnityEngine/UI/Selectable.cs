@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
 		bool m_Interactable = true;
 
@@ -26,6 +26,19 @@ namespace UnityEngine.UI
 		public virtual bool IsInteractable()
 		{
 			return m_Interactable && CanvasGroup.AllGroupsAllow(gameObject, false);
+		}
+
+		// A left press selects the control where it takes input (the stand-in draws no pressed state).
+		public virtual void OnPointerDown(PointerEventData eventData)
+		{
+			if (eventData.button == PointerEventData.InputButton.Left && IsInteractable())
+			{
+				Select();
+			}
+		}
+
+		public virtual void OnPointerUp(PointerEventData eventData)
+		{
 		}
 	}
 
