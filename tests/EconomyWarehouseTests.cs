@@ -278,7 +278,13 @@ namespace Tests
 			me.SetCharSubData(eCHAR_SUBDATA.WAREHOUSE_LEVEL, 2);
 			Give(40001, 200);
 			Give(78007, 1000);
+			// the dashboard's own supply reports are answered first: an answer coming while the warehouse is open stands for its report
+			int answers = 0;
+			UnityEngine.Events.UnityAction<SUPPLY_REPORT_RESOURCE_INFO[]> counted = report => answers++;
+			NrReceiveGame.s_warehouseSupplyReportAckEvent.AddListener(counted);
 			Transform dashboard = Dashboard();
+			WaitFor(() => answers > 0 && answers == m_server.GetRequests().Count(r => r.Name == "GS_WAREHOUSE_SUPPLY_REPORT_REQ"), "the dashboard's supply reports");
+			NrReceiveGame.s_warehouseSupplyReportAckEvent.RemoveListener(counted);
 			Click(dashboard, "claims");
 
 			Transform panel = WaitForPanel(G_ID_UGUI.WAREHOUSE_DLG);
