@@ -402,6 +402,8 @@ namespace Tests
 			GS_ITEM_COMPOUND_EQUIP_REQ equip = Request<GS_ITEM_COMPOUND_EQUIP_REQ>();
 			// in the first gear slot, which the battle HUD shows
 			Assert.Equal(new object[] { 555L, 1001L, (int)eEQUIP_ITEM.eEQUIP_ITEM_3 }, new object[] { equip.m_nSrcItemID, equip.m_nSolID, equip.m_nDestItemPos });
+			// the second auto request, the action's own
+			RunUntil(() => m_server.GetRequests().Count(r => r.Packet is GS_BATTLE_AUTO_REQ) == 2);
 			Assert.Equal(0, Request<GS_BATTLE_AUTO_REQ>().i8Auto);
 			Assert.True(Battle.BATTLE.PauseBattleAttackOrders);
 

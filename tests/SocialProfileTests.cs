@@ -95,14 +95,7 @@ namespace Tests
 			Assert.Equal("77", TextAt(profile, "popup/settings/txt_player_id"));
 
 			// the captain, one of the player's own survivors, halfway from level 5 (750 exp) to level 6 (1750)
-			SOLDIER_INFO captain = new SOLDIER_INFO();
-			captain.SolID = 1001;
-			captain.CharKind = 101;
-			captain.Level = 5;
-			captain.Exp = 1250;
-			captain.Rank = 2;
-			captain.SolPosType = 1;
-			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(CharType.USER).SetSoldierInfo(0, captain);
+			NrTSingleton<NkCharManager>.Instance.GetCharPersonInfo(CharType.USER).SetSoldierInfo(0, new SOLDIER_INFO { SolID = 1001, CharKind = 101, Level = 5, Exp = 1250, Rank = 2, SolPosType = 1 });
 
 			GS_CHAR_PROFILE_ACK ack = new GS_CHAR_PROFILE_ACK();
 			ack.szCharName = "Rex".ToCharArray();
